@@ -197,7 +197,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                 {
                     // The ref arguments are filled by the wrapper, including localHostname, which
                     // ActionItems prints as the server name.
-                    I3HttpRequestorWrapper.I3GetSiteData(homeDir, ref i3SiteUri, ref i3SitePort, ref localHostname, ref i3User);
+                    I3HttpRequestorWrapper.I3GetSiteData(homeDir, out i3SiteUri, out i3SitePort, out localHostname, out i3User);
                 }
 
                 // Any first argument other than -action_items makes the run do nothing but print

@@ -3,7 +3,6 @@ using System.IO;
 using System.Diagnostics;
 using Alvovio.APM.I4DotNet.Collector;
 using Alvovio.APM.I4DotNet.Collector.Files;
-using Alvovio.APM.I4DotNet.Collector.Wrappers;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
 
 // for environtment variables

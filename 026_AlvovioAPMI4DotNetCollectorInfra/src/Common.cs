@@ -52,7 +52,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         public Common()
         {}
 
-        public static int WelsadexCommonDecrypt(string I3RootFolder, string encryptedText, out string dycryptedText, out string errorMessage)
+        public static int WelsadexCommonDecrypt(string I3RootFolder, string encryptedText, ref string dycryptedText, ref string errorMessage)
         {
             // Root folder is set before resetting parameters and decrypting, because those calls
             // run after it in this order.

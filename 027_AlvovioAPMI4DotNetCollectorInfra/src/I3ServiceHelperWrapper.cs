@@ -52,7 +52,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             szPassword = _szPassword.str;
         }
 
-        public static void I3GetInstallationName(string I3RootFolder, out string szInstallationName)
+        public static void I3GetInstallationName(string I3RootFolder, ref string szInstallationName)
         {
             psin_sh_set_root_folder(I3RootFolder);
             char200struct idStruct;

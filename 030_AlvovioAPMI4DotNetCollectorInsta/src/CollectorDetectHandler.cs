@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 
-using Alvovio.APM.I3;
 using Alvovio.APM.I4DotNet.Collector.Utils;
 
 namespace Alvovio.APM.I4DotNet.Collector.Install

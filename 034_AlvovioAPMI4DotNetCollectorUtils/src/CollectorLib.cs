@@ -318,9 +318,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                 newProc.StartInfo.FileName + " " + procArg);
             string path = newProc.StartInfo.EnvironmentVariables["Path"];
             logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, "Original Path=" + path);
-            // Plain concatenation onto the root, so this forms a valid folder only when the root
-            // ends with a separator.
-            path = path + @";" + I3RootFolder + @"products\dotnet\bin";
+            path = path + @";" + I3RootFolder + @"\products\dotnet\bin";
             newProc.StartInfo.EnvironmentVariables.Remove("Path");
             newProc.StartInfo.EnvironmentVariables.Add("Path", path);
             logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, "After changing path to: " + path);

@@ -13,7 +13,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
 	internal sealed class LogWrapper
 	{
 		internal enum LOG_LEVEL
-		{ ERROR = 0, WARNING, INFO, CONFIG, FINE, FINER, FINEST};
+		{ ERROR = 0, WARNING, INFO, CONFIG, FINE, FINER, FINEST, WARN = WARNING, FATAL = ERROR, INFO_HIGH = INFO };
 		enum LOG_TYPE { LOG_NONE=0, LOG_CONSOLE, LOG_SIMPLE, LOG_I3 };
 		/// <summary>
 		/// Indexed by (int)LOG_LEVEL, so the order must match the enum, e.g. FINE = 4 maps to
@@ -172,7 +172,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
 						}
 						case 4:
 						{
-							i3Logger.log(fileName, sf.GetFileLineNumber(), level, resourceId, str, arg1, arg2, arg4);
+							i3Logger.log(fileName, sf.GetFileLineNumber(), level, resourceId, str, arg1, arg2, arg3, arg4);
 							break;
 						}
 					}

@@ -266,7 +266,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             return (DateTime.UtcNow.Ticks + GetI3OffsetTicks() - ticks1970) / 10000L;
         }
 
-        public static long GetI3CommonTimeMillis(ref long ticks)
+        public static long GetI3CommonTimeMillis(out long ticks)
         {
             // The UTC ticks that were read are also written to the caller's variable, so the
             // caller gets the raw timestamp behind the result.

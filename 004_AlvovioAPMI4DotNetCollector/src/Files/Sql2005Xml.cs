@@ -18,7 +18,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
         /// </summary>
         internal sealed class Sql2005Xml
 	{
-                const int SUCCESS = 0;
+                internal const int SUCCESS = 0;
                 const int FAIL = -1;
 
                 static readonly UTF8Encoding utf8 = new UTF8Encoding(false);

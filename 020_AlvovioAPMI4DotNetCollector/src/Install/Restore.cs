@@ -265,7 +265,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                         string errMsg = "";
                         // Validation runs against the restored file written above, not the live
                         // file named in the error message.
-                        int valres = InstancesXml.Validate( InstancesXml.InstancesRestoredFileName, out errMsg );
+                        int valres = InstancesXml.Validate( InstancesXml.InstancesRestoredFileName, ref errMsg );
                         if( valres != 0 )
                         {
                             throw new CollectorLib.CollectorException( "Validation of " + InstancesXml.InstancesFileName + " failed, Details:\n\n" + errMsg );

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Xml;
-using Alvovio.APM.I4DotNet.Collector.Exceptions;
 using Alvovio.APM.I4DotNet.Collector.Utils;
 
 namespace Alvovio.APM.I4DotNet.Collector.Files

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using System.Xml;
-using Alvovio.APM.I4DotNet.Collector.Control;
 using Alvovio.APM.I4DotNet.Collector.Utils;
 namespace Alvovio.APM.I4DotNet.Collector.Files
 {

@@ -1,0 +1,26 @@
+// The collector's shared internal classes (LogWrapper, CollectorLib, Files/*Xml ...) are compiled once into
+// welsadex_collector_lib and opened to the programs that use them.
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("welsadex_xml_utils")]
+[assembly: InternalsVisibleTo("welsadex_instr_validate")]
+[assembly: InternalsVisibleTo("welsadex_sql_handler")]
+[assembly: InternalsVisibleTo("welsadex_uninstall_handler")]
+[assembly: InternalsVisibleTo("PostInstall")]
+[assembly: InternalsVisibleTo("welsadex_event_log")]
+[assembly: InternalsVisibleTo("VerifyAssembly")]
+[assembly: InternalsVisibleTo("welsadex_restore")]
+[assembly: InternalsVisibleTo("welsadex_detect_handler")]
+[assembly: InternalsVisibleTo("welsadex_install_handler")]
+[assembly: InternalsVisibleTo("welsadex_dncol_stats")]
+[assembly: InternalsVisibleTo("welsadex_dncol_act")]
+[assembly: InternalsVisibleTo("Tracker")]
+[assembly: InternalsVisibleTo("elnovan")]
+[assembly: InternalsVisibleTo("peltevo")]
+[assembly: InternalsVisibleTo("welsadex_security")]
+[assembly: InternalsVisibleTo("welsadex_fp_comm")]
+[assembly: InternalsVisibleTo("welsadex_validate")]
+[assembly: InternalsVisibleTo("welsadex_dncol_guard")]
+[assembly: InternalsVisibleTo("welsadex_instr_driver")]
+[assembly: InternalsVisibleTo("welsadex_dncol_control")]
+[assembly: InternalsVisibleTo("Collector.Tests")]
