@@ -95,7 +95,7 @@ namespace DeployPackage.AddNewinstance
 
         private string GetAgentAmmount()
         {
-            string path = "products\\dotnet\\config\\instances.xml";
+            string path = Path.Combine("products", "dotnet", "config", "instances.xml");
 
             if (!File.Exists(path))
             {
