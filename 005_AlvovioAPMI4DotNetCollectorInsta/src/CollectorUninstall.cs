@@ -14,7 +14,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
     {
         #region Private Constants
 
-        private static readonly string configFilePath = @"products\dotnet\config";
+        // Starts at ".\" so that MONO_IOMAP maps the relative path for DirectoryInfo.Exists on Mono/Linux too.
+        private static readonly string configFilePath = @".\products\dotnet\config";
 
         private static readonly string collectorRefreshXml = "<message-request><command>collector-command</command><param>refresh</param><file><name></name><body></body></file></message-request>";
 

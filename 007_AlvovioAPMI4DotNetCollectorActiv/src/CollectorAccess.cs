@@ -125,12 +125,12 @@ namespace Alvovio.APM.I4DotNet.Collector.Activity.Control
 					{
 						if (newThreshold >= 0)
 						{
-							colServer.SetThreshold(newThreshold);
+							colServer.SetThreshold(newThreshold, instanceName);
 							Console.Out.WriteLine(">> Threshold changed to " + newThreshold + " for instance " + instanceName);
 						}
 						if (newSqlThreshold >= 0)
 						{
-							colServer.SetSqlThreshold(newSqlThreshold);
+							colServer.SetSqlThreshold(newSqlThreshold, instanceName);
 							Console.Out.WriteLine(">> SqlThreshold changed to " + newSqlThreshold + " for instance " + instanceName);
 						}
 						if(doGetThreshold)
@@ -180,7 +180,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Activity.Control
 						}
                         if (doTimeslice)
                         {
-                            colServer.SimulateTimeslice();
+                            colServer.SimulateTimeslice(instanceName);
                             Console.Out.WriteLine(">> simulating timeslice for instance " + instanceName);
                         }
 
@@ -452,7 +452,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Activity.Control
                     System.Console.Error.WriteLine("Exception while setting new path, ex=" + e.ToString());
                 }
 
-                I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, ref scaHost, ref scaPort, ref host, ref scaCustGuid);
+                I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, out scaHost, out scaPort, out host, out scaCustGuid);
                 try
                 {
                     ProcessSettings.setI3RootFolder(I3RootFolder);

@@ -59,6 +59,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
 			// Check if we can move
 			if (File.Exists(winDir + "\\system32\\" + injdnDll))
 			{
+				string injdnNewName = "";
 				try 
 				{
 
@@ -68,7 +69,6 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
 
 					int indexInjdnBak = 1;
 					bool done = false;
-					string injdnNewName = "";
 					// Picks the lowest free suffix: with injdn.dll.bak.1 and injdn.dll.bak.3
 					// present, the new name is injdn.dll.bak.2.
 					while (done == false)
@@ -89,7 +89,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
 				}
 				catch (System.Exception e)
 				{
-					Console.Error.WriteLine("welsadex_cleanup: Failed to rename {0} to {1} file. Exception={2}", injdnDll, injdnDllBak, e.ToString());
+					Console.Error.WriteLine("welsadex_cleanup: Failed to rename {0} to {1} file. Exception={2}", injdnDll, injdnNewName, e.ToString());
 				}
 			}
 			// Delete the previously existing backups injdn.dll.bak.x; where x = 1, 2, 3, ...

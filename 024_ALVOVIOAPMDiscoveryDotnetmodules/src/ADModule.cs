@@ -87,10 +87,9 @@ namespace ALVOVIO.APM.Discovery.Dotnetmodules
 			try
 			{
 				writer.WriteStartElement(Consts.XML_ELEMENT_NAME_MODULE);
-				// Only the part after the last backslash is written; a path with no backslash
-				// gives LastIndexOf -1 and keeps the whole string.
+				// Only the file name is written, without its folder.
 				writer.WriteAttributeString(Consts.XML_NAME_ATTRIBUTE,
-					m_fileName.Substring(m_fileName.LastIndexOf("\\")+1));
+					System.IO.Path.GetFileName(m_fileName));
 
 				writer.WriteElementString(Consts.XML_ELEMENT_NAME_VERSION, 
 					FileVersionInfo.GetVersionInfo(m_fileName).FileVersion);

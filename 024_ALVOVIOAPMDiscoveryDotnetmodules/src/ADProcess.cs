@@ -59,7 +59,7 @@ namespace ALVOVIO.APM.Discovery.Dotnetmodules
 							(XmlDocument)m_dllXMLListForImageName64Bit[m_process.ProcessName],id); 								
 
 					foreach(string fileName in moduleListForProcess)
-						createADModule(fileName.Substring(fileName.LastIndexOf(@"\")+1),fileName,includeClassesInfo);
+						createADModule(System.IO.Path.GetFileName(fileName),fileName,includeClassesInfo);
 				}				
 			}
 			catch(ApplicationException appEx)

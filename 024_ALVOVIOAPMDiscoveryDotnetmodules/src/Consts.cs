@@ -51,7 +51,7 @@ namespace ALVOVIO.APM.Discovery.Dotnetmodules
 		/// Relative path, resolved against the current working directory, not the executable's
 		/// folder.
 		/// </summary>
-		public const string LIST_DLLS_COMMAND_NAME = "products\\dotnet\\install\\listDLLs.exe";
+		public static readonly string LIST_DLLS_COMMAND_NAME = System.IO.Path.Combine("products", "dotnet", "install", "listDLLs.exe");
 		public const string CMD_COMMAND_NAME = "CMD.exe";
 	}
 }

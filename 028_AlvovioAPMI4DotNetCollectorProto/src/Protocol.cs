@@ -21,7 +21,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Protocol
 			/// <summary>Event entry point.</summary>
 			EventBegin,
 			/// <summary>Event exit point.</summary>
-			EventEnd
+			EventEnd,
+			/// <summary>Names the aggregator and the smartlink code use for the entry point.</summary>
+			PUSH = EventBegin,
+			EVENT_BEGIN = EventBegin
 		};
 
 		/// <summary>Customizable list of the different invocation types.</summary>
@@ -48,7 +51,25 @@ namespace Alvovio.APM.I4DotNet.Collector.Protocol
 			/// <summary>COR Profiling.</summary>
 			GC,
 			/// <summary>COR Profiling.</summary>
-			Lock
+			Lock,
+			/// <summary>Workflow method (incoming smartlink node).</summary>
+			WF,
+			/// <summary>Message queue call (exit point).</summary>
+			MQ,
+			/// <summary>Mainframe call (exit point).</summary>
+			MAINFRAME,
+			/// <summary>Names the aggregator and the smartlink code use for the types above.</summary>
+			URL = HTTP,
+			WEB_USER_URL = HTTP,
+			Http = HTTP,
+			FormsWebMethod = HTTP,
+			ASPNET = HTTP,
+			WebService = WS,
+			WEB_SERVICE = WS,
+			ServletMethod = WS,
+			SQL = DB,
+			TYPE_SQL = DB,
+			REMOTING = Remoting
 		};
 
 		/// <summary>The type (event type) associated with all types of BEGIN events</summary>
@@ -76,6 +97,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Protocol
 		public static MethodTypes GC = MethodTypes.GC;
 		/// <summary>The type (method type) associated with Lock events.</summary>
 		public static MethodTypes Lock = MethodTypes.Lock;
+		/// <summary>The type (method type) associated with .NET Remoting proxy calls</summary>
+		public static MethodTypes NET_REMOTING_PROXY = MethodTypes.Remoting;
+		/// <summary>The type (method type) associated with .NET Remoting channel sink calls</summary>
+		public static MethodTypes NET_REMOTING_CHANNEL_SINK = MethodTypes.innerRemoting;
+		/// <summary>Invocation type numbers of generic methods, GC and Lock events.</summary>
+		public const int OTHER = (int)MethodTypes.Other;
+		public const int GC__COLLECT = (int)MethodTypes.GC;
+		public const int THREADING__MONITOR__ENTER = (int)MethodTypes.Lock;
 	}
 
 	/// <summary>Client extensions provide an easy way to add new capabilities to Collector.</summary>
@@ -397,6 +426,18 @@ namespace Alvovio.APM.I4DotNet.Collector.Protocol
 		/// <param name="connString">The connection string representing this SQL command.</param>
 		/// <param name="eventNum">Event's numerical ID. Can be 0.</param>
 		/// <param name="coloring">The AppDomain ID of the SQL command.</param>
+		/// <param name="hasSQL">Whether the event carries an SQL statement.</param>
+		public Event(int queue, Utils.EventTypes eventType, long timestamp, long duration,
+			Utils.MethodTypes invocationType, int threadId, string className, string methodName,
+			string wsUrl, string httpUri, string httpMethod, double cpuTime, string sql,
+			string database, string connString, int eventNum, string coloring, bool hasSQL)
+		{
+			Initialize(queue, eventType, timestamp, duration, invocationType, threadId, className,
+				methodName, wsUrl, httpUri, httpMethod, cpuTime, sql, database, connString, eventNum, coloring);
+			this.hasSql=hasSQL;
+		}
+
+		/// <summary>Gets an instance of Event.</summary>
 		public Event(int queue, Utils.EventTypes eventType, long timestamp, long duration,
 			Utils.MethodTypes invocationType, int threadId, string className, string methodName,
 			string wsUrl, string httpUri, string httpMethod, double cpuTime,string sql,
@@ -839,7 +880,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Protocol
 				// Header layout: total length (filled in at the end), event count, id length, id
 				// bytes. DecodeBuffer and DecodeBufferId read the same layout.
 				offset+=INT_SIZE;   //space for the buffer len
-				Array.Copy(BitConverter.GetBytes(events.Length), 0, bytes, offset, INT_SIZE);
+				int countOffset = offset, count = 0;
 				offset+=INT_SIZE;
 				byte[] bufferIdBytes = System.Text.Encoding.UTF8.GetBytes(clrId);
 				Array.Copy(BitConverter.GetBytes(bufferIdBytes.Length), 0, bytes, offset, INT_SIZE);
@@ -850,8 +891,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Protocol
 				byte[] eventBytes;
 				for(i=fromEvent; i<events.Length && !isFull; i++)
 				{
-					// An event that fails to serialize is skipped without stopping the loop, so
-					// the buffer can hold fewer events than the count written in the header.
+					// An event that fails to serialize is skipped without stopping the loop; the
+					// header counts only the events written.
 					try{// it could happen that we add some system array and we don't need to
 						eventBytes=events[i].ToByteArray();
 
@@ -867,12 +908,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Protocol
 						{
 							Array.Copy(eventBytes, 0, bytes, offset, eventBytes.Length);
 							offset+=eventBytes.Length;
+							count++;
 						}
 					}
 					catch(Exception ){}
 				}
 				// flush prepare
 				Array.Copy(BitConverter.GetBytes(offset), 0, bytes, 0, INT_SIZE);
+				Array.Copy(BitConverter.GetBytes(count), 0, bytes, countOffset, INT_SIZE);
 				// The returned array is trimmed to the bytes actually used, not the full klen *
 				// 1000.
 				byte[] ready = new byte[offset];

@@ -287,7 +287,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
             // static fields for the caller to read.
             Process newProc = new Process();
             newProc.StartInfo.UseShellExecute = useShell;
-            newProc.StartInfo.Arguments = procArg;
+            // Mono/Linux splits the arguments like a shell, where an unquoted '\' escapes the next character:
+            // doubled, each '\' reaches the process as it does on Windows.
+            newProc.StartInfo.Arguments = Path.DirectorySeparatorChar == '/' ? procArg.Replace("\\", "\\\\") : procArg;
 
             // Set environment variable for execution
             foreach (Object o in inputParams.Keys)
@@ -313,7 +315,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
             {
                 newProc.StartInfo.RedirectStandardInput = true;
             }
-            newProc.StartInfo.FileName = procName;
+            // Process.Start does not map '\' separators on Mono/Linux, even with MONO_IOMAP.
+            newProc.StartInfo.FileName = Path.DirectorySeparatorChar == '/' ? procName.Replace('\\', '/') : procName;
             logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, "Executing " +
                 newProc.StartInfo.FileName + " " + procArg);
             string path = newProc.StartInfo.EnvironmentVariables["Path"];
@@ -684,21 +687,19 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
             errorMsg = "";
             try
             {
-                // initialize a schema collection object
-                // the schemaLocation can be null if it is defined in XML file already
-                XmlSchemaCollection schemas = new XmlSchemaCollection();
+                // initialize the reader settings with the schema
+                XmlReaderSettings settings = new XmlReaderSettings();
                 // A null namespace takes the target namespace from the schema file. A null
                 // schemaFileName is not guarded here.
-                schemas.Add(null, schemaFileName);
+                settings.Schemas.Add(null, schemaFileName);
+                settings.ValidationType = ValidationType.Schema;
 
-                // setup the XML TextReader, and ValidatingReader
-                XmlTextReader xtr = new XmlTextReader(xmlFileName);
-                XmlValidatingReader xvr = new XmlValidatingReader(xtr);
-                xvr.Schemas.Add(schemas);
-                xvr.ValidationType = ValidationType.Schema;
-
-                // read the file and catch any exceptions
-                do { } while (xvr.Read());
+                // read the file and catch any exceptions; a schema error throws
+                // XmlSchemaValidationException, an XmlSchemaException
+                using (XmlReader xvr = XmlReader.Create(xmlFileName, settings))
+                {
+                    do { } while (xvr.Read());
+                }
             }
             catch (XmlSchemaException xse)
             {

@@ -84,7 +84,7 @@ namespace Gardetec.APM.CodeViewer
 			m_Timer.Elapsed += new ElapsedEventHandler(OnTimer);
 			try
 			{
-				string path = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+				string path = System.Reflection.Assembly.GetEntryAssembly().Location;
 				char[] delimiters = "\\/".ToCharArray(); 
 				int len = path.LastIndexOfAny(delimiters);
 				if (len > 0)
@@ -327,7 +327,7 @@ namespace Gardetec.APM.CodeViewer
 				proc.Start();
 				// MainWindowHandle may still be zero right after Start, before the window has been
 				// created.
-				SetWindowPos(proc.MainWindowHandle, SW_SHOWNOACTIVATE, 0, 0, 0, 0, SWP_SHOWWINDOW);	
+				SetWindowPos(proc.MainWindowHandle, HWND_TOPMOST, 0, 0, 0, 0, SWP_SHOWWINDOW);	
 			}
 			catch(Exception e) 
 			{

@@ -69,9 +69,9 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         static I3Clock()
         {
             // get local time as this gives full- precision time
-            DateTime dtTmp = DateTime.Now;
-            // Local time minus UTC, in ticks; for UTC+2 this is 72,000,000,000.
-            utcOffsetTicks = dtTmp.Ticks - DateTime.UtcNow.Ticks;
+            DateTime dtTmp = DateTime.UtcNow;
+            // Local time minus UTC, in ticks, from one clock read; for UTC+2 this is 72,000,000,000.
+            utcOffsetTicks = dtTmp.ToLocalTime().Ticks - dtTmp.Ticks;
 
             i3OffsetTicks = 0;
             PrevI3OffsetTicks = 0;
@@ -106,10 +106,10 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
 
                 psin_clock_t clock;
 
-                DateTime dtActualTime = DateTime.Now;
+                DateTime dtActualTime = DateTime.UtcNow;
                 // The UTC offset is refreshed together with the common offset, so a change in
                 // daylight saving is picked up at the next recalculation.
-                utcOffsetTicks = dtActualTime.Ticks - DateTime.UtcNow.Ticks;
+                utcOffsetTicks = dtActualTime.ToLocalTime().Ticks - dtActualTime.Ticks;
 
                 try
                 {

@@ -286,7 +286,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
                 {
                     CounterObject counterObj = new CounterObject();
 
-                    counterObj.description = counterNode.Attributes["description"].Value.ToString().Trim();
+                    counterObj.description = counterNode.Attributes["explain-text"].Value.ToString().Trim();
                     counterObj.type = CounterTypeFromString(counterNode.Attributes["type"].Value.ToString().Trim());
                     counterObj.category = counterNode.Attributes["category"].Value.ToString().Trim();
                     counterObj.name = counterNode.Attributes["name"].Value.ToString().Trim();
@@ -487,7 +487,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
         {
             logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, "In InitializeConfiguration...");
 
-            String filename = PerfCountersXml.PerfCountersXmlFileName;
+            String filename = I3RootFolder + "\\" + PerfCountersXml.PerfCountersXmlFileName;
             FileInfo finfo = new FileInfo(filename);
             if (! finfo.Exists)
             {
@@ -526,7 +526,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
             logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, "In InitializeCounters...");
 
             // Read PerfCountersConfig.xml
-            String filename = PerfCountersXml.PerfCountersXmlFileName;
+            String filename = I3RootFolder + "\\" + PerfCountersXml.PerfCountersXmlFileName;
             FileInfo finfo = new FileInfo(filename);
             if (! finfo.Exists)
             {
@@ -808,7 +808,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
             try
             {
                 // Perf counters
-                String perfFilename = PerfCountersXml.PerfCountersXmlFileName;
+                String perfFilename = I3RootFolder + "\\" + PerfCountersXml.PerfCountersXmlFileName;
                 FileInfo finfo = new FileInfo(perfFilename);
                 if (! finfo.Exists)
                 {
@@ -918,6 +918,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
                             }
 
                             float sum = 0;
+                            bool first = true;
                             for (int i = 0; i < n; i++)
                             {
                                 PerformanceCounter t = counterObj.multiInstancePerfCounters[i];
@@ -950,20 +951,20 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
                                 }
                                 else if (counterObj.type.Equals(PerfCounterType.MAX))
                                 {
-                                    // MAX and MIN start from 0, not from the first value, so an
-                                    // all-negative MAX or an all-positive MIN comes out as 0.
-                                    if (x > sum)
+                                    // MAX and MIN start from the first value read.
+                                    if (first || x > sum)
                                     {
                                         sum = x;
                                     }
                                 }
                                 else if (counterObj.type.Equals(PerfCounterType.MIN))
                                 {
-                                    if (x < sum)
+                                    if (first || x < sum)
                                     {
                                         sum = x;
                                     }
                                 }
+                                first = false;
                             }
                             if (counterObj.type.Equals(PerfCounterType.AVG))
                             {

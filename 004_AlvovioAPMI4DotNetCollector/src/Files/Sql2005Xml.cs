@@ -23,8 +23,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 
                 static readonly UTF8Encoding utf8 = new UTF8Encoding(false);
 
-                static readonly string configFilePath                   ="products"+ "\\" + "dotnet" + "\\" + "config";
-                static readonly string utilsTemplatesFilePath           ="products"+ "\\" + "dotnet" + "\\" + "utils" + "\\" + "templates";
+                // Starts at ".\" so that MONO_IOMAP maps the relative paths for File.Exists on Mono/Linux too.
+                static readonly string configFilePath                   ="." + "\\" + "products"+ "\\" + "dotnet" + "\\" + "config";
+                static readonly string utilsTemplatesFilePath           ="." + "\\" + "products"+ "\\" + "dotnet" + "\\" + "utils" + "\\" + "templates";
                 static readonly string sql2005FileName                  ="sql2005.xml";
                 static readonly string sql2005TemplateFileName          = utilsTemplatesFilePath + "\\" + "sql2005.template.xml";
                 static readonly string sql2005SchemaFileName            = configFilePath + "\\" + "sql2005.xsd";

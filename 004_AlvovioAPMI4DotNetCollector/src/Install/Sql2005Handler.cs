@@ -410,7 +410,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                         Console.Out.WriteLine(@"+OK");
 			}
 
-			logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.CONFIG, "welsadex_sql_handler started");
+			logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.CONFIG, "welsadex_sql_handler ended");
                      
 			return res;
 		}

@@ -89,11 +89,11 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
         // Only entries where "dbnames\" appears after some prefix are kept, e.g.
         // "DOM/user:dbnames\sales" yields "sales"; an entry that starts with "dbnames\" is
         // skipped.
-        if (dbStr.IndexOf(DBNAMES_SLASH) > 0)
+        if (dbStr.LastIndexOf(DBNAMES_SLASH) > 0)
         {
-          // Text after the first "dbnames\" is taken, e.g. index 9 plus length 8 gives 17 for
-          // "DOM/user:dbnames\sales".
-          int index = dbStr.IndexOf(DBNAMES_SLASH) + DBNAMES_SLASH.Length;
+          // Text after the last "dbnames\" is taken, e.g. index 9 plus length 8 gives 17 for
+          // "DOM/user:dbnames\sales", and "Computer1:dbnames\dbnames\db1" yields "db1".
+          int index = dbStr.LastIndexOf(DBNAMES_SLASH) + DBNAMES_SLASH.Length;
             String dbName = dbStr.Substring(index);
           dbNamesArrayList.Add(dbName);
             sb.Append(dbName);

@@ -9,7 +9,7 @@ using System.Threading;
 using Alvovio.APM.I4DotNet.Collector.Files;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
 using Alvovio.APM.I4DotNet.Collector.Protocol;
-using Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
+using static Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
 using Alvovio.APM.I4DotNet.Collector.Stats;
 using Alvovio.APM.I4DotNet.Collector.Tracker;
 
@@ -1045,7 +1045,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 			{
 				// Only nodes of type Other are candidates for this pass. Other node types are
 				// neither removed nor descended into.
-				if (Utils.Other.Equals(childNode.type))
+				if (Protocol.Utils.Other.Equals(childNode.type))
 				{
 					double workTimeBeforeNodeFilter = childNode.workTime;
 					// Children are filtered first, so the node's workTime is compared after its

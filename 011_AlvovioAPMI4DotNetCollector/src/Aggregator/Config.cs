@@ -343,6 +343,11 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
          if (I3Logger != null) I3Logger.log (logLevel, messageId, str);
       }
 
+      internal static void WriteToLog (String str, Level logLevel)
+      {
+         WriteToLog (str, logLevel, 0);
+      }
+
       internal static void WriteToLog (String str, Level logLevel, int messageId, String arg1)
       {
          if (!CollectorXml.ActivityDebugMode && logLevel == Level.FINE) return;

@@ -3,7 +3,7 @@ using System.Collections;
 using Alvovio.APM.I4DotNet.Collector.Utils;
 using Alvovio.APM.I4DotNet.Collector.Protocol;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
-using Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
+using static Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
 
 namespace Alvovio.APM.I4DotNet.Collector.Aggregator {
   sealed class ThreadStack {
@@ -145,7 +145,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator {
         }
       }
       
-      classMethod.Initialize(e.ClassName, e.MethodName);
+      // User URL names are lower-cased as in ProcessPop, so the pop finds the pushed node.
+      classMethod.Initialize(e.ClassName, e.InvocationType == MethodTypes.WEB_USER_URL ? e.MethodName.ToLower() : e.MethodName);
 
       ThreadStackElement stackElem = GetThreadStackElement();
       stackElem.pushEvent.Copy(e);

@@ -1,6 +1,5 @@
 using Alvovio.APM.I4DotNet.Collector.Protocol;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
-using Alvovio.APM.I4DotNet.Collector.Configuration;
 
 namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 {

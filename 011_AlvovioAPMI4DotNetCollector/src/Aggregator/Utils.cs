@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Alvovio.APM.I4DotNet.Collector.Protocol;
-using Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
+using static Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
 using System.Runtime.InteropServices;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
 using System.Security.Cryptography;

@@ -53,8 +53,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Structures {
     private SingleLinkNode currentNode;//the first node that is not head
 
     /// <summary>
-    /// The iterator starts on the first real node. Removal links previousNode past the current node
-    /// but never updates the list's tail.Next.
+    /// The iterator starts on the first real node. Removal links previousNode past the current node.
     /// </summary>
     public SimpleLinkedListIterator(SingleLinkNode head, SingleLinkNode tail) {
       this.tail = tail;
@@ -79,6 +78,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Structures {
 
     public Boolean Remove() {//remove the current element. moving the cursor to the next element
       previousNode.Next = currentNode.Next;
+      if (tail.Next == currentNode) tail.Next = previousNode; // the last item was removed
       currentNode = currentNode.Next;
 
       return HasCurrent();

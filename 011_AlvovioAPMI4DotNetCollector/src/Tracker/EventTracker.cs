@@ -3,7 +3,7 @@ using System.Threading;
 using System.Collections;
 using System.Runtime.Remoting.Lifetime;
 using Alvovio.APM.I4DotNet.Collector.Protocol;
-using Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
+using static Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
 using Alvovio.APM.I4DotNet.Collector.Structures;
 using Alvovio.APM.I4DotNet.Collector.Files;
@@ -54,6 +54,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
 
         internal static Queue LocalEventQueue { get { return localEventsQueue; } }
 
+        internal static TrackerClient LocalTrackerClient { get { return localTrackerClient; } }
+
         #endregion
 
 
@@ -74,7 +76,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
         private static bool verboseLevel = false;
 
         private static TrackerClient localTrackerClient = null;
-        private static Queue localEventsQueue = new Queue();
+        // Filled by the flush thread and emptied by the aggregator thread
+        private static Queue localEventsQueue = Queue.Synchronized(new Queue());
         private static int eventsInBuffer = 600;
         private static int eventsQueueBufferSize = 20000;
         private static object flushLock = new object();
@@ -128,14 +131,15 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
             Config.InitClr(agentId);
             Tracker.WriteToLog("Tracker Collector: Initialized Collector object", 0, Level.FINE);
 
+            // Created before the Aggregator, whose constructor takes it from getAggDataThread()
+            aggDataThread = new AggInstanceDataThread(agentId, true);
+
             Aggregator.Aggregator agg = new Aggregator.Aggregator(clrId, localEventsQueue, true);
             aggThread = new Thread(new ThreadStart(agg.ListenOnEventsQueue));
             // Background threads do not keep the process alive when the application exits.
             aggThread.IsBackground = true;
             aggThread.Name = "CLR-Aggregator-" + clrId;
             aggThread.Start();
-
-            aggDataThread = new AggInstanceDataThread(agentId, true);
 
             ConfigurationTrackerTimerTask c = new ConfigurationTrackerTimerTask();
             Thread t1 = new Thread(new ThreadStart(c.Run));
@@ -218,10 +222,6 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
                     // An array is enqueued even when the buffer was empty, so the queue gets one
                     // entry per listed thread on every flush.
                     localEventsQueue.Enqueue(eventsArray);
-                // The iterator is advanced before the possible Remove below; the iterator's code
-                // is not shown, so what Remove acts on after Next cannot be confirmed from this
-                // file.
-                i.Next();
 
                 if (!removeFromHead && info.invokeStack.Count == 0)
                 {
@@ -230,6 +230,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
                     // events and an empty invoke stack.
                     if (info.unused > 90000)
                     {
+                        // Remove takes out the current entry and moves on to the next one
                         i.Remove();
                         info.isInTheList = false;
                         if (!Tracker.disableLogger)
@@ -237,8 +238,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
                           Tracker.WriteToLog("List of ThreadId: " + info.threadID
                                   + " was removed from the List", 0, Level.FINE);
                         }
+                        continue;
                     }
                 }
+                i.Next();
             }// While
         }
 

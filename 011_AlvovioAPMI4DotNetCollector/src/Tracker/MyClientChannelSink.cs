@@ -5,10 +5,8 @@ using System.Net.Sockets;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Messaging;
 
-using Alvovio.APM.I4DotNet.Collector.CommonWrappers ;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers ;
 using Alvovio.APM.I4DotNet.Collector.Utils ;
-using Alvovio.APM.I4DotNet.Collector.Watchdog;
 
 namespace  Alvovio.APM.I4DotNet.Collector.Tracker
 {

@@ -6,7 +6,7 @@ using System.Collections;
 using System.Text.RegularExpressions;
 
 using Alvovio.APM.I4DotNet.Collector.Utils;
-using Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
+using static Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
 
 namespace Alvovio.APM.I4DotNet.Collector.Tracker
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Text;
 
 using Alvovio.APM.I4DotNet.Collector.Protocol;
-using Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
+using static Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
 
 namespace Alvovio.APM.I4DotNet.Collector.Tracker
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Threading;
 using System.Collections;
-using com.i3.util;
 using Alvovio.APM.I4DotNet.Collector.Protocol;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
-using Alvovio.APM.I4DotNet.Collector.Configuration;
 
 namespace Alvovio.APM.I4DotNet.Collector.Tracker
 {
@@ -265,11 +263,11 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
 
 				lock(smartlinkIncomingNodes.SyncRoot)
 				{
-					if (e.EventType == Utils.EventBegin)
+					if (e.EventType == Protocol.Utils.EventBegin)
 					{
 						handleBeginEvent(e);
 					}
-					else if (e.EventType == Utils.EventEnd)
+					else if (e.EventType == Protocol.Utils.EventEnd)
 					{
 						SmartlinkNode tempnode = handleEndEvent(e);
 						// Depth 0 means every begin for this Uid has met its end, so the
@@ -398,7 +396,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
 
 			try
 			{
-				if (e.EventType == Utils.EventBegin)
+				if (e.EventType == Protocol.Utils.EventBegin)
 				{
 					// it's a begin event
 					invocationStackDepth++;
@@ -417,7 +415,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
 						eventQueue.Push(e);
 					}
 				}
-				else if (e.EventType == Utils.EventEnd)
+				else if (e.EventType == Protocol.Utils.EventEnd)
 				{
 					// it's an end event
 					SmartlinkStackElement nextstackelem = null;

@@ -4,9 +4,8 @@ using System.Text;
 using System.Net.Sockets;
 using System.Web;
 
-using Alvovio.APM.I4DotNet.Common.Wrappers.XMLUtility;
 using Alvovio.APM.I4DotNet.Collector.Protocol;
-using Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
+using static Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
 using Alvovio.APM.I4DotNet.Collector.Utils;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
 

@@ -2,7 +2,6 @@ using System.Collections;
 using Alvovio.APM.I4DotNet.Collector.Structures;
 using System;
 using System.Web;
-using Alvovio.APM.I4DotNet.Collector.Helpers;
 
 namespace Alvovio.APM.I4DotNet.Collector.Tracker
 {
@@ -73,7 +72,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
 			// The depth is only an initial capacity; Stack still grows past it.
 			invokeStack = new Stack(depth);
 			localEventsBuffer = new SpecialList();
-			processedInvocationsStack = new Structures.HandledInvocationsStack();
+			processedInvocationsStack = new HandledInvocationsStack();
 		}
 	}
 }

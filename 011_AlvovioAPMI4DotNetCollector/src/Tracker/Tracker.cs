@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Specialized;
 using System.IO;
 using System.Net;
@@ -10,6 +11,8 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Globalization;
 using System.Runtime.InteropServices;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
 using Microsoft.Win32;
 
 namespace Alvovio.APM.I4DotNet.Collector.Tracker {
@@ -227,14 +230,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker {
     static Tracker()
     {
       String PRECISE_DOMAIN_NAME = "PreciseDomain";
-      // In the domain named PreciseDomain none of the setup runs, so the thread lists stay null
-      // and the rest of the tracker is not initialised.
-      if (PRECISE_DOMAIN_NAME.Equals(AppDomain.CurrentDomain.FriendlyName))
-      {
-        return;
-      }
       allThreadInfos = new Structures.SimpleLinkedList();
       newThreadInfosQueue = new Structures.SpecialList();
+      // In the domain named PreciseDomain none of the setup runs and nothing is tracked.
+      if (PRECISE_DOMAIN_NAME.Equals(AppDomain.CurrentDomain.FriendlyName))
+      {
+        stopTracker = true;
+        return;
+      }
       InitAppDomainOnce();
       try
       {
@@ -666,6 +669,56 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker {
     }
     #endregion
 
+    // Registers this CLR's TrackerClient with the collector server at host:port (port32 in a
+    // 32-bit process), so the collector can list and control it. A failed attempt is retried
+    // after waitBeforeReconnect seconds, up to connectionAttempts times, when autoReconnect is on.
+    private static void RegisterWithCollector()
+    {
+      try
+      {
+        IDictionary props = new Hashtable();
+        props["name"] = "tracker#AD_" + appDomainID;
+        props["port"] = 0;
+        // Below the default priority, so the application's own channels keep carrying its calls
+        props["priority"] = 0;
+        ChannelServices.RegisterChannel(new TcpChannel(props, null, null), false);
+        String url = "tcp://" + host + ":" + (IntPtr.Size == 4 ? port32 : port) + "/Collector";
+        for (int attempt = 1; attempt <= connectionAttempts; attempt++)
+        {
+          try
+          {
+            Protocol.ICollectorServer collector = (Protocol.ICollectorServer)Activator.GetObject(typeof(Protocol.ICollectorServer), url);
+            if (collector.Register(EventTracker.LocalTrackerClient))
+            {
+              WriteToLog("Registered CLR " + clrId + " with the collector at " + url, 0, InfraWrappers.Level.CONFIG);
+              return;
+            }
+            WriteToLog("The collector at " + url + " refused CLR " + clrId, 0, InfraWrappers.Level.CONFIG);
+          }
+          catch (ThreadInterruptedException)
+          {
+            throw;
+          }
+          catch (Exception ex)
+          {
+            WriteToLog(TRACKER_CONNECTION_WARN_MSG, TRACKER_CONNECTION_WARN_ID, InfraWrappers.Level.WARNING);
+            WriteToLog("Registration attempt " + attempt + " with " + url + " failed, ex=" + ex.ToString(), 0, InfraWrappers.Level.CONFIG);
+          }
+          if (!autoReconnect || attempt == connectionAttempts)
+            break;
+          Thread.Sleep(waitBeforeReconnect * 1000);
+        }
+        WriteToLog(TRACKER_CONNECTION_FAIL_MSG, TRACKER_CONNECTION_FAIL_ID, InfraWrappers.Level.SEVERE);
+      }
+      catch (ThreadInterruptedException)
+      {
+      }
+      catch (Exception ex)
+      {
+        WriteToLog("Exception in registering with the collector, ex=" + ex.ToString(), 0, InfraWrappers.Level.CONFIG);
+      }
+    }
+
     #region [properties]
     internal static long Threshold
     {
@@ -837,6 +890,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker {
           {
             WriteToLog("Exception in creating connectionManagerl, ex=" + ex.ToString(), 0, InfraWrappers.Level.CONFIG);
           }
+          connectionManagerThread = new Thread(new ThreadStart(RegisterWithCollector));
+          connectionManagerThread.IsBackground = true;
+          connectionManagerThread.Name = "connectionManagerThread#AD_" + appDomainID;
+          connectionManagerThread.Start();
           WriteToLog("End of InitAppDomainOnce: threadID=" + readThreadId() + "AppDomain=" +
                 appDomainID, 0, InfraWrappers.Level.CONFIG);
         }

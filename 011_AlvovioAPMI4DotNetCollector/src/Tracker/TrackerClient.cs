@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Alvovio.APM.I4DotNet.Collector.Protocol;
-using Alvovio.APM.I4DotNet.Collector.Configuration;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
 
 namespace Alvovio.APM.I4DotNet.Collector.Tracker

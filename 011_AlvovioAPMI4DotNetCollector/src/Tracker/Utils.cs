@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Web.UI;
 using Alvovio.APM.I4DotNet.Collector.Aggregator;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
-using ObjectToMonitorEnum = Alvovio.APM.I4DotNet.Collector.Utils.ObjectToMonitorEnum;
 
 namespace Alvovio.APM.I4DotNet.Collector.Tracker{
    public class Utils {

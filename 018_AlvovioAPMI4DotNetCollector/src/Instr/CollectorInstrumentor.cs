@@ -262,8 +262,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Instr
 
             logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.CONFIG, 0, "Running instr command with arguments: " + args);
 
-            // retValue is the return value of the infra's process
-            retVal = CollectorLib.RunProc(INSTR_CMD, args, false, true, true, null, timelimit);
+            // retValue is the return value of the infra's process; timelimit is in seconds, RunProc waits in ms
+            retVal = CollectorLib.RunProc(INSTR_CMD, args, false, true, true, null, timelimit * 1000);
 
             return retVal;
         }
@@ -315,10 +315,16 @@ namespace Alvovio.APM.I4DotNet.Collector.Instr
                                 instrThreadsHash.Add(data, AppDomain.GetCurrentThreadId());
 
                                 // Run instr returns result from running infra_bin_proc
-                                int status = RunInstrCmd(data);
-
-                                // remove this instr from threadsHash
-                                instrThreadsHash.Remove(data);
+                                int status;
+                                try
+                                {
+                                    status = RunInstrCmd(data);
+                                }
+                                finally
+                                {
+                                    // remove this instr from threadsHash
+                                    instrThreadsHash.Remove(data);
+                                }
 
                                 if (status != 0)
                                 {

@@ -32,6 +32,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
         {
             allSqls = new SQLStatements(sqlHash);
             instanceID = Config.getInstanceId(instanceName);
+            Collector.registerInstanceDataThread(instanceID, this);
             this.instanceName = instanceName;
             hostName = Config.getLocalHostName();
             aggInterval = Config.getAggInterval();

@@ -8,14 +8,10 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-using Alvovio.APM.I4DotNet.Collector.Config;
 using Alvovio.APM.I4DotNet.Collector.Files;
-using i3HttpClient;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
-using Alvovio.APM.DotNet.Protocol;
 using Alvovio.APM.I4DotNet.Collector.Protocol;
 using Alvovio.APM.I4DotNet.Collector.Stats;
-using Alvovio.APM.I4DotNet.Collector.SysinfoLib;
 
 namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 {
@@ -77,6 +73,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
       private ClassMethod othersClassMethod;
 
       private bool refresh = false;
+      private static bool statsInitialized = false;
 
       //------JC----------------
       private JCollectorAsyncSender jcSender;
@@ -140,6 +137,12 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
            isWeb = Config.getIsWebType(instanceName, instanceID);
            topnSql = Config.getTopNSql(instanceName, instanceID);
            classMethodCache = new RecentlyUsedHash(instanceID);
+           // The library-mode stats collector gives the metrics of every sample; the first
+           // aggregator of the process sets it up.
+           if (!statsInitialized) {
+             statsInitialized = true;
+             Stats.Collector.GlobalInitOnce(Config.getI3Root(), instanceName, clrId);
+           }
            aggInterval = Config.getAggInterval();
            // Rounds the start time up to the next interval boundary in ms. With a 60 s interval
            // and aggTime 125000, this gives 125000 + 60000 - 5000 = 180000, so the current tree
@@ -347,18 +350,18 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 				Config.WriteToLog("Indepth/.NET Collector failed to write to a_logger file because: " + exc.Message, Level.FINE);
 			}
 		}
-		if (e.EventType == Utils.EventTypes.PUSH)
+		if (e.EventType == Protocol.Utils.EventTypes.PUSH)
 		{
 			if (isWeb)
 			{
 				// On web instances, a push that arrives on an empty, non-killed stack and is not
 				// HTTP or web-service work is wrapped in a synthetic HTTP GET on the fictive URL.
 				// This way every top-level invocation has a URL root.
-				if (threadStack.isStackEmpty() && e.InvocationType != Utils.MethodTypes.Http && e.InvocationType != Utils.MethodTypes.WebService && !threadStack.killed)
+				if (threadStack.isStackEmpty() && e.InvocationType != Protocol.Utils.MethodTypes.Http && e.InvocationType != Protocol.Utils.MethodTypes.WebService && !threadStack.killed)
 				{
 					// othersEvent is a single shared instance that is reinitialized on every use.
 					// This is only safe because aggregation runs under flushMonitor.
-					othersEvent.Initialize(e.Queue, e.EventType, e.Timestamp, e.Duration, Utils.MethodTypes.Http, e.ThreadId, Config.getFictiveUrl(), "", null, "HTTP", "GET", e.CpuTime, null, null, null, 0, " ");
+					othersEvent.Initialize(e.Queue, e.EventType, e.Timestamp, e.Duration, Protocol.Utils.MethodTypes.Http, e.ThreadId, Config.getFictiveUrl(), "", null, "HTTP", "GET", e.CpuTime, null, null, null, 0, " ");
 					threadStack.ProcessPush(othersEvent, Config.getTopNSql(instanceName, instanceID));
 					threadStack.hasFictiveUrl = true;
 				}
@@ -383,7 +386,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 			// The wrapper then closes together with the real work it enclosed.
 			if (threadStack.hasFictiveUrl && threadStack.Size() == 1)
 			{
-				othersEvent.Initialize(e.Queue, e.EventType, e.Timestamp, e.Duration, Utils.MethodTypes.Http, e.ThreadId, Config.getFictiveUrl(), "", null, "HTTP", "GET", e.CpuTime, null, null, null, 0, "");
+				othersEvent.Initialize(e.Queue, e.EventType, e.Timestamp, e.Duration, Protocol.Utils.MethodTypes.Http, e.ThreadId, Config.getFictiveUrl(), "", null, "HTTP", "GET", e.CpuTime, null, null, null, 0, "");
 				threadStack.hasFictiveUrl = false;
 				if (threadStack.ProcessPop(othersEvent, bitVectors) == 1)
 				{
@@ -510,7 +513,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 					{
 						// Only stacks that are not insane count toward the element total reported
 						// with the tree.
-						threadStackELementCount = threadStackELementCount + stack.Size();
+						threadStackELementCount = threadStackELementCount + (int)stack.Size();
 					}
 				}
 			}

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Collections;
-using Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
+using static Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
 
 namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 {

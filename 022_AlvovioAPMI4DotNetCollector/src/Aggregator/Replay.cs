@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Collections;
 using Alvovio.APM.I4DotNet.Collector.Protocol;
-using Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
+using static Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
 using System.Threading;
 
@@ -54,7 +54,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
                     Event evt = new Event(sid, type, start, duration, a_type, tid, classname, methodname, transactionName, signature, null, 0, sqlStatement, component, layer, 0, "");
                     orderedList.Add(evt);
                 }
-                queue.Enqueue(orderedList);
+                queue.Enqueue(orderedList.ToArray(typeof(Event)));
 
             }
             catch (Exception e)

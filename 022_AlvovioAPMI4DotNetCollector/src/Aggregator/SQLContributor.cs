@@ -1,7 +1,7 @@
 using System;
 using Alvovio.APM.I4DotNet;
 using Alvovio.APM.I4DotNet.Collector.Protocol;
-using Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
+using static Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
 namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 {

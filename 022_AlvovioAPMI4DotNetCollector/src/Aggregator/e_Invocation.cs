@@ -3,7 +3,7 @@ using System.Text;
 using System.Collections;
 using System.Runtime.CompilerServices;
 using Alvovio.APM.I4DotNet.Collector.Protocol;
-using Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
+using static Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
 using Alvovio.APM.I4DotNet.Collector.Utils;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
 namespace Alvovio.APM.I4DotNet.Collector.Aggregator

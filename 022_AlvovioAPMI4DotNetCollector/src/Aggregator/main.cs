@@ -83,7 +83,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 
                 BinaryClientFormatterSinkProvider clientFormatterProvider = null;
                 BinaryServerFormatterSinkProvider serverFormatterProvider = new BinaryServerFormatterSinkProvider();
-                serverFormatterProvider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Low;
+                // Register and RegisterExt receive MarshalByRef objects, which a Low level refuses.
+                serverFormatterProvider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
 
                 IDictionary props = new Hashtable();
 
@@ -98,9 +99,11 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
                     props["port"] = Config.getDefaultPort();
                 }
 
-                props["typeFilterLevel"] = TypeFilterLevel.Low;
+                props["typeFilterLevel"] = TypeFilterLevel.Full;
 
                 TcpChannel channel = new TcpChannel(props, clientFormatterProvider, serverFormatterProvider);
+                // Registered, so the server can also call back the trackers' TrackerClient objects.
+                ChannelServices.RegisterChannel(channel, false);
 
                 WellKnownServiceTypeEntry entry =
                     new WellKnownServiceTypeEntry(typeof(Collector),

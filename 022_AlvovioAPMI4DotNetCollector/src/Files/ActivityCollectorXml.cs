@@ -269,7 +269,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 
 			try
 			{
-				if (instanceName == null || instanceName.Equals(""))
+				// The global file gives the values, an instance's own file overrides them.
+				if (instanceName == null || instanceName.Equals("") || File.Exists(fileName))
 				{
 	  
 					globalActivityCollectorXmlDoc = new XmlDocument();
@@ -279,7 +280,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 					Parse(globalActivityCollectorXmlDoc, true);
 				}
 	  
-				else if (Directory.Exists(I3RootFolder + "\\" + configFilePath + "\\" + instanceName))
+				if (instanceName != null && !instanceName.Equals("") && Directory.Exists(I3RootFolder + "\\" + configFilePath + "\\" + instanceName))
 				{
 					instanceActivityCollectorXmlFileName = I3RootFolder + "\\" + configFilePath + "\\"+instanceName+"\\"+ACTIVITY_COLLECTOR_XML;
 	  

@@ -644,7 +644,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
 
 			String localIP = null, localHostDomain = null;
 			int localPort = 0;
-			I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, ref localIP, ref localPort, ref localHostName, ref localHostDomain);
+			I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, out localIP, out localPort, out localHostName, out localHostDomain);
 
 			try 
 			{
@@ -775,9 +775,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
 								logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINEST,0,"GetCounterValue: Sampling .NET instance " + counterObj.realI3instance + " for multi-instance counter " + counterObj.GetCounterFullName() + ", number of PC instances=" + numberInstances);
 
 							float newvalue;
-							// The aggregate starts at 0, so a MAX result is never below 0 and a
-							// MIN result is never above 0.
+							// MAX and MIN start from the first value read.
 							newvalue = 0;
+							bool first = true;
 							logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINEST,0,"GetCounterValue: Sampling .NET instance " + counterObj.realI3instance + " for multi-instance counter " + counterObj.GetCounterFullName() + ", number of PC instances=" + numberInstances);
 							for (int i = 0; i < numberInstances; i ++)
 							{
@@ -809,14 +809,15 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
 									}
 									else if (counterObj.type.Equals(PerfCounterType.MAX))
 									{
-										if (pcVal > newvalue) 
+										if (first || pcVal > newvalue) 
 											newvalue = pcVal;
 									}
 									else if (counterObj.type.Equals(PerfCounterType.MIN))
 									{
-										if (pcVal < newvalue) 
+										if (first || pcVal < newvalue) 
 											newvalue = pcVal;
 									}
+									first = false;
 								}
 							}
 

@@ -9,7 +9,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
 using System.Net.Sockets;
-using Alvovio.APM.I4DotNet.Collector.CollectorCommChannel;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 using Alvovio.APM.I4DotNet.Collector.InfraWrappers;
@@ -30,14 +29,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
         private static extern bool SetEnvironmentVariable( string lpName,string lpValue);
 
         static readonly string CRLF = "\r\n";
-        static readonly string configFilePath = "products\\dotnet\\config";
+        static readonly string configFilePath = Path.Combine("products", "dotnet", "config");
         static readonly string logsDir = "logs\\";
         static readonly string stderrLogFileName = "dotnet.collector.fp_comm.stderr.out";
         static readonly string mutexName = "dotnet.collector.fp_comm.lock";
 
         static readonly System.Text.UTF8Encoding utf8 = new System.Text.UTF8Encoding(false);
         static readonly string globalInstance = "global";
-        static Mutex myMutex = new Mutex(true,mutexName);
+        static Mutex myMutex = new Mutex(false,mutexName);
         static LogWrapper logWrapper = new LogWrapper();
         static string localHostName = "127.0.0.1"; 
     
@@ -144,7 +143,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
                 throw new MyException(errIllegalXMLSyntax, "Illegal XML syntax, <file> section not found");
             }
             
-            if (fpFilename == null) {
+            if (String.IsNullOrEmpty(fpFilename)) {
                 throw new MyException(errIllegalXMLSyntax, "Illegal XML syntax, <name> section not found");
             }
 
@@ -186,7 +185,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
                 throw new MyException(errIllegalXMLSyntax, "Illegal XML syntax, <file> section not found");
             }
             
-            if (fpFilename == null) {
+            if (String.IsNullOrEmpty(fpFilename)) {
                 throw new MyException(errIllegalXMLSyntax, "Illegal XML syntax, <name> section not found");
             }
                         
@@ -247,7 +246,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
             XmlNode errorCodeNode = errorNode.SelectSingleNode("code");
             errorCodeNode.InnerXml = Convert.ToString(errorCode); 
             XmlNode errorDescNode = errorNode.SelectSingleNode("description");
-            errorDescNode.InnerXml = errorMsg;        
+            errorDescNode.InnerText = errorMsg;
         }
 
         [STAThread]

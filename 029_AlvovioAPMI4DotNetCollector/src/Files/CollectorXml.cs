@@ -848,9 +848,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
                 {
                     // <attributes repeats> optional
                     XmlNode statsSamplingRepeatsAttr = statsSamplingNode.Attributes["repeats"];
-                    // Unlike most settings, a present <sampling> element without a repeats
-                    // attribute sets the count to 0 instead of keeping the default of 10.
-                    statsSamplingRepeats = statsSamplingRepeatsAttr != null ? System.Convert.ToInt32(statsSamplingRepeatsAttr.Value) : 0;
+                    if (statsSamplingRepeatsAttr != null)
+                    {
+                        statsSamplingRepeats = System.Convert.ToInt32(statsSamplingRepeatsAttr.Value);
+                    }
                 }
 
                 // current avail node

@@ -16,7 +16,7 @@ namespace APMControls
         {
             get { return "APMGridView"; }
         }
-        public override BaseView CreateView(GridControl grid) { return new GridView(grid); }
+        public override BaseView CreateView(DevExpress.XtraGrid.GridControl grid) { return new GridView((GridControl)grid); }
         public override BaseViewInfo CreateViewInfo(BaseView view) { return new GridViewInfo(view as GridView); }
     }
 }

@@ -4,12 +4,10 @@ using System.Windows.Forms;
 using System.Xml;
 using com.precise.shared.BaseControls;
 using com.precise.shared.clsRequest;
-using com.precise.shared.controlsData;
 using com.precise.shared.i3WizardFramework;
 using com.precise.shared.logger;
 using com.precise.shared.message;
 using com.precise.shared.progressRequest;
-using com.precise.shared.utilities;
 using com.precise.shared.resource;
 
 namespace com.precise.cluster
@@ -504,6 +502,7 @@ namespace com.precise.cluster
                 m_buttonRight.Enabled = false;
                 m_buttonLeft.Enabled = false;
                 btnOk.Enabled = false;
+                return;
             }
 
             // The move buttons are enabled only when their source table has rows. Ok needs at

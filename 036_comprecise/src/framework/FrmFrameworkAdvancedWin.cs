@@ -7,6 +7,8 @@ using com.precise.shared.BaseControls;
 using com.precise.shared.i3WizardFramework;
 using System.ComponentModel;
 using resource=com.precise.shared.resource;
+using logger=com.precise.shared.logger;
+using message=com.precise.shared.message;
 
 #endregion
 

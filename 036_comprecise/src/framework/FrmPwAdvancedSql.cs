@@ -6,9 +6,6 @@ using System.Xml;
 using Microsoft.Win32;
 using com.precise.shared.resource;
 using com.precise.shared.BaseControls;
-using com.precise.shared.forms;
-using com.precise.shared.Success;
-using com.precise.shared.validations;
 using com.precise.shared.i3WizardFramework;
 using System.Security.Principal;
 

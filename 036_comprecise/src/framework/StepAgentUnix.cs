@@ -395,7 +395,7 @@ namespace com.precise.framework
 		/// </summary>
 		private void I3BtnDir_Click(object sender, System.EventArgs e)
 		{
-			I3BrowserDialog.BrowserDialog dialog = new com.precise.shared.I3BrowserDialog.BrowserDialog(Wizard);
+			com.precise.shared.I3BrowserDialog.BrowserDialog dialog = new com.precise.shared.I3BrowserDialog.BrowserDialog(Wizard);
 			
 			DisplayCommunicationInProgress(true);
 			dialog.ConnectToLocalWindow(I3EditDir.Text, true, true, false, "");

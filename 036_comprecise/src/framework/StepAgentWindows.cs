@@ -15,7 +15,6 @@ namespace com.precise.framework
     using com.precise.shared.resource;
     using com.precise.shared.logger;
     using com.precise.shared.i3WizardFramework;
-    using com.precise.shared.events;
 
     /// <summary>
     /// Wizard page that saves the Windows agent installer into a directory the user chooses. It

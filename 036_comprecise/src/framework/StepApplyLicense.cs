@@ -5,7 +5,6 @@ using System.IO;
 using com.precise.shared;
 using com.precise.shared.resource;
 using com.precise.shared.message;
-using com.precise.shared.language;
 using com.precise.shared.i3WizardFramework;
 using com.precise.shared.BaseControls;
 using com.precise.shared.httpfiletransfer;

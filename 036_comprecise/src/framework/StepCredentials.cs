@@ -9,10 +9,7 @@ using com.precise.shared.utils;
 using com.precise.shared.BaseControls;
 using System.Xml;
 using System.Drawing;
-using com.precise.shared.Components;
 using com.precise.shared.ad_installer_toolkit;
-using com.precise.shared.ssh_command;
-using Integration;
 using nsoftware.IPWorksSSH;
 
 namespace com.precise.framework

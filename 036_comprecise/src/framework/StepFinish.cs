@@ -7,14 +7,9 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using com.precise.shared.BaseControls;
 using com.precise.shared.i3WizardFramework;
-using com.precise.shared.imageUtilities;
-using com.precise.shared.InfraProxy.Constants;
-using com.precise.shared.InfraProxy.StatusObjects;
 using com.precise.shared.resource;
 using com.precise.shared.logger;
-using com.precise.shared.InfraProxy;
 using com.precise.shared.utils;
-using com.precise.framework.badges;
 
 namespace com.precise.framework
 {
@@ -41,7 +36,7 @@ namespace com.precise.framework
 
 		}
 
-		public StepFinish(i3WizardFramework.APM_BaseWizard myWizard) : base(myWizard)
+		public StepFinish(APM_BaseWizard myWizard) : base(myWizard)
 		{
 			//
 			// Required by the Windows Form Designer
@@ -103,7 +98,7 @@ namespace com.precise.framework
 			this.IsFinished = true;
 			this.LblActionItemsVisible = true;
 			this.Name = STEP_NAME;
-			this.NextStep = this.FinishStep;
+			this.NextStep = FinishStep;
 			this.StepDescription = "~FinishTitle";
 			this.ShowingStep += new ShowStepEventHandler(this.StepFinish_ShowingStep);
 			this.Controls.SetChildIndex(this.chkLaunch, 0);

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using com.precise.shared.resource;
 using com.precise.shared.i3WizardFramework;
 
-using ADetectorInstaller.Resource;
 using com.precise.shared.logger;
 
 namespace com.precise.framework
@@ -52,7 +51,7 @@ namespace com.precise.framework
             // 
             this.IsFinished = true;
             this.Name = StepFinishConnection.STEP_NAME;
-            this.NextStep = this.FinishStep; 
+            this.NextStep = FinishStep; 
             this.StepDescription = "~FinishTitle";
             this.ShowingStep += new com.precise.shared.i3WizardFramework.ShowStepEventHandler(this.StepFinishConnection_ShowingStep);
             this.ResumeLayout(false);
@@ -94,7 +93,7 @@ namespace com.precise.framework
             clsResource.TranslateControls(this.Controls);
             this.LblActionItemsVisible = false;
             this.LblNoActionItemsVisible = true;
-            this.NextStep = this.FinishStep;
+            this.NextStep = FinishStep;
             ((APM_Wizard)this.Wizard).SaveCdFilesPath(((APM_Wizard)this.Wizard).MI3ServerName, ((APM_Wizard)this.Wizard).MI3GuiPort);
         }
 

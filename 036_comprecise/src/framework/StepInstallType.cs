@@ -8,15 +8,11 @@ namespace com.precise.framework
     using System.Xml;
 
     using com.precise.shared;
-    using com.precise.shared.StartupFramework;
-    using i3Log;
     using com.precise.shared.BaseControls;
     using com.precise.shared.resource;
     using com.precise.shared.i3WizardFramework;
     using com.precise.shared.clsRequest;
-    using com.precise.shared.clsUIRequest;
     using com.precise.shared.progressRequest;
-    using com.precise.shared.events;
     using com.precise.server;
 
 
@@ -95,7 +91,7 @@ namespace com.precise.framework
             xDoc.LoadXml(Response);
             // The add settings are read even in remove mode, because a single response serves both
             // modes. A missing allow-add element is treated as an error by the mandatory getter.
-            bool allowAdd = Shared.XmlUtility.GetChildTextMandatoryAsBool(xDoc, "//allow-add");
+            bool allowAdd = com.precise.shared.Shared.XmlUtility.GetChildTextMandatoryAsBool(xDoc, "//allow-add");
             
             APM_Wizard myWiz = (APM_Wizard)Wizard;
             if (myWiz.pressedAdd)

@@ -7,17 +7,11 @@ using System.Windows.Forms;
 
 using com.precise.shared.resource;
 using com.precise.shared.logger;
-using com.precise.shared.interfaces;
 using com.precise.shared.utils;
 using com.precise.shared.i3WizardFramework;
 using com.precise.shared.BaseControls;
 using com.precise.shared.apptierBase;
-using com.precise.shared.shared;
-using com.precise.apptiers.web.i3BrowserDialog;
 using com.precise.shared.I3BaseApptierWizard;
-using com.precise.shared.objwizard;
-using com.precise.shared.MI3BaseWizard;
-using com.precise.shared.MI3WizardFramework;
 using com.precise.shared;
 
 #endregion

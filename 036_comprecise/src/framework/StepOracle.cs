@@ -5,7 +5,6 @@ using com.precise.shared;
 using com.precise.shared.logger;
 using com.precise.shared.resource;
 using com.precise.shared.i3WizardFramework;
-using com.precise.shared.constants;
 using com.precise.shared.ad_installer_toolkit;
 using com.precise.shared.progressRequest;
 using com.precise.shared.BaseControls;

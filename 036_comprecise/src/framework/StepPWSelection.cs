@@ -152,16 +152,16 @@ namespace com.precise.framework
             
             if (this.RadioBtnSql.Checked)
             {
-                this.InstallParameters.PwType = "mssql";
-                this.InstallParameters.PwSqlOsAuthenticationIsUsed = false;
+                InstallParameters.PwType = "mssql";
+                InstallParameters.PwSqlOsAuthenticationIsUsed = false;
                 
                 this.NextStep = "StepSql";
             
             }
             else if(this.RadioBtnSqlWinAuthentication.Checked)
             {
-                this.InstallParameters.PwType = "mssql";
-                this.InstallParameters.PwSqlOsAuthenticationIsUsed = true;
+                InstallParameters.PwType = "mssql";
+                InstallParameters.PwSqlOsAuthenticationIsUsed = true;
 
                 this.NextStep = "StepSqlWinAuthentication";
 
@@ -170,7 +170,7 @@ namespace com.precise.framework
             {
 
                 
-                this.InstallParameters.PwType = "oracle";
+                InstallParameters.PwType = "oracle";
 
                 
                 this.NextStep = "StepOracle";

@@ -109,6 +109,16 @@ namespace com.precise.framework
 			bCppiAxCtrlGotAnswer = true;
 		}
 
+		public StepProgress(APM_BaseWizard myWizard) : base(myWizard)
+		{
+			InitializeComponent();
+			StepTitle = Wizard.Text;
+			com.precise.shared.resource.clsResource.TranslateControls(Controls);
+			//Remote Ctrl
+			cppiAxCtrl = new cppiWrapper();
+			cppiAxCtrl.OnRemoteCmdResultReady += cppiAxCtrl_OnRemoteCmdResultReady;
+		}
+
 
 		private void StepProgress_ShowingStep(object sender, ShowStepEventArgs e)
 		{
@@ -1037,7 +1047,7 @@ namespace com.precise.framework
 				string fileName = array[i];
 				string strSourceFilePathAndName = srcDistributionFolder + System.IO.Path.DirectorySeparatorChar + fileName;
 				string destFilePath = targetDir + System.IO.Path.DirectorySeparatorChar + fileName;
-				string hostName = "";
+				string hostName = I3ServerName;
 				try
 				{
 					XmlDocument doc = transferFileAndCheckResponse(I3ServerName, ServerPort, Target, fileName, FILE_PUT_MESSAGE_CODE, strSourceFilePathAndName, destFilePath);
@@ -1477,7 +1487,7 @@ namespace com.precise.framework
 				{
 					request.AddParameter("server-machine-installation-folder-" + InstallParameters.FwServerName, InstallParameters.FwServerInstallationFolder);
 					request.AddParameter("server-machine-install-user-" + InstallParameters.FwServerName, InstallParameters.InstallationUser);
-					request.AddParameterPassword("server-machine-install-encrypted-password--" + InstallParameters.FwServerName, InstallParameters.InstallationPassword);
+					request.AddParameterPassword("server-machine-install-encrypted-password-" + InstallParameters.FwServerName, InstallParameters.InstallationPassword);
 				}
 			}
 

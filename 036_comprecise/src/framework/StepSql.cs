@@ -8,11 +8,7 @@ using com.precise.shared.logger;
 using com.precise.shared.resource;
 using com.precise.shared.utils;
 using com.precise.shared.i3WizardFramework;
-using com.precise.shared.HelpId;
 using com.precise.shared.BaseControls;
-using com.precise.shared.IDialog;
-using com.precise.shared.LicenceOptions;
-using com.precise.shared.i3WizardSkin;
 
 
 namespace com.precise.framework

@@ -5,10 +5,7 @@ using com.precise.shared.resource;
 using com.precise.shared.ad_installer_toolkit;
 using com.precise.shared.logger;
 using com.precise.shared.i3WizardFramework;
-using com.precise.shared.i3database;
-using com.precise.shared.sql_database_toolkit;
 
-using ADetectorInstaller.Resource;
 
 namespace com.precise.framework
 {

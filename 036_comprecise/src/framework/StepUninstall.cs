@@ -5,7 +5,6 @@ using com.precise.shared.i3WizardFramework;
 using com.precise.shared.clsRequest;
 using com.precise.shared.logger;
 using com.precise.shared.progressRequest;
-using com.precise.shared.exceptions;
 using com.precise.shared.apptierBase;
 using com.precise.shared.resource;
 namespace com.precise.framework

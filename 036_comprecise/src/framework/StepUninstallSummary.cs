@@ -13,8 +13,6 @@ using System.Windows.Forms;
 using com.precise.shared.progressRequest;
 using com.precise.shared.apptierBase;
 using com.precise.shared.logger;
-using com.precise.shared.registry;
-using com.precise.shared.computerUtilities;
 using com.precise.shared.ad_installer_toolkit;
 using com.precise.shared.I3Summary;
 

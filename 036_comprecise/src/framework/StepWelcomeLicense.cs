@@ -8,7 +8,6 @@ using System.Xml.XPath;
 using com.precise.shared;
 using com.precise.shared.i3WizardFramework;
 using com.precise.shared.resource;
-using com.precise.shared.windows;
 using com.precise.shared.BaseControls;
 using APMControls;
 

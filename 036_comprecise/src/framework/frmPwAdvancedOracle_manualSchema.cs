@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using com.precise.shared.i3WizardFramework;
 using com.precise.shared.resource;
-using com.precise.shared.i3Util.Services;
 
 
 namespace com.precise.framework

@@ -10,10 +10,7 @@ using com.precise.shared.message;
 using System.IO;
 using com.precise.shared.logger;
 using com.precise.shared.resource;
-using com.precise.shared.remoteCommandExec;
 using com.precise.shared.i3WizardFramework;
-using com.precise.shared.APMTree;
-using com.precise.shared.InstanceManagerAPI;
 using com.precise.shared.progressRequest;
 using com.precise.shared.clsRequest;
 namespace com.precise.server

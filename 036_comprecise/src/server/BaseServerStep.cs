@@ -9,7 +9,6 @@ using com.precise.shared.i3WizardFramework;
 using com.precise.shared.message;
 using com.precise.shared.progressRequest;
 using com.precise.shared.clsRequest;
-using com.precise.shared.enums;
 using com.precise.shared.apptierBase;
 using com.precise.shared.I3BaseApptierWizard;
 using com.precise.shared.encryption;

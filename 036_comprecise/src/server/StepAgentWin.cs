@@ -643,7 +643,6 @@ namespace com.precise.server
             string serverName = StepServer.ServerName;
 
             //Check connection with server
-            clsProgressRequest.RequestStatus status;
             SetupRequest request = new SetupRequest("server-ping");
             request.AddRequiredField("server-ping-" + serverName);
 
@@ -652,7 +651,7 @@ namespace com.precise.server
             DisplayCommunicationInProgress(true);
             // Sends asynchronously; advancing happens only in the callbacks, so OnNext returns
             // before the wizard moves on.
-            status = progReq.SendProgressRequest(strRequestForCheckConnection, true, new clsRequest.RequestCallback(this.PingCallBackFunc), strSessionID, "", Wizard);
+            progReq.SendProgressRequest(strRequestForCheckConnection, true, new clsRequest.RequestCallback(this.PingCallBackFunc), strSessionID, "", Wizard);
         }
 
         private void PingCallBackFunc(string strResponse)

@@ -30,6 +30,13 @@ namespace com.precise.server
 		private cppiWrapper cppiAxCtrl;
 		private I3ProgressNotifier progressBar1;
 
+		public StepInstall(com.precise.shared.i3WizardFramework.APM_BaseWizard myWizard) : base(myWizard)
+		{
+			InitializeComponent();
+			cppiAxCtrl = new cppiWrapper();
+			cppiAxCtrl.OnRemoteCmdResultReady += cppiAxCtrl_OnRemoteCmdResultReady;
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing && (components != null)) components.Dispose();

@@ -9,7 +9,6 @@ using com.precise.shared.progressRequest;
 using com.precise.shared.apptierBase;
 using com.precise.shared.resource;
 using com.precise.shared.BaseControls;
-using com.precise.shared.enums;
 using com.precise.shared.logger;
 using com.precise.shared.utils;
 using com.precise.shared.message;

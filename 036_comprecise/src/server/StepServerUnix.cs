@@ -1,6 +1,5 @@
 using System;
 using com.precise.shared.apptierBase;
-using com.precise.shared.communication_layer;
 using com.precise.shared.i3WizardFramework;
 using com.precise.shared.I3BaseApptierWizard;
 using com.precise.shared.I3BrowserDialog;

@@ -3,34 +3,18 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using System.Security.Principal;
-using com.precise.shared.wizardServerValidator;
 
-using com.precise.shared.uiFramework;
 
-using com.precise.shared.protectedContent;
 
-using com.precise.shared.serverLink;
 using com.precise.shared.i3WizardFramework;
 
-using WaveFilesHandlerLib;
 
-using com.precise.shared.systemHelper;
-using com.precise.shared.sqlEngine;
-using com.precise.shared.fileSystemHandler;
-using com.precise.shared.dirInfoHandler.installDirectoryStructure;
 using com.precise.shared.resource;
-using com.precise.shared.inventory.inventory_records;
 using com.precise.shared.message;
-using com.precise.uiControls;
 using com.precise.shared.apptierBase;
-using com.precise.shared.installer.installer_result_handler;
-using com.precise.shared.service_installer;
 
-using I3.UpgradeHandler.WaveSQL;
-using com.precise.shared.auxiliary;
 using com.precise.shared.I3Summary;
 using com.precise.shared.logger;
-using com.precise.shared.security;
 
 namespace com.precise.server
 {

@@ -4,17 +4,13 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using RegistryUtils;
 using com.precise.shared.BaseControls;
 using com.precise.shared;
 using com.precise.update.Steps;
-using com.precise.shared.Configuration;
-using com.precise.shared.clsCommunication;
 using com.precise.shared.resource;
 using com.precise.shared.clsRequest;
 using com.precise.shared.progressRequest;
 using com.precise.shared.logger;
-using com.precise.AppProperties;
 
 namespace com.precise.update
 {

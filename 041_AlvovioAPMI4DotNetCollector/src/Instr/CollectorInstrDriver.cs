@@ -24,10 +24,9 @@ public sealed class CollectorInstrDriver
 
 	private static readonly String mutexName = "dotnet.collector.instr.template.lock";
     /// <summary>
-    /// Created at type load with initial ownership requested, so a second copy started while this
-    /// one holds the named mutex does not own it and waits in Main.
+    /// Taken in Main and released when Main ends, so a second copy started meanwhile waits there.
     /// </summary>
-    private static Mutex myMutex = new Mutex(true, mutexName);
+    private static Mutex myMutex = new Mutex(false, mutexName);
 
 
     private static Alvovio.APM.I4DotNet.Collector.InfraWrappers.Logger i3Logger = null;
@@ -370,7 +369,7 @@ public sealed class CollectorInstrDriver
 	{
         // Waits up to 10 seconds for another running copy to release the mutex, then carries on
         // whether or not it was acquired.
-        myMutex.WaitOne(new TimeSpan(0, 0, 10), false);
+        bool locked = myMutex.WaitOne(new TimeSpan(0, 0, 10), false);
 
 		String environmentVariableValue;
 
@@ -422,7 +421,7 @@ public sealed class CollectorInstrDriver
 			try //sets up I3 logger
 			{
 
-                I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, ref instrIncludes, ref I3SiteId, ref version, ref instrExcludes);
+                I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, out instrIncludes, out I3SiteId, out version, out instrExcludes);
 				
 				ProcessSettings.setI3RootFolder(I3RootFolder);
 
@@ -459,6 +458,11 @@ public sealed class CollectorInstrDriver
         {
             WriteToLog("Main: Got Unexpected Exception, " + e.ToString(), LogWrapper.LOG_LEVEL.ERROR);
             return -1;
+        }
+        finally
+        {
+            if (locked)
+                myMutex.ReleaseMutex();
         }
 
         return 0;

@@ -17,7 +17,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
     {
         // the path where the config files are found, must match entries
         // in the apf
-        private static readonly string configFilePath = @"products\dotnet\config";
+        // Starts at ".\" so that MONO_IOMAP maps the relative paths for DirectoryInfo/File.Exists on Mono/Linux too.
+        private static readonly string configFilePath = @".\products\dotnet\config";
         // Since we don't have access to I3root in the post-install, 
         // we leave this placeholder in install.xml and replace it at runtime
         // before running the install process.
@@ -160,8 +161,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                 if (retVal == 2)
                 {
                     Console.Out.WriteLine("+24154:The Installer has detected a different copy of injdn.dll in your Windows system directory. To install an updated version of injdn.dll, perform the following steps:~Note: After executing item 3, you will be instructed to reboot the computer before continuing to the next step.~~1. Open the Command Prompt.~2. cd &lt;i3 root&gt;.~3. Run %FILE1%.~4. Reboot the server on which the #DNCOL# was installed.~5. Open a new Command Prompt.~6. cd &lt;i3 root&gt;.~7. Run %FILE2%.");
-                    Console.Out.WriteLine("+PARAM FILE3={0} -remove", relativePathToInjector);
-                    Console.Out.WriteLine("+PARAM FILE4={0} -install", relativePathToInjector);
+                    Console.Out.WriteLine("+PARAM FILE1={0} -remove", relativePathToInjector);
+                    Console.Out.WriteLine("+PARAM FILE2={0} -install", relativePathToInjector);
                     Console.Out.WriteLine("+");
                 }
                 else if (retVal == 1)
@@ -255,7 +256,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                 // Existing destination files are left alone, so a file already in
                 // products\dotnet\bin is never refreshed from infra. Files with 64 in their name
                 // are copied here too.
-                String[] dlls = System.IO.Directory.GetFiles(@"infra\bin", "*.dll");
+                String[] dlls = System.IO.Directory.GetFiles(@".\infra\bin", "*.dll");
                 String srcfile = null;
                 String destfile = null;
                 if (dlls != null)
@@ -280,7 +281,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                    these are the only 64 infra binaries, so in the cleanup phase, all 64 binaries
                    can be deleted, thus this sections presumes to have 64 string in it (same has in update cache) 
                 */
-                dlls = System.IO.Directory.GetFiles(@"infra\bin", "*64*.dll");
+                dlls = System.IO.Directory.GetFiles(@".\infra\bin", "*64*.dll");
                 srcfile = null;
                 destfile = null;
                 if (dlls != null)
@@ -448,13 +449,13 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                         InstrumenterXml.Save();
 
                         // Create instance files from samples
-                        if (!System.IO.File.Exists(InstancesXml.InstancesFileName))
+                        if (!System.IO.File.Exists(System.IO.Path.GetFullPath(InstancesXml.InstancesFileName)))
                         {
                             logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.CONFIG, "Copying instances.xml from template");
                             System.IO.File.Copy(InstancesXml.InstancesTemplateFileName,
                                 InstancesXml.InstancesFileName, true);
                         }
-                        if (!System.IO.File.Exists(InstrumentationXml.InstrFileName))
+                        if (!System.IO.File.Exists(System.IO.Path.GetFullPath(InstrumentationXml.InstrFileName)))
                         {
                             logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.CONFIG, "Copying instrumentation.xml from template");
                             System.IO.File.Copy(InstrumentationXml.InstrTemplateFileName,

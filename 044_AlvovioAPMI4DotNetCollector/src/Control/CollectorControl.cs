@@ -28,11 +28,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
 		private const string AGENT_NAME = "welsadex_dncol_control";
 		private static readonly string mutexName = "dotnet.collector.control.lock";
 		/// <summary>
-		/// Created with initial ownership, so the first process to construct it holds it already;
-		/// Main still waits on it for up to 10 seconds so a second instance queues behind the
-		/// first.
+		/// Taken in Main and released when Main ends; Main waits on it for up to 10 seconds so a
+		/// second instance queues behind the first.
 		/// </summary>
-		private static Mutex myMutex = new Mutex(true, mutexName);
+		private static Mutex myMutex = new Mutex(false, mutexName);
 		private static bool					sentryMode			= false;
 		private static string				operationType		= null;
 		private static string				instanceName		= null;
@@ -46,7 +45,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
 		private static LogWrapper logWrapper = new LogWrapper();
 		private static Logger i3Logger = null;
 		/// <summary>
-		/// Passed by ref to I3GetSiteData in Main, so its value may be replaced there before any
+		/// Passed as out to I3GetSiteData in Main, so its value is replaced there before any
 		/// operation runs.
 		/// </summary>
 		private static string localHostName = Dns.GetHostName();
@@ -471,13 +470,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
 			// Order matters: lock, redirect stderr, extend Path, set up the logger, read site
 			// data, initialise the wrappers, then parse arguments. Argument errors are logged only
 			// after logging exists.
+			bool locked = false;
 			try
 			{
 				try
 				{
-					// The return value is ignored, so if the wait times out the tool still goes on
-					// without the lock; only an exception, such as an abandoned mutex, stops it.
-					myMutex.WaitOne(new TimeSpan(0,0,10),false);
+					// If the wait times out the tool still goes on without the lock; only an
+					// exception, such as an abandoned mutex, stops it.
+					locked = myMutex.WaitOne(new TimeSpan(0,0,10),false);
 				}
 				catch(Exception exp)
 				{
@@ -528,7 +528,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
 				Int32 isapPortNum = 0;
 				String hostByAddr = null;
 				try {
-					I3HttpRequestorWrapper.I3GetSiteData(CollectorControl.i3RootFolder, ref isapNameTgt, ref isapPortNum, ref localHostName, ref hostByAddr);
+					I3HttpRequestorWrapper.I3GetSiteData(CollectorControl.i3RootFolder, out isapNameTgt, out isapPortNum, out localHostName, out hostByAddr);
 				}
 				catch {
 					// A failure to read the site data ends the run with -1 and prints nothing to
@@ -565,6 +565,11 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
 				System.Console.Out.WriteLine("+" + "UNKNOWN");
 				System.Console.Out.WriteLine("+" + "24420" +":" + "#DNCOL#" + " is in Failed or Unknown Status. Restart the agent via #AM#");
 				return(-1);
+			}
+			finally
+			{
+				if (locked)
+					myMutex.ReleaseMutex();
 			}
 		}
 

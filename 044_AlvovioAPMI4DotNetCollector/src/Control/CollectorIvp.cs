@@ -18,7 +18,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
 		/// </summary>
 		private static readonly ArrayList dirsToDelete = new ArrayList();
 
-		private static readonly string binDir= @"products\dotnet\bin";
+		private static readonly string binDir= System.IO.Path.Combine("products", "dotnet", "bin");
 		private static readonly string installDir= @"products\dotnet\install";
 		private static readonly string i4npRegKey ="KEY_CLASSES_ROOT\\CLSID\\{9AB84088-18E8-42F0-8F8D-E022AE3C4517}\\InprocServer32\\(Default)";
 		private static readonly string i4npDll = "i4np.dll";
@@ -114,10 +114,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
 						fail = true;
 						result = result + "+24403:A previous #DNCOL# was not removed completely.~The #DNCOL# instrumentation will not work till this problem has been solved.~To remove and re-install the .NET agent:~~1. On the %SERVER_NAME% server with the #DNCOL#, open the DOS Command prompt.~2. cd &lt;i3 root&gt;.~3. Run %FILE1%.~4. Run %FILE2%.~5. Reboot the %SERVER_NAME% server.\n";
 						result = result + "+PARAM SERVER_NAME="+CollectorControl.LocalHostName+"\n";
-						// The message template refers to FILE1 and FILE2, but this block supplies
-						// FILE3 and FILE4.
-						result = result + @"+PARAM FILE3=products\dotnet\install\welsadex_injector_x64.exe –remove " + "\n";
-						result = result + @"+PARAM FILE4=products\dotnet\install\welsadex_injector_x64.exe –install " + "\n";
+						result = result + @"+PARAM FILE1=products\dotnet\install\welsadex_injector_x64.exe –remove " + "\n";
+						result = result + @"+PARAM FILE2=products\dotnet\install\welsadex_injector_x64.exe –install " + "\n";
 					}
 				}
 				
@@ -130,16 +128,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
 					// The path is normalised to backslashes and lower case with a fixed culture so
 					// that the substring test does not depend on the user's locale.
 					string text = key.GetValue("").ToString().Trim().Replace("/","\\").ToLower(new System.Globalization.CultureInfo("en-US",false));
-					// The test is "<= 0", so a value that begins with i4np.dll, with no directory,
-					// is treated as not found.
-					if(text.IndexOf("i4np.dll") <=0 )
+					if(text.IndexOf("i4np.dll") < 0 )
 					{
 						fail = true;
 						result = result + "+24406: Could not find i4np.dll at " + i4npRegKey + "\n";
 					}
 					else
 					{
-						rc = CollectorLib.CompareFiles( text, binDir + "\\" + i4npDll);
+						rc = CollectorLib.CompareFiles( text, System.IO.Path.Combine(binDir, i4npDll));
 						if(rc != 0)
 						{
 							fail = true;
@@ -159,7 +155,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
 					if(CollectorLib.GetI4np64PathNativelyFromRegistry(out i4np64Path) && (!i4np64Path.Equals("")) )
 					{							
 						i4np64Path = i4np64Path.Trim().Replace("/","\\").ToLower(new System.Globalization.CultureInfo("en-US",false));
-						if(i4np64Path.IndexOf("i4np_x64.dll") <=0 )
+						if(i4np64Path.IndexOf("i4np_x64.dll") < 0 )
 						{
 							fail = true;
 							result = result + "+24406: Could not find i4np_x64.dll at " + i4npRegKey + "\n";
@@ -168,7 +164,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
 						{
 							// The x64 registration is compared against the 32-bit i4np.dll in
 							// binDir.
-							rc = CollectorLib.CompareFiles( i4np64Path, binDir + "\\" + i4npDll);
+							rc = CollectorLib.CompareFiles( i4np64Path, System.IO.Path.Combine(binDir, i4npDll));
 							if(rc != 0)
 							{
 								fail = true;

@@ -4,14 +4,8 @@ using com.precise.shared.BaseControls;
 using com.precise.shared.message;
 using System.Xml;
 using com.precise.shared.clsRequest;
-using com.precise.controls.GridColumnVisibilityControl;
-using DevExpress.XtraEditors.Repository;
-using com.precise.shared.gridProcessingHandler;
 using com.precise.shared.utils;
 using Microsoft.VisualBasic;
-using com.precise.shared.dialogs;
-using com.precise.I3Toolbox.managers.info;
-using com.precise.I3Toolbox.control;
 using com.precise.shared.logger;
 
 namespace com.precise.applications.dialogs

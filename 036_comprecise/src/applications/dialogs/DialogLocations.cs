@@ -111,7 +111,7 @@ namespace com.precise.applications.dialogs
         {
             EnableFields(false);
             Request request = new Request("get-nodes");
-            request.AddParameter("environment-name", ApplicationsRole.ApplicationsForm.ApplicationsForm.EnvironmentName);
+            request.AddParameter("environment-name", ApplicationsForm.EnvironmentName);
 
             GetMainForm().SendRequest("in-applications-simple", request, new CommunicationResponseHandler.DelegateHandlerValidReponse(LoadNodesCallback), true, null, true, false, false, clsLogger.LogLevels.Fine);
         }
@@ -203,7 +203,7 @@ namespace com.precise.applications.dialogs
         {
             Request request = new Request("get-location-rules-filtered");
             request.AddParameter("PROXY", cmbNode.Text);
-            request.AddParameter("environment-name", ApplicationsRole.ApplicationsForm.ApplicationsForm.EnvironmentName);
+            request.AddParameter("environment-name", ApplicationsForm.EnvironmentName);
             request.AddParameter("filter", txtFilter.Text);
 
             EnableFields(false);
@@ -448,7 +448,7 @@ namespace com.precise.applications.dialogs
             else
             {
                 Request request = new Request("save-location");
-                request.AddParameter("environment-name", ApplicationsRole.ApplicationsForm.ApplicationsForm.EnvironmentName);
+                request.AddParameter("environment-name", ApplicationsForm.EnvironmentName);
                 request.AddParameter("DEFINITION_NAME", txtDefinitionName.Text);
                 request.AddParameter("is-edit", m_isEditMode);
                 request.AddParameter("PROXY", cmbNode.Text );

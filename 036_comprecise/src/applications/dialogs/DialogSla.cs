@@ -6,14 +6,11 @@ using System.Xml;
 using System.Collections;
 using System.Drawing;
 using com.precise.shared.resource;
-using com.precise.shared.communication;
 using com.precise.shared.message;
 using com.precise.shared.BaseControls;
 using com.precise.shared.clsRequest;
-using com.precise.shared.Guides;
 using com.precise.shared.progressRequest;
 using com.precise.shared.logger;
-using com.precise.shared.automation;
 
 #endregion NAMESPACES
 

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Diagnostics.CodeAnalysis;
 
 using com.precise.shared.BaseControls;
-using com.precise.shared.Shared.ExceptionHandling;
 using com.precise.applications.map;
 using com.precise.shared.Shared;
 using com.precise.shared.progressRequest;

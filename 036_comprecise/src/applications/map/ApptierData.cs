@@ -1,5 +1,5 @@
 using System.Xml;
-using com.precise.applications.leftbar.StepDetails;
+using static com.precise.applications.leftbar.StepDetails;
 using com.precise.shared.Shared;
 
 namespace com.precise.applications.map

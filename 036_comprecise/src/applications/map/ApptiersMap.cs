@@ -194,7 +194,7 @@ namespace com.precise.applications.map
 				}
 
 				//get the image
-				Image image = apptierData.GetImageApptier(m_big);
+				string image = apptierData.GetImageApptier(m_big);
 							
 				ItemApptier apptierDraw = m_dragAndDrop.AddApptier(
 					apptierData.Technology, 

@@ -5,13 +5,9 @@ using System.Windows.Forms;
 
 using com.precise.applications;
 using com.precise.shared;
-using com.precise.shared.db;
 using com.precise.shared.BaseControls;
 using com.precise.shared.utils;
-using com.precise.shared.environment;
-using com.precise.shared.controls;
 using com.precise.shared.resource;
-using com.precise.installer.shared;
 
 
 

@@ -4,14 +4,11 @@ using System.Drawing;
 
 using com.precise.shared.BaseControls;
 using com.precise.shared.resource;
-using com.precise.shared.security;
 using com.precise.shared.utils;
 using com.precise.shared.message;
 using com.precise.shared.progressRequest;
 using com.precise.shared.clsRequest;
 using com.precise.shared.logger;
-using com.precise.applications.steps.components;
-using com.precise.applications.UIUtilities;
 
 namespace com.precise.applications.steps{
 	/// <summary>

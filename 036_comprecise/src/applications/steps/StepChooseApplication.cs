@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using com.precise.applications.applicationTypes;
 using com.precise.shared.progressRequest;
-using com.precise.shared.watchDog;
 using com.precise.shared.clsRequest;
 using com.precise.shared.BaseControls;
 using com.precise.shared.logger;

@@ -8,16 +8,13 @@ using System.Xml;
 using com.precise.shared.progressRequest;
 using com.precise.shared.resource;
 using com.precise.shared.message;
-using com.precise.shared.lib;
 using com.precise.shared.apptierBase;
 using com.precise.shared.logger;
 using com.precise.shared.I3BaseApptierWizard;
 using com.precise.shared.clsRequest;
 using System.Drawing.Drawing2D;
 using com.precise.applications.map;
-using com.precise.applications.apptierBase;
 using com.precise.applications.dialogs;
-using com.precise.applications.services;
 using com.precise.applications.steps.technology;
 
 namespace com.precise.applications.steps
@@ -97,7 +94,7 @@ namespace com.precise.applications.steps
             AddControlsToPanelWithInstances();
             AddButtons();
             UpdateLocationAndSize();
-            resource.clsResource.TranslateControls(this.Controls);
+            clsResource.TranslateControls(this.Controls);
         }
         private void AddButtons()
         {            
@@ -108,7 +105,7 @@ namespace com.precise.applications.steps
             m_btnAddAdopt.Changed += new ChangedEventHandler(btnAddAdopt_Changed);
             m_btnAddExisting = new PreciseButton();
             m_btnAddExisting.Click+=new EventHandler(btnAddExisting_Click);
-            m_btnAddExisting.Text = resource.clsResource.GetTRes("~ADD_EXISTING");
+            m_btnAddExisting.Text = clsResource.GetTRes("~ADD_EXISTING");
             m_btnAddExisting.AllowResize = true;
             m_btnAddExisting.Width = 90;
 
@@ -273,7 +270,7 @@ namespace com.precise.applications.steps
             m_panelWithInstances.Controls.Add(lblTherAre);
             lblTherAre.Location = Locator.RightAndDown(imgMap, 5, 3);
             lblTherAre.Size = new Size(100, 14);
-            lblTherAre.Text = resource.clsResource.GetRes("APPLICATIONS_10004");
+            lblTherAre.Text = clsResource.GetRes("APPLICATIONS_10004");
             lblTherAre.FontType = PreciseLabel.LabelType.SMALLER_BLUE;
             m_table = new PreciseTable(GetMainForm(), "instances");
             m_panelWithInstances.Controls.Add(m_table);
@@ -305,7 +302,7 @@ namespace com.precise.applications.steps
             m_lblTierWithNoMaps.Location = new Point(5, 5);
             m_lblTierWithNoMaps.Size = new Size(520, 14);
             m_lblTierWithNoMaps.FontType = PreciseLabel.LabelType.SMALLER_BLUE;
-            m_lblTierWithNoMaps.Text = resource.clsResource.GetRes(removeInstancesMsgResource);
+            m_lblTierWithNoMaps.Text = clsResource.GetRes(removeInstancesMsgResource);
             PreciseLabel lblHowTo = new PreciseLabel();
             m_panelEmptyMessage.Controls.Add(lblHowTo);
             lblHowTo.Location = Locator.Down(m_lblTierWithNoMaps, 5);
@@ -411,8 +408,8 @@ namespace com.precise.applications.steps
             // Rebuilt on every selection change. Delete is always offered and enabled; Disconnect
             // is always listed but enabled only when the row allows it.
             m_btnDelete.clearItems();
-            string deleteLabel = resource.clsResource.GetTRes("~DELETE");
-            string disconnectLabel = resource.clsResource.GetTRes("~DISCONNECT");          
+            string deleteLabel = clsResource.GetTRes("~DELETE");
+            string disconnectLabel = clsResource.GetTRes("~DISCONNECT");          
             m_btnDelete.addItem(deleteLabel, true);
             if (disconnetSupported)
             {                
@@ -565,9 +562,9 @@ namespace com.precise.applications.steps
                 m_btnAddAdopt.clearItems();
                 if (m_technologyHelper.isAddSupported())
                 {
-                    m_btnAddAdopt.addItem(resource.clsResource.GetTRes("~ADD"),true);
+                    m_btnAddAdopt.addItem(clsResource.GetTRes("~ADD"),true);
                 }
-                string addExisting = resource.clsResource.GetTRes("~ADD_EXISTING");
+                string addExisting = clsResource.GetTRes("~ADD_EXISTING");
                 if (!data.EnableAdopt)
                 {                  
                     m_btnAddAdopt.addDisabledItem(addExisting,false);
@@ -598,7 +595,7 @@ namespace com.precise.applications.steps
             m_rdInstance = new PreciseRadio();
             m_panelClusterOrInstance.Controls.Add(m_rdInstance);
             m_rdInstance.Location = Locator.Down(m_rdCluster, 3);
-            m_rdInstance.Text = resource.clsResource.GetRes("APPLICATIONS_10023");
+            m_rdInstance.Text = clsResource.GetRes("APPLICATIONS_10023");
             m_rdInstance.Checked = false;
             m_rdInstance.Checked = false;
             if (m_technologyHelper.isClusterSupported())
@@ -634,7 +631,7 @@ namespace com.precise.applications.steps
             m_lblTierWithNoMaps.Location = new Point(5, 5);
             m_lblTierWithNoMaps.Size = new Size(400, 14);
             m_lblTierWithNoMaps.FontType = PreciseLabel.LabelType.SMALLER_BLUE;
-            m_lblTierWithNoMaps.Text = resource.clsResource.GetRes("APPLICATIONS_10102Instance");
+            m_lblTierWithNoMaps.Text = clsResource.GetRes("APPLICATIONS_10102Instance");
             PreciseLabel lblHowTo = new PreciseLabel();
             lblHowTo.Location = Locator.Down(m_lblTierWithNoMaps, 5);
             lblHowTo.Size = new Size(600, 30);
@@ -737,7 +734,7 @@ namespace com.precise.applications.steps
             {
                 // Compares the combo's current value with the translated label, so the decision
                 // follows whichever item the user picked last in the combo.
-                return m_btnAdvancedEdit.getValue().Equals(resource.clsResource.GetTRes("~EDIT_ADVANCED"));
+                return m_btnAdvancedEdit.getValue().Equals(clsResource.GetTRes("~EDIT_ADVANCED"));
             }
             return false;
 
@@ -922,7 +919,7 @@ namespace com.precise.applications.steps
         }
         private void btnAddAdopt_Changed(object sender, EventArgs e)
         {
-            if (m_btnAddAdopt.getValue().Equals(resource.clsResource.GetTRes("~ADD")))
+            if (m_btnAddAdopt.getValue().Equals(clsResource.GetTRes("~ADD")))
             {
                 // each time try to install new instance the environment is set
                 clsBaseApptierWizard.m_environment = ApplicationsForm.EnvironmentName;

@@ -4,14 +4,11 @@ using System.Windows.Forms;
 using System.Drawing;
 using com.precise.shared.message;
 using com.precise.shared.resource;
-using com.precise.shared.loginSrv;
 using com.precise.shared;
-using com.precise.shared.multilanguage;
-using com.precise.shared.EnvConfig;
 using com.precise.shared.utils;
 using com.precise.shared.logger;
 using com.precise.shared.I3NetworkBrowserControl;
-using com.precise.shared.BaseControls.CommunicationResponseHandler;
+using static com.precise.shared.BaseControls.CommunicationResponseHandler;
 using com.precise.shared.progressRequest;
 using System.Xml;
 using com.precise.applications.dialogs;
@@ -136,7 +133,7 @@ namespace com.precise.applications.steps
 			string location_id = m_table.GetSelectedRowColumn(StepLocations.COLUMN_ID);
 			string definition_name = m_table.GetSelectedRowColumn(StepLocations.COLUMN_NAME);
 			string propmt = "APPLICATIONS_10075";
-            if (!clsMessage.ShowYesNo(propmt, definition_name, MessageBoxExIcon.Question, this.GetMainForm()))
+            if (!clsMessage.ShowYesNo(propmt, new string[] { definition_name }, MessageBoxExIcon.Question, this.GetMainForm()))
             {
                 return;
             }

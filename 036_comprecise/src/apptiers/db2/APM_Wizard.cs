@@ -7,13 +7,8 @@ using com.precise.shared.i3WizardFramework ;
 using com.precise.shared.resource ;
 using com.precise.shared.logger ;
 using com.precise.shared.utils ;
-using com.precise.shared.customExceptions ;
 using com.precise.shared.encryption ;
-using com.precise.shared.applicationsServices;
-using com.precise.shared.customExceptions;
 using com.precise.shared.progressRequest;
-using com.precise.utils.exceptions;
-using com.precise.apptiers.db2.steps;
 
 
 

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
-using com.precise.apptiers.Oracle;
 using com.precise.shared;
 using com.precise.shared.apptierBase;
 using com.precise.shared.BaseControls;

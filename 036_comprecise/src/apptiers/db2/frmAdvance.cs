@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using com.precise.shared.installationUtilites;
 using System.Xml;
 using com.precise.shared.resource;
 using com.precise.shared.apptierBase;

@@ -5,7 +5,6 @@ using com.precise.shared.logger;
 using com.precise.shared.resource;
 using com.precise.shared.apptierBase;
 using com.precise.shared.progressRequest;
-using com.precise.shared.environment;
 using com.precise.shared.BaseControls;
 
 namespace com.precise.apptiers.dotnet	

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using nsoftware.IPWorksSSH;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraEditors.Repository;
 
 using Microsoft.Win32;
 
@@ -67,9 +66,9 @@ namespace com.precise.apptiers.j2ee
             // BaseStepClusterFinish.
             if (m_isCluster)
             {
-                updateStepDetails("StepInstall", "j2ee_cluster_progress", "CLUSTER_10026", null, "StepClusterServers");
-                updateStepDetails("StepActionItems", "j2ee_cluster_action_items", "CLUSTER_10020", "StepClusterServers", "BaseStepClusterFinish");
-                updateStepDetails("StepSummary", "j2ee_cluster_summary", "CLUSTER_10025", null, null);
+                updateStepDetails("StepInstall", "j2ee_cluster_progress", "CLUSTER_10026", null, "StepClusterServers", true, false);
+                updateStepDetails("StepActionItems", "j2ee_cluster_action_items", "CLUSTER_10020", "StepClusterServers", "BaseStepClusterFinish", true, false);
+                updateStepDetails("StepSummary", "j2ee_cluster_summary", "CLUSTER_10025", null, null, true, false);
             }
 
         }

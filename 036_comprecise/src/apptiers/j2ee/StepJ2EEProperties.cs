@@ -11,7 +11,6 @@ using com.precise.shared.clsRequest;
 using com.precise.shared.progressRequest;
 using com.precise.shared.apptierBase;
 using com.precise.shared.i3WizardFramework;
-using com.precise.shared.i3PopupDialog;
 using com.precise.shared.I3BrowserDialog;
 using com.precise.shared.I3BaseApptierWizard;
 using com.precise.shared.resource;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using com.precise.apptiers.tuxedo ;
-using com.precise.shared.applications ;
 using com.precise.shared.apptierBase;
 using com.precise.shared.resource;
 

@@ -10,10 +10,8 @@ using com.precise.shared.resource;
 using com.precise.shared.BaseControls;
 using com.precise.shared.apptierBase;
 using com.precise.shared.I3BaseApptierWizard;
-using com.precise.shared.bufferLoadingService;
 using com.precise.shared.progressRequest;
 using com.precise.shared.clsRequest;
-using com.precise.shared.apptierBase.CachedLoadItems;
 
 #endregion
 

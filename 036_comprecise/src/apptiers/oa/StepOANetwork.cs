@@ -8,9 +8,7 @@ using com.precise.shared.progressRequest;
 using com.precise.shared.apptierBase;
 using com.precise.shared.logger;
 using com.precise.shared.I3BaseApptierWizard;
-using com.precise.apptiers.i3Base;
 using System.Xml;
-using com.precise.shared.exceptions;
 using com.precise.shared.BaseControls;
 using com.precise.shared.resource;
 

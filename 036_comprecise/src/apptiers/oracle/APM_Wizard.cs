@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using com.precise.shared.progressRequest;
 using com.precise.shared.resource;
 using com.precise.apptiers.web;
-using com.precise.shared.siteSelectionDialog;
 
 //==========================================================================================================
 namespace com.precise.apptiers.oracle

@@ -3,9 +3,7 @@ using System.Windows.Forms;
 using com.precise.shared;
 using com.precise.shared.clsRequest;
 using com.precise.shared.progressRequest;
-using com.precise.shared.safeBoot;
 using com.precise.shared.apptierBase;
-using com.precise.apptiers.i3Base;
 
 namespace com.precise.apptiers.os
 {

@@ -2,9 +2,7 @@ using System;
 using System.Windows.Forms;
 using com.precise.shared.progressRequest;
 using com.precise.shared.resource;
-using com.precise.apptiers.onthefly;
 using com.precise.apptiers.web;
-using com.precise.shared.siteSelectionDialog;
 
 //==========================================================================================================
 namespace com.precise.apptiers.other

@@ -87,7 +87,7 @@ namespace com.precise.apptiers.other
 			{
 				// NextStep is set only after the server accepts the selection; on any other
 				// response the step stays put and base.OnNext is never called.
-				NextStep = StepSummary.STEP_NAME;
+				NextStep = BaseStepSummary.STEP_NAME;
 				base.OnNext();
 			}
 		}
@@ -298,7 +298,7 @@ namespace com.precise.apptiers.other
             this.Controls.Add(this.btnAdd);
             this.Controls.Add(this.lstDetected);
             this.Name = StepOtherMonitor.STEP_NAME;
-            this.NextStep = StepSummary.STEP_NAME;
+            this.NextStep = BaseStepSummary.STEP_NAME;
             this.PreviousStep = StepOtherPorts.STEP_NAME;
             this.StepDescription = "~OTMon";
             this.StepTitle = "~OTTitle";

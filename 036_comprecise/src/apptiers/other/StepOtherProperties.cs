@@ -3,8 +3,6 @@ namespace com.precise.apptiers.other
     using com.precise.shared.apptierBase;
     using com.precise.shared.BaseControls;
     using com.precise.shared.clsRequest;
-    using com.precise.shared.ControlBox;
-    using com.precise.shared.deSupport;
     using com.precise.shared.i3WizardFramework;
     using com.precise.shared.I3BaseApptierWizard;
     using com.precise.shared.progressRequest;
@@ -84,7 +82,7 @@ namespace com.precise.apptiers.other
         {
             // Runs only when the add-server wizard returns OK; on cancel the server list is left
             // as it was.
-            if (BaseAppTierWizard.addServerWizardWrapper((APM_BaseWizard) base.Wizard, null, this.cmbServer) != DialogResult.OK)
+            if (BaseAppTierWizard.addServerWizardWrapper(base.Wizard, null, this.cmbServer) != DialogResult.OK)
             {
                 return;
             }

@@ -5,23 +5,14 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 
-using com.precise.shared.i3ConfigAppAPI;
-using com.precise.shared.I3BaseControls;
 using com.precise.shared.i3WizardFramework;
-using com.precise.shared.i3Utilities;
 using com.precise.shared.Shared;
-using com.precise.shared.AppTierInstanceWizard.i3BaseSapInstanceWizard;
-using com.precise.shared.exceptions;
 using com.precise.shared.clsRequest;
 using com.precise.shared.progressRequest;
-using com.precise.shared.constants;
 using com.precise.shared.I3BaseApptierWizard;
-using com.precise.shared.menuBar;
 using Microsoft.Win32;
-using PreciseCrypto;
 using com.precise.shared.BaseControls;
 using com.precise.shared.apptierBase;
-using com.precise.apptiers.office365;
 using com.precise.shared.resource;
 using System.Xml.XPath;
 

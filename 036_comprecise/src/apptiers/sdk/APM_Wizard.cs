@@ -3,15 +3,10 @@ using System.Windows.Forms;
 using System.Xml.XPath;
 using com.precise.shared.apptierBase;
 using com.precise.shared.i3WizardFramework;
-using com.precise.shared.instancesInfo;
-using com.precise.shared.Tier2DataBase;
 using com.precise.shared;
 using com.precise.shared.progressRequest;
 
 using Microsoft.Win32;
-using com.precise.flashWrapper;
-using com.precise.shared.trwRules;
-using com.precise.shared.SilentProperties;
 namespace com.precise.apptiers.sdk
 {
 	public class APM_Wizard : BaseAppTierWizard

@@ -7,7 +7,6 @@ using com.precise.shared.apptierBase;
 using com.precise.shared.progressRequest;
 using com.precise.shared.I3BaseApptierWizard;
 using com.precise.shared.I3BrowserDialog;
-using com.precise.shared.ArmDetails;
 using com.precise.shared.resource;
 
 namespace com.precise.apptiers.sdk

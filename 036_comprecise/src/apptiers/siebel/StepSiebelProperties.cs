@@ -13,7 +13,6 @@ using com.precise.shared.I3BaseApptierWizard;
 using com.precise.shared.progressRequest;
 using System.Xml;
 using System.Data;
-using com.precise.shared.helpers;
 using com.precise.shared.clsRequest;
 using com.precise.shared.I3BrowserDialog;
 

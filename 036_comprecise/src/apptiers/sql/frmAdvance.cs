@@ -14,7 +14,6 @@ using com.precise.shared.progressRequest;
 using com.precise.shared.I3BaseApptierWizard;
 using com.precise.shared.BaseControls;
 using com.precise.shared.message;
-using com.precise.shared.APM_WizardRelatedUtils;
 
 
 namespace com.precise.apptiers.sql

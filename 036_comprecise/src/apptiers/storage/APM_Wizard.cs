@@ -9,8 +9,6 @@ using com.precise.shared.progressRequest;
 using com.precise.shared.message;
 using com.precise.shared.resource;
 using com.precise.shared.i3WizardFramework;
-using com.precise.shared.scripting;
-using com.precise.shared.host;
 using com.precise.shared.encryption;
 
 using com.precise.shared.I3BaseApptierWizard;

@@ -7,7 +7,6 @@ using com.precise.shared.apptierBase;
 using com.precise.shared.progressRequest;
 using com.precise.shared.resource;
 using com.precise.shared.I3BaseApptierWizard;
-using com.precise.shared.otherUtils;
 using com.precise.shared.clsRequest;   
 
 namespace com.precise.apptiers.sybase

@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using com.precise.shared;
 using com.precise.shared.clsRequest;
 using com.precise.shared.progressRequest;
-using com.precise.shared.safeBoot;
-using com.precise.apptiers.i3Base;
 using com.precise.shared.apptierBase;
 using com.precise.shared.logger;
 

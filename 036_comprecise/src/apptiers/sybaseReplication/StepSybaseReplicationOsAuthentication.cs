@@ -1,21 +1,10 @@
 using System.Windows.Forms;
 
-using com.precise.apptiers.sybaseReplication.preparetosyb;
 using com.precise.shared.apptierBase;
 using com.precise.shared.i3WizardFramework;
-using com.precise.shared.wizardFramework;
-using com.precise.shared.SilentProperties;
 using com.precise.shared;
 
-using com.precise.shared.Tier2DataBase;
-using SkinControl;
-using com.precise.flashWrapper;
-using com.precise.shared.clsTD;
-using com.precise.shared.clusters;
-using com.precise.shared.instancesInfo;
 using com.precise.shared.progressRequest;
-using com.precise.shared.ProgressNotifier;
-using com.precise.apptiers.sybaseReplication.clustered;
 namespace com.precise.apptiers.sybaseReplication
 {
     /// <summary>

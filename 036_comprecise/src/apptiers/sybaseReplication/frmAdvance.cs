@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using com.precise.shared;
 using com.precise.shared.apptierBase;
 using com.precise.shared.BaseControls;
-using com.precise.shared.clsLicense;
 using com.precise.shared.progressRequest;
 using com.precise.shared.clsRequest;
 using com.precise.shared.resource;

@@ -3,7 +3,6 @@ using com.precise.shared;
 using com.precise.shared.utils;
 using com.precise.shared.i3WizardFramework;
 using com.precise.shared.progressRequest;
-using com.precise.shared.clsRequest.services;
 using com.precise.shared.clsRequest;
 using com.precise.shared.resource;
 using com.precise.shared.apptierBase;

@@ -12,7 +12,6 @@ using System.Xml;
 
 using com.precise.shared.apptierBase;
 using com.precise.shared.BaseControls;
-using com.precise.shared.I3ApmIniFile;
 using com.precise.shared.I3BaseApptierWizard;
 using com.precise.shared.progressRequest;
 

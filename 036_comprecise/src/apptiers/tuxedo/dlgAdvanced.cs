@@ -4,9 +4,7 @@ using System.Windows.Forms;
 using System.Data;
 using System.Xml;
 
-using com.precise.shared.utilities;
 using com.precise.shared.BaseControls;
-using com.precise.shared.messageDialog;
 using com.precise.shared.apptierBase;
 using com.precise.shared.resource;
 using com.precise.shared.progressRequest;

@@ -4,7 +4,6 @@ using com.precise.shared;
 using com.precise.shared.apptierBase;
 using com.precise.shared.clsRequest;
 using com.precise.shared.progressRequest;
-using com.precise.shared.safeBoot;
 using com.precise.shared.resource;
 namespace com.precise.apptiers.uninstall
 {

@@ -8,9 +8,7 @@ using com.precise.shared.clsRequest;
 using com.precise.shared.progressRequest;
 using com.precise.shared.apptierBase;
 using com.precise.shared.resource;
-using com.precise.shared.xmlHelper;
 using com.precise.shared.BaseControls;
-using com.precise.shared.PerformaWizard;
 
 namespace com.precise.apptiers.uninstall
 {

@@ -2,14 +2,11 @@ using System;
 using System.Windows.Forms;
 
 using DevExpress.XtraEditors;
-using DevExpress.XtraTab;
 using DevExpress.Data;
 
 using com.precise.shared.BaseControls;
 using com.precise.shared.apptierBase;
 using com.precise.shared.resource;
-using com.precise.shared.messageDialog;
-using com.precise.shared.wizardBase;
 using com.precise.shared.progressRequest;
 
 namespace com.precise.apptiers.vcenter  

@@ -3,16 +3,12 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using com.precise.shared.i3WizardFramework;
 using com.precise.shared.clsRequest;
-using com.precise.shared.exceptions;
 using com.precise.shared.progressRequest;
 using com.precise.shared.utils;
 using com.precise.shared.BaseControls;
 using com.precise.shared.encryption;
-using com.precise.shared.guiServices;
-using com.precise.shared.clsRequest.services;
 using com.precise.shared.resource;
 using com.precise.shared.apptierBase;
-using com.precise.shared.I3RuleManager;
 using com.precise.shared.I3BaseApptierWizard;
 using com.precise.apptiers.vcenter;
 

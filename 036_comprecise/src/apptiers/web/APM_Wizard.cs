@@ -5,7 +5,6 @@ using com.precise.shared.resource;
 using com.precise.shared.utils;
 using com.precise.shared.progressRequest;
 using com.precise.shared.apptierBase;
-using com.precise.shared.apptierBase.wizards;
 using com.precise.shared.i3WizardFramework;
 
 namespace com.precise.apptiers.web

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
-using APMInstanceInstaller;
 using com.precise.shared;
 using com.precise.shared.apptierBase;
 using com.precise.shared.progressRequest;
@@ -13,7 +12,6 @@ using com.precise.shared.i3WizardFramework;
 using com.precise.shared.resource;
 using com.precise.shared.I3BaseApptierWizard;
 using com.precise.shared.BaseControls;
-using com.precise.shared.DialogBoxes.OurDialogs;
 
 
 namespace com.precise.apptiers.web
@@ -1189,7 +1187,7 @@ namespace com.precise.apptiers.web
             // For clusters this is set in cmbServers_SelectedIndexChanged. For single instances it
             // comes from the wizard state as it stood when this step was shown.
             string serverName = ((APM_Wizard)Wizard).m_serverName;
-            I3BrowserDialog.BrowserDialog dlg = new I3BrowserDialog.BrowserDialog(Wizard);
+            com.precise.shared.I3BrowserDialog.BrowserDialog dlg = new com.precise.shared.I3BrowserDialog.BrowserDialog(Wizard);
             int proxyId = BaseAppTierWizard.getProxyId(Wizard.ProgressRequest, Wizard.SessionID, Wizard);
             // Browsing opens in the current configuration file path on the selected server.
             dlg.ConnectToBA(proxyId, serverName,

@@ -2,9 +2,7 @@ using System.Windows.Forms;
 using System.Xml;
 using com.precise.shared.apptierBase;
 using com.precise.shared.BaseControls;
-using com.precise.shared.clsBaseException;
 using com.precise.shared.clsRequest;
-using com.precise.shared.globals;
 using com.precise.shared.I3BaseApptierWizard;
 using com.precise.shared.logger;
 using com.precise.shared.progressRequest;
@@ -273,7 +271,7 @@ namespace com.precise.apptiers.web
                 // The chosen step is marked to reload, and the summary's Back is pointed at it so
                 // the path stays consistent.
                 Wizard.GetStep(NextStep).ReloadStep = true;
-                Wizard.GetStep(StepSummary.STEP_NAME).PreviousStep = NextStep;
+                Wizard.GetStep(BaseStepSummary.STEP_NAME).PreviousStep = NextStep;
 
                 base.OnNext();
             }

@@ -2,7 +2,6 @@
 using System;
 using System.Windows.Forms;
 
-using com.precise.shared.i3Wizard;
 using com.precise.shared.i3WizardFramework;
 using com.precise.shared.BaseControls;
 using com.precise.shared.resource;

@@ -1,7 +1,5 @@
 #region Using Directives
 
-using PreciseSkinProject;
-using com.precise.shared.i3WizardControls;
 using System;
 using System.ComponentModel;
 using System.Data;
@@ -14,9 +12,6 @@ using com.precise.shared;
 using com.precise.shared.resource;
 using com.precise.shared.progressRequest;
 using com.precise.shared.clsRequest;
-using com.precise.shared.apptierWizardDialogProperty;
-using HashTable = PreciseSkinProject.SkinGenericHashtable;
-using com.precise.shared.service;
 using System.Xml;
 using System.Drawing.Imaging;
 using com.precise.shared.I3BrowserDialog;

@@ -5,7 +5,6 @@ using System.Xml;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 
-using APM_Setup.forms.setup;
 using com.precise.shared;
 using com.precise.shared.encryption;
 using com.precise.shared.message;
@@ -17,18 +16,13 @@ using com.precise.shared.utils;
 using com.precise.shared.resource;
 using DevExpress.XtraEditors;
 
-using com.i3.InstanceProperty;
-using com.precise.shared.exceptions;
 using com.precise.shared.Shared;
 using System.Threading;
 
-using com.precise.server.clsServers.localhost;
 using com.precise.applications;
-using com.precise.applications.adapters.InstanceOptionsAdapter;
 
 using com.precise.shared.clsRequest;
 using com.precise.shared.clsSplashScreen;
-using com.precise.shared.apptier;
 using com.precise.shared.logger;
 using com.precise.shared.progressRequest;
 
@@ -152,11 +146,11 @@ namespace com.precise.shared.AppTierInstallerManager
             }
             clsLogger.log("started with args:\n" + sOut, clsLogger.LogLevels.Config);
 
-            // This branch does not return. After MainFramework finishes, execution falls through
-            // into the normal installer start below.
+            // The framework installer ends the program when MainFramework returns.
             if (isFrameworkInstaller(args))
             {
                 com.precise.framework.Program.MainFramework(args);
+                return;
             }
              
             try

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using System.Drawing;
 namespace com.precise.shared.BaseControls
 {
-  public class Locator
+  public partial class Locator
   {
     /// <summary>
     /// Returns the top-left point that centers ScreenItem over Aligned. The result can be negative

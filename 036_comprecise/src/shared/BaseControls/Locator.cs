@@ -5,7 +5,7 @@ namespace com.precise.shared.BaseControls
 {
     //All locator methods return a locatio to locate a control on a parent.
     //They do not change the actual location of the control.
-    public class Locator
+    public partial class Locator
     {
         public static Point Left(Control addedControl, Point rightPoint, int padding)
         {
@@ -27,6 +27,11 @@ namespace com.precise.shared.BaseControls
         {
             Point newPoint = new Point(control.Location.X + control.Size.Width + padding, control.Location.Y);
             return newPoint;
+        }
+
+        public static Point Right(Control control)
+        {
+            return Right(control, 0);
         }
 
         public static Point RightAndDown(Control control, int padding, int down)
@@ -54,6 +59,11 @@ namespace com.precise.shared.BaseControls
         {
             Point newPoint = new Point(control.Location.X, control.Location.Y + control.Size.Height + padding);
             return newPoint;
+        }
+
+        public static Point Down(Control control)
+        {
+            return Down(control, 0);
         }
 
         // For example, the top right corner is the x from the control on top + the y of the control to the left

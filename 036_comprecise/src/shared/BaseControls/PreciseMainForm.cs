@@ -2,10 +2,8 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using com.precise.shared.Constants;
 using com.precise.shared.logger;
 using com.precise.shared;
-using com.precise.shared.logRetriever;
 using com.precise.shared.clsRequest;
 using com.precise.shared.progressRequest;
 using DevExpress.XtraEditors;
@@ -147,6 +145,11 @@ namespace com.precise.shared.BaseControls
 		public void SendRequest(string ServiceId, RequestInterface Request, CommunicationResponseHandler.DelegateHandlerValidReponse Handler, bool ExitOnError, CommunicationResponseHandler.DelegateHandlerErrorReponse ErrorHandler, bool DisableRequired, bool DirectDelegate, bool ASync, clsLogger.LogLevels logLevel)
 		{
 			SendRequest(ServiceId, Request.GetData(), Handler, ExitOnError, ErrorHandler, DisableRequired, DirectDelegate, ASync, logLevel, true, null);
+		}
+
+		public void SendRequest(string ServiceId, string RequestType, string RequestData, CommunicationResponseHandler.DelegateHandlerValidReponse Handler, bool ExitOnError, CommunicationResponseHandler.DelegateHandlerErrorReponse ErrorHandler, bool DisableRequired)
+		{
+			SendRequest(ServiceId, RequestType, RequestData, Handler, ExitOnError, ErrorHandler, DisableRequired, false, true, clsLogger.LogLevels.Fine, true, null);
 		}
 
 		public void SendRequest(string ServiceId, string RequestType, string RequestData, CommunicationResponseHandler.DelegateHandlerValidReponse Handler, bool ExitOnError, CommunicationResponseHandler.DelegateHandlerErrorReponse ErrorHandler, bool DisableRequired, bool DirectDelegate, bool ASync, clsLogger.LogLevels logLevel, bool lockParallel, clsProgressRequest.ProgressRequestCallback progressCallback)

@@ -868,6 +868,16 @@ namespace com.precise.shared.BaseControls
 			SetColumn(true, null, ColumnName, null, ColumnType.TEXT  , 0, null, null, null, null, false, null, false, false, false);
 		}
 
+		public void SetColumnText(string HeaderResource, string ColumnName, string ToolTipColumnName, int WidthPercent)
+		{
+			SetColumnText(HeaderResource, ColumnName, ToolTipColumnName, WidthPercent, null, true, false);
+		}
+
+		public void SetColumnText(string HeaderResource, string ColumnName, string ToolTipColumnName, int WidthPercent, DelegateHandleCellClick clickHandler, bool IncludeComboFilter, bool headerAlreadyTranslated)
+		{
+			SetColumnText(HeaderResource, ColumnName, ToolTipColumnName, WidthPercent, clickHandler, IncludeComboFilter, headerAlreadyTranslated, false);
+		}
+
 		public void SetColumnText(string HeaderResource, string ColumnName, string ToolTipColumnName, int WidthPercent, DelegateHandleCellClick clickHandler, bool IncludeComboFilter, bool headerAlreadyTranslated, bool isNumeric)
 		{
 			SetColumn(false, HeaderResource, ColumnName, ToolTipColumnName, ColumnType.TEXT  , WidthPercent, clickHandler, null, null, null, IncludeComboFilter, null, false, headerAlreadyTranslated, isNumeric);
@@ -1142,6 +1152,11 @@ namespace com.precise.shared.BaseControls
 				row.AppendChild(col);
 				rowset.AppendChild(row);
 			}
+		}
+
+		public void Fill(XmlNode Response)
+		{
+			Fill(Response, null);
 		}
 
 		public void Fill(XmlNode Response, DelegateShowRow ShowRowHandler) 

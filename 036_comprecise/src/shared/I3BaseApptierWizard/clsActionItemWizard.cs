@@ -24,7 +24,6 @@ namespace com.precise.shared.I3BaseApptierWizard
     using DevExpress.XtraEditors.Controls;
     using DevExpress.XtraGrid;
     using DevExpress.XtraGrid.Columns;
-    using DevExpress.XtraTab;
 
     using System.Xml;
 

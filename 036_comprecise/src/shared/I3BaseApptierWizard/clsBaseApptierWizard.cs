@@ -34,7 +34,21 @@ namespace com.precise.shared.I3BaseApptierWizard
         public enum ListType
         {
             eDetected,
-            eSelected
+            eSelected,
+            // The names the advanced dialogs and steps use: lists the server offers read the
+            // detected rows, lists that hold the instance's own values read the selected rows.
+            REGULAR = eDetected,
+            NOT_SELECTED = eDetected,
+            DETECTED_LIST = eDetected,
+            LIST_VIEW = eDetected,
+            STANDARD_LIST = eDetected,
+            SELECTED = eSelected,
+            SELECTED_LIST = eSelected,
+            LIST_INDEX = eSelected,
+            STRING = eSelected,
+            PARAM_NAME = eSelected,
+            PARENT_CHILD_TEXT = eSelected,
+            XMLList = eSelected
         }
 
         public clsBaseApptierWizard()
@@ -180,7 +194,7 @@ namespace com.precise.shared.I3BaseApptierWizard
             }
         }
 
-        public static void Fill(XmlDocument ddResponse, PreciseListView List2Fill, ListType listViewType, string[] arrSubItemsTagName)
+        public static void Fill(XmlDocument ddResponse, PreciseListView List2Fill, ListType listViewType, params string[] arrSubItemsTagName)
         {
             Fill(ddResponse, (ListView)List2Fill, List2Fill.SetupName, listViewType, arrSubItemsTagName);
         }
@@ -189,7 +203,7 @@ namespace com.precise.shared.I3BaseApptierWizard
         /// Items are cleared only when the row query returns a list; a missing cell is skipped, so
         /// later cells move left into earlier columns.
         /// </summary>
-        public static void Fill(XmlDocument ddResponse, ListView List2Fill, string strElement, ListType listViewType, string[] arrSubItemsTagName)
+        public static void Fill(XmlDocument ddResponse, ListView List2Fill, string strElement, ListType listViewType, params string[] arrSubItemsTagName)
         {
             string xpath = "//" + strElement + "/%type%/rowset/row";
             xpath = xpath.Replace("%type%", listViewType == ListType.eSelected ? "selected" : "detected");

@@ -1,5 +1,4 @@
 using com.precise.shared.logger;
-using DevExpress.Data.Mask;
 using System;
 
 

@@ -199,9 +199,9 @@ namespace com.precise.shared.I3NetworkBrowserControl
 				// The request is routed through the proxy ID and the server name to the agent that
 				// owns the files.
 				objRequestMetaData.AddParameter("ROUTE_AS_IS", "/proxy/" + proxyId + "/server_n_code/" + m_ServerName + "/IN");
-				clsRequest objRequest = new clsRequest(tmpI3ConnString, objRequestMetaData);
+				clsRequest.clsRequest objRequest = new clsRequest.clsRequest(tmpI3ConnString, objRequestMetaData);
 
-				objRequest.SendRequest(strRequest, true, new clsRequest.RequestCallback(RequestCallBack));
+				objRequest.SendRequest(strRequest, true, new clsRequest.clsRequest.RequestCallback(RequestCallBack));
 				Cursor.Current = clsUtils.getWaitCursor();
 				while (!blnRequestArrived)
 				{

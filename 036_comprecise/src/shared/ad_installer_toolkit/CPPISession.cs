@@ -19,6 +19,15 @@ namespace com.precise.shared.ad_installer_toolkit
         private int _myCount;
         private static bool s_answerSynch = false;
 
+        public CPPISession(string hostname, string user, string password) :
+            base(hostname, OSType.Windows, user, password)
+        {
+            _myCount = ++s_count;
+            TempDir = @"C:\Temp\precise_" + DateTime.Now.Ticks + "_" + _myCount;
+            _cppiCtrl = new cppiWrapper();
+            _cppiCtrl.OnRemoteCmdResultReady += new CPPIAXLib._IcppiAxCtrlEvents_OnRemoteCmdResultReadyEventHandler(CPPIResultHandler);
+        }
+
         #region Abstract Implementation
 
         #region Properties

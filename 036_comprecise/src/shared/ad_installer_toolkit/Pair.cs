@@ -54,6 +54,13 @@ namespace com.precise.shared.ad_installer_toolkit
             return Equals( pair );
         }
 
+        public bool Equals( Pair<T, U> other )
+        {
+            if ( other == null )
+                return false;
+            return Object.Equals( m_first, other.m_first ) && Object.Equals( m_second, other.m_second );
+        }
+
         T m_first;
         U m_second;
     }

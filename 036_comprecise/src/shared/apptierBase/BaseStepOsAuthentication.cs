@@ -2,12 +2,10 @@ using System.ComponentModel;
 using System.Drawing;
 using com.precise.shared.BaseControls;
 using System.Windows.Forms;
-using com.precise.shared.communication;
 using System.Xml;
 using com.precise.shared.I3BaseApptierWizard;
 using com.precise.shared.clsRequest;
 using com.precise.shared.resource;
-using com.precise.shared.program;
 using com.precise.shared.progressRequest;
 using com.precise.shared.i3WizardFramework;
 

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using com.precise.shared.BaseControls;
 using System.Xml;
 using com.precise.shared.I3BaseApptierWizard;
-using com.precise.shared.commandLine;
 using com.precise.shared.clsRequest;
 using com.precise.shared.progressRequest;
 using com.precise.shared.logger;

@@ -4,13 +4,11 @@ using APMControls;
 using com.precise.shared.BaseControls;
 using com.precise.shared.Shared;
 using com.precise.shared.clsRequest;
-using com.precise.shared.completeInstallation;
 using com.precise.shared.encryption;
 using com.precise.shared.logger;
 using com.precise.shared.progressRequest;
 using com.precise.shared.resource;
 using com.precise.shared.utils;
-using com.precise.shared.xmlProtocol;
 using System.Text;
 
 namespace com.precise.shared.apptierBase

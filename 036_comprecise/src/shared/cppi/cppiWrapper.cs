@@ -30,6 +30,12 @@ namespace com.precise.shared.cppi
 
         private bool m_retriedToCreateRemoteService;
 
+        public cppiWrapper()
+        {
+            cppiAxCtrlObj = new cppiAxCtrl();
+            cppiAxCtrlObj.OnRemoteCmdResultReady += new _IcppiAxCtrlEvents_OnRemoteCmdResultReadyEventHandler(cppiAxCtrlObj_OnRemoteCmdResultReady);
+        }
+
         private void cppiAxCtrlObj_OnRemoteCmdResultReady()
         {
             // Clearing this flag ends the wait loop in executeRemoteCmdInternal.

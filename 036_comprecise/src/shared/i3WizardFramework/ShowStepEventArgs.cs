@@ -1,5 +1,4 @@
 using System;
-using i3.View;
 
 namespace com.precise.shared.i3WizardFramework
 {

@@ -6,9 +6,7 @@ using System.Windows.Forms;
 using System.Threading;
 using System.Reflection;
 using System.Diagnostics;
-using PreciseSkinCommon ;
 using com.precise.shared.utils;
-using com.precise.utils.exceptions;
 using com.precise.shared.i3exception;
 using com.precise.shared.resource ;
 

@@ -235,6 +235,11 @@ namespace com.precise.shared.message
 			return Show(caption, message, owner, MessageBoxExIcon.Warning, includeOk, includeCancel, false);
 		}
 
+		public String Show(string text, string caption, ListView buttons, MessageBoxExIcon icon)
+		{
+			return Show(text, caption, buttons, icon, (Form)null);
+		}
+
 		///	<summary>	:	Show this message box
 		///	</summary>
 		///    <param name="text"></param>

@@ -2,7 +2,7 @@ using System;
 
 using System.Windows.Forms;
 
-using com.precise.shared.clsRequest.clsRequest;
+using static com.precise.shared.clsRequest.clsRequest;
 using com.precise.shared.message;
 using com.precise.shared.logger;
 

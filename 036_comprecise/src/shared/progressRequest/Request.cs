@@ -2,7 +2,6 @@
 
 using System;
 using System.Security;
-using PreciseSkinCommon;
 using com.precise.shared.resource ;
 using com.precise.shared.utils ;
 

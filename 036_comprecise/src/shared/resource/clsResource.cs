@@ -183,7 +183,7 @@ namespace com.precise.shared.resource
             return strReturn;
 		}
 
-		public static string GetText(string[] arrParam)
+		public static string GetText(params string[] arrParam)
 		{
             return GetText(arrParam, false);
 		}

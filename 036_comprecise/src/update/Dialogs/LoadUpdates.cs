@@ -3,18 +3,13 @@ using System.Drawing;
 using com.precise.shared.message;
 
 using com.precise.shared.BaseControls;
-using com.precise.shared.types;
 using com.precise.shared.utils;
-using com.precise.apm_configuration.shared.classes;
 using System.Xml;
 using System.Windows.Forms;
 using com.precise.shared.progressRequest;
 using System.Xml.XPath;
-using APMInstanceInstaller;
 using System.IO;
-using com.precise.apm_configuration.domain;
 using APMControls;
-using APMInstanceInstaller.Properties;
 using com.precise.shared.httpfiletransfer;
 
 namespace com.precise.update.Dialogs

@@ -5,7 +5,6 @@ using System.Xml.XPath;
 using com.precise.shared.progressRequest;
 using com.precise.shared.message;
 using com.precise.shared;
-using com.precise.shared.messageCatalog;
 using com.precise.shared.resource;
 
 

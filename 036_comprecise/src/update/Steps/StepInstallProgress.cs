@@ -5,9 +5,7 @@ using System.Windows.Forms ;
 
 using com.precise.shared.BaseControls ;
 using com.precise.shared.clsRequest;
-using com.precise.shared.roleManager ;
 using com.precise.shared.resource ;
-using com.precise.utils.exceptions ;
 
 #endregion
 namespace com.precise.update.Steps

@@ -7,19 +7,14 @@ using System.Threading ;
 using System.Windows.Forms ;
 using System.Xml ;
 
-using com.precise.infra ;
 using com.precise.shared;
 using com.precise.shared.logger ;
 using com.precise.shared.BaseControls ;
-using com.precise.shared.BaseControls.labeledComponents ;
 using com.precise.shared.progressRequest ;
-using com.precise.shared.applicationsServices ;
 using com.precise.shared.clsRequest;
-using com.precise.shared.communicationRequest;
 using com.precise.shared.i3WizardFramework;
 using com.precise.shared.resource ;
 using com.precise.update.Dialogs ;
-using com.precise.update.dialogsCommon.dataGridHandler ;
 
 
 #endregion

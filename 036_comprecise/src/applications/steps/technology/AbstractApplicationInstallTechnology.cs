@@ -6,24 +6,14 @@ using System.Collections;
 
 using com.precise.shared;
 using com.precise.shared.logger;
-using com.precise.shared.imagesCache;
-using com.precise.shared.discovery;
 using com.precise.shared.utils;
 using com.precise.shared.resource;
-using com.precise.shared.communicationRequest;
 using com.precise.shared.BaseControls;
-using com.precise.shared.systemModel;
 using com.precise.shared.i3WizardFramework;
-using com.precise.shared.customExceptions;
-using PreciseSkinCommon;
 using com.precise.shared.apptierBase;
 using com.precise.applications.steps;
-using com.precise.shared.BaseControls.labeledComponents;
-using com.precise.shared.platform;
 using com.precise.applications;
-using com.precise.setup ;
 using com.precise.shared.progressRequest;
-using com.precise.shared.apptiersConfigurationFile;
 
 #endregion
 namespace com.precise.applications.steps.technology

@@ -3,17 +3,12 @@ using System.Windows.Forms;
 using com.precise.shared.logger;
 using com.precise.shared.message;
 using com.precise.shared.utils;
-using com.precise.shared.exceptions;
 using com.precise.shared.BaseControls;
-using com.precise.shared.temporaryFile;
 using com.precise.shared.resource;
 using com.precise.apptiers.db2;
 using com.precise.shared.clsRequest;
 using com.precise.shared.progressRequest;
 using com.precise.shared.apptierBase;
-using com.precise.applications.odbc;
-using com.precise.apptiers.uddi;
-using com.precise.shared.localization;
 
 
 namespace com.precise.applications.steps.technology

@@ -1,6 +1,5 @@
 using com.precise.apptiers.mq;
 using com.precise.shared.apptierBase;
-using com.precise.shared.BaseControls.clsColumnDefinition;
 using com.precise.shared.BaseControls;
 using com.precise.shared.progressRequest;
 

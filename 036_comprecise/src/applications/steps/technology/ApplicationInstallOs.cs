@@ -1,7 +1,6 @@
 using com.precise.shared.progressRequest;
 using com.precise.shared.apptierBase;
 using com.precise.shared.BaseControls;
-using com.precise.shared.BaseControls.clsColumnDefinition;
 using com.precise.apptiers.os;
 
 namespace com.precise.applications.steps.technology

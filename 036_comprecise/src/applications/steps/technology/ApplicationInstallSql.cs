@@ -1,10 +1,6 @@
-using com.precise.applications.step;
-using com.precise.applications.step.agents;
 using com.precise.shared.apptierBase;
 using com.precise.shared.BaseControls;
-using com.precise.shared.clsLicense;
 using com.precise.shared.clsRequest;
-using com.precise.shared.constants;
 using com.precise.shared.progressRequest;
 using System.Windows.Forms;
 

@@ -2,7 +2,6 @@ using com.precise.applications.map;
 using com.precise.shared.BaseControls;
 using com.precise.shared.apptierBase;
 using com.precise.apptiers.tuxedo;
-using com.precise.shared.applications;
 using com.precise.shared.resource;
 
 namespace com.precise.applications.steps.technology

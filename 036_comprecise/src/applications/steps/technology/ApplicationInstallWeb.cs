@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using com.precise.shared.BaseControls;
+using com.precise.shared.apptierBase;
 using com.precise.shared.resource;
 using com.precise.apptiers.web;
 using com.precise.shared.progressRequest;

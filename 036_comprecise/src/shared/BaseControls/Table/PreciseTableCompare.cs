@@ -9,11 +9,9 @@ using System.Collections;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid.Views.Base.QueryOptions;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.Data;
-using DevExpress.XtraGrid.Views.BandedGrid;
 
 namespace com.precise.shared.BaseControls.Table
 {

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Xml;
 
-using com.precise.shared.utils.caching;
 
 using com.precise.shared.utils;
 

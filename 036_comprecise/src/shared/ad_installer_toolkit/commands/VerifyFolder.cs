@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using com.precise.shared.newco.xml;
 using com.precise.shared.logger;
 
 using System.Xml;

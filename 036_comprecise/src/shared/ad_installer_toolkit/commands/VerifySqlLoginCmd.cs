@@ -1,8 +1,6 @@
 using System;
 using com.precise.shared.ad_installer_toolkit.commands;
-using com.precise.shared.toolkit;
 using System.Xml;
-using com.precise.shared.services;
 
 namespace com.precise.shared.ad_installer_toolkit.commands
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-using com.precise.shared.clsRequest.clsRequest;
+using static com.precise.shared.clsRequest.clsRequest;
 
 using System.Net;
 

@@ -4,36 +4,35 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
 
-using com.ralvenia.shared;
-using com.ralvenia.shared.apptierBase;
-using com.ralvenia.shared.i3WizardFramework;
-using com.ralvenia.shared.resource;
-using com.ralvenia.shared.exceptions;
-using com.ralvenia.shared.clsRequest;
-using com.ralvenia.shared.progressRequest;
+using com.precise.shared;
+using com.precise.shared.apptierBase;
+using com.precise.shared.i3WizardFramework;
+using com.precise.shared.resource;
+using com.precise.shared.clsRequest;
+using com.precise.shared.progressRequest;
 
-using com.ralvenia.shared.I3BaseApptierWizard;
+using com.precise.shared.I3BaseApptierWizard;
 
-namespace com.ralvenia.apptiers.web {
+namespace com.precise.apptiers.web {
 	/// <summary>
 	/// Wizard step for the properties of an IIS web instance.
 	/// </summary>
 	public class StepWebInstancePropertiesIIS : BaseApptierStep {
         public const string STEP_NAME = "StepWebInstancePropertiesIIS";
-        private com.ralvenia.shared.BaseControls.RalveniaValidation m_validation;
+        private com.precise.shared.BaseControls.PreciseValidation m_validation;
 
-        private com.ralvenia.shared.BaseControls.RalveniaLabel label1;
-        private com.ralvenia.shared.BaseControls.RalveniaLabel label2;
-        private com.ralvenia.shared.BaseControls.RalveniaLabel label3;
-        private com.ralvenia.shared.BaseControls.RalveniaLabel label4;
-        private com.ralvenia.shared.BaseControls.RalveniaLabel label6;
-        private com.ralvenia.shared.BaseControls.RalveniaCombo cmbWebSiteVersion;
-        private com.ralvenia.shared.BaseControls.RalveniaCombo cmbIISWebSite;
-        private com.ralvenia.shared.BaseControls.RalveniaCombo cmbApplication;
-        private com.ralvenia.shared.BaseControls.RalveniaCombo cmbApplicationVersion;
-        private com.ralvenia.shared.BaseControls.RalveniaLabel label5;
-        private com.ralvenia.shared.BaseControls.RalveniaButton btnAdvanced;
-        private com.ralvenia.shared.BaseControls.RalveniaTextBox txtInstanceName;
+        private com.precise.shared.BaseControls.PreciseLabel label1;
+        private com.precise.shared.BaseControls.PreciseLabel label2;
+        private com.precise.shared.BaseControls.PreciseLabel label3;
+        private com.precise.shared.BaseControls.PreciseLabel label4;
+        private com.precise.shared.BaseControls.PreciseLabel label6;
+        private com.precise.shared.BaseControls.PreciseCombo cmbWebSiteVersion;
+        private com.precise.shared.BaseControls.PreciseCombo cmbIISWebSite;
+        private com.precise.shared.BaseControls.PreciseCombo cmbApplication;
+        private com.precise.shared.BaseControls.PreciseCombo cmbApplicationVersion;
+        private com.precise.shared.BaseControls.PreciseLabel label5;
+        private com.precise.shared.BaseControls.PreciseButton btnAdvanced;
+        private com.precise.shared.BaseControls.PreciseTextBox txtInstanceName;
 
         private string strIISInstanceNumber="";
 
@@ -59,7 +58,7 @@ namespace com.ralvenia.apptiers.web {
             clsResource.TranslateControls(this.Controls);
 
             // Every control registered here must be valid before Next or Advanced sends anything.
-            m_validation = new com.ralvenia.shared.BaseControls.RalveniaValidation();
+            m_validation = new com.precise.shared.BaseControls.PreciseValidation();
             m_validation.SetControl(txtInstanceName);
             m_validation.SetControl(cmbWebSiteVersion);
             m_validation.SetControl(cmbIISWebSite);
@@ -378,18 +377,18 @@ namespace com.ralvenia.apptiers.web {
 		/// </summary>
 		private void InitializeComponent() {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(StepWebInstancePropertiesIIS));
-            this.label1 = new com.ralvenia.shared.BaseControls.RalveniaLabel();
-            this.label2 = new com.ralvenia.shared.BaseControls.RalveniaLabel();
-            this.label3 = new com.ralvenia.shared.BaseControls.RalveniaLabel();
-            this.label4 = new com.ralvenia.shared.BaseControls.RalveniaLabel();
-            this.label6 = new com.ralvenia.shared.BaseControls.RalveniaLabel();
-            this.cmbWebSiteVersion = new com.ralvenia.shared.BaseControls.RalveniaCombo();
-            this.cmbIISWebSite = new com.ralvenia.shared.BaseControls.RalveniaCombo();
-            this.cmbApplication = new com.ralvenia.shared.BaseControls.RalveniaCombo();
-            this.cmbApplicationVersion = new com.ralvenia.shared.BaseControls.RalveniaCombo();
-            this.label5 = new com.ralvenia.shared.BaseControls.RalveniaLabel();
-            this.btnAdvanced = new com.ralvenia.shared.BaseControls.RalveniaButton();
-            this.txtInstanceName = new com.ralvenia.shared.BaseControls.RalveniaTextBox();
+            this.label1 = new com.precise.shared.BaseControls.PreciseLabel();
+            this.label2 = new com.precise.shared.BaseControls.PreciseLabel();
+            this.label3 = new com.precise.shared.BaseControls.PreciseLabel();
+            this.label4 = new com.precise.shared.BaseControls.PreciseLabel();
+            this.label6 = new com.precise.shared.BaseControls.PreciseLabel();
+            this.cmbWebSiteVersion = new com.precise.shared.BaseControls.PreciseCombo();
+            this.cmbIISWebSite = new com.precise.shared.BaseControls.PreciseCombo();
+            this.cmbApplication = new com.precise.shared.BaseControls.PreciseCombo();
+            this.cmbApplicationVersion = new com.precise.shared.BaseControls.PreciseCombo();
+            this.label5 = new com.precise.shared.BaseControls.PreciseLabel();
+            this.btnAdvanced = new com.precise.shared.BaseControls.PreciseButton();
+            this.txtInstanceName = new com.precise.shared.BaseControls.PreciseTextBox();
             this.SuspendLayout();
             // 
             // LblTextDesc
@@ -404,7 +403,7 @@ namespace com.ralvenia.apptiers.web {
             this.label1.DrawBorder = false;
             this.label1.EnableChangeColor = false;
             this.label1.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
-            this.label1.FontType = com.ralvenia.shared.BaseControls.RalveniaLabel.LabelType.STANDARD_BLACK;
+            this.label1.FontType = com.precise.shared.BaseControls.PreciseLabel.LabelType.STANDARD_BLACK;
             this.label1.ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(0)), ((System.Byte)(0)), ((System.Byte)(0)));
             this.label1.Location = new System.Drawing.Point(19, 44);
             this.label1.Name = "label1";
@@ -421,7 +420,7 @@ namespace com.ralvenia.apptiers.web {
             this.label2.DrawBorder = false;
             this.label2.EnableChangeColor = false;
             this.label2.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
-            this.label2.FontType = com.ralvenia.shared.BaseControls.RalveniaLabel.LabelType.STANDARD_BLACK;
+            this.label2.FontType = com.precise.shared.BaseControls.PreciseLabel.LabelType.STANDARD_BLACK;
             this.label2.ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(0)), ((System.Byte)(0)), ((System.Byte)(0)));
             this.label2.Location = new System.Drawing.Point(19, 169);
             this.label2.Name = "label2";
@@ -438,7 +437,7 @@ namespace com.ralvenia.apptiers.web {
             this.label3.DrawBorder = false;
             this.label3.EnableChangeColor = false;
             this.label3.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
-            this.label3.FontType = com.ralvenia.shared.BaseControls.RalveniaLabel.LabelType.STANDARD_BLACK;
+            this.label3.FontType = com.precise.shared.BaseControls.PreciseLabel.LabelType.STANDARD_BLACK;
             this.label3.ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(0)), ((System.Byte)(0)), ((System.Byte)(0)));
             this.label3.Location = new System.Drawing.Point(19, 119);
             this.label3.Name = "label3";
@@ -455,7 +454,7 @@ namespace com.ralvenia.apptiers.web {
             this.label4.DrawBorder = false;
             this.label4.EnableChangeColor = false;
             this.label4.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
-            this.label4.FontType = com.ralvenia.shared.BaseControls.RalveniaLabel.LabelType.STANDARD_BLACK;
+            this.label4.FontType = com.precise.shared.BaseControls.PreciseLabel.LabelType.STANDARD_BLACK;
             this.label4.ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(0)), ((System.Byte)(0)), ((System.Byte)(0)));
             this.label4.Location = new System.Drawing.Point(19, 94);
             this.label4.Name = "label4";
@@ -472,7 +471,7 @@ namespace com.ralvenia.apptiers.web {
             this.label6.DrawBorder = false;
             this.label6.EnableChangeColor = false;
             this.label6.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
-            this.label6.FontType = com.ralvenia.shared.BaseControls.RalveniaLabel.LabelType.STANDARD_BLACK;
+            this.label6.FontType = com.precise.shared.BaseControls.PreciseLabel.LabelType.STANDARD_BLACK;
             this.label6.ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(0)), ((System.Byte)(0)), ((System.Byte)(0)));
             this.label6.Location = new System.Drawing.Point(19, 69);
             this.label6.Name = "label6";
@@ -553,7 +552,7 @@ namespace com.ralvenia.apptiers.web {
             this.label5.DrawBorder = false;
             this.label5.EnableChangeColor = false;
             this.label5.Font = new System.Drawing.Font("Arial", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
-            this.label5.FontType = com.ralvenia.shared.BaseControls.RalveniaLabel.LabelType.SMALL_BLUE;
+            this.label5.FontType = com.precise.shared.BaseControls.PreciseLabel.LabelType.SMALL_BLUE;
             this.label5.ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(78)), ((System.Byte)(105)), ((System.Byte)(152)));
             this.label5.Location = new System.Drawing.Point(19, 144);
             this.label5.Name = "label5";
@@ -599,7 +598,7 @@ namespace com.ralvenia.apptiers.web {
             this.PreviousStep = "StepWebProperties";
             this.StepDescription = "~WWProp";
             this.StepTitle = "~WWTitle";
-            this.ShowingStep += new com.ralvenia.shared.i3WizardFramework.ShowStepEventHandler(this.StepWebIISProperties_ShowingStep);
+            this.ShowingStep += new com.precise.shared.i3WizardFramework.ShowStepEventHandler(this.StepWebIISProperties_ShowingStep);
             this.Controls.SetChildIndex(this.LblTextDesc, 0);
             this.Controls.SetChildIndex(this.label2, 0);
             this.Controls.SetChildIndex(this.label1, 0);

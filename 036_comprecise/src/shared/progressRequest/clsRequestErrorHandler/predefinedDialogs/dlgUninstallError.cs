@@ -7,11 +7,9 @@ using com.precise.shared.i3WizardFramework;
 using com.precise.shared.resource;
 using com.precise.shared.utils;
 using System.Resources;
-using com.precise.gui;
 
 
 using System.Drawing.Text;
-using resources;
 
 
 namespace com.precise.shared.progressRequest.clsRequestErrorHandler.predefinedDialogs

@@ -1,0 +1,26 @@
+using com.precise.apptiers.vcenter;
+using com.precise.shared.apptierBase;
+using com.precise.shared.BaseControls;
+using com.precise.shared.progressRequest;
+
+namespace com.precise.applications.steps.technology
+{
+    /// <summary>
+    /// Install step for the VMware vCenter tier, registered under technology code "VC".
+    /// </summary>
+    class ApplicationInstallVCenter : AbstractApplicationInstallTechnology
+    {
+        public const string TECHNOLOGY_CODE = "VC";
+
+        public override void setTableColumns(PreciseTable table, bool isCluster)
+        {
+            addInstanceAndServerColumns(table, "APPLICATIONSINSTALLCOLUMNS_10011");
+            addActionItemColumn(table);
+        }
+
+        public override BaseAppTierWizard getWizard(clsProgressRequest progressReq, string SessionID, string InstanceID, string srcFilesPath, string[] args, bool isCluster, bool isAdvancedEdit)
+        {
+            return new APM_Wizard(progressReq, SessionID, InstanceID, srcFilesPath, args);
+        }
+    }
+}

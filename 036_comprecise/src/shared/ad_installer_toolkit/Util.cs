@@ -1,0 +1,37 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using com.precise.shared.logger;
+
+namespace com.precise.shared.ad_installer_toolkit
+{
+    /// <summary>
+    /// Runs the detector programs of a package on this machine.
+    /// </summary>
+    static class Util
+    {
+        /// <summary>
+        /// Runs workDir\exe with the arguments, in workDir, and returns what it wrote to its
+        /// standard output once it has ended.
+        /// </summary>
+        public static string runShellCommand(string workDir, string exe, string arguments)
+        {
+            clsLogger.log("runShellCommand \ncommand: " + exe + " \nworking folder: " + workDir, clsLogger.LogLevels.Fine);
+
+            ProcessStartInfo pi = new ProcessStartInfo(Path.Combine(workDir, exe), arguments);
+            pi.RedirectStandardOutput = true;
+            pi.UseShellExecute = false;
+            pi.WorkingDirectory = workDir;
+            pi.WindowStyle = ProcessWindowStyle.Hidden;
+            pi.CreateNoWindow = true;
+
+            using (Process p = Process.Start(pi))
+            {
+                string result = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                clsLogger.log("end runShellCommand, exit code " + p.ExitCode + ", result is: " + result, clsLogger.LogLevels.Fine);
+                return result;
+            }
+        }
+    }
+}

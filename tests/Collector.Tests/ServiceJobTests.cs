@@ -1,0 +1,167 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Alvovio.APM.I4DotNet.Collector.Aggregator;
+using Alvovio.APM.I4DotNet.Collector.Protocol;
+using Xunit;
+
+namespace Collector.Tests
+{
+    public class ServiceJobTests
+    {
+        private const string ShopWeb = "<instance name=\"Shop\" id=\"7\" process=\"shop.exe\" type=\"web\"/>";
+
+        [Fact]
+        public void ActivityCollector_ReplaysItsALoggerArgumentIntoActivityAndSqlSamples()
+        {
+            using (CollectorRun run = new CollectorRun("<instance name=\"Replay\" id=\"3\" process=\"replay.exe\" type=\"general\"/>",
+                "<aggregator><agginterval>2</agginterval><flush-wait-interval>0</flush-wait-interval></aggregator>"))
+            {
+                string aLogger = run.Path2("a_logger.log");
+                File.WriteAllLines(aLogger, new[] {
+                    "1000\tOther\tT5S0\tShop.Cart\tEventBegin\tAdd\t(int)\t \t\t\t",
+                    "1050\tDB\tT5S0\tSqlCommand\tEventBegin\tExecuteReader\t\tselect * from items\tshopdb\t\t",
+                    "1450\tDB\tT5S0\tSqlCommand\tEventEnd\tExecuteReader\t\tselect * from items\tshopdb\t\t",
+                    "1500\tOther\tT5S0\tShop.Cart\tEventEnd\tAdd\t(int)\t \t\t\t" });
+                run.Start("welsadex_dncol_act.exe", aLogger);
+
+                string sample = run.WaitForFile("products/dotnet/data/activity", "activity_i3_*_Replay-1_1_*.xml", "Shop.Cart::Add");
+                Assert.Contains("name=\"SqlCommand::ExecuteReader\"", sample);
+                Assert.Contains("response_count=\"1\"", sample);
+                Assert.Contains("<availability><instance name=\"Replay\" id=\"3\"", sample);
+                run.WaitForFile("products/dotnet/data/activity/sql", "sql_i3_*_Replay.xml", "<![CDATA[select * from items");
+                Assert.NotEmpty(Directory.GetFiles(run.Path2("products/dotnet/data/activity"), "activity_i3_*.xml_ok"));
+                Assert.True(File.Exists(run.Path2("products/dotnet/support/dncol/last_activity_i3_Replay-1_1_" + System.Net.Dns.GetHostName() + ".xml")));
+            }
+        }
+
+        /// <summary>A &lt;sampling&gt; without repeats keeps the default of 10 samples a slice.</summary>
+        [Fact]
+        public void StatsCollector_WritesAvailabilityPerformanceAndCurrentFiles()
+        {
+            using (CollectorRun run = new CollectorRun("<instance name=\"Shop\" id=\"7\" process=\"mono-sgen\" type=\"general\"/>",
+                "<aggregator><agginterval>2</agginterval></aggregator>", "<stats-collector><sampling/></stats-collector>"))
+            {
+                run.Start("welsadex_dncol_stats.exe");
+
+                run.WaitForFile("products/dotnet/data/avail", "avail_i3_*.xml", "<instance name=\"Shop\" id=\"7\"");
+                run.WaitForFile("products/dotnet/data/avail", "current_i3_*.xml", "<instance name=\"Shop\" id=\"7\"");
+                run.WaitForFile("products/dotnet/data/perf", "perf_i3_*.server_stat", "\tProcessor time of the server\tAVG\tProcessor\t% Processor Time\t");
+                run.WaitForFile("products/dotnet/data/perf", "perf_i3_*.dynamic_stat", "\tShop\t7\t");
+                run.WaitForFile("products/dotnet/support/dncol", "last.perf_*.static_stat", "\tShop\t7\t");
+                Assert.NotEmpty(Directory.GetFiles(run.Path2("products/dotnet/data/avail"), "avail_i3_*.xml_ok"));
+            }
+        }
+
+        /// <summary>The global ActivityCollector.xml gives the SLA levels (1.5 s, 0.8 s) of an instance with no own file.</summary>
+        [Fact]
+        public void RemotingServer_AggregatesSentEventsWithSlaCountsOnSimulatedTimeslice()
+        {
+            using (CollectorRun run = new CollectorRun(ShopWeb, "<aggregator><agginterval>3600</agginterval></aggregator>", "",
+                "<activity-collector><aggregator><sla>1500</sla><nearsla>800</nearsla></aggregator></activity-collector>"))
+            {
+                run.Start("welsadex_dncol_act.exe");
+                ICollectorServer server = run.Server<ICollectorServer>();
+                ICollectorServerExtension control = (ICollectorServerExtension)server;
+
+                var events = new[] { 6.0, 1.0, 0.5 }.SelectMany((seconds, i) => new[] {
+                    Url(Utils.EventTypes.EventBegin, 1000 + i * 10000, 0),
+                    Url(Utils.EventTypes.EventEnd, 1000 + i * 10000 + (long)(seconds * 1000), (long)(seconds * 10000000)) }).ToList();
+                events.InsertRange(1, new[] { Call("Add", Utils.EventTypes.EventBegin, 0), Call("Add", Utils.EventTypes.EventEnd, 3) });
+                server.SyncSendEvents("Shop-42_1", events.ToArray());
+                Assert.Contains("Shop", control.ListInstances().Cast<string>());
+                control.SimulateTimeslice("Shop");
+
+                string sample = run.WaitForFile("products/dotnet/data/activity", "activity_i3_*_Shop-42_1_*.xml", "Web::/shop/cart", 5);
+                Assert.Contains("response_count=\"3\"", sample);
+                Assert.Contains("name=\"Shop.Cart::Add\"", sample);
+                Assert.Contains("exceed_sla_count=\"1\" near_sla_count=\"1\" ok_sla_count=\"1\"", sample.Replace("\" \n", "\" ").Replace("  ", ""));
+            }
+        }
+
+        private static Event Call(string method, Utils.EventTypes type, double seconds)
+        {
+            return new Event(0, type, 1100, (long)(seconds * 10000000), Utils.Other, 5, "Shop.Cart", method, " ", " ", " ", 0, " ", " ", " ", 0, " ");
+        }
+
+        private static Event Url(Utils.EventTypes type, long time, long duration)
+        {
+            return new Event(0, type, time, duration, Utils.HTTP, 5, "Web", "/shop/cart", " ", "/shop/cart", "GET", 0, " ", " ", " ", 0, " ");
+        }
+
+        [Fact]
+        public void RemotingServer_SteersTheRegisteredTrackersForItsControlClients()
+        {
+            using (CollectorRun run = new CollectorRun(ShopWeb, "<aggregator><agginterval>3600</agginterval></aggregator>"))
+            {
+                run.Start("welsadex_dncol_act.exe");
+                ICollectorServerExtension control = run.Server<ICollectorServerExtension>();
+                ICollectorServer server = (ICollectorServer)control;
+                FakeTracker tracker = new FakeTracker("Shop-42_1");
+
+                Assert.True(server.Register(tracker));
+                Assert.True(control.RegisterExt(new FakeExtension()));
+                Assert.Equal(new[] { "Shop-42_1" }, control.ListClients("Shop"));
+                Assert.Empty(control.ListClients("Other"));
+                control.SetThreshold(250, "Shop");
+                control.SetSqlThreshold(40);
+                Assert.Equal(250, control.GetThreshold("Shop-42_1"));
+                Assert.Equal(40, control.GetSqlThreshold("Shop-42_1"));
+                control.SetAsync(true);
+                Assert.True(control.GetIsASync("Shop-42_1"));
+                control.Flush();
+                control.Refresh();
+                control.EnableTrackerStubMode(true, "Shop");
+                control.EnableTrackerLogger(true);
+                control.DisableTracker(true);
+                Assert.Equal("flush refresh stub:True logger:True disable:True", tracker.Calls.Trim());
+
+                server.SyncSendEvents("Shop-42_1", new[] { Url(Utils.EventTypes.EventBegin, 1000, 0) });
+                ArrayList threads = null;
+                for (int i = 0; i < 50 && (threads == null || threads.Count == 0); i++, System.Threading.Thread.Sleep(100))
+                    threads = control.ListThreadsConnectedToAppDomain("Shop-42_1");
+                Assert.Equal(new ArrayList { 50 }, threads);
+
+                Assert.Throws<ArgumentException>(() => control.GetThreshold("Shop-1_1"));
+                Assert.True(server.Unregister("Shop-42_1"));
+                Assert.True(control.UnregisterExt("ext-1"));
+                Assert.Empty(control.ListClients());
+            }
+        }
+
+        private sealed class FakeExtension : ClientExtension
+        {
+            public override string Id { get { return "ext-1"; } set { } }
+        }
+
+        /// <summary>Records what the collector asks of a tracker.</summary>
+        private sealed class FakeTracker : TrackerClientBase
+        {
+            internal string Calls = "";
+            private string id;
+            private long threshold, sqlThreshold;
+            private bool async;
+
+            internal FakeTracker(string id) { this.id = id; }
+            public override string Id { get { return id; } set { id = value; } }
+            public override bool IsAlive() { return true; }
+            public override void Flush() { Calls += " flush"; }
+            public override void Refresh() { Calls += " refresh"; }
+            public override void SetThreshold(int newThreshold) { threshold = newThreshold; }
+            public override void SetSqlThreshold(int newSqlThreshold) { sqlThreshold = newSqlThreshold; }
+            public override long GetThreshold() { return threshold; }
+            public override long GetSqlThreshold() { return sqlThreshold; }
+            public override void DisableConnection() { }
+            public override void EnableConnection() { }
+            public override bool GetIsAsyncMode() { return async; }
+            public override void SetAsyncMode(bool isAsync) { async = isAsync; }
+            public override void EnableSmartlink(bool enable) { }
+            public override void EnableStubLog(bool enable) { Calls += " stub:" + enable; }
+            public override void EnableLogger(bool enable) { Calls += " logger:" + enable; }
+            public override void DisableTracker(bool enable) { Calls += " disable:" + enable; }
+            public override object InitializeLifetimeService() { return null; }
+        }
+    }
+}
