@@ -72,6 +72,15 @@ namespace Alvovio.APM.I4DotNet.Collector.Protocol
 			REMOTING = Remoting
 		};
 
+		/// <summary>The name a method type is written under: its first name in MethodTypes, not a later name of the same value.</summary>
+		public static string MethodTypeName(MethodTypes type)
+		{
+			foreach (System.Reflection.FieldInfo field in typeof(MethodTypes).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+				if (type.Equals(field.GetValue(null)))
+					return field.Name;
+			return type.ToString();
+		}
+
 		/// <summary>The type (event type) associated with all types of BEGIN events</summary>
 		public static EventTypes EventBegin = EventTypes.EventBegin;
 		/// <summary>The type (event type) associated with all types of END events</summary>

@@ -125,7 +125,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
             if (!hashCodes.Contains(hashKey))
             {
                 this.sw.WriteLine(BEGIN_LINE + hashKey + SEPERATOR + node.ClassMethod
-                    + SEPERATOR + "NULL" + SEPERATOR + node.Type.ToString() + END_LINE);
+                    + SEPERATOR + "NULL" + SEPERATOR + MethodTypeName(node.Type) + END_LINE);
                 this.sw.Flush();
                 hashCodes.Add(hashKey, null);
             }
@@ -148,7 +148,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
                     if (!hashCodes.Contains(hashKey))
                     {
                         this.sw.WriteLine(BEGIN_LINE + hashKey + SEPERATOR + longString
-                            + SEPERATOR + "NULL" + SEPERATOR + childSmartlink.Type.ToString() + END_LINE);
+                            + SEPERATOR + "NULL" + SEPERATOR + MethodTypeName(childSmartlink.Type) + END_LINE);
                         this.sw.Flush();
                         hashCodes.Add(hashKey, null);
                     }

@@ -136,7 +136,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
     private static void CreateEnumHash() {
       foreach (MethodTypes s in (MethodTypes[]) Enum.GetValues(typeof(MethodTypes)))
       {
-        enumHash[s.ToString().ToLower()] = s;
+        enumHash[MethodTypeName(s).ToLower()] = s;
       }
     }
     #region Load configuration

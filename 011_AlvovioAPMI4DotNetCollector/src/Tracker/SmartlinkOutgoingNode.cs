@@ -288,7 +288,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
 					//Outgoing contributor+destination
 					//
 					retVal.Append(GetSQLDestinationHash());
-					retVal.Append(SEPERATOR).Append(MethodTypes.SQL).Append(SEPERATOR).Append(SEPERATOR);
+					retVal.Append(SEPERATOR).Append(MethodTypeName(MethodTypes.SQL)).Append(SEPERATOR).Append(SEPERATOR);
 
 					//Write the SQL statement as well to the debug file, only if we
 					//are in debug mode

@@ -136,7 +136,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
             retVal.Append("<invocation ");
             retVal.Append("\n").Append(' ', indent + 2);
 
-            CreateAttribute(retVal, "type", type.ToString());
+            CreateAttribute(retVal, "type", MethodTypeName(type));
             retVal.Append("\n").Append(' ', indent + 2);
             CreateAttribute(retVal, "name", CollectorLib.GetXmlString(classMethod.ToString()));
 
@@ -341,7 +341,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 
         internal string getType()
         {
-            return this.type.ToString();
+            return MethodTypeName(this.type);
         }
 
         internal long getInvocationCount()

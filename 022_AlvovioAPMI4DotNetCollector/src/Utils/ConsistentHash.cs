@@ -71,7 +71,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
 			// ADD lock
 			lock(lockhash)
 			{
-				returnValue = CHV_getCollapsedHashValue(m_hashHandle, sql.ToCharArray());
+				returnValue = CHV_getCollapsedHashValue(m_hashHandle, (sql + '\0').ToCharArray());
 			}
 			return(returnValue);
 		}
