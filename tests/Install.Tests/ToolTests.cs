@@ -66,7 +66,7 @@ namespace Install.Tests
             Assert.Contains("has no strong name", output);
 
             Assert.Equal(0, i3.Run(InstrValidate, "", out output, "-k", "APP1", "-dll", "Tracker.dll", "-gac", "-m"));
-            Assert.Contains(Path.Combine(i3.Windir, "assembly") + "\\GAC_MSIL\\Tracker\\", output);
+            Assert.Contains(i3.Windir + "\\assembly\\GAC_MSIL\\Tracker\\", output);
             Assert.Contains("Instrument succesfull for Tracker.dll", output);
             Assert.True(File.Exists(i3.PathOf("products/dotnet/support/dncol/gac-copy/Tracker.dll")));
         }
@@ -123,7 +123,7 @@ namespace Install.Tests
         private static void Entry(string log, int index, int eventId, EventLogEntryType type, string message)
         {
             File.WriteAllText(Path.Combine(log, index + ".log"), "InstanceID: " + eventId + "\nEntryType: " + (int)type
-                + "\nSource: app1\nCategory: 0\nTimeGenerated: 20261213101010000\nReplacementStrings: 1\n" + message);
+                + "\nSource: app1\nCategory: 0\nTimeGenerated: 20261213101010000\nReplacementStrings: 1\n" + message + "\0");
         }
 
         [Fact]
