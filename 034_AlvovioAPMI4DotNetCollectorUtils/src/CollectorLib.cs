@@ -317,6 +317,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
             }
             // Process.Start does not map '\' separators on Mono/Linux, even with MONO_IOMAP.
             newProc.StartInfo.FileName = Path.DirectorySeparatorChar == '/' ? procName.Replace('\\', '/') : procName;
+            // Mono starts a program given by a relative path only when the file is executable; by its full path it runs any .exe.
+            if (Path.DirectorySeparatorChar == '/' && File.Exists(newProc.StartInfo.FileName))
+                newProc.StartInfo.FileName = Path.GetFullPath(newProc.StartInfo.FileName);
             logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, "Executing " +
                 newProc.StartInfo.FileName + " " + procArg);
             string path = newProc.StartInfo.EnvironmentVariables["Path"];

@@ -257,10 +257,11 @@ namespace Microsoft.Win32.Security
 
 		private static uint ToPerm(AccessType at)
 		{
+			// FILE_READ_DATA, FILE_WRITE_DATA and FILE_EXECUTE (each generic right holds its own)
 			uint perm = 0;
-			if ((at & (AccessType)0x1) != 0 || (at & AccessType.FILE_GENERIC_READ) == AccessType.FILE_GENERIC_READ) perm |= 4;
-			if ((at & (AccessType)0x2) != 0) perm |= 2;
-			if ((at & (AccessType)0x20) != 0) perm |= 1;
+			if (((int)at & 0x1) != 0) perm |= 4;
+			if (((int)at & 0x2) != 0) perm |= 2;
+			if (((int)at & 0x20) != 0) perm |= 1;
 			return perm;
 		}
 

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Xunit;
 
@@ -25,10 +26,32 @@ namespace Tools.Tests
                 Assert.Equal(0, run.Run(Guard, "-runonce -sleep 1", out output));
                 Assert.False(collector.HasExited);
 
+                // the guard looks the collector up by name on the whole machine, as on Windows: wait until ours is the only one
+                AloneByName("welsadex_dncol_act.exe", collector.Id);
                 File.WriteAllText(config, File.ReadAllText(config).Replace("<sampledepth>", "<max-memory-usage-threshold>1</max-memory-usage-threshold><sampledepth>"));
                 Assert.Equal(255, run.Run(Guard, "-sleep 1", out output)); // -1
                 Assert.True(collector.WaitForExit(10000));
                 Assert.Contains("Main: Killing process welsadex_dncol_act.exe", File.ReadAllText(run.Path2("logs/dotnet.collector.dncol_guard.log")));
+            }
+        }
+
+        private static void AloneByName(string exe, int pid)
+        {
+            for (int tries = 0; tries < 300; tries++)
+            {
+                bool alone = true;
+                foreach (string proc in Directory.GetDirectories("/proc"))
+                {
+                    try
+                    {
+                        if (Path.GetFileName(proc) != pid.ToString() && File.ReadAllText(proc + "/cmdline").Contains(exe + "\0"))
+                            alone = false;
+                    }
+                    catch (Exception) { }
+                }
+                if (alone)
+                    return;
+                System.Threading.Thread.Sleep(200);
             }
         }
 

@@ -21,14 +21,14 @@ namespace Tools.Tests
                 run.WaitForOutput(app, "Got no arguments");
                 string output;
                 Modules(run, "/pid " + app.Id + " /c", out output);
-                Assert.Contains("<process pid=\"" + app.Id + "\"", output);
+                Assert.True(output.Contains("<process pid=\"" + app.Id + "\""), output);
                 Assert.Contains("<module name=\"elnovan.exe\">", output);
                 Assert.Contains("<class>CollectorAccess</class>", output);
                 Assert.Contains("<module name=\"welsadex_protocol.dll\">", output);
                 Assert.Contains("<user>", output);
 
                 Modules(run, "/pid " + app.Id + " /fi welsadex_* mscorlib.dll", out output);
-                Assert.Contains("<module name=\"elnovan.exe\">", output);
+                Assert.True(output.Contains("<module name=\"elnovan.exe\">"), output);
                 Assert.DoesNotContain("welsadex_protocol.dll", output);
                 Assert.DoesNotContain("mscorlib.dll", output);
             }

@@ -23,7 +23,7 @@ namespace Infra.StandIns
             }
             XmlTextWriter writer = new XmlTextWriter(Console.Out);
             writer.WriteStartElement("listdlls");
-            foreach (Process process in Process.GetProcessesByName(args[0]))
+            foreach (Process process in ProcessesByName(args[0]))
             {
                 writer.WriteStartElement("process");
                 writer.WriteAttributeString("id", process.Id.ToString());
@@ -42,9 +42,9 @@ namespace Infra.StandIns
                         }
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    Console.Error.WriteLine("Cannot read the modules of process " + process.Id + ": " + e.Message);
+                    // the process ended meanwhile, or its map is not ours to read: no modules listed
                 }
                 writer.WriteEndElement();
             }
@@ -52,6 +52,26 @@ namespace Infra.StandIns
             writer.Flush();
             Console.Out.WriteLine();
             return 0;
+        }
+
+        /// <summary>The processes of the name; one that ends while the list is made is left out.</summary>
+        private static ArrayList ProcessesByName(string name)
+        {
+            ArrayList processes = new ArrayList();
+            foreach (string dir in Directory.GetDirectories("/proc"))
+            {
+                int pid;
+                if (!int.TryParse(Path.GetFileName(dir), out pid))
+                    continue;
+                try
+                {
+                    Process process = Process.GetProcessById(pid);
+                    if (process.ProcessName == name)
+                        processes.Add(process);
+                }
+                catch (Exception) {}
+            }
+            return processes;
         }
     }
 }
