@@ -12,13 +12,15 @@ namespace com.precise.shared.ad_installer_toolkit
 {
     class LocalSession : AbstractSession
     {
-        public static string CPPI_EXE = clsUtils.STARTUP_WORKING_DIR + "\\cppi.exe";
+        public static string CPPI_EXE = Path.Combine(clsUtils.STARTUP_WORKING_DIR, "cppi.exe");
 
         public LocalSession(string hostname, string user, string password) : 
             base(hostname, OSType.Local, user, password)
         {
-            string folderName = System.Environment.GetEnvironmentVariable("TEMP", EnvironmentVariableTarget.Machine) +
-                @"\precise_" + User.Replace(@"\", "_") + "_" + DateTime.Now.Ticks;
+            // Where there is no machine-wide TEMP (not Windows), the system's temporary folder is taken.
+            string temp = Path.DirectorySeparatorChar == '/' ? Path.GetTempPath().TrimEnd('/') :
+                System.Environment.GetEnvironmentVariable("TEMP", EnvironmentVariableTarget.Machine);
+            string folderName = temp + Path.DirectorySeparatorChar + "precise_" + User.Replace(@"\", "_") + "_" + DateTime.Now.Ticks;
             Directory.CreateDirectory(folderName);
             addAccessToDirectory(folderName);
             TempDir = folderName;
@@ -52,6 +54,11 @@ namespace com.precise.shared.ad_installer_toolkit
 
         protected override string _execute(String command, String arguments)
         {
+            // Where Windows has no cmd.exe to offer, the installer's stand-in beside it interprets the command; the
+            // command line goes to it as one quoted word, since Mono splits arguments as a POSIX shell does.
+            if (Path.DirectorySeparatorChar == '/')
+                return runCommandImpersonate(Path.Combine(clsUtils.STARTUP_WORKING_DIR, "cmd.exe"),
+                    "/q /c '" + (command + " " + arguments).Replace("'", "'\\''") + "'");
             return runCommandImpersonate(@"cmd.exe", "/q /c " + command + " " + arguments);
         }
 
@@ -85,8 +92,10 @@ namespace com.precise.shared.ad_installer_toolkit
             if (User == null || User.Length == 0 || Password == null)
                 return;
 
-            string domain = User.Split('\\')[0];
-            string user = User.Split('\\')[1];
+            // A local account comes without a domain part.
+            string[] names = User.Split('\\');
+            string domain = names.Length > 1 ? names[0] : null;
+            string user = names[names.Length - 1];
 
             SecureString secure_password = new SecureString();
 
@@ -102,7 +111,7 @@ namespace com.precise.shared.ad_installer_toolkit
         public override void copyExecuteFiles(string filename, string localPath, string remotePath)
         {
             copyFiles(filename, localPath, remotePath);
-            runCommandImpersonate(remotePath + @"\" + filename, "");
+            runCommandImpersonate(Path.Combine(remotePath, filename), "");
             addAccessToDirectory(remotePath);
         }
 

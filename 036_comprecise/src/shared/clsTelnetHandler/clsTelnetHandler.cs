@@ -94,8 +94,7 @@ namespace com.precise.shared.clsTelnetHandler
                  {
                      clsLogger.log("Error occurred at clstelnetHandler, OpenConnection function, while trying open secureFTP.", clsLogger.LogLevels.Warning, e);
                      bSwitchFTPReference = true;
-                     setTelnetInstance();
-                     return true;
+                     return setTelnetInstance();
                  }
                  throw;
             }
@@ -146,10 +145,10 @@ namespace com.precise.shared.clsTelnetHandler
         /// <summary>
         /// this methods is called when open connection via secure failed
         /// </summary>
-        private void setTelnetInstance()
+        private bool setTelnetInstance()
         {
             telnetHandler = new clsAPMTelnetHandler.clsAPMTelnetHandler(strServerName, strUserName, strPassword, responseCallback);
-            OpenConnection(iTimeOut);
+            return OpenConnection(iTimeOut);
         }
         #endregion
     }
