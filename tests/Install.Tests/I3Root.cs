@@ -30,6 +30,7 @@ namespace Install.Tests
             Start("find", "\"" + temp + "\" -name *.exe -exec chmod +x {} +", null).WaitForExit();
             Environment["MONO_IOMAP"] = "all";
             Environment["MONO_PATH"] = PathOf("products/dotnet/bin");
+            Environment["LD_LIBRARY_PATH"] = PathOf("products/dotnet/bin");
             Environment["MONO_REGISTRY_PATH"] = registry;
             Environment["MONO_EVENTLOG_TYPE"] = "local:" + Path.Combine(temp, "eventlog");
             Environment["I3_DOTNET_ROOT_FOLDER"] = Root;

@@ -48,6 +48,7 @@ namespace Install.Tests
             Assert.Equal(0, i3.Run(InstrValidate, "", out output, "-f", modules));
             Assert.Contains("Executing products\\dotnet\\support\\dncol\\app1.exe -k APP1 -dll \"" + modules + "\\System.Xml.dll\"", output);
             Assert.DoesNotContain("native.dll", output);
+            Assert.DoesNotContain("Failed to run template", output);
             Assert.Equal(File.ReadAllBytes(i3.PathOf("products/dotnet/bin/welsadex_instr_driver_fw2.0.template.exe")),
                 File.ReadAllBytes(i3.PathOf("products/dotnet/support/dncol/app1.exe")));
         }

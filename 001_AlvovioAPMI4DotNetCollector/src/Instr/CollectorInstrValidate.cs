@@ -258,14 +258,18 @@ namespace Alvovio.APM.I4DotNet.Collector.Instr{
                             case 6: // FW 1.0
                             case 7: // FW 1.1
                             {
-                                // Overwrites the instance's driver executable each time, so it
-                                // always matches the current module.
+                                // Overwrites the instance's driver executable (and its .config, when
+                                // the template has one) each time, so it always matches the current module.
                                 System.IO.File.Copy(I3RootFolder + "\\" + instrDriverTemplateFileFW11, driverExeName, true);
+                                if (System.IO.File.Exists(I3RootFolder + "\\" + instrDriverTemplateFileFW11 + ".config"))
+                                    System.IO.File.Copy(I3RootFolder + "\\" + instrDriverTemplateFileFW11 + ".config", driverExeName + ".config", true);
                                 break;
                             }
                             case 8: //  FW 2.0
                             {
                                 System.IO.File.Copy(I3RootFolder + "\\" + instrDriverTemplateFileFW20, driverExeName, true);
+                                if (System.IO.File.Exists(I3RootFolder + "\\" + instrDriverTemplateFileFW20 + ".config"))
+                                    System.IO.File.Copy(I3RootFolder + "\\" + instrDriverTemplateFileFW20 + ".config", driverExeName + ".config", true);
                                 break;
                             }
                             default: // incorrect exit code
