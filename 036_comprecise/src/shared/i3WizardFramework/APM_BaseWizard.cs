@@ -238,9 +238,11 @@ namespace com.precise.shared.i3WizardFramework
 			{
 				return;
 			}
+			// The step current at the click: a handler that moves the wizard on must not pass the click to the next step.
+			APM_BaseStep current = m_currentStep;
 			foreach (EventHandler handler in handlers.GetInvocationList())
 			{
-				if (!(handler.Target is APM_BaseStep) || handler.Target == m_currentStep)
+				if (!(handler.Target is APM_BaseStep) || handler.Target == current)
 				{
 					handler(this, EventArgs.Empty);
 				}

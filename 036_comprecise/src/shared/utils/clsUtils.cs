@@ -307,7 +307,8 @@ namespace com.precise.shared.utils
                     WebRequest webRequest = clsUtils.CreateWebRequest(url);
 
 
-                    doc.Load(webRequest.GetResponse().GetResponseStream());
+                    using (WebResponse response = webRequest.GetResponse())
+                        doc.Load(response.GetResponseStream());
                 }
                 catch (Exception e)
                 {
