@@ -34,6 +34,8 @@ namespace com.precise.shared.i3WizardFramework
 		public const string WIZARD_TOP_IMAGE = "Wizard_top";
 		public const string WIZARD_SIDE_IMAGE = "Wizard_side";
 		public const string WIZARD_SERVER_TOP_IMAGE = "Wizard_Server_top";
+		/// <summary>The step name of the Oracle instance properties step.</summary>
+		public const string STEP_ORACLE = "StepOracleProperties";
 		#endregion
 
 		/// <summary>
