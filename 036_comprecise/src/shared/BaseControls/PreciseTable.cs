@@ -1088,7 +1088,8 @@ namespace com.precise.shared.BaseControls
 				currentWidth += suggestWidth;
 
 				last = Columns[column.Index];
-				last.Width = suggestWidth;
+				// A hidden column has 0 percent: a width below the column's minimum is refused.
+				last.Width = Math.Max(suggestWidth, last.MinimumWidth);
 			}
 			if(last != null) 
 			{

@@ -382,9 +382,12 @@ namespace com.precise.shared.I3BaseApptierWizard
             WebBrowser brws = new WebBrowser();
             brws.Navigate("about:blank");
             // This pumps messages until the control has been created, because Document cannot be
-            // used before then.
+            // used before then; where no browser control can be created (Mono), the tags are cut out.
+            DateTime until = DateTime.Now.AddSeconds(5);
             while (!brws.Created)
             {
+                if (DateTime.Now > until)
+                    return System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(actionItemText, "<[^>]*>", ""));
                 Application.DoEvents();
                 Thread.Sleep(10);
             }

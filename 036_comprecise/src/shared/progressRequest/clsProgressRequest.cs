@@ -595,7 +595,13 @@ namespace com.precise.shared.progressRequest
             clsProgressRequest.lockRequests(true, m_requestCallback, LockParallelRequests); 
             if (m_requestCallback != null)
             {
-                if (m_owner != null && m_owner.InvokeRequired)
+                // Mono gives a form its window only after its Load has run (Windows before): an answer that comes
+                // sooner waits for it, or is handed on directly if the form is never shown.
+                for (int wait = 0; m_owner != null && m_owner.InvokeRequired && !m_owner.IsHandleCreated && !m_owner.IsDisposed && wait < 100; wait++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+                if (m_owner != null && m_owner.InvokeRequired && m_owner.IsHandleCreated)
                 {
                     m_owner.EndInvoke(m_owner.BeginInvoke(m_requestCallback, new object[] { Response }));
                 }

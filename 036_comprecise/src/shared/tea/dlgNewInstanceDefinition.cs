@@ -30,6 +30,9 @@ namespace com.precise.shared.tea
         {
             m_isCluster = isCluster;
             InitializeComponent();
+            // OK closes the dialog from its callbacks, as in the other dialogs: a button result would close it
+            // (Mono) before the click handler has asked the server.
+            btnOk.DialogResult = DialogResult.None;
             clsResource.TranslateControls(this.Controls);
 
             m_validation = new PreciseValidation();
