@@ -146,19 +146,20 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
             bool rtc = true;
             try
             {
-                XmlSchemaCollection xsc = new XmlSchemaCollection();
-                xsc.Add(null, schemaFileName);
-                XmlTextReader r = new XmlTextReader(configFileName);
+                // Reader settings validate the same way on .NET and Mono (Mono's XmlValidatingReader
+                // skips the schema when its resolver is null), as CollectorLib.Validate does.
+                XmlReaderSettings settings = new XmlReaderSettings();
                 // A null resolver keeps external entities and DTDs referenced by the config from
                 // being fetched.
-                r.XmlResolver = null;
-                XmlValidatingReader vReader = new XmlValidatingReader(r);
-                vReader.XmlResolver = null;
-                vReader.Schemas.Add(xsc);
-                vReader.ValidationType = ValidationType.Schema;
-                // The loop body is empty on purpose: reading every node is what drives validation.
-                while (vReader.Read())
+                settings.XmlResolver = null;
+                settings.Schemas.Add(null, schemaFileName);
+                settings.ValidationType = ValidationType.Schema;
+                using (XmlReader vReader = XmlReader.Create(configFileName, settings))
                 {
+                    // The loop body is empty on purpose: reading every node is what drives validation.
+                    while (vReader.Read())
+                    {
+                    }
                 }
             }
             catch (Exception ex)

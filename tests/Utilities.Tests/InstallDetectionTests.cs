@@ -69,8 +69,10 @@ namespace Utilities.Tests
             Assert.Equal(0, Program.Run("welsadex_registry_handler", "Alvovio.APM.I4DotNet.Collector.Install.Welsadex_Registry_Handler", root, out output, "-read", "-file", file));
             Assert.Contains(@"HKEY_CURRENT_USER::SOFTWARE\UtilTest::Text value data is: a b", output);
 
-            // The shipped registry.xml validates against registry.xsd.
+            // The shipped registry.xml validates against registry.xsd; a file that breaks the schema stops the run.
             Assert.Equal(0, Program.Run("welsadex_registry_handler", "Alvovio.APM.I4DotNet.Collector.Install.Welsadex_Registry_Handler", root, out output, "-read"));
+            File.WriteAllText(file, "<registry><entry root=\"HKEY_NOWHERE\" path=\"x\" name=\"y\" type=\"String\"/></registry>");
+            Assert.NotEqual(0, Program.Run("welsadex_registry_handler", "Alvovio.APM.I4DotNet.Collector.Install.Welsadex_Registry_Handler", root, out output, "-read", "-file", file));
         }
     }
 }
