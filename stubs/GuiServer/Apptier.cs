@@ -1,0 +1,14 @@
+// Part of the GUI server stand-in (see GuiServer.cs): the apptier wizards' own requests (install, edit, uninstall, cluster of each technology).
+using System.Xml;
+
+namespace GuiServer
+{
+    internal partial class Gui
+    {
+        /// <summary>An answer to a request of this kind, or null when the request is not one of them.</summary>
+        private string Apptier(Session s, string type, XmlElement request)
+        {
+            return null;
+        }
+    }
+}
