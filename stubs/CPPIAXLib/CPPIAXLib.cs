@@ -2,12 +2,13 @@
 // Windows host; only the members part 036 calls. ExecuteRemoteCmd takes the command line the installer builds:
 //   \\host [-u:"user" -p:"password"] [-nolog] [-wd:folder] [-cp "local file" | -cx "local file" | command line]
 // -cp copies a local file into the working folder (-wd), -cx copies it there and runs it; anything else is a command
-// line for the host's command interpreter (cmd), run in the working folder. When the host is this machine, the work
-// is done here: the command runs through "cmd.exe /q /c" (on a system without cmd.exe, through the cmd.exe stand-in
+// line for the host's command interpreter (cmd), run in the working folder. When the host is this machine (".",
+// "localhost" or its name; an address goes through the network, as a UNC path does), the work is done here: the command runs through "cmd.exe /q /c" (on a system without cmd.exe, through the cmd.exe stand-in
 // in the current folder, where the installer keeps its tools), and given credentials are checked against this
 // machine's accounts (/etc/shadow through crypt(3); on Windows the real control is used instead of this file).
 // Any other host is reached through SSH (SSH.NET) with the given user and password: files go by SFTP, commands run
-// in the shell the host's SSH server gives. When done, responseText holds the output, responseError the errors, and
+// in the shell the host's SSH server gives (cmd on a Windows host: "cd /d <folder> && <command>"); a Windows path is
+// sent to SFTP as the server gives its own folders: "/C:/..." where it names drives, else without the drive letter. When done, responseText holds the output, responseError the errors, and
 // OnRemoteCmdResultReady is raised. The return value is 0 when the command could not be run (bad logon, no host).
 using System;
 using System.Collections.Generic;
@@ -124,11 +125,8 @@ namespace CPPIAXLib
         public bool IsThisMachine()
         {
             string host = Host.ToLowerInvariant();
-            if (host == "." || host == "localhost" || host == Environment.MachineName.ToLowerInvariant()
-                || host == Dns.GetHostName().ToLowerInvariant())
-                return true;
-            IPAddress address;
-            return IPAddress.TryParse(host, out address) && IPAddress.IsLoopback(address);
+            return host == "." || host == "localhost" || host == Environment.MachineName.ToLowerInvariant()
+                || host == Dns.GetHostName().ToLowerInvariant();
         }
 
         // ---- on this machine ----
@@ -196,7 +194,7 @@ namespace CPPIAXLib
                 {
                     sftp.Connect();
                     using (FileStream input = File.OpenRead(LocalPath(CopyFile)))
-                        sftp.UploadFile(input, RemoteName(WorkingFolder, name), true);
+                        sftp.UploadFile(input, RemoteName(sftp, WorkingFolder, name), true);
                 }
                 if (!Execute)
                     return new[] { "", "" };
@@ -211,11 +209,14 @@ namespace CPPIAXLib
             }
         }
 
-        private static string RemoteName(string folder, string name)
+        private static string RemoteName(SftpClient sftp, string folder, string name)
         {
             if (string.IsNullOrEmpty(folder))
                 return name;
-            return "/" + folder.Trim('"').Replace('\\', '/').TrimEnd('/') + "/" + name;
+            string path = folder.Trim('"').Replace('\\', '/').TrimEnd('/');
+            if (path.Length >= 2 && path[1] == ':' && sftp.WorkingDirectory.IndexOf(':') < 0)
+                path = path.Substring(2);
+            return (path.StartsWith("/") ? "" : "/") + path + "/" + name;
         }
     }
 

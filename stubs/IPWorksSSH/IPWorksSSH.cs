@@ -289,6 +289,21 @@ namespace nsoftware.IPWorksSSH
             }
         }
 
+        /// <summary>The text as the terminal shows it: a backspace takes back the character before it (the shell's line
+        /// editor writes " \b" and redraws where it wraps its echo).</summary>
+        private static string AsShown(string text)
+        {
+            StringBuilder shown = new StringBuilder(text.Length);
+            foreach (char c in text)
+            {
+                if (c != '\b')
+                    shown.Append(c);
+                else if (shown.Length > 0 && shown[shown.Length - 1] != '\n')
+                    shown.Length--;
+            }
+            return shown.ToString();
+        }
+
         private void ReadOutput(object state)
         {
             ShellStream stream = (ShellStream)state;
@@ -313,7 +328,7 @@ namespace nsoftware.IPWorksSSH
                     {
                         try
                         {
-                            OnStdout(this, new SshellStdoutEventArgs { Text = new string(chars, 0, count) });
+                            OnStdout(this, new SshellStdoutEventArgs { Text = AsShown(new string(chars, 0, count)) });
                         }
                         catch (Exception e)
                         {

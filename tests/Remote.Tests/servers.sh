@@ -3,9 +3,18 @@
 # sshd (port 22: ssh shell and sftp), vsftpd (port 21) and telnetd under inetd (port 23), with the test user
 # apmtest / apmtest1 that tests/Remote.Tests logs in as. Needs Debian's openssh-server, vsftpd, inetutils-telnetd,
 # openbsd-inetd and ksh (the installer's Unix shell runs ksh).
+# The Windows-style target is the user apmwin / apmtest1 on the same sshd: its shell is the installer's cmd.exe
+# stand-in (036_comprecise/bin, once built), which takes C:\Temp as /Temp.
 set -eu
 id apmtest >/dev/null 2>&1 || useradd -m -s /bin/bash apmtest
 echo 'apmtest:apmtest1' | chpasswd
+cmd="$(cd "$(dirname "$0")/../.." && pwd)/036_comprecise/bin/cmd.exe"
+printf '#!/bin/sh\n# The shell of the Windows-style test user: sshd hands it "-c <command line>" (the sftp server is started as it is).\n'\
+'case "$2" in */sftp-server*) exec $2;; esac\nexec mono "%s" /q /c "$2"\n' "$cmd" > /usr/local/bin/apm-cmd-shell
+chmod 755 /usr/local/bin/apm-cmd-shell
+id apmwin >/dev/null 2>&1 || useradd -m -s /usr/local/bin/apm-cmd-shell apmwin
+echo 'apmwin:apmtest1' | chpasswd
+mkdir -p /Temp && chmod 1777 /Temp
 mkdir -p /run/sshd /var/run/vsftpd/empty
 ssh-keygen -A >/dev/null
 pgrep -x sshd >/dev/null || /usr/sbin/sshd -o ListenAddress=127.0.0.1 -o PasswordAuthentication=yes

@@ -282,6 +282,8 @@ namespace com.precise.cluster
             panelContainer.Controls.Add(m_tableSelected);
 
             btnCancel.Click += new EventHandler(buttonCancel_Click);
+            // OK ends the form from the server's answer (SetClusterInstancesCallback), not through a button result.
+            btnOk.DialogResult = DialogResult.None;
             btnOk.Click += new EventHandler(buttonOk_Click);
         }
 

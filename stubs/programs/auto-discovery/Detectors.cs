@@ -6,17 +6,28 @@
 //   Win.exe sq_details <instance> <user> <pw>  DATABASE;<name>;<case-sensitive>;$$$$ ... COLLATION;<c>;$$$$
 //                                              DATA PATH;<folder>;$$$$ [NOT ENTERPRISE;<edition>;$$$$], or ERROR;<why>;$$$$
 //   Win.exe sq_login <instance> <user> <pw> <database>   true;$$$$, or ERROR;<why>;$$$$
+//   Win.exe sq_version <instance> <user> <pw> <database>  <version>;$$$$ (as @@VERSION gives it), or ERROR;<why>;$$$$
 //   Win.exe or_instances                       <sid>,<home folder> a line
+//   Win.exe or_details_verify_sysdba <home> <sid> <user> <pw> <server> <port> [AS SYSDBA|AS SYSOPER]
+//                                              logs on; prints the user when it holds SYSDBA or SYSOPER, or the ORA- error
+//   Win.exe or_details_verify <same>           DBA when the user holds the DBA role, else "no rows selected"
+//   Win.exe or_details <same>                  USER;<name>;<default tablespace>;<temporary tablespace>^^^ a user,
+//                                              TABLESPACE;<name>;TEMPORARY;<file>^^^ a temporary tablespace,
+//                                              FOLDER;<folder>;<tablespace>;<file>^^^ a data file of the others
 //   psin_getos.exe                             the target's operating system
 // SQL Server and Oracle don't run here: the databases of the target are those described in apm-databases.xml in the
 // home folder of the user the detector runs as, e.g.
 //   <databases>
-//     <sql-server instance="MSSQLSERVER" user="sa" password="..." edition="Enterprise Edition" collation="..." data-path="...">
+//     <sql-server instance="MSSQLSERVER" user="sa" password="..." edition="Enterprise Edition" collation="..." data-path="..."
+//                 version="Microsoft SQL Server 2008 R2 (RTM) - 10.50.1600.1 (X64) ...">
 //       <database name="master" case-sensitive="false"/>
 //     </sql-server>
-//     <oracle sid="ORCL" home="C:\oracle\product\db_1"/>
+//     <oracle sid="ORCL" home="C:\oracle\product\db_1">
+//       <user name="SYSTEM" password="..." privileges="DBA SYSDBA" default-tablespace="SYSTEM" temp-tablespace="TEMP"/>
+//       <tablespace name="TEMP" contents="TEMPORARY" file="C:\oracle\oradata\ORCL\temp01.dbf"/>
+//     </oracle>
 //   </databases>
-// A missing file means no databases are installed. A login is accepted only with the user and password given there.
+// A missing file means no databases are installed. A login is accepted only with the user and password given there; SYS logs on only AS SYSDBA or AS SYSOPER.
 using System;
 using System.IO;
 using System.Linq;
@@ -27,7 +38,8 @@ namespace Infra.StandIns
 {
     public static class Detectors
     {
-        private static readonly string[] BatchDetectors = { "sq_instances", "sq_details", "sq_login", "or_instances" };
+        private static readonly string[] BatchDetectors = { "sq_instances", "sq_details", "sq_login", "sq_version", "or_instances",
+            "or_details", "or_details_verify", "or_details_verify_sysdba" };
 
         public static int Main(string[] args)
         {
@@ -62,11 +74,17 @@ namespace Infra.StandIns
                     return 0;
                 case "sq_details":
                 case "sq_login":
+                case "sq_version":
                     XmlElement instance = Login(databases, values);
                     if (instance == null)
                     {
                         Console.WriteLine("ERROR;Login failed for user '" + Value(values, 1) + "' on instance " + Value(values, 0) + ";$$$$");
                         return 1;
+                    }
+                    if (args[0] == "sq_version")
+                    {
+                        Console.WriteLine(instance.GetAttribute("version") + ";$$$$");
+                        return 0;
                     }
                     if (args[0] == "sq_login")
                     {
@@ -84,6 +102,8 @@ namespace Infra.StandIns
                     Console.Write(details);
                     return 0;
             }
+            if (args[0].StartsWith("or_details"))
+                return OracleDetails(databases, args[0], values);
             Console.Error.WriteLine("Unknown detector: " + args[0]);
             return 1;
         }
@@ -91,6 +111,56 @@ namespace Infra.StandIns
         private static string Value(string[] values, int index)
         {
             return index < values.Length ? values[index] : "";
+        }
+
+        /// <summary>The Oracle detectors: values are home, sid, user, password, server, port and the AS SYSDBA words.</summary>
+        private static int OracleDetails(XmlDocument databases, string detector, string[] values)
+        {
+            XmlElement oracle = databases.SelectNodes("/databases/oracle").Cast<XmlElement>()
+                .FirstOrDefault(o => o.GetAttribute("sid").Equals(Value(values, 1), StringComparison.OrdinalIgnoreCase));
+            if (oracle == null)
+            {
+                Console.WriteLine("ERROR: ORA-12514: TNS:listener does not currently know of service requested in connect descriptor");
+                return 1;
+            }
+            XmlElement user = oracle.SelectNodes("user").Cast<XmlElement>().FirstOrDefault(u =>
+                u.GetAttribute("name").Equals(Value(values, 2), StringComparison.OrdinalIgnoreCase) && u.GetAttribute("password") == Value(values, 3));
+            string privileges = user == null ? "" : " " + user.GetAttribute("privileges").ToUpperInvariant() + " ";
+            string mode = string.Join(" ", values.Skip(6)).Trim().ToUpperInvariant();
+            if (user == null)
+                Console.WriteLine("ERROR: ORA-01017: invalid username/password; logon denied");
+            else if (mode == "" && user.GetAttribute("name").Equals("SYS", StringComparison.OrdinalIgnoreCase))
+                Console.WriteLine("ERROR: ORA-28009: connection as SYS should be as SYSDBA or SYSOPER");
+            else if (mode != "" && privileges.IndexOf(" " + mode.Replace("AS ", "") + " ", StringComparison.Ordinal) < 0)
+                Console.WriteLine("ERROR: ORA-01031: insufficient privileges");
+            else if (detector == "or_details_verify_sysdba")
+            {
+                if (privileges.Contains(" SYSDBA ") || privileges.Contains(" SYSOPER "))
+                    Console.WriteLine(user.GetAttribute("name").ToUpperInvariant());
+                return 0;
+            }
+            else if (detector == "or_details_verify")
+            {
+                Console.WriteLine(privileges.Contains(" DBA ") ? "DBA" : "no rows selected");
+                return 0;
+            }
+            else
+            {
+                foreach (XmlElement each in oracle.SelectNodes("user"))
+                    Console.WriteLine("USER;" + each.GetAttribute("name").ToUpperInvariant() + ";" + each.GetAttribute("default-tablespace")
+                        + ";" + each.GetAttribute("temp-tablespace") + "^^^");
+                foreach (XmlElement space in oracle.SelectNodes("tablespace"))
+                {
+                    string file = space.GetAttribute("file");
+                    if (space.GetAttribute("contents") == "TEMPORARY")
+                        Console.WriteLine("TABLESPACE;" + space.GetAttribute("name") + ";TEMPORARY;" + file + "^^^");
+                    else
+                        Console.WriteLine("FOLDER;" + file.Substring(0, Math.Max(0, file.LastIndexOfAny(new[] { '\\', '/' })))
+                            + ";" + space.GetAttribute("name") + ";" + file + "^^^");
+                }
+                return 0;
+            }
+            return 1;
         }
 
         /// <summary>The instance named, when the user and password are those it accepts; else null.</summary>

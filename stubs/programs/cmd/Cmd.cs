@@ -2,7 +2,8 @@
 // sessions (LocalSession) and the cppi stand-in run "cmd.exe /q /c <command line>" with it.
 //   cmd.exe [/q] /c <command line>
 // It knows the commands the installer sends and the batch files it writes: echo (with ^ escapes), md/mkdir, rd/rmdir
-// [/s /q], del, type, dir (with its closing "bytes free" line), if [not] exist <path> <command> [else <command>],
+// [/s /q], del, type, dir (with its closing "bytes free" line), cd [/d], if [not] exist <path> <command> [else <command>],
+// <command> && <command> (the second when the first succeeded),
 // (command) groups, @echo off, the redirections >, >> and 2>NUL, and a .bat/.cmd file run line by line (%* and %1-%9
 // standing for its arguments). Any other
 // command starts that program with its arguments, found by its path or on PATH. Windows paths are taken as this
@@ -86,6 +87,21 @@ namespace Infra.StandIns
             return new[] { text.Substring(1), "" };
         }
 
+        /// <summary>Where "&amp;&amp;" stands outside quotes and groups in text; -1 where it doesn't.</summary>
+        private static int AndIndex(string text)
+        {
+            bool quoted = false;
+            int depth = 0;
+            for (int i = 0; i + 1 < text.Length; i++)
+            {
+                if (text[i] == '"') quoted = !quoted;
+                else if (!quoted && text[i] == '(') depth++;
+                else if (!quoted && text[i] == ')') depth--;
+                else if (!quoted && depth == 0 && text[i] == '&' && text[i + 1] == '&') return i;
+            }
+            return -1;
+        }
+
         private static void Run(string command, TextWriter output)
         {
             command = command.Trim();
@@ -93,6 +109,14 @@ namespace Infra.StandIns
                 command = command.Substring(1).Trim();
             if (command.Length == 0)
                 return;
+            int and = AndIndex(command);
+            if (and >= 0)
+            {
+                Run(command.Substring(0, and), output);
+                if (exitCode == 0)
+                    Run(command.Substring(and + 2), output);
+                return;
+            }
             string[] group = Group(command);
             if (group != null)
             {
@@ -210,6 +234,18 @@ namespace Infra.StandIns
                     return;
                 case "type":
                     output.Write(File.ReadAllText(LocalPath(text)));
+                    return;
+                case "cd":
+                case "chdir":
+                    string[] cd = FirstWord(text);
+                    string to = LocalPath(cd[0].Equals("/d", StringComparison.OrdinalIgnoreCase) ? cd[1] : text);
+                    if (!Directory.Exists(to))
+                    {
+                        err.WriteLine("The system cannot find the path specified.");
+                        exitCode = 1;
+                        return;
+                    }
+                    Directory.SetCurrentDirectory(to);
                     return;
                 case "dir":
                     Dir(LocalPath(text.Length == 0 ? "." : text), output);
@@ -330,7 +366,7 @@ namespace Infra.StandIns
                 exitCode = 9009;
                 return;
             }
-            ProcessStartInfo start = new ProcessStartInfo(file, arguments);
+            ProcessStartInfo start = new ProcessStartInfo(Path.GetFullPath(file), arguments);
             start.UseShellExecute = false;
             start.RedirectStandardOutput = true;
             start.RedirectStandardError = true;

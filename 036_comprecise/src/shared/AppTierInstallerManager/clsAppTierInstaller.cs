@@ -360,12 +360,12 @@ namespace com.precise.shared.AppTierInstallerManager
         }
         
         /// <summary>
-        /// Application.Exit does not return early here, so the session header is read even when the
-        /// login fails.
+        /// A failed login ends the message loop that Main starts; Application.Exit does not return early
+        /// here, so the session header is read even then.
         /// </summary>
         private static void LoginRequestCallBack(string response)
         {
-            if(clsMessage.ShowErrorIfRequired(response, null)==false)
+            if(clsMessage.ShowErrorIfRequired(response, null))
             {
                 System.Windows.Forms.Application.Exit();
             }

@@ -390,6 +390,8 @@ namespace com.precise.shared.BaseControls
 
 		private void VerticalScrollBar_VisibleChanged(object sender, EventArgs e)
 		{
+			if(m_painting)
+				return;
 			// The handler is removed while SetScrollSize and Show change visibility, so those
 			// changes do not call this handler again.
 			VisibleHandlerEnabled(false);
@@ -425,9 +427,16 @@ namespace com.precise.shared.BaseControls
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
+			// Mono's grid shows or hides its vertical bar while it paints (and paints again inside): the
+			// handler that keeps the bar shown would have it paint again at once, so it is left alone then.
+			bool painting = m_painting;
+			m_painting = true;
 			base.OnPaint(e);
+			m_painting = painting;
 			DrawEmptyRows(e);
 		}
+
+		private bool m_painting;
 
 		protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
 		{

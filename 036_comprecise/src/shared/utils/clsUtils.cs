@@ -30,7 +30,15 @@ namespace com.precise.shared.utils
             if (WaitCursor == null)
             {
                
-                WaitCursor = new Cursor(LoadCursorFromFile(STARTUP_WORKING_DIR + "\\i3WaitCursor.ani"));
+                try
+                {
+                    WaitCursor = new Cursor(LoadCursorFromFile(STARTUP_WORKING_DIR + "\\i3WaitCursor.ani"));
+                }
+                catch (TypeLoadException)
+                {
+                    // No user32 (Mono off Windows): the standard wait cursor.
+                    WaitCursor = Cursors.WaitCursor;
+                }
 
             }
             return WaitCursor;
@@ -177,6 +185,9 @@ namespace com.precise.shared.utils
 
             Microsoft.Win32.RegistryKey rkBase = Microsoft.Win32.Registry.LocalMachine;
             Microsoft.Win32.RegistryKey ieRegKey = rkBase.OpenSubKey(IE_REG_KEY_PATH);
+            // No browser registered there (no Internet Explorer, as off Windows): no shortcut is made.
+            if (ieRegKey == null)
+                return false;
             string ieShortcutPath = (string)ieRegKey.GetValue("");
             return CreateShortCut(strStartMenuPath, strMenuLinkName, strIconPath, ieShortcutPath, null, strArguments, strDescription, enShortcutLocation);
         }
@@ -188,6 +199,8 @@ namespace com.precise.shared.utils
                 IWshRuntimeLibrary.WshShell wsh = new IWshRuntimeLibrary.WshShell();
 
                 string strPath = Environment.GetFolderPath(enShortcutLocation);
+                if (strPath.Length == 0)
+                    return false; // the system has no such folder (Mono off Windows has no start menu)
 
                 System.IO.Directory.CreateDirectory(strPath + strStartMenuPath);
 

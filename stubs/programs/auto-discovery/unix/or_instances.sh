@@ -7,8 +7,8 @@ f="$HOME/apm-databases.xml"
 printf '++'
 if [ -f "$f" ]; then
   grep -o '<oracle [^>]*>' "$f" | while read -r line; do
-    sid=`echo "$line" | sed -n 's/.* sid="\([^"]*\)".*/\1/p'`
-    home=`echo "$line" | sed -n 's/.* home="\([^"]*\)".*/\1/p'`
+    sid=`echo "$line" | sed -n "s/.* sid=[\"']\([^\"']*\)[\"'].*/\1/p"`
+    home=`echo "$line" | sed -n "s/.* home=[\"']\([^\"']*\)[\"'].*/\1/p"`
     printf '%s/%s/instance homeDir %s+' "$home" "$sid" "$home"
   done
 fi

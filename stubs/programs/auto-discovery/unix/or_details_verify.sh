@@ -1,0 +1,3 @@
+#!/bin/sh
+# Stand-in for the Oracle detector or_details_verify.sh of Unix.zip (Oracle): see or_details.sh.
+. "${0%/*}/or_details.sh"

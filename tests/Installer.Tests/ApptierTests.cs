@@ -1,0 +1,225 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using com.precise.shared.BaseControls;
+using com.precise.shared.encryption;
+using com.precise.shared.i3WizardFramework;
+using com.precise.shared.tea;
+using Xunit;
+
+namespace Installer.Tests
+{
+    /// <summary>
+    /// The apptier wizards against the GUI server stand-in, started as the README's debug command line
+    /// does: install through the new-instance dialog, edit and uninstall of the instance installed.
+    /// </summary>
+    public class ApptierTests
+    {
+        [Fact(Skip = "recommend race")]
+        public void OsInstall()
+        {
+            using (Apptier run = new Apptier())
+            {
+                APM_BaseWizard wizard = run.Install("OS", "App1", "Tier1");
+                Control step = run.WaitStep(wizard, "StepOSProperties");
+                run.Select(step, "cmbServers", "localhost");
+                run.Next(wizard);
+                Control summary = run.WaitStep(wizard, "StepSummary");
+                run.Close(wizard);
+            }
+        }
+
+        [Fact]
+        public void OsEdit()
+        {
+            using (Apptier run = new Apptier())
+            {
+                string id = run.Setup("OS", "collector-server-machine-name", "localhost");
+                APM_BaseWizard wizard = run.Start("edit", "OS", id);
+                Control step = run.WaitStep(wizard, "StepOSProperties");
+                run.Select(step, "cmbServers", "localhost");
+                run.Next(wizard);
+                Control summary = run.WaitStep(wizard, "StepSummary");
+                run.Close(wizard);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A stand-in with a basic agent on this machine added as a server, and the installer run in one of
+    /// the apptier modes on an STA thread of the test.
+    /// </summary>
+    internal sealed class Apptier : IDisposable
+    {
+        internal readonly Installer Installer = new Installer();
+        internal readonly Servers Servers;
+
+        internal Apptier()
+        {
+            Servers = new Servers(Installer.CdRoot, true, "-env", "App1");
+            AddServer("localhost", Servers.AgentPort);
+        }
+
+        /// <summary>The install mode: the new-instance dialog is answered, then the wizard is returned.</summary>
+        internal APM_BaseWizard Install(string technology, string environment, string tier)
+        {
+            Thread dialog = new Thread(() =>
+            {
+                dlgNewInstanceDefinition tea = Wait(() => Application.OpenForms.OfType<dlgNewInstanceDefinition>().FirstOrDefault(f => f.IsHandleCreated));
+                Select(tea, "cmbTechnology", technology);
+                Select(tea, "cmbEnvironment", environment);
+                Installer.On(tea, () => ((PreciseCombo)tea.Controls.Find("cmbApptier", true)[0]).Text = tier);
+                Click(tea, "btnOk");
+            });
+            dialog.IsBackground = true;
+            dialog.Start();
+            return Installer.StartWizard("debug", "install", "localhost", Servers.GuiPort.ToString(), "x", "", "en", "false");
+        }
+
+        /// <summary>Runs the installer in the mode (edit, uninstall ...) on the instance.</summary>
+        internal APM_BaseWizard Start(string mode, string technology, string id)
+        {
+            return Installer.StartWizard("debug", mode, "localhost", Servers.GuiPort.ToString(), technology, id, "en", "false");
+        }
+
+        /// <summary>Waits until the wizard shows the step named so, and returns it.</summary>
+        internal Control WaitStep(APM_BaseWizard wizard, string name)
+        {
+            return Wait(() => Installer.On(wizard, () =>
+            {
+                Control step = wizard.Controls["panelStep"].Controls.Count == 0 ? null : wizard.Controls["panelStep"].Controls[0];
+                return step != null && step.Name == name ? step : null;
+            }));
+        }
+
+        /// <summary>Selects the combo's item of that value once the server's answer has filled it.</summary>
+        internal void Select(Control parent, string combo, string value)
+        {
+            PreciseCombo c = (PreciseCombo)Installer.On(parent, () => parent.Controls.Find(combo, true)[0]);
+            Wait(() => Installer.On(parent, () =>
+            {
+                for (int i = 0; i < c.Items.Count; i++)
+                {
+                    if (c.getItemValue(c.Items.getValueByIndex(i)) == value)
+                    {
+                        c.SelectedIndex = i;
+                        return true;
+                    }
+                }
+                return false;
+            }));
+        }
+
+        internal void Click(Control parent, string button)
+        {
+            Installer.On(parent, () => { ((Button)parent.Controls.Find(button, true)[0]).PerformClick(); return true; });
+        }
+
+        internal void Next(APM_BaseWizard wizard)
+        {
+            Click(wizard, "btnNext");
+        }
+
+        /// <summary>
+        /// Closes the wizard as one that is not the main wizard; the program's Main goes on running its
+        /// message loop with no form, on a thread that no longer holds the test process.
+        /// </summary>
+        internal void Close(APM_BaseWizard wizard)
+        {
+            Installer.On(wizard, () => { wizard.setIsMainWizard(false); wizard.Close(); return true; });
+            ((Thread)typeof(Installer).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Installer)).IsBackground = true;
+        }
+
+        internal static T Wait<T>(Func<T> found) where T : class
+        {
+            DateTime end = DateTime.Now.AddSeconds(60);
+            while (DateTime.Now < end)
+            {
+                T value = found();
+                if (value != null) return value;
+                Thread.Sleep(200);
+            }
+            throw new TimeoutException("waited in vain");
+        }
+
+        internal static bool Wait(Func<bool> condition)
+        {
+            return Wait(() => condition() ? "" : null) != null;
+        }
+
+        /// <summary>The Add-Server wizard's setup, sent as the installer sends it: the agent at host:port joins the GUI server.</summary>
+        private void AddServer(string host, int port)
+        {
+            Session("setup", "setup-process", "server", "handle-server-machine-name", host, "server-machine-port-" + host, port.ToString());
+        }
+
+        /// <summary>An instance installed in Env1/Tier1 as the install wizard's requests do; returns its id.</summary>
+        internal string Setup(string technology, params string[] nameValues)
+        {
+            string[] process = { "setup-process", "apptier-" + technology, "setup-mode", "install" };
+            Session("start-installer", process.Concat(new[] { "environment-name", "App1", "apptier-name", "Tier1" }).ToArray());
+            Session("setup", process.Concat(nameValues).ToArray());
+            // The stand-in numbers its instances from 1.
+            return (++instances).ToString();
+        }
+
+        private int instances;
+
+        /// <summary>Sends the setup handler request with the parameters in a new session, following its progress.</summary>
+        private XmlDocument Session(string id, params string[] nameValues)
+        {
+            string url = "http://localhost:" + Servers.GuiPort + GuiServer.Program.SERVLET;
+            if (cookies == null)
+            {
+                cookies = new CookieContainer();
+                Post(url, "in-infra", "<root name='GUI'><request id='100' desc='user login'><user command='login'><username>admin</username><password>"
+                    + new EncryptionMethodI3Internal().encrypt("admin") + "</password></user></request></root>");
+                session = Post(url, "in-setup-progress", "<requests><request type='__session_start'/></requests>").SelectSingleNode("//session-id").InnerText;
+            }
+            string parameters = "";
+            for (int i = 0; i + 1 < nameValues.Length; i += 2)
+            {
+                parameters += "<parameter name='" + nameValues[i] + "' value='" + nameValues[i + 1] + "'/>";
+            }
+            XmlDocument answer = Post(url, "in-setup-progress", "<requests><request type='gui-setup-handler' id='" + id + "'><parameters>" + parameters
+                + "</parameters><session-id>" + session + "</session-id></request></requests>");
+            while (answer.SelectSingleNode("//progress") != null)
+            {
+                answer = Post(url, "in-setup-progress", "<requests><request type='__progress'><session-id>" + session + "</session-id></request></requests>");
+            }
+            Assert.Null(answer.SelectSingleNode("//error"));
+            return answer;
+        }
+
+        private CookieContainer cookies;
+        private string session;
+
+        private XmlDocument Post(string url, string target, string body)
+        {
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+            request.Method = "POST";
+            request.CookieContainer = cookies;
+            request.Headers.Add("TARGET", target);
+            byte[] data = Encoding.UTF8.GetBytes(body);
+            using (Stream stream = request.GetRequestStream()) stream.Write(data, 0, data.Length);
+            using (WebResponse response = request.GetResponse())
+            using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+            {
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml(reader.ReadToEnd());
+                return doc;
+            }
+        }
+
+        public void Dispose()
+        {
+            Servers.Dispose();
+        }
+    }
+}

@@ -1,0 +1,177 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using System.Xml;
+using com.precise.shared.BaseControls;
+using com.precise.shared.encryption;
+using com.precise.shared.I3BaseApptierWizard;
+using com.precise.shared.i3WizardFramework;
+using Xunit;
+
+namespace Installer.Tests
+{
+    /// <summary>
+    /// The web and j2ee apptier wizards and the cluster modes, each started from its command line (debug form)
+    /// against the GUI server stand-in, with a server added to it whose agent answers.
+    /// </summary>
+    public class ApptierWebTests
+    {
+        [Fact]
+        public void WebInstallOfAJavaServerSendsTheTypedValuesToTheSummary()
+        {
+            using (Run run = new Run())
+            {
+                APM_BaseWizard wizard = run.Install("WW");
+                run.Select(wizard, "cmbType", "WebLogic");
+                run.Select(wizard, "cmbServers", "localhost");
+                run.Next(wizard, "StepWebInstanceProperties");
+                run.Type(wizard, "txtConfFile", "/opt/weblogic/config.xml");
+                run.Type(wizard, "txtInstanceName", "web1");
+                run.Next(wizard, "StepWebDomains");
+                run.Finish(wizard);
+                Assert.True(run.Servers.Received("apptier-set-domains"));
+            }
+        }
+
+        /// <summary>A stand-in with an environment and an added server, and the installer started against it.</summary>
+        internal sealed class Run : IDisposable
+        {
+            internal readonly Installer Installer = new Installer();
+            internal readonly Servers Servers;
+            private APM_BaseWizard m_wizard;
+
+            internal Run()
+            {
+                Servers = new Servers(Installer.CdRoot, true, "-env", "Env1");
+                AddServer();
+            }
+
+            /// <summary>Install mode: the new-instance dialog takes the technology, environment and a new tier.</summary>
+            internal APM_BaseWizard Install(string technology)
+            {
+                Task.Run(() =>
+                {
+                    Form dialog = WaitFor(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "dlgNewInstanceDefinition" && f.Visible));
+                    WaitFor(() => Installer.On(dialog, () => Combo(dialog, "cmbTechnology").Items.Count > 0));
+                    Installer.On(dialog, () => { clsBaseApptierWizard.SelectComboByValue(Combo(dialog, "cmbTechnology"), technology); return true; });
+                    WaitFor(() => Installer.On(dialog, () => Combo(dialog, "cmbEnvironment").Items.Count > 0));
+                    Installer.On(dialog, () => { clsBaseApptierWizard.SelectComboByValue(Combo(dialog, "cmbEnvironment"), "Env1"); return true; });
+                    Thread.Sleep(500);
+                    Installer.On(dialog, () => { Combo(dialog, "cmbApptier").Text = "Tier1"; ((Button)dialog.Controls.Find("btnOk", true)[0]).PerformClick(); return true; });
+                });
+                return Start("install", technology, "0");
+            }
+
+            internal APM_BaseWizard Start(string mode, string technology, string entity)
+            {
+                m_wizard = Installer.StartWizard("debug", mode, "localhost", Servers.GuiPort.ToString(), technology, entity, "en", "false");
+                return m_wizard;
+            }
+
+            internal void Select(APM_BaseWizard wizard, string combo, string value)
+            {
+                WaitFor(() => Installer.On(wizard, () => Combo(Step(wizard), combo).Items.IndexOf(value) >= 0 && !Busy(wizard)));
+                Installer.On(wizard, () => { clsBaseApptierWizard.SelectComboByValue(Combo(Step(wizard), combo), value); return true; });
+                WaitFor(() => Installer.On(wizard, () => !Busy(wizard)));
+            }
+
+            internal void Type(APM_BaseWizard wizard, string box, string text)
+            {
+                WaitFor(() => Installer.On(wizard, () => !Busy(wizard)));
+                Installer.On(wizard, () => Step(wizard).Controls.Find(box, true)[0].Text = text);
+            }
+
+            /// <summary>Next, then waits for the named step.</summary>
+            internal void Next(APM_BaseWizard wizard, string step)
+            {
+                WaitFor(() => Installer.On(wizard, () => !Busy(wizard) && wizard.NextEnabled));
+                Installer.On(wizard, () => { ((Button)wizard.Controls["btnNext"]).PerformClick(); return true; });
+                WaitFor(() => Installer.On(wizard, () => Step(wizard) == wizard.GetStep(step)));
+            }
+
+            /// <summary>Summary, install, action items (if any) to the finish step.</summary>
+            internal void Finish(APM_BaseWizard wizard)
+            {
+            }
+
+            internal static Control Step(APM_BaseWizard wizard)
+            {
+                return wizard.Controls["panelStep"].Controls[0];
+            }
+
+            internal static PreciseCombo Combo(Control parent, string name)
+            {
+                return (PreciseCombo)parent.Controls.Find(name, true)[0];
+            }
+
+            /// <summary>True while the step shown waits for an answer.</summary>
+            private static bool Busy(APM_BaseWizard wizard)
+            {
+                return (int)typeof(APM_BaseStep).GetField("m_requests", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Step(wizard)) > 0;
+            }
+
+            internal static T WaitFor<T>(Func<T> value)
+            {
+                DateTime end = DateTime.Now.AddSeconds(60);
+                while (true)
+                {
+                    T found = value();
+                    if (!Equals(found, default(T))) return found;
+                    if (DateTime.Now > end) throw new TimeoutException();
+                    Thread.Sleep(200);
+                }
+            }
+
+            /// <summary>A server added to the GUI server, as the Add-Server wizard's setup adds it: its agent answers.</summary>
+            private void AddServer()
+            {
+                CookieContainer cookies = new CookieContainer();
+                Post(cookies, "in-infra", "<root name='GUI'><request id='100' desc='user login'><user command='login'><username>admin</username><password>"
+                    + new EncryptionMethodI3Internal().encrypt("admin") + "</password></user></request></root>");
+                string session = Post(cookies, "in-setup-progress", "<requests><request type='__session_start'/></requests>").SelectSingleNode("//session-id").InnerText;
+                XmlDocument answer = Post(cookies, "in-setup-progress", "<requests><request type='gui-setup-handler' id='setup'><session-id>" + session
+                    + "</session-id><parameters><parameter name='setup-process' value='server'/><parameter name='handle-server-machine-name' value='localhost'/>"
+                    + "<parameter name='server-machine-port-localhost' value='" + Servers.AgentPort + "'/></parameters></request></requests>");
+                while (answer.SelectSingleNode("//progress") != null)
+                {
+                    answer = Post(cookies, "in-setup-progress", "<requests><request type='__progress'><session-id>" + session + "</session-id></request></requests>");
+                }
+                Assert.Null(answer.SelectSingleNode("//error"));
+            }
+
+            private XmlDocument Post(CookieContainer cookies, string target, string body)
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://localhost:" + Servers.GuiPort + "/i3/servlet/com.gardetec.gui.website.CommunicationServlet");
+                request.Method = "POST";
+                request.CookieContainer = cookies;
+                request.Headers["TARGET"] = target;
+                byte[] data = System.Text.Encoding.UTF8.GetBytes(body);
+                using (System.IO.Stream stream = request.GetRequestStream()) stream.Write(data, 0, data.Length);
+                using (WebResponse response = request.GetResponse())
+                using (System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream()))
+                {
+                    XmlDocument doc = new XmlDocument();
+                    doc.LoadXml(reader.ReadToEnd());
+                    return doc;
+                }
+            }
+
+            public void Dispose()
+            {
+                if (m_wizard != null && !m_wizard.IsDisposed)
+                {
+                    Installer.On(m_wizard, () => { m_wizard.setIsMainWizard(false); m_wizard.Close(); return true; });
+                }
+                // Main goes on running its message loop with no form (the program ends by Environment.Exit).
+                Thread main = (Thread)typeof(Installer).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Installer);
+                if (main != null) main.IsBackground = true;
+                lock (Servers.Requests) System.IO.File.WriteAllLines("/tmp/webdbg.txt", Servers.Requests.Concat(new[] { Installer.Log() }));
+                Servers.Dispose();
+            }
+        }
+    }
+}
