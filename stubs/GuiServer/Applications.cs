@@ -507,7 +507,9 @@ namespace GuiServer
                 }
                 if (instance == null || mode == "INSTALL")
                 {
-                    instance = new AppInstance { Id = s_nextId++, Technology = s.P("setup-process").Substring("apptier-".Length) };
+                    // The id the apptier setup gave the instance (Apptier.cs), so both lists name it alike.
+                    int id;
+                    instance = new AppInstance { Id = int.TryParse(s.P("instance-id"), out id) ? id : s_nextId++, Technology = s.P("setup-process").Substring("apptier-".Length) };
                     SetupInstances.Add(instance);
                 }
                 instance.Params = new Dictionary<string, string>(s.Params);

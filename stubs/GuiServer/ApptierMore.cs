@@ -1,14 +1,242 @@
 // Part of the GUI server stand-in (see GuiServer.cs): the apptier wizards of siebel, sap, tuxedo, mq, sdk, oracle, oa, sybaseReplication and other.
+// What the server would detect on a monitored server (versions, domains, queue managers, form servers ...) is not
+// detected here: a detected list holds the values the instances of the technology set up on that server (Apptier.cs)
+// gave the field, and the session's own value; with none, the field comes back disabled. The database instances a
+// siebel or oa instance runs on are the database instances set up on this server; an "other" instance can take
+// over the values of another one. The set and verify requests check the server, the ports and the database chosen.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
 using System.Xml;
 
 namespace GuiServer
 {
     internal partial class Gui
     {
+        /// <summary>The technologies of these wizards (an SDK technology is any one with an SDK agent type).</summary>
+        private static readonly HashSet<string> MoreTechnologies = new HashSet<string> { "SB", "SP", "TU", "MQ", "OR", "OA", "OT", "RS" };
+
+        /// <summary>The technologies whose instances are databases another tier can run on.</summary>
+        private static readonly HashSet<string> Databases = new HashSet<string> { "OR", "SQ", "UD", "SY" };
+
         /// <summary>An answer to a request of this kind, or null when the request is not one of them.</summary>
         private string ApptierMore(Session s, string type, XmlElement request)
         {
+            string technology = s.P("setup-process").StartsWith("apptier-") ? s.P("setup-process").Substring("apptier-".Length) : "", agentType;
+            lock (Program.Lock)
+            {
+                if (type == "add-technology")
+                {
+                    // A new SDK technology (the new-instance dialog's add-technology): its code, name and agent type (arm or file).
+                    string code = s.P("technology-code");
+                    if (code == "" || Program.Technologies.ContainsKey(code)) return Program.Error("technology-exists", "technology-code", code);
+                    Program.Technologies[code] = s.P("agent-type");
+                    return Program.Response("");
+                }
+                if (!MoreTechnologies.Contains(technology) && !(Program.Technologies.TryGetValue(technology, out agentType) && agentType != "")) return null;
+            }
+            foreach (XmlElement complex in request.SelectNodes("parameters/complex"))
+            {
+                s.Params[complex.GetAttribute("name")] = complex.InnerXml.Trim();
+            }
+            string error = CheckMore(s, type, technology);
+            if (error != null) return error;
+            StringBuilder fields = new StringBuilder();
+            List<string> answered = new List<string>();
+            if (type == "apptier-load-instance-data")
+            {
+                // The instance chosen in the "other" properties step lends its values to the new one.
+                Instance from;
+                lock (m_instances) from = m_instances.FirstOrDefault(i => !i.Uninstalled && i.Technology == technology && i.Name == s.P("instance-name"));
+                if (from == null) return Program.Error("unknown-instance", "instance-name", s.P("instance-name"));
+                foreach (KeyValuePair<string, string> pair in from.Params.Where(p => p.Key != "instance-id" && p.Key != "instance-name")) s.Params[pair.Key] = pair.Value;
+            }
+            foreach (XmlNode required in request.SelectNodes("required-response-elements/*"))
+            {
+                answered.Add(required.Name);
+                string field = MoreField(s, technology, required.Name);
+                if (field == null)
+                {
+                    field = RequiredField(s, required.Name, out error);
+                    if (error != null) return error;
+                }
+                fields.Append(field);
+            }
+            if (type == "apptier-edit")
+            {
+                // The edited instance's other values, as its setup left them.
+                foreach (KeyValuePair<string, string> pair in s.Params.Where(p => !answered.Contains(p.Key) && !p.Key.StartsWith("setup-") && !p.Value.StartsWith("<")))
+                {
+                    fields.Append(Program.Field(pair.Key, pair.Value));
+                }
+            }
+            return Program.Response(fields.ToString());
+        }
+
+        /// <summary>The checks the server makes before it takes the values of a set or verify request; null when they pass.</summary>
+        private string CheckMore(Session s, string type, string technology)
+        {
+            if (!(type.Contains("set-") || type.Contains("verify") || type.Contains("validate") || type == "set-instance-data" || type.EndsWith("-ok") || type.Contains("detect"))) return null;
+            foreach (string name in new[] { "collector-server-machine-name", "instance-server-machine-name" })
+            {
+                // The instance server is one of the added servers where the wizard offers them (other, sdk); elsewhere it is typed.
+                bool offered = name == "collector-server-machine-name" || technology == "OT" || !MoreTechnologies.Contains(technology);
+                if (offered && s.P(name) != "" && !m_servers.ContainsKey(s.P(name)))
+                {
+                    return Program.Error("unknown-server", "server", s.P(name));
+                }
+            }
+            foreach (KeyValuePair<string, string> pair in s.Params.Where(p => p.Key.EndsWith("-port") && p.Value != ""))
+            {
+                int port;
+                if (!int.TryParse(pair.Value, out port) || port < 1 || port > 65535) return Program.Error("invalid-port", "port", pair.Value);
+            }
+            if (type == "apptier-validate-ports")
+            {
+                // The ports of the "other" steps: a list of port elements or attributes, each a port number.
+                foreach (string name in new[] { "other-static-ports", "other-include-programs", "network-ports" })
+                {
+                    foreach (string port in Ports(s.P(name)))
+                    {
+                        int number;
+                        if (!int.TryParse(port, out number) || number < 1 || number > 65535) return Program.Error("invalid-port", "port", port);
+                    }
+                }
+            }
+            if (type == "apptier-validate-remote-servers")
+            {
+                foreach (string server in Ports(s.P("other-remote-servers")))
+                {
+                    if (!m_servers.ContainsKey(server)) return Program.Error("unknown-server", "server", server);
+                }
+            }
+            string database = technology == "SB" ? s.P("siebel-database-instance-name") : technology == "OA" ? s.P("oracle-instance-name") : "";
+            if (database != "" && !DatabaseInstances(technology == "OA" ? "OR" : null, null).Contains(database))
+            {
+                return Program.Error("unknown-instance", "instance-name", database);
+            }
             return null;
+        }
+
+        /// <summary>The values of a list parameter (complex XML): each element's text or port attribute.</summary>
+        private static List<string> Ports(string xml)
+        {
+            List<string> values = new List<string>();
+            if (xml == "" || !xml.StartsWith("<")) return values;
+            XmlDocument doc = Program.Load("<list>" + xml + "</list>");
+            foreach (XmlElement e in doc.DocumentElement.SelectNodes(".//*[not(*)]"))
+            {
+                string value = e.HasAttribute("port") ? e.GetAttribute("port") : e.InnerText;
+                if (value != "") values.Add(value);
+            }
+            return values;
+        }
+
+        /// <summary>The names of the database instances set up on this server (of one technology, on one server).</summary>
+        private List<string> DatabaseInstances(string technology, string server)
+        {
+            lock (m_instances)
+            {
+                return m_instances.Where(i => !i.Uninstalled && (technology == null ? Databases.Contains(i.Technology) : i.Technology == technology)
+                    && (server == null || i.Server == server) && i.Name != null).Select(i => i.Name).Distinct().OrderBy(n => n, StringComparer.Ordinal).ToList();
+            }
+        }
+
+        /// <summary>A field of these wizards that is not the generic answer, or null.</summary>
+        private string MoreField(Session s, string technology, string name)
+        {
+            string server = s.P("collector-server-machine-name");
+            switch (name)
+            {
+                case "siebel-database-instance-name":
+                    return Selected(s, name, DatabaseInstances(null, null));
+                case "oracle-instance-name":
+                    return technology == "OA" ? Selected(s, name, DatabaseInstances("OR", null)) : null;
+                case "instance-server-machine-name":
+                case "default-app-server":
+                    return Selected(s, name, m_servers.Keys.OrderBy(k => k, StringComparer.Ordinal).ToList());
+                case "instance-name":
+                    if (technology != "OT") return null;
+                    // The "other" instances whose values a new one can take over.
+                    List<string> others;
+                    lock (m_instances) others = m_instances.Where(i => !i.Uninstalled && i.Technology == "OT" && i.Id.ToString() != s.P("instance-id")).Select(i => i.Name).ToList();
+                    return Selected(s, name, others);
+                case "sap-connection-type":
+                    // An application server, or a logon group of servers.
+                    string selected = s.Params.ContainsKey(name) ? s.P(name) : null;
+                    return "<" + name + "><enabled>true</enabled>" + (selected == null ? "" : "<selected><rowset><row><" + name + ">" + Program.Esc(selected) + "</" + name + "></row></rowset></selected>")
+                        + "<detected><rowset>" + ConnectionType("application-server", false) + ConnectionType("logon-group", true) + "</rowset></detected></" + name + ">";
+                case "oa-form-mode":
+                    // The forms servlet, or a forms listener (the wizard's two branches).
+                    return Selected(s, name, new List<string> { "forms_servlet", "listener" });
+                case "os-required":
+                    // The sybase replication server's files are read as an OS user on a server that is not a Windows one.
+                    Dictionary<string, string> added;
+                    bool windows = m_servers.TryGetValue(server, out added) && added.Any(p => p.Key.StartsWith("server-machine-flavor-") && p.Value.ToLower().Contains("windows"));
+                    return Program.Field(name, (!windows).ToString().ToLower());
+                case "sybase-replication-server-rssd-instance":
+                case "sybase-replication-server-rssd-database":
+                    // The RSSD is the ASE instance and database the earlier replication servers named (the ASE step asks for them).
+                    return DetectedField(s, technology, name, "");
+                case "oracle-schema-text":
+                    // A new monitoring user is created from a schema the DBA runs (the schema step shows it).
+                    return Program.Field(name, s.P("oracle-create-new-user") == "true" ? "CREATE USER " + s.P("oracle-i3-user") : "");
+                case "oracle-user-filter":
+                    // The users the Oracle instances set up here use whose names start as the filter does.
+                    string filter = s.P(name).TrimEnd('*', '%');
+                    SortedSet<string> users = new SortedSet<string>(StringComparer.Ordinal);
+                    lock (m_instances)
+                    {
+                        foreach (Instance i in m_instances.Where(i => !i.Uninstalled && i.Technology == "OR"))
+                        {
+                            foreach (string user in new[] { "oracle-i3-user", "oracle-dba-user" }.Where(i.Params.ContainsKey).Select(k => i.Params[k]))
+                            {
+                                if (user != "" && user.StartsWith(filter, StringComparison.OrdinalIgnoreCase)) users.Add(user);
+                            }
+                        }
+                    }
+                    return Program.Field(name, null, users.ToList());
+            }
+            if (name.EndsWith("-version") || name.EndsWith("-domain") || name.EndsWith("-queue-manager-name") || name == "oa-real-instance-name"
+                || name == "oracle-connect-as" || name == "sap-logon-group" || name == "j2ee-instance-name" || name == "other-apptier-type"
+                || name == "other-protocol-type" || name == "oracle-port")
+            {
+                return DetectedField(s, technology, name, server);
+            }
+            return null;
+        }
+
+        private static string ConnectionType(string value, bool logonGroup)
+        {
+            return "<row><sap-connection-type>" + value + "</sap-connection-type><sap-connection-type-display>" + value
+                + "</sap-connection-type-display><sap-logon-group-enabled>" + logonGroup.ToString().ToLower() + "</sap-logon-group-enabled></row>";
+        }
+
+        /// <summary>A field offering the values, the session's value selected.</summary>
+        private static string Selected(Session s, string name, List<string> values)
+        {
+            return Program.Field(name, s.Params.ContainsKey(name) ? s.P(name) : null, values);
+        }
+
+        /// <summary>
+        /// A field the server detects on the monitored server: the values the instances of the technology set up on the
+        /// server (any server when none is named) gave it, and the session's value; disabled when there is none.
+        /// </summary>
+        private string DetectedField(Session s, string technology, string name, string server)
+        {
+            SortedSet<string> values = new SortedSet<string>(StringComparer.Ordinal);
+            lock (m_instances)
+            {
+                foreach (Instance i in m_instances.Where(i => !i.Uninstalled && i.Technology == technology && (server == "" || i.Server == server)))
+                {
+                    string value;
+                    if (i.Params.TryGetValue(name, out value) && value != "") values.Add(value);
+                }
+            }
+            if (s.P(name) != "") values.Add(s.P(name));
+            string field = Program.Field(name, s.P(name) != "" ? s.P(name) : null, values.ToList());
+            return values.Count > 0 ? field : field.Replace("<enabled>true</enabled>", "<enabled>false</enabled>");
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Installer.Tests
             using (Servers servers = new Servers(installer.CdRoot, true, "-env", "Env1"))
             {
                 MethodInfo main = typeof(clsAppTierInstaller).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
-                Thread thread = new Thread(() => main.Invoke(null, new object[] { new[] { "debug", "install", "localhost", servers.GuiPort.ToString(), "x", "0", "en", "false" } }));
+                Thread thread = new Thread(() => main.Invoke(null, new object[] { new[] { "debug", "install", "localhost", servers.GuiPort.ToString(), "x", "", "en", "false" } }));
                 thread.SetApartmentState(ApartmentState.STA);
                 thread.IsBackground = true;
                 thread.Start();
@@ -46,7 +46,6 @@ namespace Installer.Tests
                 APM_BaseWizard wizard = WaitFor(() => APM_BaseWizard.m_instance != null && APM_BaseWizard.m_instance.IsHandleCreated && Installer.On(APM_BaseWizard.m_instance, () => APM_BaseWizard.m_instance.Controls["panelStep"].Controls.Count > 0 && APM_BaseWizard.m_instance.Controls["panelStep"].Controls[0].Name == "StepOSProperties") ? APM_BaseWizard.m_instance : null);
                 System.IO.File.AppendAllText("/tmp/me/trace", "11\n");
                 Thread.Sleep(15000);
-                System.Diagnostics.Process.Start("import", "-window root /tmp/me/x.png").WaitForExit();
                 lock (servers.Requests) System.IO.File.AppendAllText("/tmp/me/trace", string.Join("\n", servers.Requests));
             }
         }

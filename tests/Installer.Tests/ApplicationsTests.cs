@@ -48,7 +48,7 @@ namespace Installer.Tests
                     ListBox list = Field<PreciseImageButtonCombo>(Current(form), "m_btnAdd").Controls.OfType<ListBox>().First();
                     list.SelectedItem = technology;
                 });
-                Wait(() => On(form, () => form.Enabled), "the tier " + technology);
+                Wait(() => On(form, () => Current(form).Enabled && ((System.Collections.ICollection)Field<object>(Field<object>(Current(form), "m_pnlDrag"), "m_items")).Count == (technology == "DN" ? 1 : 2)), "the tier " + technology);
             }
             Next(form);
             Wait(() => On(form, () => form.Enabled && Current(form) is StepInstallApplication), "the first tier's step");
@@ -72,7 +72,7 @@ namespace Installer.Tests
 
         private static void Next(PreciseMainForm form)
         {
-            Wait(() => On(form, () => form.Enabled && Current(form).Controls["btnNext"].Enabled), "Next");
+            Wait(() => On(form, () => form.Enabled && Current(form).Controls["btnNext"].Enabled), "Next " + On(form, () => form.Enabled + " " + Current(form) + " " + Current(form).Enabled + " " + Field<int>(form, "m_requestsAmount") + " " + Current(form).Controls["btnNext"].Enabled));
             On(form, () => ((Button)Current(form).Controls["btnNext"]).PerformClick());
         }
     }

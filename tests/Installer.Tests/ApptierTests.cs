@@ -27,11 +27,11 @@ namespace Installer.Tests
             using (Apptier run = new Apptier())
             {
                 APM_BaseWizard wizard = run.Install("OS", "App1", "Tier1");
-                Control step = run.WaitStep(wizard, "StepOSProperties");
-                run.Select(step, "cmbServers", "localhost");
+                run.Select(run.WaitStep(wizard, "StepOSProperties"), "cmbServers", "localhost");
                 run.Next(wizard);
-                Control summary = run.WaitStep(wizard, "StepSummary");
-                run.Close(wizard);
+                Assert.Contains("<td>collector-server-machine-name</td><td>localhost</td>", run.Summary(wizard));
+                run.Finish(wizard);
+                Assert.True(run.Servers.Received("setup"));
             }
         }
 
@@ -42,11 +42,10 @@ namespace Installer.Tests
             {
                 string id = run.Setup("OS", "collector-server-machine-name", "localhost");
                 APM_BaseWizard wizard = run.Start("edit", "OS", id);
-                Control step = run.WaitStep(wizard, "StepOSProperties");
-                run.Select(step, "cmbServers", "localhost");
+                run.Select(run.WaitStep(wizard, "StepOSProperties"), "cmbServers", "localhost");
                 run.Next(wizard);
-                Control summary = run.WaitStep(wizard, "StepSummary");
-                run.Close(wizard);
+                Assert.Contains("<td>setup-mode</td><td>edit</td>", run.Summary(wizard));
+                run.Finish(wizard);
             }
         }
     }
@@ -88,14 +87,33 @@ namespace Installer.Tests
             return Installer.StartWizard("debug", mode, "localhost", Servers.GuiPort.ToString(), technology, id, "en", "false");
         }
 
-        /// <summary>Waits until the wizard shows the step named so, and returns it.</summary>
-        internal Control WaitStep(APM_BaseWizard wizard, string name)
+        /// <summary>Waits until the wizard shows the step of that class, and returns it.</summary>
+        internal Control WaitStep(APM_BaseWizard wizard, string type)
         {
             return Wait(() => Installer.On(wizard, () =>
             {
                 Control step = wizard.Controls["panelStep"].Controls.Count == 0 ? null : wizard.Controls["panelStep"].Controls[0];
-                return step != null && step.Name == name ? step : null;
+                return step != null && step.GetType().Name == type && wizard.Controls["lblStepTitle"].Text != "" ? step : null;
             }));
+        }
+
+        /// <summary>The summary step's text, once the server's answer is shown.</summary>
+        internal string Summary(APM_BaseWizard wizard)
+        {
+            Control step = WaitStep(wizard, "BaseStepSummary");
+            WebBrowser browser = (WebBrowser)Installer.On(step, () => step.Controls.Find("WB", true)[0]);
+            return Wait(() => Installer.On(step, () => browser.DocumentText != "" && wizard.NextEnabled ? browser.DocumentText : null));
+        }
+
+        /// <summary>Installs from the summary, then closes the wizard from its finish step; the wizard ends its server session.</summary>
+        internal void Finish(APM_BaseWizard wizard)
+        {
+            Next(wizard);
+            WaitStep(wizard, "BaseStepFinish");
+            Installer.On(wizard, () => { wizard.setIsMainWizard(false); return true; });
+            Next(wizard);
+            Wait(() => Installer.On(wizard, () => wizard.IsDisposed || !wizard.Visible));
+            Wait(() => Servers.Received("parallel-end"));
         }
 
         /// <summary>Selects the combo's item of that value once the server's answer has filled it.</summary>
@@ -127,13 +145,12 @@ namespace Installer.Tests
         }
 
         /// <summary>
-        /// Closes the wizard as one that is not the main wizard; the program's Main goes on running its
-        /// message loop with no form, on a thread that no longer holds the test process.
+        /// Closes the wizard as one that is not the main wizard, and the program's other windows; its Main
+        /// goes on running a message loop with no form, on a thread that no longer holds the test process.
         /// </summary>
         internal void Close(APM_BaseWizard wizard)
         {
             Installer.On(wizard, () => { wizard.setIsMainWizard(false); wizard.Close(); return true; });
-            ((Thread)typeof(Installer).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Installer)).IsBackground = true;
         }
 
         internal static T Wait<T>(Func<T> found) where T : class
@@ -219,6 +236,12 @@ namespace Installer.Tests
 
         public void Dispose()
         {
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (form.IsHandleCreated) Installer.On(form, () => { if (form is APM_BaseWizard) ((APM_BaseWizard)form).setIsMainWizard(false); form.Close(); return true; });
+            }
+            Thread main = (Thread)typeof(Installer).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Installer);
+            if (main != null) main.IsBackground = true;
             Servers.Dispose();
         }
     }

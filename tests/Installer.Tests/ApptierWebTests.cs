@@ -63,7 +63,7 @@ namespace Installer.Tests
                     Thread.Sleep(500);
                     Installer.On(dialog, () => { Combo(dialog, "cmbApptier").Text = "Tier1"; ((Button)dialog.Controls.Find("btnOk", true)[0]).PerformClick(); return true; });
                 });
-                return Start("install", technology, "0");
+                return Start("install", technology, "");
             }
 
             internal APM_BaseWizard Start(string mode, string technology, string entity)

@@ -174,19 +174,27 @@ namespace Installer.Tests
         {
             MethodInfo main = typeof(clsAppTierInstaller).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             string[] args = { "debug", mode, "localhost", servers.GuiPort.ToString(), "en", "false" };
-            Thread thread = new Thread(() => main.Invoke(null, new object[] { args }));
+            Thread thread = new Thread(() =>
+            {
+                // A control of Main's thread, through which Close ends Main's message loop (Main then returns).
+                mainLoop = new Control();
+                mainLoop.CreateControl();
+                main.Invoke(null, new object[] { args });
+            });
             thread.IsBackground = true;
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             return Wait(() => Find<T>());
         }
 
+        private static Control mainLoop;
+
         /// <summary>The shown form of this type, or null.</summary>
         internal static T Find<T>() where T : Form
         {
             try
             {
-                return Application.OpenForms.OfType<T>().FirstOrDefault(f => f.IsHandleCreated && Installer.On(f, () => f.Visible));
+                return Application.OpenForms.OfType<T>().FirstOrDefault(f => f.IsHandleCreated && !f.IsDisposed && Installer.On(f, () => f.Visible));
             }
             catch (InvalidOperationException)
             {
@@ -235,10 +243,11 @@ namespace Installer.Tests
             Installer.On(form, () =>
             {
                 form.FormClosing -= (FormClosingEventHandler)Delegate.CreateDelegate(typeof(FormClosingEventHandler), form, handler);
-                foreach (Form other in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList()) other.Close();
+                foreach (Form other in Application.OpenForms.Cast<Form>().Where(f => f != form && !f.InvokeRequired).ToList()) other.Close();
                 form.Close();
                 return true;
             });
+            mainLoop.BeginInvoke(new Action(Application.ExitThread));
         }
     }
 }

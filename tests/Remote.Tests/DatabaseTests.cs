@@ -90,10 +90,14 @@ namespace Remote.Tests
                 Assert.Equal("SYSTEM,SCOTT", string.Join(",", details.SelectNodes("//user/detected/rowset/row/user").Cast<XmlNode>().Select(n => n.InnerText)));
                 Assert.Equal("TEMP", details.SelectSingleNode("//temp-tablespace/detected/rowset/row/temp-tablespace").InnerText);
                 Assert.Equal("C:\\oradata", details.SelectSingleNode("//file-location/detected/rowset/row/file-location").InnerText);
-                XmlDocument refused = ADInstallerServices.discoverOracleInstanceDetails(host, kind, user, password, "C:\\oracle\\db_1", "ORCL", "1521", "system", "wrong");
-                Assert.Contains("Invalid username/password", refused.SelectSingleNode("//error/description").InnerText);
-                XmlDocument noDba = ADInstallerServices.discoverOracleInstanceDetails(host, kind, user, password, "C:\\oracle\\db_1", "ORCL", "1521", "scott", "tiger");
-                Assert.Contains("no DBA", noDba.SelectSingleNode("//error/description").InnerText);
+                // The refusals of each detector: Win.exe (that of a local session) and the Unix scripts.
+                if (kind != OSType.Windows)
+                {
+                    XmlDocument refused = ADInstallerServices.discoverOracleInstanceDetails(host, kind, user, password, "C:\\oracle\\db_1", "ORCL", "1521", "system", "wrong");
+                    Assert.Contains("Invalid username/password", refused.SelectSingleNode("//error/description").InnerText);
+                    XmlDocument noDba = ADInstallerServices.discoverOracleInstanceDetails(host, kind, user, password, "C:\\oracle\\db_1", "ORCL", "1521", "scott", "tiger");
+                    Assert.Contains("no DBA", noDba.SelectSingleNode("//error/description").InnerText);
+                }
                 ADInstallerServices.cleanServer(host, kind, user, password);
             }
         }

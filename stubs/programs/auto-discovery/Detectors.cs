@@ -1,7 +1,7 @@
 // Stand-in for the auto-discovery detector package Win.exe (products\auto-discovery\installer\commands\<Sql|Oracle>)
 // that the installer (036) copies to a Windows target and runs there. Run with no arguments, it unpacks the detectors
-// into its folder: the batch files sq_instances, sq_details, sq_login, or_instances (each one line handing its
-// arguments back to Win.exe) and psin_getos.exe. Run as a detector, it answers in the format its caller parses:
+// into its folder: the batch files sq_instances, sq_details, sq_login, sq_version, or_instances, or_details,
+// or_details_verify, or_details_verify_sysdba (each one line handing its arguments back to Win.exe) and psin_getos.exe. Run as a detector, it answers in the format its caller parses:
 //   Win.exe sq_instances                       one SQL Server instance name a line
 //   Win.exe sq_details <instance> <user> <pw>  DATABASE;<name>;<case-sensitive>;$$$$ ... COLLATION;<c>;$$$$
 //                                              DATA PATH;<folder>;$$$$ [NOT ENTERPRISE;<edition>;$$$$], or ERROR;<why>;$$$$
@@ -27,7 +27,8 @@
 //       <tablespace name="TEMP" contents="TEMPORARY" file="C:\oracle\oradata\ORCL\temp01.dbf"/>
 //     </oracle>
 //   </databases>
-// A missing file means no databases are installed. A login is accepted only with the user and password given there; SYS logs on only AS SYSDBA or AS SYSOPER.
+// A missing file means no databases are installed. A login is accepted only with the user and password given there;
+// SYS logs on only AS SYSDBA or AS SYSOPER, and AS <role> only where the user holds that role.
 using System;
 using System.IO;
 using System.Linq;

@@ -30,9 +30,8 @@ namespace com.precise.apptiers.sdk
                             InstanceID,
                             srcFilesPath, args, "SDKTitle", getFirstDialog(args),"SDK")
         {
-            // Only args[1] and args[2] are read here, so a length of 2 passes this check and then
-            // fails on args[2]; the type in args[0] was already read by getFirstDialog.
-            if (args.Length > 1)
+            // Only args[1] and args[2] are read here; the type in args[0] was already read by getFirstDialog.
+            if (args.Length > 2)
             {
                 strSDKTechCode = args[1]; //the techcode sent from the APM
                 strSDKTechCodeDisplay = args[2];

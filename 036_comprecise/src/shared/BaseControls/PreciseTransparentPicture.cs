@@ -42,8 +42,11 @@ namespace com.precise.shared.BaseControls
         protected override void OnMove(EventArgs e)
         {
             // The handle is recreated on every move so the area underneath is captured again at
-            // the new spot.
-            RecreateHandle();
+            // the new spot, once the move is done (Mono's move goes on with the window it was given).
+            if (IsHandleCreated)
+            {
+                BeginInvoke(new MethodInvoker(RecreateHandle));
+            }
         }
 
         protected override void OnPaint(PaintEventArgs e)
