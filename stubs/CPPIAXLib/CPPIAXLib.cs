@@ -184,8 +184,9 @@ namespace CPPIAXLib
 
         public string[] RunOverSsh()
         {
-            ConnectionInfo info = new ConnectionInfo(Host, 22, User ?? Environment.UserName,
-                new PasswordAuthenticationMethod(User ?? Environment.UserName, Password ?? ""));
+            // A Windows account ("domain\user", ".\user") logs on as the user it names.
+            string user = User == null ? Environment.UserName : User.Substring(User.LastIndexOf('\\') + 1);
+            ConnectionInfo info = new ConnectionInfo(Host, 22, user, new PasswordAuthenticationMethod(user, Password ?? ""));
             info.Timeout = TimeSpan.FromSeconds(30);
             if (CopyFile != null)
             {

@@ -79,8 +79,7 @@ namespace GuiServer
         /// <summary>An answer to a request of this kind, or null when the request is not one of them.</summary>
         private string Applications(Session s, string type, XmlElement request)
         {
-            // get-instances is also a request of other services: the applications form's names a tier.
-            if (!Types.Contains(type) || (type == "get-instances" && request.SelectSingleNode("apptier-name") == null)) return null;
+            if (s.Service == null || !s.Service.StartsWith("in-applications-") || !Types.Contains(type)) return null;
             lock (Program.Lock)
             {
                 App app = FindApp(s.P("environment-name"));

@@ -20,6 +20,12 @@ namespace GuiServer
         /// <summary>The technologies whose instances are databases another tier can run on.</summary>
         private static readonly HashSet<string> Databases = new HashSet<string> { "OR", "SQ", "UD", "SY" };
 
+        /// <summary>The fields these wizards send as lists (complex parameters).</summary>
+        private static readonly HashSet<string> ListFields = new HashSet<string>
+        {
+            "other-static-ports", "other-dynamic-ports-include-programs", "other-dynamic-ports-exclude-programs", "network-ports", "oa-rac-instances", "clients"
+        };
+
         /// <summary>An answer to a request of this kind, or null when the request is not one of them.</summary>
         private string ApptierMore(Session s, string type, XmlElement request)
         {
@@ -46,11 +52,12 @@ namespace GuiServer
             List<string> answered = new List<string>();
             if (type == "apptier-load-instance-data")
             {
-                // The instance chosen in the "other" properties step lends its values to the new one.
+                // The instance chosen in the "other" properties step lends its values to this one (none chosen: the session's).
+                string copy = s.P("other-copy-instance-id");
                 Instance from;
-                lock (m_instances) from = m_instances.FirstOrDefault(i => !i.Uninstalled && i.Technology == technology && i.Name == s.P("instance-name"));
-                if (from == null) return Program.Error("unknown-instance", "instance-name", s.P("instance-name"));
-                foreach (KeyValuePair<string, string> pair in from.Params.Where(p => p.Key != "instance-id" && p.Key != "instance-name")) s.Params[pair.Key] = pair.Value;
+                lock (m_instances) from = m_instances.FirstOrDefault(i => !i.Uninstalled && i.Technology == technology && (i.Name == copy || i.Id.ToString() == copy));
+                if (copy != "" && from == null) return Program.Error("unknown-instance", "instance-name", copy);
+                if (from != null) foreach (KeyValuePair<string, string> pair in from.Params.Where(p => p.Key != "instance-id" && p.Key != "instance-name")) s.Params[pair.Key] = pair.Value;
             }
             foreach (XmlNode required in request.SelectNodes("required-response-elements/*"))
             {
@@ -95,18 +102,18 @@ namespace GuiServer
             if (type == "apptier-validate-ports")
             {
                 // The ports of the "other" steps: a list of port elements or attributes, each a port number.
-                foreach (string name in new[] { "other-static-ports", "other-include-programs", "network-ports" })
+                foreach (XmlElement range in Program.Load("<list>" + (s.P("other-static-ports").StartsWith("<") ? s.P("other-static-ports") : "") + "</list>").DocumentElement.SelectNodes("*"))
                 {
-                    foreach (string port in Ports(s.P(name)))
+                    int from, to;
+                    if (!int.TryParse(range.GetAttribute("from"), out from) || !int.TryParse(range.GetAttribute("to"), out to) || from < 1 || to > 65535 || from > to)
                     {
-                        int number;
-                        if (!int.TryParse(port, out number) || number < 1 || number > 65535) return Program.Error("invalid-port", "port", port);
+                        return Program.Error("invalid-port", "port", range.GetAttribute("from") + "-" + range.GetAttribute("to"));
                     }
                 }
             }
             if (type == "apptier-validate-remote-servers")
             {
-                foreach (string server in Ports(s.P("other-remote-servers")))
+                foreach (string server in ListValues(s.P("other-remote-servers"), "remote-server"))
                 {
                     if (!m_servers.ContainsKey(server)) return Program.Error("unknown-server", "server", server);
                 }
@@ -119,18 +126,11 @@ namespace GuiServer
             return null;
         }
 
-        /// <summary>The values of a list parameter (complex XML): each element's text or port attribute.</summary>
-        private static List<string> Ports(string xml)
+        /// <summary>The values of one attribute in a list the wizard sent (complex XML of parameter elements).</summary>
+        private static List<string> ListValues(string xml, string attribute)
         {
-            List<string> values = new List<string>();
-            if (xml == "" || !xml.StartsWith("<")) return values;
-            XmlDocument doc = Program.Load("<list>" + xml + "</list>");
-            foreach (XmlElement e in doc.DocumentElement.SelectNodes(".//*[not(*)]"))
-            {
-                string value = e.HasAttribute("port") ? e.GetAttribute("port") : e.InnerText;
-                if (value != "") values.Add(value);
-            }
-            return values;
+            if (!xml.StartsWith("<")) return new List<string>();
+            return Program.Load("<list>" + xml + "</list>").DocumentElement.SelectNodes("*").Cast<XmlElement>().Select(e => e.GetAttribute(attribute)).ToList();
         }
 
         /// <summary>The names of the database instances set up on this server (of one technology, on one server).</summary>
@@ -147,12 +147,41 @@ namespace GuiServer
         private string MoreField(Session s, string technology, string name)
         {
             string server = s.P("collector-server-machine-name");
+            if (name == "other-remote-servers")
+            {
+                // The servers a remote "other" instance is monitored from: chosen ones, then the other added servers.
+                List<string> chosen = ListValues(s.P(name), "remote-server");
+                StringBuilder lists = new StringBuilder("<" + name + "><enabled>true</enabled>");
+                foreach (string part in new[] { "selected", "detected" })
+                {
+                    lists.Append("<" + part + "><rowset>");
+                    foreach (string host in part == "selected" ? chosen : m_servers.Keys.Where(k => !chosen.Contains(k)).OrderBy(k => k, StringComparer.Ordinal).ToList())
+                    {
+                        lists.Append("<row><remote-server>" + Program.Esc(host) + "</remote-server></row>");
+                    }
+                    lists.Append("</rowset></" + part + ">");
+                }
+                return lists.Append("</" + name + ">").ToString();
+            }
+            if (s.P(name).StartsWith("<") || ListFields.Contains(name))
+            {
+                // A list the wizard sent (ports, programs, servers): its rows, each attribute a column.
+                StringBuilder rows = new StringBuilder("<" + name + "><enabled>true</enabled><selected><rowset>");
+                foreach (XmlElement e in Program.Load("<list>" + s.P(name) + "</list>").DocumentElement.SelectNodes("*"))
+                {
+                    rows.Append("<row>");
+                    foreach (XmlAttribute a in e.Attributes) rows.Append("<" + a.Name + ">" + Program.Esc(a.Value) + "</" + a.Name + ">");
+                    if (e.Attributes.Count == 0) rows.Append("<" + name + ">" + Program.Esc(e.InnerText) + "</" + name + ">");
+                    rows.Append("</row>");
+                }
+                return rows.Append("</rowset></selected></" + name + ">").ToString();
+            }
             switch (name)
             {
                 case "siebel-database-instance-name":
                     return Selected(s, name, DatabaseInstances(null, null));
                 case "oracle-instance-name":
-                    return technology == "OA" ? Selected(s, name, DatabaseInstances("OR", null)) : null;
+                    return technology == "OA" ? OracleInstances(s, name) : null;
                 case "instance-server-machine-name":
                 case "default-app-server":
                     return Selected(s, name, m_servers.Keys.OrderBy(k => k, StringComparer.Ordinal).ToList());
@@ -160,7 +189,7 @@ namespace GuiServer
                     if (technology != "OT") return null;
                     // The "other" instances whose values a new one can take over.
                     List<string> others;
-                    lock (m_instances) others = m_instances.Where(i => !i.Uninstalled && i.Technology == "OT" && i.Id.ToString() != s.P("instance-id")).Select(i => i.Name).ToList();
+                    lock (m_instances) others = m_instances.Where(i => !i.Uninstalled && i.Technology == "OT").Select(i => i.Name).ToList();
                     return Selected(s, name, others);
                 case "sap-connection-type":
                     // An application server, or a logon group of servers.
@@ -198,7 +227,9 @@ namespace GuiServer
                     }
                     return Program.Field(name, null, users.ToList());
             }
-            if (name.EndsWith("-version") || name.EndsWith("-domain") || name.EndsWith("-queue-manager-name") || name == "oa-real-instance-name"
+            if (name == "tuxedo-domain") return DetectedField(s, technology, name, server, "tuxedo-directory", "tuxedo-config-file", "tuxedo-version");
+            if (name == "mq-queue-manager-name") return DetectedField(s, technology, name, server, "mq-library", "mq-home-directory");
+            if (name.EndsWith("-version") || name == "oa-real-instance-name"
                 || name == "oracle-connect-as" || name == "sap-logon-group" || name == "j2ee-instance-name" || name == "other-apptier-type"
                 || name == "other-protocol-type" || name == "oracle-port")
             {
@@ -221,22 +252,55 @@ namespace GuiServer
 
         /// <summary>
         /// A field the server detects on the monitored server: the values the instances of the technology set up on the
-        /// server (any server when none is named) gave it, and the session's value; disabled when there is none.
+        /// server (any server when none is named) gave it, and the session's value; disabled when there is none. Each row
+        /// carries the other values (columns) the instance, or the session, holds with it.
         /// </summary>
-        private string DetectedField(Session s, string technology, string name, string server)
+        private string DetectedField(Session s, string technology, string name, string server, params string[] columns)
         {
-            SortedSet<string> values = new SortedSet<string>(StringComparer.Ordinal);
+            SortedDictionary<string, Dictionary<string, string>> rows = new SortedDictionary<string, Dictionary<string, string>>(StringComparer.Ordinal);
             lock (m_instances)
             {
                 foreach (Instance i in m_instances.Where(i => !i.Uninstalled && i.Technology == technology && (server == "" || i.Server == server)))
                 {
                     string value;
-                    if (i.Params.TryGetValue(name, out value) && value != "") values.Add(value);
+                    if (i.Params.TryGetValue(name, out value) && value != "" && !rows.ContainsKey(value)) rows[value] = i.Params;
                 }
             }
-            if (s.P(name) != "") values.Add(s.P(name));
-            string field = Program.Field(name, s.P(name) != "" ? s.P(name) : null, values.ToList());
-            return values.Count > 0 ? field : field.Replace("<enabled>true</enabled>", "<enabled>false</enabled>");
+            if (s.P(name) != "") rows[s.P(name)] = s.Params;
+            StringBuilder field = new StringBuilder("<" + name + "><enabled>" + (rows.Count > 0).ToString().ToLower() + "</enabled>");
+            if (s.P(name) != "") field.Append("<selected><rowset><row><" + name + ">" + Program.Esc(s.P(name)) + "</" + name + "></row></rowset></selected>");
+            field.Append("<detected><rowset>");
+            foreach (KeyValuePair<string, Dictionary<string, string>> row in rows)
+            {
+                field.Append("<row><" + name + ">" + Program.Esc(row.Key) + "</" + name + "><" + name + "-display>" + Program.Esc(row.Key) + "</" + name + "-display>");
+                foreach (string column in columns)
+                {
+                    string value;
+                    row.Value.TryGetValue(column, out value);
+                    field.Append("<" + column + ">" + Program.Esc(value) + "</" + column + ">");
+                }
+                field.Append("</row>");
+            }
+            return field.Append("</rowset></detected></" + name + ">").ToString();
+        }
+
+        /// <summary>The Oracle instances an oa instance can run on, each with rac (true when it is in an Oracle cluster).</summary>
+        private string OracleInstances(Session s, string name)
+        {
+            StringBuilder field = new StringBuilder("<" + name + "><enabled>true</enabled>");
+            if (s.P(name) != "") field.Append("<selected><rowset><row><" + name + ">" + Program.Esc(s.P(name)) + "</" + name + "></row></rowset></selected>");
+            field.Append("<detected><rowset>");
+            lock (m_instances)
+            {
+                foreach (Instance i in m_instances.Where(i => !i.Uninstalled && i.Technology == "OR" && i.Name != null).GroupBy(i => i.Name).Select(g => g.First()).OrderBy(i => i.Name, StringComparer.Ordinal))
+                {
+                    string cluster;
+                    i.Params.TryGetValue("oracle-cluster-name", out cluster);
+                    field.Append("<row><" + name + ">" + Program.Esc(i.Name) + "</" + name + "><" + name + "-display>" + Program.Esc(i.Name) + "</" + name
+                        + "-display><rac>" + (!string.IsNullOrEmpty(cluster)).ToString().ToLower() + "</rac></row>");
+                }
+            }
+            return field.Append("</rowset></detected></" + name + ">").ToString();
         }
     }
 }

@@ -23,8 +23,8 @@ namespace GuiServer
         /// <summary>An answer to a request of this kind, or null when the request is not one of them.</summary>
         private string Cluster(Session s, string type, XmlElement request)
         {
-            if (type != "get-databases" && type != "load-cluster" && type != "get-instances-per-database" && type != "add-cluster"
-                && type != "edit-cluster" && type != "delete-cluster" && type != "get-cluster-instance")
+            if (s.Service == null || !s.Service.StartsWith("in-cluster-") || type != "get-databases" && type != "load-cluster" && type != "get-instances-per-database" && type != "add-cluster"
+                && type != "edit-cluster" && type != "delete-cluster")
             {
                 return null;
             }
@@ -68,11 +68,9 @@ namespace GuiServer
                         cluster.Members = chosen.Select(i => i.Id).ToList();
                         return Program.Response("");
                     }
-                    case "delete-cluster":
+                    default:
                         Clusters.Remove(cluster);
                         return Program.Response("");
-                    default:
-                        return Program.Response("<instance-id>" + cluster.Members.First() + "</instance-id>");
                 }
             }
         }

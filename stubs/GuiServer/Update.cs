@@ -42,7 +42,8 @@ namespace GuiServer
                         + Program.Esc(Product(updates[id])) + "</product><mode>" + (state.Updates.Contains(id) ? "EXPLICIT" : "CLEAR") + "</mode></row>")) + "</rowset>");
                 case "view-update-details":
                     string file;
-                    if (!updates.TryGetValue(Program.Text(request, "update-id") ?? "", out file)) return Program.Error("unknown-update", "update-id", Program.Text(request, "update-id"));
+                    // A row entered before its cells are filled asks with no id: no update is told of.
+                    if (!updates.TryGetValue(Program.Text(request, "update-id") ?? "", out file)) return Program.Response("");
                     return Program.Response("<update><id>" + Program.Esc(Path.GetFileNameWithoutExtension(file)) + "</id><description>"
                         + Program.Esc(string.Join("<br>", Entries(file) ?? new List<string>())) + "</description></update>");
                 case "select-updates":

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -9,66 +11,164 @@ using Xunit;
 
 namespace Installer.Tests
 {
+    /// <summary>
+    /// The Add-Server wizard (server/) opened over an OS apptier install as the README starts it, against the stand-in
+    /// with a basic agent on this machine's own name: the server step's rules, then a manual Windows install (setup.xml
+    /// and the agent saved) through summary, install, action items and finish.
+    /// </summary>
     public class AddServerTests
     {
         [Fact]
-        public void ReachOs()
+        public void AddServerManualWindowsRunsToFinish()
         {
             Installer installer = new Installer();
-            using (Servers servers = new Servers(installer.CdRoot, true, "-env", "Env1"))
+            string host = Dns.GetHostName().ToLowerInvariant();
+            int agentPort = Servers.FreePort();
+            File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_WIN.exe"), "agent");
+            using (Servers servers = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort, "-env", "Env1"))
             {
-                MethodInfo main = typeof(clsAppTierInstaller).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
-                Thread thread = new Thread(() => main.Invoke(null, new object[] { new[] { "debug", "install", "localhost", servers.GuiPort.ToString(), "x", "", "en", "false" } }));
-                thread.SetApartmentState(ApartmentState.STA);
-                thread.IsBackground = true;
-                thread.Start();
-                Form dialog = WaitFor(() => Find("dlgNewInstanceDefinition"));
-                System.IO.File.AppendAllText("/tmp/me/trace", "1\n");
-                PreciseCombo technology = (PreciseCombo)Installer.On(dialog, () => dialog.Controls.Find("cmbTechnology", true)[0]);
-                System.IO.File.AppendAllText("/tmp/me/trace", "2\n");
-                WaitFor(() => Installer.On(dialog, () => technology.Items.Count > 0) ? dialog : null);
-                System.IO.File.AppendAllText("/tmp/me/trace", "3\n");
-                Installer.On(dialog, () => { technology.SelectedIndex = IndexOf(technology, "OS"); return true; });
-                System.IO.File.AppendAllText("/tmp/me/trace", "4\n");
-                PreciseCombo environment = (PreciseCombo)Installer.On(dialog, () => dialog.Controls.Find("cmbEnvironment", true)[0]);
-                System.IO.File.AppendAllText("/tmp/me/trace", "5\n");
-                WaitFor(() => Installer.On(dialog, () => environment.Items.Count > 0) ? dialog : null);
-                System.IO.File.AppendAllText("/tmp/me/trace", "6\n");
-                Installer.On(dialog, () => { environment.SelectedIndex = 0; return true; });
-                System.IO.File.AppendAllText("/tmp/me/trace", "7\n");
-                PreciseCombo tier = (PreciseCombo)Installer.On(dialog, () => dialog.Controls.Find("cmbApptier", true)[0]);
-                System.IO.File.AppendAllText("/tmp/me/trace", "8\n");
-                Thread.Sleep(1000);
-                Installer.On(dialog, () => { tier.Text = "Tier1"; return true; });
-                System.IO.File.AppendAllText("/tmp/me/trace", "9\n");
-                Installer.On(dialog, () => { ((Button)dialog.Controls.Find("btnOk", true)[0]).PerformClick(); return true; });
-                System.IO.File.AppendAllText("/tmp/me/trace", "10\n");
-                APM_BaseWizard wizard = WaitFor(() => APM_BaseWizard.m_instance != null && APM_BaseWizard.m_instance.IsHandleCreated && Installer.On(APM_BaseWizard.m_instance, () => APM_BaseWizard.m_instance.Controls["panelStep"].Controls.Count > 0 && APM_BaseWizard.m_instance.Controls["panelStep"].Controls[0].Name == "StepOSProperties") ? APM_BaseWizard.m_instance : null);
-                System.IO.File.AppendAllText("/tmp/me/trace", "11\n");
-                Thread.Sleep(15000);
-                lock (servers.Requests) System.IO.File.AppendAllText("/tmp/me/trace", string.Join("\n", servers.Requests));
+                APM_BaseWizard os = StartApptierInstall(servers, "OS");
+                // The recommend step skips itself when the server suggests no instance.
+                while (Wait(() => CurrentStep(os) == "StepOSProperties" ? (object)os : OpenForm("frmMessage")) != os) AnswerBox(os);
+                Post(os, () => Find<Button>(os, "btnAdd").PerformClick());
+                APM_BaseWizard wizard = Wait(() => APM_BaseWizard.m_instance is com.precise.server.APM_Wizard ? APM_BaseWizard.m_instance : null);
+                WaitStep(wizard, "StepServer");
+                PreciseCombo flavor = Find<PreciseCombo>(wizard, "I3ComboServerType");
+                Wait(() => Installer.On(wizard, () => flavor.Items.Count > 0) ? flavor : null);
+                Installer.On(wizard, () => flavor.SelectedIndex = AddServerTests.IndexOf(flavor, "Windows"));
+
+                // localhost is refused with a message; the name keeps to its mask.
+                Installer.On(wizard, () => Find<TextBox>(wizard, "I3EditServerName").Text = "localhost");
+                Post(wizard, () => Find<Button>(wizard, "btnNext").PerformClick());
+                AnswerBox(wizard);
+                Assert.Equal("StepServer", CurrentStep(wizard));
+
+                // Manual Windows: setup.xml and the agent saved, the agent answers, the server is added.
+                Installer.On(wizard, () => Find<TextBox>(wizard, "I3EditServerName").Text = host.ToUpperInvariant());
+                Next(wizard, "StepServerWindows");
+                Installer.On(wizard, () => Find<RadioButton>(wizard, "RadioBtnManual").Checked = true);
+                Next(wizard, "StepAgentWin");
+                string folder = Path.Combine(installer.Temp, "agent");
+                Installer.On(wizard, () => Find<TextBox>(wizard, "I3EditDir").Text = folder);
+                Post(wizard, () => Find<Button>(wizard, "I3BtnSaveFiles").PerformClick());
+                AnswerBox(wizard);
+                Assert.Contains("<port>" + agentPort + "</port>", File.ReadAllText(Path.Combine(folder, "setup.xml")));
+                Assert.Equal("agent", File.ReadAllText(Path.Combine(folder, "psin_ba_WIN.exe")));
+                Next(wizard, "StepSummary");
+                Next(wizard, "StepInstall");
+                WaitStep(wizard, "StepActionItems", "StepFinish");
+                if (CurrentStep(wizard) == "StepActionItems") Next(wizard, "StepFinish");
+                Assert.True(servers.Received("setup"));
+                Post(wizard, () => Find<Button>(wizard, "btnNext").PerformClick());
+                Wait(() => Installer.On(os, () => !wizard.Visible) ? os : null);
+                Installer.On(os, () => { os.setIsMainWizard(false); os.Close(); return true; });
             }
+        }
+
+        /// <summary>Runs the program's Main as "debug install host port" and answers the new-instance dialog with the technology.</summary>
+        internal static APM_BaseWizard StartApptierInstall(Servers servers, string technology)
+        {
+            MethodInfo main = typeof(clsAppTierInstaller).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+            string[] args = { "debug", "install", "localhost", servers.GuiPort.ToString(), "x", "", "en", "false" };
+            Thread thread = new Thread(() => main.Invoke(null, new object[] { args }));
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            Form dialog = Wait(() => OpenForm("dlgNewInstanceDefinition"));
+            PreciseCombo technologies = Find<PreciseCombo>(dialog, "cmbTechnology"), environments = Find<PreciseCombo>(dialog, "cmbEnvironment");
+            Wait(() => Installer.On(dialog, () => technologies.Items.Count > 0) ? dialog : null);
+            Installer.On(dialog, () => technologies.SelectedIndex = IndexOf(technologies, technology));
+            Wait(() => Installer.On(dialog, () => environments.Items.Count > 0) ? dialog : null);
+            Installer.On(dialog, () => environments.SelectedIndex = 0);
+            Installer.On(dialog, () => Find<PreciseCombo>(dialog, "cmbApptier").Text = "Tier1");
+            Post(dialog, () => Find<Button>(dialog, "btnOk").PerformClick());
+            return Wait(() => APM_BaseWizard.m_instance != null && APM_BaseWizard.m_instance.IsHandleCreated ? APM_BaseWizard.m_instance : null);
+        }
+
+        /// <summary>Clicks Next and waits for the step.</summary>
+        internal static void Next(APM_BaseWizard wizard, string step)
+        {
+            Post(wizard, () => Find<Button>(wizard, "btnNext").PerformClick());
+            WaitStep(wizard, step);
+        }
+
+        internal static string CurrentStep(APM_BaseWizard wizard)
+        {
+            return Installer.On(wizard, () => wizard.Controls["panelStep"].Controls.Count == 0 ? "" : wizard.Controls["panelStep"].Controls[0].Name);
+        }
+
+        internal static void WaitStep(APM_BaseWizard wizard, params string[] steps)
+        {
+            Wait(() => Array.IndexOf(steps, CurrentStep(wizard)) >= 0 ? wizard : null);
+        }
+
+        /// <summary>Waits for a message box over the form and presses its first button; returns the box's text.</summary>
+        internal static string AnswerBox(Form owner)
+        {
+            Form box = Wait(() => OpenForm("frmMessage"));
+            string text = Installer.On(box, () => box.Text);
+            Post(box, () => ((Button)Installer.On(box, () => FirstButton(box))).PerformClick());
+            Wait(() => OpenForm("frmMessage") == null ? owner : null);
+            return text;
+        }
+
+        private static Button FirstButton(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                Button b = c as Button ?? FirstButton(c);
+                if (b != null) return b;
+            }
+            return null;
+        }
+
+        internal static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)Installer.On(parent, () => parent.Controls.Find(name, true)[0]);
         }
 
         internal static int IndexOf(PreciseCombo combo, string value)
         {
             int i = 0;
-            foreach (object item in combo.Items) { if (combo.getItemValue(item) == value) return i; i++; }
+            foreach (object item in combo.Items)
+            {
+                if (combo.getItemValue(item) == value) return i;
+                i++;
+            }
             return -1;
         }
 
-        internal static Form Find(string name)
+        /// <summary>Runs the action on the control's thread without waiting (a click that opens a modal form).</summary>
+        internal static void Post(Control control, Action action)
         {
-            foreach (Form f in Application.OpenForms) if (f.Name == name || f.GetType().Name == name) return f;
+            control.BeginInvoke(action);
+        }
+
+        internal static Form OpenForm(string typeName)
+        {
+            lock (Application.OpenForms)
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    if (form.GetType().Name == typeName && form.IsHandleCreated && form.Visible) return form;
+                }
+            }
             return null;
         }
 
-        internal static T WaitFor<T>(Func<T> f, int seconds = 60) where T : class
+        internal static T Wait<T>(Func<T> function, int seconds = 60) where T : class
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (DateTime.Now < end)
             {
-                try { T t = f(); if (t != null) return t; } catch (InvalidOperationException) { }
+                try
+                {
+                    T value = function();
+                    if (value != null) return value;
+                }
+                catch (InvalidOperationException)
+                {
+                }
                 Thread.Sleep(200);
             }
             throw new TimeoutException();

@@ -59,10 +59,19 @@ namespace Installer.Tests
             APM_BaseWizard before = APM_BaseWizard.m_instance;
             On(form, () => { Field<ListBox>(Field<PreciseButtonCombo>(tier, "m_btnAddAdopt"), "m_list").SelectedIndex = 0; });
             Wait(() => APM_BaseWizard.m_instance != before && APM_BaseWizard.m_instance != null && APM_BaseWizard.m_instance.IsHandleCreated, "the apptier wizard");
-            APM_BaseWizard wizard = APM_BaseWizard.m_instance;
-            On(wizard, () => { wizard.setIsMainWizard(false); wizard.Close(); });
+            CloseWizard();
             Wait(() => On(form, () => form.Enabled), "the tier's step again");
             On(form, () => form.Close());
+        }
+
+        /// <summary>Closes the apptier wizard a tier's button opened, once it shows its first step.</summary>
+        private static void CloseWizard()
+        {
+            APM_BaseWizard wizard = APM_BaseWizard.m_instance;
+            Wait(() => On(wizard, () => wizard.Visible && wizard.Controls["panelStep"].Controls.Count > 0), "the wizard's step");
+            // The first step's own requests answer before the wizard goes.
+            System.Threading.Thread.Sleep(2000);
+            On(wizard, () => { wizard.setIsMainWizard(false); wizard.Close(); });
         }
 
         private static PreciseStep Current(PreciseMainForm form)

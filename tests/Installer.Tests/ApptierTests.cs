@@ -29,7 +29,7 @@ namespace Installer.Tests
                 APM_BaseWizard wizard = run.Install("OS", "App1", "Tier1");
                 run.Select(run.WaitStep(wizard, "StepOSProperties"), "cmbServers", "localhost");
                 run.Next(wizard);
-                Assert.Contains("<td>collector-server-machine-name</td><td>localhost</td>", run.Summary(wizard));
+                Assert.Contains("collector-server-machine-name\tlocalhost", run.Summary(wizard));
                 run.Finish(wizard);
                 Assert.True(run.Servers.Received("setup"));
             }
@@ -44,7 +44,7 @@ namespace Installer.Tests
                 APM_BaseWizard wizard = run.Start("edit", "OS", id);
                 run.Select(run.WaitStep(wizard, "StepOSProperties"), "cmbServers", "localhost");
                 run.Next(wizard);
-                Assert.Contains("<td>setup-mode</td><td>edit</td>", run.Summary(wizard));
+                Assert.Contains("setup-mode\tedit", run.Summary(wizard));
                 run.Finish(wizard);
             }
         }
@@ -101,8 +101,11 @@ namespace Installer.Tests
         internal string Summary(APM_BaseWizard wizard)
         {
             Control step = WaitStep(wizard, "BaseStepSummary");
-            WebBrowser browser = (WebBrowser)Installer.On(step, () => step.Controls.Find("WB", true)[0]);
-            return Wait(() => Installer.On(step, () => browser.DocumentText != "" && wizard.NextEnabled ? browser.DocumentText : null));
+            return Wait(() => Installer.On(step, () =>
+            {
+                Control[] text = step.Controls.Find("txtSummary", true);
+                return text.Length > 0 && text[0].Text != "" ? text[0].Text : null;
+            }));
         }
 
         /// <summary>Installs from the summary, then closes the wizard from its finish step; the wizard ends its server session.</summary>
@@ -162,6 +165,7 @@ namespace Installer.Tests
                 if (value != null) return value;
                 Thread.Sleep(200);
             }
+            System.IO.File.AppendAllText("/tmp/h11/err.txt", "TIMEOUT " + new System.Diagnostics.StackTrace() + "\n");
             throw new TimeoutException("waited in vain");
         }
 
@@ -236,13 +240,18 @@ namespace Installer.Tests
 
         public void Dispose()
         {
+            System.IO.File.AppendAllText("/tmp/h11/err.txt", "DISPOSE\n" + string.Join("\n", Servers.Requests) + "\n");
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
             {
-                if (form.IsHandleCreated) Installer.On(form, () => { if (form is APM_BaseWizard) ((APM_BaseWizard)form).setIsMainWizard(false); form.Close(); return true; });
+                System.IO.File.AppendAllText("/tmp/h11/err.txt", "FORM " + form.GetType() + " " + form.IsHandleCreated + "\n");
+                if (form is APM_BaseWizard) ((APM_BaseWizard)form).setIsMainWizard(false);
+                // The form's thread may have ended (Invoke would wait for it for ever).
+                if (form.IsHandleCreated) form.BeginInvoke(new Action(form.Close));
             }
             Thread main = (Thread)typeof(Installer).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Installer);
             if (main != null) main.IsBackground = true;
             Servers.Dispose();
+            System.IO.File.AppendAllText("/tmp/h11/err.txt", "DISPOSED\n");
         }
     }
 }

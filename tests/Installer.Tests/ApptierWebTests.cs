@@ -26,6 +26,7 @@ namespace Installer.Tests
             using (Run run = new Run())
             {
                 APM_BaseWizard wizard = run.Install("WW");
+                run.Next(wizard, "StepWebProperties");
                 run.Select(wizard, "cmbType", "WebLogic");
                 run.Select(wizard, "cmbServers", "localhost");
                 run.Next(wizard, "StepWebInstanceProperties");

@@ -42,11 +42,8 @@ namespace com.precise.shared.BaseControls
         protected override void OnMove(EventArgs e)
         {
             // The handle is recreated on every move so the area underneath is captured again at
-            // the new spot, once the move is done (Mono's move goes on with the window it was given).
-            if (IsHandleCreated)
-            {
-                BeginInvoke(new MethodInvoker(RecreateHandle));
-            }
+            // the new spot.
+            Recapture();
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -86,16 +83,33 @@ namespace com.precise.shared.BaseControls
                 m_image = value;
                 // The handle is recreated so the new image is drawn again over the current
                 // background.
-                RecreateHandle();
+                Recapture();
             }
             get { return m_image; }
         }
 
         // This lovely peace of c**p solves the window handle issue
 
+        /// <summary>
+        /// A new window shows what lies under it (the transparent style). Mono's X11 windows are not
+        /// transparent that way, and a window recreated while it moves is left half destroyed, so
+        /// there the picture is only repainted.
+        /// </summary>
+        private void Recapture()
+        {
+            if (Type.GetType("Mono.Runtime") == null)
+            {
+                RecreateHandle();
+            }
+            else
+            {
+                Invalidate();
+            }
+        }
+
         private void TimerOnTick(Object source, EventArgs e)
         {
-            this.RecreateHandle();
+            Recapture();
             this.refresher.Stop();
         }
     }

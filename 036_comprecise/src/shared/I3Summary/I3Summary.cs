@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using com.precise.shared.BaseControls;
 using DevExpress.XtraEditors;
@@ -115,7 +116,28 @@ namespace com.precise.shared.I3Summary
         {
             // Double quotes become single quotes before the text is loaded.
             WB.DocumentText = strSummary.Replace("\"", "'");
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                // Mono's browser has no engine and shows nothing: there the summary is shown as text,
+                // a row a line, its cells apart by tabs.
+                if (m_text == null)
+                {
+                    m_text = new TextBox();
+                    m_text.Name = "txtSummary";
+                    m_text.Multiline = true;
+                    m_text.ReadOnly = true;
+                    m_text.ScrollBars = ScrollBars.Vertical;
+                    m_text.Dock = DockStyle.Fill;
+                    outerPanel.Controls.Add(m_text);
+                    m_text.BringToFront();
+                }
+                string text = Regex.Replace(strSummary, "</td>", "\t", RegexOptions.IgnoreCase);
+                text = Regex.Replace(text, "</tr>|</p>|<br\\s*/?>", "\r\n", RegexOptions.IgnoreCase);
+                m_text.Text = System.Net.WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", "")).Trim();
+            }
         }
+
+        private TextBox m_text;
 
         private void WB_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {

@@ -477,6 +477,13 @@ namespace com.precise.shared.progressRequest
         /// </summary>
         protected override void ActivateCallBackFunction(string serviceId)
         {
+            // Mono answers InvokeRequired false on other threads while a form that has its window is still being
+            // created and loaded (Windows queues a call to it until Load has run): an answer that comes sooner waits,
+            // so that its callback and its message boxes run on the form's thread.
+            for (int wait = 0; m_isAsync && m_owner != null && m_owner.IsHandleCreated && !m_owner.InvokeRequired && !m_owner.IsDisposed && wait < 100; wait++)
+            {
+                Thread.Sleep(100);
+            }
             // In direct mode every reply goes to the caller unhandled.
             if (this.m_directDelegate)
             {
@@ -595,12 +602,6 @@ namespace com.precise.shared.progressRequest
             clsProgressRequest.lockRequests(true, m_requestCallback, LockParallelRequests); 
             if (m_requestCallback != null)
             {
-                // Mono gives a form its window only after its Load has run (Windows before): an answer that comes
-                // sooner waits for it, or is handed on directly if the form is never shown.
-                for (int wait = 0; m_owner != null && m_owner.InvokeRequired && !m_owner.IsHandleCreated && !m_owner.IsDisposed && wait < 100; wait++)
-                {
-                    System.Threading.Thread.Sleep(100);
-                }
                 if (m_owner != null && m_owner.InvokeRequired && m_owner.IsHandleCreated)
                 {
                     m_owner.EndInvoke(m_owner.BeginInvoke(m_requestCallback, new object[] { Response }));

@@ -30,15 +30,7 @@ namespace com.precise.shared.utils
             if (WaitCursor == null)
             {
                
-                try
-                {
-                    WaitCursor = new Cursor(LoadCursorFromFile(STARTUP_WORKING_DIR + "\\i3WaitCursor.ani"));
-                }
-                catch (TypeLoadException)
-                {
-                    // No user32 (Mono off Windows): the standard wait cursor.
-                    WaitCursor = Cursors.WaitCursor;
-                }
+                WaitCursor = new Cursor(LoadCursorFromFile(STARTUP_WORKING_DIR + "\\i3WaitCursor.ani"));
 
             }
             return WaitCursor;

@@ -163,7 +163,7 @@ namespace com.precise.update.Dialogs
 
                 m_lastFolder = currentFolder;
 
-                string distPath = "\\I3\\distribution";
+                string distPath = Path.DirectorySeparatorChar + Path.Combine("I3", "distribution");
 
                 for (int i = 0; i < 3; i++)
                 {
@@ -199,12 +199,12 @@ namespace com.precise.update.Dialogs
             }
         }
         /// <summary>
-        /// Drops the last backslash segment, e.g. "C:\a\b" becomes "C:\a". A path without a
-        /// backslash comes back unchanged.
+        /// Drops the last path segment, e.g. "C:\a\b" becomes "C:\a". A path without a
+        /// separator comes back unchanged.
         /// </summary>
         String GetUntilLastSlash(string path)
         {
-            int index = path.LastIndexOf(@"\");
+            int index = path.LastIndexOf(Path.DirectorySeparatorChar);
 
             if (index == -1)
             {

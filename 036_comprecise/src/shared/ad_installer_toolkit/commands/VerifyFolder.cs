@@ -59,10 +59,10 @@ del ""${INSTALLATION_FOLDER}\verify-folder.txt"" 2>NUL
 			{
 				string osCreatorScript = createShellFile();
 				string tmp = m_session.TempDir;
-				// The local path is split at the last backslash into folder and file name, because
-				// copyFiles takes them separately.
-				string scriptDir = osCreatorScript.Substring(0, osCreatorScript.LastIndexOf("\\"));
-				osCreatorScript = osCreatorScript.Substring(osCreatorScript.LastIndexOf("\\") + 1);
+				// The local path is split into folder and file name, because copyFiles takes them
+				// separately.
+				string scriptDir = Path.GetDirectoryName(osCreatorScript);
+				osCreatorScript = Path.GetFileName(osCreatorScript);
 				m_session.copyFiles(osCreatorScript, scriptDir, tmp);
 
 				// The script must be made executable before it is run by path.
@@ -73,8 +73,8 @@ del ""${INSTALLATION_FOLDER}\verify-folder.txt"" 2>NUL
 			{
 				string osCreatorScript = createBatchFile();
 				string tmp = m_session.TempDir;
-				string scriptDir = osCreatorScript.Substring(0, osCreatorScript.LastIndexOf("\\"));
-				osCreatorScript = osCreatorScript.Substring(osCreatorScript.LastIndexOf("\\") + 1);
+				string scriptDir = Path.GetDirectoryName(osCreatorScript);
+				osCreatorScript = Path.GetFileName(osCreatorScript);
 				m_session.copyFiles(osCreatorScript, scriptDir, tmp);
 
 				result = m_session.execute(tmp + "\\" + osCreatorScript, "");
