@@ -1,7 +1,7 @@
 // Part of the GUI server stand-in (see GuiServer.cs): the apptier wizards' own requests (install, edit, uninstall of each technology: the common path and os, storage, vcenter, db2, dotnet, sql, sybase, the uninstall wizard); ApptierMore.cs and ApptierWeb.cs hold the others.
-// The instances the apptier setups install are kept per GUI server: each has its technology, environment, tier, server
-// and the parameters it was set up with; edit and uninstall start from them, an uninstalled one can be recovered.
-using System;
+// The instances the apptier setups install are kept per GUI server (the applications list them too, Applications.cs): each
+// has its technology, server, name and the parameters it was set up with; edit and uninstall start from those, and an
+// uninstalled one can be recovered by a new instance of its technology.
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
@@ -13,8 +13,6 @@ namespace GuiServer
     {
         public int Id;
         public string Technology;
-        public string Environment;
-        public string Tier;
         public string Server;
         public string Name;
         public bool Uninstalled;
@@ -29,22 +27,40 @@ namespace GuiServer
         private string Apptier(Session s, string type, XmlElement request)
         {
             string technology = s.P("setup-process").StartsWith("apptier-") ? s.P("setup-process").Substring("apptier-".Length) : "";
-            Instance instance = FindInstance(s.P("instance-id"));
+            Instance instance;
+            lock (m_instances)
+            {
+                instance = m_instances.FirstOrDefault(i => i.Id.ToString() == s.P("instance-id") && i.Technology == technology && !i.Uninstalled);
+            }
             switch (type)
             {
                 case "start-installer":
-                    if (s.P("setup-mode") != "install")
-                    {
-                        // Edit and uninstall go on from the parameters the instance was set up with.
-                        if (instance == null || instance.Technology != technology) return Program.Error("unknown-instance", "instance-id", s.P("instance-id"));
-                        string mode = s.P("setup-mode");
-                        foreach (KeyValuePair<string, string> pair in instance.Params) s.Params[pair.Key] = pair.Value;
-                        s.Params["setup-mode"] = mode;
-                    }
                     string agentType;
                     lock (Program.Lock)
                     {
                         if (!Program.Technologies.TryGetValue(technology, out agentType)) return Program.Error("unknown-technology", "technology-code", technology);
+                    }
+                    if (s.P("setup-mode") == "install" && s.P("apptier-name") != "")
+                    {
+                        // The tier the new instance goes to is one of its application's tiers from now on (the
+                        // recommend step lists its instances).
+                        lock (Program.Lock)
+                        {
+                            App app = FindApp(s.P("environment-name"));
+                            if (app != null && !app.Tiers.Any(t => t.Name == s.P("apptier-name")))
+                            {
+                                app.Tiers.Add(new AppTier { Id = s_nextId++, Name = s.P("apptier-name"), Technology = technology, X = 10 + 10 * (app.Tiers.Count % 8), Y = 10 });
+                                SyncEnvironment(app);
+                            }
+                        }
+                    }
+                    else if (s.P("setup-mode") != "install")
+                    {
+                        // Edit and uninstall go on from the parameters the instance was set up with.
+                        if (instance == null) return Program.Error("unknown-instance", "instance-id", s.P("instance-id"));
+                        string mode = s.P("setup-mode");
+                        foreach (KeyValuePair<string, string> pair in instance.Params) s.Params[pair.Key] = pair.Value;
+                        s.Params["setup-mode"] = mode;
                     }
                     return Program.Response(Program.Field("agent-type", agentType));
                 case "apptier-uninstall":
@@ -59,70 +75,52 @@ namespace GuiServer
                     if (!m_servers.ContainsKey(server)) return Program.Error("unknown-server", "server", server);
                     break;
                 case "setup":
-                    if (technology != "") return Start(s, ApptierSetup(s, technology));
+                    if (technology != "") return Start(s, ApptierSetup(s, technology, instance));
                     break;
             }
             if (request.SelectSingleNode("required-response-elements/recovered-instance-id") != null)
             {
-                // The instances of this technology uninstalled earlier, whose data a new one can take over.
-                List<string> recovered = m_instances.Where(i => i.Uninstalled && i.Technology == technology).Select(i => i.Id.ToString()).ToList();
-                return Program.Response(Program.Field("recovered-instance-id", s.Params.ContainsKey("recovered-instance-id") ? s.P("recovered-instance-id") : null, recovered)
-                    + Required(s, request, "recovered-instance-id"));
+                List<string> recovered;
+                lock (m_instances)
+                {
+                    recovered = m_instances.Where(i => i.Uninstalled && i.Technology == technology).Select(i => i.Id.ToString()).ToList();
+                }
+                string fields = Program.Field("recovered-instance-id", s.Params.ContainsKey("recovered-instance-id") ? s.P("recovered-instance-id") : null, recovered), error;
+                foreach (XmlNode required in request.SelectNodes("required-response-elements/*[name() != 'recovered-instance-id']"))
+                {
+                    fields += RequiredField(s, required.Name, out error);
+                }
+                return Program.Response(fields);
             }
             return ApptierMore(s, type, request) ?? ApptierWeb(s, type, request);
         }
 
-        /// <summary>The generic answer to the request's other required elements.</summary>
-        private string Required(Session s, XmlElement request, params string[] answered)
+        /// <summary>setup of an apptier instance: a new one gets its id (an instance of its technology, server and name is there once).</summary>
+        private IEnumerable<string> ApptierSetup(Session s, string technology, Instance instance)
         {
-            string fields = "", error;
-            foreach (XmlNode required in request.SelectNodes("required-response-elements/*"))
-            {
-                if (answered.Contains(required.Name)) continue;
-                fields += RequiredField(s, required.Name, out error);
-            }
-            return fields;
-        }
-
-        private Instance FindInstance(string id)
-        {
+            string server = s.Params.Where(p => p.Key.EndsWith("server-machine-name") && p.Key != "handle-server-machine-name" && p.Value != "").Select(p => p.Value).FirstOrDefault() ?? "";
+            string name = s.Params.Where(p => p.Key.EndsWith("instance-name") && p.Value != "").Select(p => p.Value).FirstOrDefault();
             lock (m_instances)
             {
-                return m_instances.FirstOrDefault(i => i.Id.ToString() == id && !i.Uninstalled);
-            }
-        }
-
-        /// <summary>setup of an apptier: installs, updates or uninstalls the instance, then the tier joins its environment.</summary>
-        private IEnumerable<string> ApptierSetup(Session s, string technology)
-        {
-            Dictionary<string, string> values = s.Params.Where(p => !p.Key.StartsWith("setup-") && p.Key != "language-code").ToDictionary(p => p.Key, p => p.Value);
-            string server = values.Where(p => p.Key.EndsWith("server-machine-name") && p.Value != "").Select(p => p.Value).FirstOrDefault() ?? "";
-            string name = values.Where(p => (p.Key == "instance-name" || p.Key.EndsWith("-instance-name") || p.Key.EndsWith("-instance")) && p.Value != "").Select(p => p.Value).FirstOrDefault() ?? server;
-            lock (m_instances)
-            {
-                Instance instance = m_instances.FirstOrDefault(i => i.Id.ToString() == s.P("instance-id") && !i.Uninstalled);
                 if (s.P("setup-mode") == "install")
                 {
                     if (m_instances.Any(i => !i.Uninstalled && i.Technology == technology && i.Server == server && i.Name == name))
                     {
-                        return new[] { Program.Error("instance-exists", "instance-name", name, "server", server) };
+                        return new[] { Program.Error("instance-exists", "instance-name", name ?? "", "server", server) };
                     }
-                    instance = new Instance { Id = m_instances.Count + 1, Technology = technology, Environment = s.P("environment-name"), Tier = s.P("apptier-name") };
+                    instance = new Instance { Technology = technology };
+                    lock (Program.Lock) instance.Id = s_nextId++;
                     m_instances.Add(instance);
                     s.Params["instance-id"] = instance.Id.ToString();
-                    values["instance-id"] = instance.Id.ToString();
                 }
                 else if (instance == null)
                 {
                     return new[] { Program.Error("unknown-instance", "instance-id", s.P("instance-id")) };
                 }
                 instance.Uninstalled = s.P("setup-mode") == "uninstall";
-                if (!instance.Uninstalled)
-                {
-                    instance.Server = server;
-                    instance.Name = name;
-                    instance.Params = values;
-                }
+                instance.Server = server;
+                instance.Name = name;
+                instance.Params = s.Params.Where(p => p.Key != "setup-mode").ToDictionary(p => p.Key, p => p.Value);
             }
             return Install(s);
         }

@@ -54,8 +54,8 @@ namespace GuiServer
             {
                 // The instance chosen in the "other" properties step lends its values to this one (none chosen: the session's).
                 string copy = s.P("other-copy-instance-id");
-                Instance from;
-                lock (m_instances) from = m_instances.FirstOrDefault(i => !i.Uninstalled && i.Technology == technology && (i.Name == copy || i.Id.ToString() == copy));
+                AppInstance from;
+                lock (Program.Lock) from = SetupInstances.FirstOrDefault(i => i.Technology == technology && (i.Name == copy || i.Id.ToString() == copy));
                 if (copy != "" && from == null) return Program.Error("unknown-instance", "instance-name", copy);
                 if (from != null) foreach (KeyValuePair<string, string> pair in from.Params.Where(p => p.Key != "instance-id" && p.Key != "instance-name")) s.Params[pair.Key] = pair.Value;
             }
@@ -136,9 +136,9 @@ namespace GuiServer
         /// <summary>The names of the database instances set up on this server (of one technology, on one server).</summary>
         private List<string> DatabaseInstances(string technology, string server)
         {
-            lock (m_instances)
+            lock (Program.Lock)
             {
-                return m_instances.Where(i => !i.Uninstalled && (technology == null ? Databases.Contains(i.Technology) : i.Technology == technology)
+                return SetupInstances.Where(i => (technology == null ? Databases.Contains(i.Technology) : i.Technology == technology)
                     && (server == null || i.Server == server) && i.Name != null).Select(i => i.Name).Distinct().OrderBy(n => n, StringComparer.Ordinal).ToList();
             }
         }
@@ -189,7 +189,7 @@ namespace GuiServer
                     if (technology != "OT") return null;
                     // The "other" instances whose values a new one can take over.
                     List<string> others;
-                    lock (m_instances) others = m_instances.Where(i => !i.Uninstalled && i.Technology == "OT").Select(i => i.Name).ToList();
+                    lock (Program.Lock) others = SetupInstances.Where(i => i.Technology == "OT").Select(i => i.Name).ToList();
                     return Selected(s, name, others);
                 case "sap-connection-type":
                     // An application server, or a logon group of servers.
@@ -215,9 +215,9 @@ namespace GuiServer
                     // The users the Oracle instances set up here use whose names start as the filter does.
                     string filter = s.P(name).TrimEnd('*', '%');
                     SortedSet<string> users = new SortedSet<string>(StringComparer.Ordinal);
-                    lock (m_instances)
+                    lock (Program.Lock)
                     {
-                        foreach (Instance i in m_instances.Where(i => !i.Uninstalled && i.Technology == "OR"))
+                        foreach (AppInstance i in SetupInstances.Where(i => i.Technology == "OR"))
                         {
                             foreach (string user in new[] { "oracle-i3-user", "oracle-dba-user" }.Where(i.Params.ContainsKey).Select(k => i.Params[k]))
                             {
@@ -258,9 +258,9 @@ namespace GuiServer
         private string DetectedField(Session s, string technology, string name, string server, params string[] columns)
         {
             SortedDictionary<string, Dictionary<string, string>> rows = new SortedDictionary<string, Dictionary<string, string>>(StringComparer.Ordinal);
-            lock (m_instances)
+            lock (Program.Lock)
             {
-                foreach (Instance i in m_instances.Where(i => !i.Uninstalled && i.Technology == technology && (server == "" || i.Server == server)))
+                foreach (AppInstance i in SetupInstances.Where(i => i.Technology == technology && (server == "" || i.Server == server)))
                 {
                     string value;
                     if (i.Params.TryGetValue(name, out value) && value != "" && !rows.ContainsKey(value)) rows[value] = i.Params;
@@ -290,9 +290,9 @@ namespace GuiServer
             StringBuilder field = new StringBuilder("<" + name + "><enabled>true</enabled>");
             if (s.P(name) != "") field.Append("<selected><rowset><row><" + name + ">" + Program.Esc(s.P(name)) + "</" + name + "></row></rowset></selected>");
             field.Append("<detected><rowset>");
-            lock (m_instances)
+            lock (Program.Lock)
             {
-                foreach (Instance i in m_instances.Where(i => !i.Uninstalled && i.Technology == "OR" && i.Name != null).GroupBy(i => i.Name).Select(g => g.First()).OrderBy(i => i.Name, StringComparer.Ordinal))
+                foreach (AppInstance i in SetupInstances.Where(i => i.Technology == "OR" && i.Name != null).GroupBy(i => i.Name).Select(g => g.First()).OrderBy(i => i.Name, StringComparer.Ordinal))
                 {
                     string cluster;
                     i.Params.TryGetValue("oracle-cluster-name", out cluster);

@@ -1,8 +1,8 @@
 // Part of the GUI server stand-in (see GuiServer.cs): the registry editor's requests. The server's XML registry (an
 // element is a tree entry: its path is the display names from the root, its content the element's XML, sent
 // encrypted as the installer's EncryptionMethodI3Internal does), its loggers (in-logger-simple), the STS instances
-// (in-nrt-simple: the application tier instances this server set up), the thread list (in-list-threads) and the
-// update of all FocalPoints (in-update-all).
+// (in-nrt-simple: the application tier instances installed through this server), the thread list (in-list-threads)
+// and the update of all FocalPoints (in-update-all).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -90,13 +90,10 @@ namespace GuiServer
                 case "in-nrt-simple get-instances":
                     return Program.Response(Program.Field("instance", null, Instances().Keys.ToList()));
                 case "in-nrt-simple get-instance-statistics":
-                    Session setup;
+                    Dictionary<string, string> setup;
                     if (!Instances().TryGetValue(Program.Text(request, "instance") ?? "", out setup)) return Program.Error("unknown-instance", "instance", Program.Text(request, "instance"));
-                    lock (setup)
-                    {
-                        return Program.Response("<report>" + Program.Esc(string.Join("\n", setup.Params.Where(p => !p.Key.Contains("password") && p.Value != "")
-                            .OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => p.Key + " = " + p.Value))) + "</report>");
-                    }
+                    return Program.Response("<report>" + Program.Esc(string.Join("\n", setup.Where(p => !p.Key.Contains("password") && p.Value != "")
+                        .OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => p.Key + " = " + p.Value))) + "</report>");
                 case "in-list-threads ":
                     StringBuilder threads = new StringBuilder();
                     foreach (ProcessThread thread in Process.GetCurrentProcess().Threads)
@@ -118,18 +115,13 @@ namespace GuiServer
             return null;
         }
 
-        /// <summary>The application tier instances this server set up (their setup sessions), by instance name.</summary>
-        private Dictionary<string, Session> Instances()
+        /// <summary>The application tier instances installed through this server (Apptier.cs), by name, with the parameters they were set up with.</summary>
+        private Dictionary<string, Dictionary<string, string>> Instances()
         {
-            Dictionary<string, Session> instances = new Dictionary<string, Session>();
-            lock (m_sessions)
+            lock (m_instances)
             {
-                foreach (Session setup in m_sessions.Values.Where(x => x.P("setup-process").StartsWith("apptier") && x.P("instance-name") != ""))
-                {
-                    instances[setup.P("instance-name")] = setup;
-                }
+                return m_instances.Where(i => !i.Uninstalled && i.Name != null).GroupBy(i => i.Name).ToDictionary(g => g.Key, g => g.Last().Params);
             }
-            return instances;
         }
 
         /// <summary>The entry at a path of display names ("/registry/a/b" or "registry/a/b"); the first names the root.</summary>

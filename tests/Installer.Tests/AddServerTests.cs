@@ -26,7 +26,7 @@ namespace Installer.Tests
             int agentPort = Servers.FreePort();
             File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_WIN.exe"), "agent");
             using (Servers servers = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort, "-env", "Env1"))
-            {
+            try {
                 APM_BaseWizard os = StartApptierInstall(servers, "OS");
                 // The recommend step skips itself when the server suggests no instance.
                 while (Wait(() => CurrentStep(os) == "StepOSProperties" ? (object)os : OpenForm("frmMessage")) != os) AnswerBox(os);
@@ -62,7 +62,7 @@ namespace Installer.Tests
                 Post(wizard, () => Find<Button>(wizard, "btnNext").PerformClick());
                 Wait(() => Installer.On(os, () => !wizard.Visible) ? os : null);
                 Installer.On(os, () => { os.setIsMainWizard(false); os.Close(); return true; });
-            }
+            } catch (Exception e) { File.WriteAllText("/tmp/me/trace", e.ToString()); throw; }
         }
 
         /// <summary>Runs the program's Main as "debug install host port" and answers the new-instance dialog with the technology.</summary>

@@ -30,10 +30,72 @@ namespace Installer.Tests
                 Assert.True(servers.Received("in-setup-progress start-installer"));
             }
         }
+        [Fact]
+        public void EditAnApplicationAndItsInstances()
+        {
+            Installer installer = new Installer();
+            using (Servers servers = new Servers(installer.CdRoot, false))
+            {
+                string id = FormRun.Ask(servers, "in-applications-simple", "create-environment", "application-id", "-1", "application-type", "New", "application-name", "A2",
+                    "must-be-empty", "true", "delete-and-create", "true", "proxy-alias", "localhost").SelectSingleNode("//application/@application-id").Value;
+                foreach (string technology in new[] { "DN", "SQ" })
+                {
+                    FormRun.Ask(servers, "in-applications-simple", "custom-add-apptier", "environment-name", "A2", "technology-code", technology, "apptier-name", technology);
+                }
+                FormRun.Setup(servers, "DN", "A2", "DN", "instance-name", "APP1", "collector-server-machine-name", "host1");
+                Assert.Equal("DN,SQ host1/APP1 dotnet uninstall L1:10.0.0.1-10.0.0.9",
+                    FormRun.Run(installer, "EditApplication", "debug", "application-edit", "localhost", servers.GuiPort.ToString(), id, "en", "false"));
+                Assert.True(servers.Received("in-setup-progress apptier-uninstall"));
+            }
+        }
     }
 
     public static partial class FormRun
     {
+        /// <summary>
+        /// An existing application: its map, its DN tier's instance edited and uninstalled through the apptier
+        /// wizards, then a location added. Reports the map's tiers, the instance row and the locations table.
+        /// </summary>
+        private static void EditApplication()
+        {
+            ApplicationsForm form = Find<ApplicationsForm>(f => Current(f) is StepChooseApplication && Field<PreciseTextBox>(Current(f), "txtApplicationName").Text == "A2");
+            Wait(() => On(form, () => Current(form).Enabled && Current(form).Controls.Find("pnlApplication", true)[0].Controls.Count > 0), "the map");
+            Console.Write(On(form, () => string.Join(",", ((System.Collections.IEnumerable)Field<object>(((com.precise.applications.map.ApptiersMap)Current(form).Controls.Find("pnlApplication", true)[0].Controls[0]).GetDragAndDrop(), "m_items"))
+                .OfType<com.precise.applications.draw.ItemApptier>().Select(i => i.GetName()).OrderBy(n => n))));
+            On(form, () => form.MoveToStep("DN", true, true, false));
+            Wait(() => On(form, () => Current(form) is StepInstallApplication && Current(form).Enabled && Field<PreciseTable>(Current(form), "m_table").Rows.Count == 1), "the DN instance");
+            StepInstallApplication tier = On(form, () => (StepInstallApplication)Current(form));
+            PreciseTable table = Field<PreciseTable>(tier, "m_table");
+            Console.Write(" " + On(form, () => table.GetCellValue(0, "INSTANCE_SERVER_NAME") + "/" + table.GetCellValue(0, "INSTANCE_NAME")));
+            foreach (string button in new[] { "edit", "uninstall" })
+            {
+                APM_BaseWizard before = APM_BaseWizard.m_instance;
+                On(form, () => { table.ClearSelection(); table.Rows[0].Selected = true; });
+                if (button == "edit") On(form, () => Field<PreciseButton>(tier, "m_btnEdit").PerformClick());
+                else On(form, () => { Field<ListBox>(Field<PreciseButtonCombo>(tier, "m_btnDelete"), "m_list").SelectedIndex = 0; });
+                Wait(() => APM_BaseWizard.m_instance != before && APM_BaseWizard.m_instance != null && APM_BaseWizard.m_instance.IsHandleCreated, "the " + button + " wizard");
+                Console.Write(" " + APM_BaseWizard.m_instance.GetType().Namespace.Split('.').Last());
+                CloseWizard();
+                Wait(() => On(form, () => form.Enabled && Current(form).Enabled), "the tier's step again");
+            }
+            On(form, () => form.MoveToStep(com.precise.shared.resource.clsResource.GetRes(ApplicationsForm.STEP_LOCATIONS_APPLICATION_RESOURCE), true, true, false));
+            Wait(() => On(form, () => Current(form) is StepLocations && Current(form).Enabled), "the locations step");
+            On(form, () => Field<PreciseButton>(Current(form), "m_btnAdd").PerformClick());
+            Form dialog = Find<com.precise.applications.dialogs.DialogLocations>(d => Field<PreciseCombo>(d, "cmbNode").Items.Count > 0);
+            On(dialog, () =>
+            {
+                Field<PreciseTextBox>(dialog, "txtDefinitionName").Text = "L1";
+                Field<PreciseCombo>(dialog, "cmbNode").SelectedIndex = 0;
+                Field<PreciseTextBox>(dialog, "txtFrom").Text = "10.0.0.1";
+                Field<PreciseTextBox>(dialog, "txtTo").Text = "10.0.0.9";
+                Field<PreciseButton>(dialog, "btnAddFree").PerformClick();
+                Field<PreciseButton>(dialog, "btnOK").PerformClick();
+            });
+            Wait(() => On(form, () => Current(form).Enabled && Field<PreciseTable>(Current(form), "m_table").Rows.Count == 1), "the new location");
+            Console.Write(" " + On(form, () => Field<PreciseTable>(Current(form), "m_table").GetCellValue(0, "DEFINITION_NAME") + ":" + Field<PreciseTable>(Current(form), "m_table").GetCellValue(0, "RULES")));
+            On(form, () => form.Close());
+        }
+
         /// <summary>Name A1, type New, tiers DN and OR added on the map, then the DN tier's Add opens its wizard.</summary>
         private static void CreateApplication()
         {

@@ -21,7 +21,7 @@ namespace Installer.Tests
     /// </summary>
     public class ApptierTests
     {
-        [Fact(Skip = "recommend race")]
+        [Fact]
         public void OsInstall()
         {
             using (Apptier run = new Apptier())
@@ -115,7 +115,8 @@ namespace Installer.Tests
             WaitStep(wizard, "BaseStepFinish");
             Installer.On(wizard, () => { wizard.setIsMainWizard(false); return true; });
             Next(wizard);
-            Wait(() => Installer.On(wizard, () => wizard.IsDisposed || !wizard.Visible));
+            // The wizard's thread ends with it: its state is read from here.
+            Wait(() => wizard.IsDisposed || !wizard.IsHandleCreated);
             Wait(() => Servers.Received("parallel-end"));
         }
 
@@ -165,7 +166,6 @@ namespace Installer.Tests
                 if (value != null) return value;
                 Thread.Sleep(200);
             }
-            System.IO.File.AppendAllText("/tmp/h11/err.txt", "TIMEOUT " + new System.Diagnostics.StackTrace() + "\n");
             throw new TimeoutException("waited in vain");
         }
 
@@ -180,21 +180,19 @@ namespace Installer.Tests
             Session("setup", "setup-process", "server", "handle-server-machine-name", host, "server-machine-port-" + host, port.ToString());
         }
 
-        /// <summary>An instance installed in Env1/Tier1 as the install wizard's requests do; returns its id.</summary>
+        /// <summary>An instance installed in App1/Tier1 as the install wizard's requests do; returns the id the server gave it.</summary>
         internal string Setup(string technology, params string[] nameValues)
         {
             string[] process = { "setup-process", "apptier-" + technology, "setup-mode", "install" };
             Session("start-installer", process.Concat(new[] { "environment-name", "App1", "apptier-name", "Tier1" }).ToArray());
             Session("setup", process.Concat(nameValues).ToArray());
-            // The stand-in numbers its instances from 1.
-            return (++instances).ToString();
+            return Session("apptier-summary", "<instance-id/>").SelectSingleNode("//instance-id/selected/rowset/row/instance-id").InnerText;
         }
-
-        private int instances;
 
         /// <summary>Sends the setup handler request with the parameters in a new session, following its progress.</summary>
         private XmlDocument Session(string id, params string[] nameValues)
         {
+            string required = nameValues.Length == 1 ? nameValues[0] : "";
             string url = "http://localhost:" + Servers.GuiPort + GuiServer.Program.SERVLET;
             if (cookies == null)
             {
@@ -209,7 +207,7 @@ namespace Installer.Tests
                 parameters += "<parameter name='" + nameValues[i] + "' value='" + nameValues[i + 1] + "'/>";
             }
             XmlDocument answer = Post(url, "in-setup-progress", "<requests><request type='gui-setup-handler' id='" + id + "'><parameters>" + parameters
-                + "</parameters><session-id>" + session + "</session-id></request></requests>");
+                + "</parameters><required-response-elements>" + required + "</required-response-elements><session-id>" + session + "</session-id></request></requests>");
             while (answer.SelectSingleNode("//progress") != null)
             {
                 answer = Post(url, "in-setup-progress", "<requests><request type='__progress'><session-id>" + session + "</session-id></request></requests>");
@@ -240,18 +238,19 @@ namespace Installer.Tests
 
         public void Dispose()
         {
-            System.IO.File.AppendAllText("/tmp/h11/err.txt", "DISPOSE\n" + string.Join("\n", Servers.Requests) + "\n");
+            // The program's windows close on their own threads (a thread may have ended, and Invoke would wait for
+            // it for ever); then the message loop of its Main ends, and Main returns.
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
             {
-                System.IO.File.AppendAllText("/tmp/h11/err.txt", "FORM " + form.GetType() + " " + form.IsHandleCreated + "\n");
                 if (form is APM_BaseWizard) ((APM_BaseWizard)form).setIsMainWizard(false);
-                // The form's thread may have ended (Invoke would wait for it for ever).
                 if (form.IsHandleCreated) form.BeginInvoke(new Action(form.Close));
             }
+            DateTime closing = DateTime.Now.AddSeconds(10);
+            Wait(() => Application.OpenForms.Count == 0 || DateTime.Now > closing);
+            Application.Exit();
             Thread main = (Thread)typeof(Installer).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Installer);
-            if (main != null) main.IsBackground = true;
+            if (main != null) main.Join(10000);
             Servers.Dispose();
-            System.IO.File.AppendAllText("/tmp/h11/err.txt", "DISPOSED\n");
         }
     }
 }

@@ -33,8 +33,11 @@ namespace Installer.Tests
                 run.Type(wizard, "txtConfFile", "/opt/weblogic/config.xml");
                 run.Type(wizard, "txtInstanceName", "web1");
                 run.Next(wizard, "StepWebDomains");
+                run.AddDomain(wizard, "8080");
+                run.Next(wizard, "StepSummary");
+                Assert.Contains("web1", run.Summary(wizard));
+                Assert.Contains("8080", run.Summary(wizard));
                 run.Finish(wizard);
-                Assert.True(run.Servers.Received("apptier-set-domains"));
             }
         }
 
@@ -94,9 +97,34 @@ namespace Installer.Tests
                 WaitFor(() => Installer.On(wizard, () => Step(wizard) == wizard.GetStep(step)));
             }
 
-            /// <summary>Summary, install, action items (if any) to the finish step.</summary>
-            internal void Finish(APM_BaseWizard wizard)
+            /// <summary>From the summary: install, then action items (if any) to the finish step.</summary>
+            internal void Finish(APM_BaseWizard wizard, string finish = "StepFinish")
             {
+                Installer.On(wizard, () => { ((Button)wizard.Controls["btnNext"]).PerformClick(); return true; });
+                WaitFor(() => Installer.On(wizard, () => Step(wizard) == wizard.GetStep(finish) || Step(wizard) == wizard.GetStep("StepActionItems")));
+                if (Installer.On(wizard, () => Step(wizard) == wizard.GetStep("StepActionItems"))) Next(wizard, finish);
+            }
+
+            /// <summary>The summary as the summary step shows it (under Mono, as text).</summary>
+            internal string Summary(APM_BaseWizard wizard)
+            {
+                return WaitFor(() => Installer.On(wizard, () => { Control[] text = Step(wizard).Controls.Find("txtSummary", true); return text.Length == 0 ? null : text[0].Text; }));
+            }
+
+            /// <summary>The domains step's Add: the dialog takes a port on all addresses.</summary>
+            internal void AddDomain(APM_BaseWizard wizard, string port)
+            {
+                Form dialog = Open(wizard, "btnAddDomains", "dlgAddDomains");
+                Installer.On(dialog, () => { dialog.Controls.Find("txtSpecificPort", true)[0].Text = port; ((Button)dialog.Controls.Find("btnOk", true)[0]).PerformClick(); return true; });
+                WaitFor(() => Installer.On(wizard, () => !dialog.Visible));
+            }
+
+            /// <summary>Clicks a button of the step that opens a dialog, and returns the dialog once it shows.</summary>
+            internal Form Open(APM_BaseWizard wizard, string button, string dialog)
+            {
+                WaitFor(() => Installer.On(wizard, () => !Busy(wizard)));
+                wizard.BeginInvoke(new Action(() => ((Button)Step(wizard).Controls.Find(button, true)[0]).PerformClick()));
+                return WaitFor(() => Installer.On(wizard, () => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == dialog && f.Visible)));
             }
 
             internal static Control Step(APM_BaseWizard wizard)
@@ -163,14 +191,16 @@ namespace Installer.Tests
 
             public void Dispose()
             {
+                string state = "";
                 if (m_wizard != null && !m_wizard.IsDisposed)
                 {
+                    state = Installer.On(m_wizard, () => Step(m_wizard).Name + " next=" + m_wizard.NextEnabled + " busy=" + Busy(m_wizard) + " forms=" + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.Name + ":" + f.Visible)));
                     Installer.On(m_wizard, () => { m_wizard.setIsMainWizard(false); m_wizard.Close(); return true; });
                 }
                 // Main goes on running its message loop with no form (the program ends by Environment.Exit).
                 Thread main = (Thread)typeof(Installer).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Installer);
                 if (main != null) main.IsBackground = true;
-                lock (Servers.Requests) System.IO.File.WriteAllLines("/tmp/webdbg.txt", Servers.Requests.Concat(new[] { Installer.Log() }));
+                lock (Servers.Requests) System.IO.File.WriteAllLines("/tmp/webdbg.txt", Servers.Requests.Concat(new[] { state }));
                 Servers.Dispose();
             }
         }

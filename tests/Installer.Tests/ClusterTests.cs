@@ -120,6 +120,18 @@ namespace Installer.Tests
             string[] args = (string[])AppDomain.CurrentDomain.GetData("args");
             MethodInfo main = typeof(clsAppTierInstaller).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             Thread thread = new Thread(() => main.Invoke(null, new object[] { args }));
+            if (action.EndsWith("Application"))
+            {
+                // Main's steps without its idle message loop (and splash): under Mono that loop also
+                // handles the X events of the applications form's windows, on its own thread.
+                thread = new Thread(() =>
+                {
+                    Type installer = typeof(clsAppTierInstaller);
+                    installer.GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new com.precise.shared.clsSplashScreen.Splash());
+                    installer.GetMethod("splitCommandLineArray", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { args });
+                    new clsAppTierInstaller().launch();
+                });
+            }
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
             thread.Start();

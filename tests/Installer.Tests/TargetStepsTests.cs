@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -79,12 +80,129 @@ namespace Installer.Tests
             Type("I3EditDir", "C:\\Temp\\" + name);
             Click("btnNext");
             Assert.Equal(clsResource.GetText("FWmessage7", "#FWmessage7Win#"), CloseMessage());
-            Assert.Equal("StepFrameworkWindows", On(() => StartTests.CurrentStep(wizard).Name));
+            WaitStep("StepFrameworkWindows");
 
+            // The folder check that follows creates the folder on the target (C:\Temp there is /Temp).
             Type("I3EditPass", Password);
-            Click("btnNext");
-            Wait(() => On(() => StartTests.CurrentStep(wizard).Name) == "StepPWSelection");
+            Next("StepPWSelection");
             Assert.True(Directory.Exists("/Temp/" + name));
+            Directory.Delete("/Temp/" + name, true);
+        }
+
+        [Fact]
+        public void UnixFolderIsCheckedOnTheTarget()
+        {
+            string folder = "/home/apmtest/t" + Guid.NewGuid().ToString("N").Substring(0, 8) + "/precise";
+            ToTargetStep("UNIX", "StepFrameworkUnixTemplate");
+            Type("I3EditUser", "apmtest");
+            Type("I3EditPass", Password);
+            // A folder the user can't create.
+            Type("I3EditDir", "/proc/precise");
+            Click("btnNext");
+            Assert.Equal(clsResource.GetText("FWInstallationFolderMessage1"), CloseMessage());
+            WaitStep("StepFrameworkUnixTemplate");
+
+            Type("I3EditDir", folder);
+            Next("StepPWSelection");
+            Assert.True(Directory.Exists(folder));
+            Directory.Delete(Path.GetDirectoryName(folder), true);
+        }
+
+        [Fact]
+        public void SqlServerIsDiscoveredOnTheTarget()
+        {
+            using (Databases("/home/apmwin", "<sql-server instance='SQLTEST' user='sa' password='pw' edition='Enterprise Edition' collation='Latin1_General_CS_AS'"
+                + " data-path='C:\\data' version='Microsoft SQL Server 2008 R2 (RTM) - 10.50.1600.1 (X64)'><database name='sales' case-sensitive='true'/></sql-server>"))
+            {
+                ToTargetStep("Windows", "StepFrameworkWindows");
+                On(() => Control<RadioButton>("RadioChangeCredentials").Checked = true);
+                Type("I3EditDomain", ".");
+                Type("I3EditUser", "apmwin");
+                Type("I3EditPass", Password);
+                string name = "t" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                Type("I3EditDir", "C:\\Temp\\" + name);
+                Next("StepPWSelection");
+                Directory.Delete("/Temp/" + name, true);
+                On(() => Control<PreciseRadio>("RadioBtnSql").Checked = true);
+                // The step detects the instances as it is shown, the databases as their list drops down.
+                Next("StepSql");
+                Assert.Equal(new[] { "SQLTEST" }, On(() => Items("I3ComboInstance")));
+                On(() => Control<PreciseCombo>("I3ComboInstance").Text = "SQLTEST");
+                Type("I3EditUser", "sa");
+                Type("I3EditPass", "pw");
+                Handler("I3ComboDatabase_QueryPopUp");
+                Assert.Equal(new[] { "sales" }, On(() => Items("I3ComboDatabase")));
+                On(() => Control<PreciseCombo>("I3ComboDatabase").SelectedIndex = 0);
+                // Next checks the login and the version on the target.
+                Next("StepSummary");
+            }
+        }
+
+        [Fact]
+        public void OracleIsDiscoveredOnTheTarget()
+        {
+            using (Databases("/home/apmtest", "<oracle sid='ORCL' home='/u01/oracle'>"
+                + "<user name='system' password='manager' privileges='DBA' default-tablespace='SYSTEM' temp-tablespace='TEMP'/>"
+                + "<user name='scott' password='tiger' default-tablespace='USERS' temp-tablespace='TEMP'/>"
+                + "<tablespace name='TEMP' contents='TEMPORARY' file='/u01/oradata/temp01.dbf'/></oracle>"))
+            {
+                ToTargetStep("UNIX", "StepFrameworkUnixTemplate");
+                Type("I3EditUser", "apmtest");
+                Type("I3EditPass", Password);
+                string folder = "/home/apmtest/t" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                Type("I3EditDir", folder);
+                Next("StepPWSelection");
+                Directory.Delete(folder, true);
+                // The instances are detected when the server is chosen, the users when Next logs on to the instance.
+                Next("StepOracle");
+                On(() => Control<PreciseCombo>("I3ComboServer").SelectedIndex = 0);
+                WaitStep("StepOracle");
+                Assert.Equal(new[] { "ORCL" }, On(() => Items("I3ComboSid")));
+                On(() => Control<PreciseCombo>("I3ComboSid").Text = "ORCL");
+                Type("I3EditPort", "1521");
+                Type("I3EditUser", "system");
+                Type("I3EditPass", "manager");
+                Next("StepOracleSchema");
+                Assert.Equal(new[] { "SYSTEM", "SCOTT" }, On(() => Items("I3ComboUser")));
+            }
+        }
+
+        [Fact]
+        public void UnixBasicAgentIsInstalledByTheProgressStep()
+        {
+            string folder = "/home/apmtest/t" + Guid.NewGuid().ToString("N").Substring(0, 8) + "/precise";
+            int port = Servers.FreePort();
+            // The agent for the target's OS in the CD's distribution folder: run in the folder it is copied to, it starts
+            // its listener there (the basic agent stand-in).
+            File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_Linux"), "#!/bin/sh\nnohup mono '"
+                + Path.Combine(Installer.ProgramFolder, "GuiServer.exe") + "' -cd '" + installer.CdRoot + "' -data \"$PWD/data\" -agent "
+                + Host + ":" + port + " >agent.log 2>&1 &\necho $! >agent.pid\n");
+            try
+            {
+                ToTargetStep("UNIX", "StepFrameworkUnixTemplate");
+                Type("I3EditUser", "apmtest");
+                Type("I3EditPass", Password);
+                Type("I3EditDir", folder);
+                // The advanced dialog's ports, free ones here; the repository steps are left out.
+                InstallParameters.PortListener = port;
+                InstallParameters.PortGui = Servers.FreePort();
+                InstallParameters.PortGuiControl = Servers.FreePort();
+                On(() => ((APM_BaseStep)StartTests.CurrentStep(wizard)).NextStep = "StepProgress");
+                Click("btnNext");
+                // The agent is copied with the setup file, run, and answers; the progress goes on until the new
+                // framework's setup asks for the repository the test left out.
+                CloseMessage();
+                Assert.Contains("<IN><port>" + port + "</port></IN>", File.ReadAllText(Path.Combine(folder, "setup.xml")));
+                Assert.Equal(ListenerType.I3FP_LISTENER, On(() => StepProgress.checkListenerStatus(Host, port)));
+            }
+            finally
+            {
+                string pid = Path.Combine(folder, "agent.pid");
+                if (File.Exists(pid))
+                    System.Diagnostics.Process.GetProcessById(int.Parse(File.ReadAllText(pid).Trim())).Kill();
+                if (Directory.Exists(folder))
+                    Directory.Delete(Path.GetDirectoryName(folder), true);
+            }
         }
 
         // ---- helpers ----------------------------------------------------------------------------------------
@@ -95,13 +213,57 @@ namespace Installer.Tests
         {
             wizard = installer.StartWizard(installer.CdRoot);
             On(() => Control<PreciseRadio>("RadioBtnAccept").Checked = true);
-            Click("btnNext");
-            Wait(() => On(() => StartTests.CurrentStep(wizard).Name) == "StepFramework");
+            Next("StepFramework");
             Type("I3EditServerName", Dns.GetHostName());
             On(() => Control<PreciseCombo>("I3ComboServerType").Value = os);
-            Click("btnNext");
-            Wait(() => On(() => StartTests.CurrentStep(wizard).Name) == step);
+            Next(step);
             InstallParameters.FwServerName = Host;
+        }
+
+        /// <summary>Waits for the step named, once no handler of it is running.</summary>
+        private void WaitStep(string step)
+        {
+            Wait(() => On(() =>
+            {
+                string stack = Environment.StackTrace;
+                return StartTests.CurrentStep(wizard).Name == step && !stack.Contains("DoEvents") && !stack.Contains("ShowDialog");
+            }));
+        }
+
+        private void Next(string step)
+        {
+            Click("btnNext");
+            WaitStep(step);
+        }
+
+        /// <summary>Runs the current step's handler of that name.</summary>
+        private void Handler(string name)
+        {
+            On(() => StartTests.CurrentStep(wizard).GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(StartTests.CurrentStep(wizard), new object[] { null, EventArgs.Empty }));
+        }
+
+        private string[] Items(string combo)
+        {
+            List<string> items = new List<string>();
+            foreach (object item in Control<PreciseCombo>(combo).Items)
+                items.Add(item.ToString());
+            return items.ToArray();
+        }
+
+        /// <summary>The databases the detectors find for the target user (the format is at the top of Detectors.cs).</summary>
+        private static IDisposable Databases(string home, string databases)
+        {
+            string file = Path.Combine(home, "apm-databases.xml");
+            File.WriteAllText(file, "<databases>" + databases + "</databases>");
+            return new Deleted(file);
+        }
+
+        private sealed class Deleted : IDisposable
+        {
+            private readonly string file;
+            internal Deleted(string file) { this.file = file; }
+            public void Dispose() { File.Delete(file); }
         }
 
         private T On<T>(Func<T> function)

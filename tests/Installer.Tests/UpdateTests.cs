@@ -123,7 +123,9 @@ namespace Installer.Tests
         {
             UpdateMainForm form = Find<UpdateMainForm>(f => true);
             ChooseAll(form, Step<StepSelectUpdates>(form, s => Field<PreciseTable>(s, "m_tableAvailable").RowCount == 1));
-            // The prepare step fails: the server's row tells why, Back is on again; its description opens the details.
+            // The prepare step fails (the error box is closed): the server's row tells why, Back is on again; its
+            // description opens the details.
+            Click(Find<Form>(f => f.GetType().Name == "frmMessage"), c => c is Button && c.Tag != null);
             StepPrepare prepare = Step<StepPrepare>(form, s => Field<Button>(s, "btnBack").Enabled);
             PreciseTable progress = Field<PreciseTable>(prepare, "m_tableProgress");
             string report = On(form, () => progress.GetCellValue(0, "name") + " " + progress.GetCellValue(0, "status") + " " + progress.GetCellValue(0, "progress-description"));

@@ -791,8 +791,13 @@ namespace com.precise.applications.steps
              
             string serverUrl = getServerUrl();
             // m_entityId must still hold the row read before the request was sent; for a new
-            // install it is null.
-            BaseAppTierWizard appWizard = m_technologyHelper.getWizard(m_wizardProgressRequest, m_wizardProgressRequest.SessionId, m_entityId, serverUrl, null, isClusterMode(), isAdvancedEdit());          
+            // install it is null. A cluster's edit opens the wizard of the instance that
+            // get-cluster-instance names, as clsAppTierInstaller does.
+            XmlDocument reply = new XmlDocument();
+            reply.LoadXml(response);
+            XmlNode instanceId = reply.SelectSingleNode("//instance-id");
+            string entityId = isClusterMode() && instanceId != null ? instanceId.InnerText : m_entityId;
+            BaseAppTierWizard appWizard = m_technologyHelper.getWizard(m_wizardProgressRequest, m_wizardProgressRequest.SessionId, entityId, serverUrl, null, isClusterMode(), isAdvancedEdit());          
 
             this.openWizardDialog(appWizard);
         }

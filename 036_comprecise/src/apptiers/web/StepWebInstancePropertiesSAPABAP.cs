@@ -16,7 +16,9 @@ namespace com.precise.apptiers.web
     /// <summary>
     /// Wizard step for the properties of a SAP ABAP web instance: the web server version, the SAP
     /// system connection (system, application server, system number, user, password, client) and
-    /// the instance name. Its data goes to the domains step, as the IIS and Oracle steps do.
+    /// the instance name. It loads them with the instance step's apptier-get-properties-data and
+    /// sends them with the apptier wizards' apptier-set-instance-data, whose answer goes to the
+    /// domains step, as the IIS and Oracle steps do.
     /// </summary>
     public class StepWebInstancePropertiesSAPABAP : BaseApptierStep
     {
@@ -78,7 +80,7 @@ namespace com.precise.apptiers.web
             if (ReloadStep)
             {
                 ReloadStep = false;
-                SetupRequest request = new SetupRequest("apptier-get-sap-abap-data");
+                SetupRequest request = new SetupRequest("apptier-get-properties-data");
                 request.AddRequiredField(cmbWebSiteVersion);
                 request.AddRequiredField(txtSapSystem);
                 request.AddRequiredField(txtAppServer);
@@ -129,7 +131,7 @@ namespace com.precise.apptiers.web
             {
                 return;
             }
-            SetupRequest request = new SetupRequest("apptier-set-sap-abap-data");
+            SetupRequest request = new SetupRequest("apptier-set-instance-data");
             FillSetRequestParameters(request);
             // The domains step parses the ports from this response.
             request.AddRequiredField("force-advanced");

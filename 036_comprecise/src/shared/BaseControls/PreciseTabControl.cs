@@ -27,6 +27,21 @@ namespace com.precise.shared.BaseControls
         #endregion
 
         #region implemented methods
+		/// <summary>A tab control shown with no tab selected (SelectedIndex -1) shows its first tab, as the Windows control does.</summary>
+		protected override void OnCreateControl()
+		{
+			base.OnCreateControl();
+			if (SelectedIndex < 0 && TabCount > 0)
+				SelectedIndex = 0;
+		}
+
+		/// <summary>Leaving no tab (SelectedIndex -1) is not a tab's deselection: the handlers check the tab left.</summary>
+		protected override void OnDeselecting(TabControlCancelEventArgs e)
+		{
+			if (e.TabPage != null)
+				base.OnDeselecting(e);
+		}
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
