@@ -103,11 +103,10 @@ namespace GuiServer
                         return Program.Response("<db-vendors><enabled>false</enabled></db-vendors>");
                     case "get-application-type":
                     {
-                        App existing = s.P("use-existing-environment") == "true" ? Apps.FirstOrDefault(a => a.Id.ToString() == s.P("application-id")) : null;
-                        App template;
-                        if (existing == null && !Templates.TryGetValue(s.P("application-type"), out template)) template = new App { Type = s.P("application-type"), Name = "" };
-                        else template = existing ?? Templates[s.P("application-type")];
-                        return Program.Response(AppXml(template));
+                        // The application itself once created, else its type's map (a template's, or none for New).
+                        App shown = s.P("use-existing-environment") == "true" ? Apps.FirstOrDefault(a => a.Id.ToString() == s.P("application-id")) : null;
+                        if (shown == null && !Templates.TryGetValue(s.P("application-type"), out shown)) shown = new App { Type = s.P("application-type"), Name = "" };
+                        return Program.Response(AppXml(shown));
                     }
                     case "create-environment":
                         return CreateEnvironment(s);

@@ -84,7 +84,7 @@ namespace GuiServer
         /// <summary>The checks the server makes before it takes the values of a set or verify request; null when they pass.</summary>
         private string CheckMore(Session s, string type, string technology)
         {
-            if (!(type.Contains("set-") || type.Contains("verify") || type.Contains("validate") || type == "set-instance-data" || type.EndsWith("-ok") || type.Contains("detect"))) return null;
+            if (!(type.Contains("set-") || type.Contains("verify") || type.Contains("validate") || type.EndsWith("-ok") || type.Contains("detect"))) return null;
             foreach (string name in new[] { "collector-server-machine-name", "instance-server-machine-name" })
             {
                 // The instance server is one of the added servers where the wizard offers them (other, sdk); elsewhere it is typed.
@@ -101,7 +101,7 @@ namespace GuiServer
             }
             if (type == "apptier-validate-ports")
             {
-                // The ports of the "other" steps: a list of port elements or attributes, each a port number.
+                // The static ports of the "other" steps: ranges, from and to, each a port number, from not above to.
                 foreach (XmlElement range in Program.Load("<list>" + (s.P("other-static-ports").StartsWith("<") ? s.P("other-static-ports") : "") + "</list>").DocumentElement.SelectNodes("*"))
                 {
                     int from, to;
@@ -119,7 +119,7 @@ namespace GuiServer
                 }
             }
             string database = technology == "SB" ? s.P("siebel-database-instance-name") : technology == "OA" ? s.P("oracle-instance-name") : "";
-            if (database != "" && !DatabaseInstances(technology == "OA" ? "OR" : null, null).Contains(database))
+            if (database != "" && !DatabaseInstances(technology == "OA" ? "OR" : null).Contains(database))
             {
                 return Program.Error("unknown-instance", "instance-name", database);
             }
@@ -133,13 +133,13 @@ namespace GuiServer
             return Program.Load("<list>" + xml + "</list>").DocumentElement.SelectNodes("*").Cast<XmlElement>().Select(e => e.GetAttribute(attribute)).ToList();
         }
 
-        /// <summary>The names of the database instances set up on this server (of one technology, on one server).</summary>
-        private List<string> DatabaseInstances(string technology, string server)
+        /// <summary>The names of the database instances set up on this server (of one technology, when named).</summary>
+        private List<string> DatabaseInstances(string technology)
         {
             lock (Program.Lock)
             {
                 return SetupInstances.Where(i => (technology == null ? Databases.Contains(i.Technology) : i.Technology == technology)
-                    && (server == null || i.Server == server) && i.Name != null).Select(i => i.Name).Distinct().OrderBy(n => n, StringComparer.Ordinal).ToList();
+                    && i.Name != null).Select(i => i.Name).Distinct().OrderBy(n => n, StringComparer.Ordinal).ToList();
             }
         }
 
@@ -179,7 +179,7 @@ namespace GuiServer
             switch (name)
             {
                 case "siebel-database-instance-name":
-                    return Selected(s, name, DatabaseInstances(null, null));
+                    return Selected(s, name, DatabaseInstances(null));
                 case "oracle-instance-name":
                     return technology == "OA" ? OracleInstances(s, name) : null;
                 case "instance-server-machine-name":

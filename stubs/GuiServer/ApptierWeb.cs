@@ -1,9 +1,9 @@
 // Part of the GUI server stand-in (see GuiServer.cs): the apptier wizards of web and j2ee and the cluster modes.
 // A web instance's type names the properties step the wizard shows next (web-dialog-resource-id); the values the
 // server would detect on the monitored server (versions, applications, web sites, ports) are not detected here: a
-// field with nothing detected comes back disabled, with the value the session holds. The setup of a cluster session
-// (is-cluster) makes a cluster (Cluster.cs) of one instance (Applications.cs) on the chosen server, or gives an edited
-// cluster's instances their new values; the cluster servers step adds or removes an instance on a server whose agent
+// field with nothing detected comes back disabled, with the value the session holds. After the setup of a cluster
+// session (is-cluster) a cluster (Cluster.cs) is made of the instance set up (Applications.cs), or an edited cluster's
+// instances take the new values; the cluster servers step adds or removes an instance on a server whose agent
 // answers; a cluster uninstall removes the cluster and its instances.
 using System;
 using System.Collections.Generic;
@@ -44,7 +44,7 @@ namespace GuiServer
             {
                 s.Params[complex.GetAttribute("name")] = complex.InnerXml.Trim();
             }
-            if (type == "setup" && s.P("is-cluster") == "true" && s.P("setup-process").StartsWith("apptier-")) return Start(s, SetupCluster(s));
+            if (type == "get-cluster-servers") ClusterSetUp(s);
             AppCluster cluster;
             List<AppInstance> instances;
             lock (Program.Lock)
@@ -159,28 +159,26 @@ namespace GuiServer
         }
 
         /// <summary>
-        /// setup of a cluster session: an install makes the cluster, named by its instance name, of one instance on the
-        /// chosen server (in the session's application tier, as Applications.cs links an instance); an edit gives each
-        /// instance of the cluster the new values.
+        /// After the setup of a cluster session (is-cluster): an install makes the cluster, named by its instance name, of
+        /// the instance set up (in the session's application tier, as Applications.cs links an instance); an edit gives
+        /// each instance of the cluster the new values.
         /// </summary>
-        private IEnumerable<string> SetupCluster(Session s)
+        private void ClusterSetUp(Session s)
         {
-            yield return Program.Progress(1, 2, s.P("setup-process"), "setup-mode", s.P("setup-mode"));
+            if (s.P("is-cluster") != "true" || s.P("instance-id") == "") return;
             lock (Program.Lock)
             {
                 AppCluster cluster = Clusters.FirstOrDefault(c => c.Id.ToString() == s.P("cluster-id"));
                 if (cluster == null)
                 {
                     string name = s.P("instance-identifier") != "" ? s.P("instance-identifier") : ParamEnding(s, "instance-name") ?? "";
-                    if (name.Trim() == "" || Clusters.Any(c => c.Name == name))
-                    {
-                        yield return Program.Error("cluster-name", "cluster-name", name);
-                        yield break;
-                    }
                     Session install = new Session();
-                    foreach (KeyValuePair<string, string> pair in s.Params.Where(p => p.Key != "is-cluster")) install.Params[pair.Key] = pair.Value;
+                    foreach (KeyValuePair<string, string> pair in s.Params.Where(p => p.Key != "is-cluster" && p.Key != "instance-id")) install.Params[pair.Key] = pair.Value;
                     Installed(install);
-                    cluster = new AppCluster { Id = s_nextId++, Name = name, Members = new List<int> { SetupInstances.Last().Id } };
+                    AppInstance first = SetupInstances.Last();
+                    first.Id = int.Parse(s.P("instance-id"));
+                    first.Name = name;
+                    cluster = new AppCluster { Id = s_nextId++, Name = name, Members = new List<int> { first.Id } };
                     Clusters.Add(cluster);
                     s.Params["cluster-id"] = cluster.Id.ToString();
                 }
@@ -191,7 +189,6 @@ namespace GuiServer
                     instance.Params["collector-server-machine-name"] = instance.Server;
                 }
             }
-            yield return Final(s);
         }
 
         /// <summary>update-cluster-server: an instance of the cluster is installed on (or removed from) the server; its agent must answer.</summary>

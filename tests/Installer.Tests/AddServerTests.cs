@@ -26,7 +26,7 @@ namespace Installer.Tests
             int agentPort = Servers.FreePort();
             File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_WIN.exe"), "agent");
             using (Servers servers = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort, "-env", "Env1"))
-            try {
+            {
                 APM_BaseWizard os = StartApptierInstall(servers, "OS");
                 // The recommend step skips itself when the server suggests no instance.
                 while (Wait(() => CurrentStep(os) == "StepOSProperties" ? (object)os : OpenForm("frmMessage")) != os) AnswerBox(os);
@@ -38,18 +38,24 @@ namespace Installer.Tests
                 Installer.On(wizard, () => flavor.SelectedIndex = AddServerTests.IndexOf(flavor, "Windows"));
 
                 // localhost is refused with a message; the name keeps to its mask.
-                Installer.On(wizard, () => Find<TextBox>(wizard, "I3EditServerName").Text = "localhost");
+                Installer.On(wizard, () => Find<Control>(wizard, "I3EditServerName").Text = "localhost");
                 Post(wizard, () => Find<Button>(wizard, "btnNext").PerformClick());
                 AnswerBox(wizard);
                 Assert.Equal("StepServer", CurrentStep(wizard));
 
                 // Manual Windows: setup.xml and the agent saved, the agent answers, the server is added.
-                Installer.On(wizard, () => Find<TextBox>(wizard, "I3EditServerName").Text = host.ToUpperInvariant());
+                Installer.On(wizard, () => Find<Control>(wizard, "I3EditServerName").Text = host.ToUpperInvariant());
+                // The advanced dialog sets the agent's listener port.
+                Post(wizard, () => Find<Button>(wizard, "BtnAdvanced").PerformClick());
+                Form advanced = Wait(() => OpenForm("dlgAdvancedWindows"));
+                Installer.On(advanced, () => Find<Control>(advanced, "I3EditListenerPort").Text = agentPort.ToString());
+                Post(advanced, () => Find<Button>(advanced, "btnOk").PerformClick());
+                Wait(() => OpenForm("dlgAdvancedWindows") == null ? wizard : null);
                 Next(wizard, "StepServerWindows");
                 Installer.On(wizard, () => Find<RadioButton>(wizard, "RadioBtnManual").Checked = true);
                 Next(wizard, "StepAgentWin");
                 string folder = Path.Combine(installer.Temp, "agent");
-                Installer.On(wizard, () => Find<TextBox>(wizard, "I3EditDir").Text = folder);
+                Installer.On(wizard, () => Find<Control>(wizard, "I3EditDir").Text = folder);
                 Post(wizard, () => Find<Button>(wizard, "I3BtnSaveFiles").PerformClick());
                 AnswerBox(wizard);
                 Assert.Contains("<port>" + agentPort + "</port>", File.ReadAllText(Path.Combine(folder, "setup.xml")));
@@ -60,9 +66,11 @@ namespace Installer.Tests
                 if (CurrentStep(wizard) == "StepActionItems") Next(wizard, "StepFinish");
                 Assert.True(servers.Received("setup"));
                 Post(wizard, () => Find<Button>(wizard, "btnNext").PerformClick());
-                Wait(() => Installer.On(os, () => !wizard.Visible) ? os : null);
+                // The apptier's server combo offers the server just added.
+                PreciseCombo offered = Find<PreciseCombo>(os, "cmbServers");
+                Wait(() => Installer.On(os, () => IndexOf(offered, host) >= 0) ? os : null);
                 Installer.On(os, () => { os.setIsMainWizard(false); os.Close(); return true; });
-            } catch (Exception e) { File.WriteAllText("/tmp/me/trace", e.ToString()); throw; }
+            }
         }
 
         /// <summary>Runs the program's Main as "debug install host port" and answers the new-instance dialog with the technology.</summary>

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using com.precise.applications;
+using com.precise.applications.dialogs;
 using com.precise.applications.steps;
 using com.precise.shared.BaseControls;
 using com.precise.shared.i3WizardFramework;
@@ -48,6 +49,20 @@ namespace Installer.Tests
                 Assert.True(servers.Received("in-setup-progress apptier-uninstall"));
             }
         }
+
+        /// <summary>The location dialog's address rules: four parts of 0-255, the first 1 to the limit; ranges compare as numbers.</summary>
+        [Fact]
+        public void LocationAddressesAreCheckedAndComparedAsNumbers()
+        {
+            Assert.True(IPUtils.isValidIp("10.0.0.1", 223));
+            Assert.False(IPUtils.isValidIp("224.0.0.1", 223));
+            Assert.False(IPUtils.isValidIp("0.1.2.3", 223));
+            Assert.False(IPUtils.isValidIp("10.0.0.256", 223));
+            Assert.False(IPUtils.isValidIp("10.0.0", 223));
+            Assert.False(IPUtils.isValidIp("10.0.0.+1", 223));
+            Assert.Equal(16777218L, IPUtils.convertIpToLong("1.0.0.2"));
+            Assert.True(IPUtils.convertIpToLong("10.0.0.9") < IPUtils.convertIpToLong("10.0.1.0"));
+        }
     }
 
     public static partial class FormRun
@@ -80,7 +95,9 @@ namespace Installer.Tests
             }
             On(form, () => form.MoveToStep(com.precise.shared.resource.clsResource.GetRes(ApplicationsForm.STEP_LOCATIONS_APPLICATION_RESOURCE), true, true, false));
             Wait(() => On(form, () => Current(form) is StepLocations && Current(form).Enabled), "the locations step");
-            On(form, () => Field<PreciseButton>(Current(form), "m_btnAdd").PerformClick());
+            // Add shows its dialog modally: clicked without waiting for it.
+            PreciseButton add = On(form, () => Field<PreciseButton>(Current(form), "m_btnAdd"));
+            form.BeginInvoke(new Action(() => add.PerformClick()));
             Form dialog = Find<com.precise.applications.dialogs.DialogLocations>(d => Field<PreciseCombo>(d, "cmbNode").Items.Count > 0);
             On(dialog, () =>
             {

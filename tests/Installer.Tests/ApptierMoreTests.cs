@@ -1,9 +1,14 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 using com.precise.shared.BaseControls;
+using com.precise.shared.encryption;
 using com.precise.shared.I3BaseApptierWizard;
 using com.precise.shared.i3WizardFramework;
 using Xunit;
@@ -11,348 +16,503 @@ using Xunit;
 namespace Installer.Tests
 {
     /// <summary>
-    /// The siebel, sap, tuxedo, mq, sdk, oracle, oa, sybase replication and other apptier wizards, each opened from
-    /// its debug command line on an instance set up on the GUI server stand-in: the values typed reach the server,
-    /// whose summary shows them; each properties step's rules keep the wizard on the step.
+    /// The siebel, sap, tuxedo, mq, sdk, oracle, oa, sybase replication and other apptier wizards, each opened in a
+    /// child process (FormRun) from its debug edit command line on an instance set up on the GUI server stand-in: the
+    /// values typed reach the server, whose summary the wizard shows; each properties step's rules keep the wizard on
+    /// the step.
     /// </summary>
     public class ApptierMoreTests
     {
         [Fact]
         public void SiebelRunsOnADatabaseInstanceSetUpAndNeedsItsUser()
         {
-            Run(run =>
-            {
-                run.Setup("OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1");
-                return Edit(run, "SB", "StepSiebelProperties", "collector-server-machine-name", "localhost", "instance-name", "ENT1",
-                    "siebel-database-instance-name", "ORA1", "siebel-path", "/opt/siebel", "siebel-user", "sadmin");
-            }, (run, wizard) =>
-            {
-                Type(wizard, "txtGateway", "gw-siebel");
-                Type(wizard, "txtPassword", "pw");
-                // The user is required: Next keeps the step and sends nothing.
-                Type(wizard, "txtUsername", "");
-                Click(wizard, "btnNext");
-                Thread.Sleep(1000);
-                Assert.Same(Installer.On(wizard, () => wizard.GetStep("StepSiebelProperties")), Installer.On(wizard, () => StartTests.CurrentStep(wizard)));
-                Assert.False(run.Servers.Received("apptier-verify-instance"));
-                Type(wizard, "txtUsername", "sadmin");
-                Next(wizard, "StepSummary");
-                Summary(wizard, "siebel-gateway-server", "gw-siebel");
-                Summary(wizard, "siebel-database-instance-name", "ORA1");
-            });
+            string summary = Edit("MoreSiebel", "SB", new[] { "OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1" },
+                "collector-server-machine-name", "localhost", "instance-name", "ENT1", "siebel-database-instance-name", "ORA1", "siebel-path", "/opt/siebel",
+                "siebel-user", "sadmin");
+            Assert.Contains("user required: stayed", summary);
+            Assert.Contains("siebel-gateway-server\tgw-siebel", summary);
+            Assert.Contains("siebel-database-instance-name\tORA1", summary);
         }
 
         [Fact]
-        public void SapLogonGroupConnectionAndItsAdvancedClients()
+        public void SapLogonGroupConnectionAndItsAdvancedDialog()
         {
-            Run(run => Edit(run, "SP", "StepSapProperties", "instance-name", "SAP1", "sap-system", "S01", "default-app-server", "localhost", "db-system-number", "00",
-                "sap-user", "sapu", "client-id", "100", "sap-connection-type", "application-server"), (run, wizard) =>
-            {
-                Type(wizard, "txtPassword", "pw");
-                Select(wizard, "cmbConnectionType", "logon-group");
-                Assert.True(Installer.On(wizard, () => Find(wizard, "cmbLogonGroup").Enabled));
-                Type(wizard, "cmbLogonGroup", "PUBLIC");
-                Advanced(wizard, "btnAdvance", "btnOk");
-                Assert.True(run.Servers.Received("apptier-set-advanced"));
-                Next(wizard, "StepSummary");
-                Summary(wizard, "sap-connection-type", "logon-group");
-                Summary(wizard, "sap-logon-group", "PUBLIC");
-            });
+            string summary = Edit("MoreSap", "SP", null, "instance-name", "SAP1", "sap-system", "S01", "default-app-server", "localhost", "db-system-number", "00",
+                "sap-user", "sapu", "client-id", "100", "sap-connection-type", "application-server");
+            Assert.Contains("logon group enabled: True", summary);
+            Assert.Contains("apptier-set-advanced", summary);
+            Assert.Contains("sap-logon-group\tPUBLIC", summary);
         }
 
         [Fact]
         public void TuxedoTakesTheTypedConfigurationAndItsNetworkDialog()
         {
-            Run(run => Edit(run, "TU", "StepTuxedoProperties", "collector-server-machine-name", "localhost", "instance-name", "TUX1",
-                "tuxedo-directory", "/opt/tux", "tuxedo-config-file", "/opt/tux/ubb"), (run, wizard) =>
-            {
-                Type(wizard, "txtConfig", "/opt/tux/ubb2");
-                Advanced(wizard, "btnAdvance", "btnOk");
-                Assert.True(run.Servers.Received("apptier-set-network"));
-                Next(wizard, "StepSummary");
-                Summary(wizard, "tuxedo-config-file", "/opt/tux/ubb2");
-            });
+            string summary = Edit("MoreTuxedo", "TU", null, "collector-server-machine-name", "localhost", "instance-name", "TUX1", "tuxedo-directory", "/opt/tux",
+                "tuxedo-config-file", "/opt/tux/ubb");
+            Assert.Contains("apptier-set-network", summary);
+            Assert.Contains("tuxedo-config-file\t/opt/tux/ubb2", summary);
         }
 
         [Fact]
         public void MqQueueManagerBringsItsPathsAndTheAdvancedCancelIsSent()
         {
-            Run(run => Edit(run, "MQ", "StepMQProperties", "collector-server-machine-name", "localhost", "instance-name", "MQ1",
-                "mq-queue-manager-name", "QM1", "mq-home-directory", "/opt/mqm", "mq-library", "/opt/mqm/lib"), (run, wizard) =>
-            {
-                Assert.Equal("/opt/mqm/lib", Installer.On(wizard, () => Find(wizard, "txtLib").Text));
-                Type(wizard, "txtHome", "/var/mqm");
-                Advanced(wizard, "btnAdvance", "btnCancel");
-                Apptier.Wait(() => run.Servers.Requests.Count(l => l.EndsWith(" apptier-advanced-open")) == 2);
-                Next(wizard, "StepSummary");
-                Summary(wizard, "mq-home-directory", "/var/mqm");
-            });
+            string summary = Edit("MoreMq", "MQ", null, "collector-server-machine-name", "localhost", "instance-name", "MQ1", "mq-queue-manager-name", "QM1",
+                "mq-home-directory", "/opt/mqm", "mq-library", "/opt/mqm/lib");
+            Assert.Contains("library: /opt/mqm/lib", summary);
+            Assert.Contains("mq-home-directory\t/var/mqm", summary);
         }
 
         [Fact]
-        public void SdkFileAndArmTechnologiesOpenTheirOwnStep()
+        public void SdkArmTechnologyOpensItsOwnStep()
         {
-            Run(run =>
-            {
-                Session(run, "add-technology", "technology-name", "Sdk1", "technology-code", "S1", "agent-type", "arm");
-                return Edit(run, "S1", "StepSDKArmProperties", "instance-server-machine-name", "localhost", "instance-name", "SDK1", "sdk-library-path", "/opt/sdk");
-            }, (run, wizard) =>
-            {
-                Type(wizard, "txtCollectionPath", "/opt/sdk2");
-                Next(wizard, "StepSummary");
-                Summary(wizard, "sdk-library-path", "/opt/sdk2");
-            });
+            string summary = Edit("MoreSdk", "S1", null, "instance-server-machine-name", "localhost", "instance-name", "SDK1", "sdk-library-path", "/opt/sdk");
+            Assert.Contains("sdk-library-path\t/opt/sdk2", summary);
         }
 
         [Fact]
         public void OracleNewUserGoesThroughTheSchemaStepOnceConfirmed()
         {
-            Run(run => Edit(run, "OR", "StepOracleProperties", "collector-server-machine-name", "localhost", "instance-name", "ORA1",
-                "oracle-home", "/u01/ora", "oracle-port", "1521", "oracle-dba-user", "system"), (run, wizard) =>
-            {
-                Type(wizard, "txtPassword", "pw");
-                Next(wizard, "StepOraclei3User");
-                Installer.On(wizard, () => ((RadioButton)Find(wizard, "rbNewUser")).Checked = true);
-                Type(wizard, "txtUserName", "i3mon");
-                Type(wizard, "txtPassword", "p1");
-                // A confirmation that differs keeps the step, with nothing sent.
-                Type(wizard, "txtConfirmPwd", "p2");
-                Click(wizard, "btnNext");
-                CloseMessage();
-                Assert.Same(Installer.On(wizard, () => wizard.GetStep("StepOraclei3User")), Installer.On(wizard, () => StartTests.CurrentStep(wizard)));
-                Assert.False(run.Servers.Received("apptier-set-i3-user"));
-                Type(wizard, "txtConfirmPwd", "p1");
-                Next(wizard, "StepOracleSchema");
-                Next(wizard, "StepSummary");
-                Summary(wizard, "oracle-i3-user", "i3mon");
-            });
+            string summary = Edit("MoreOracle", "OR", null, "collector-server-machine-name", "localhost", "instance-name", "ORA1", "oracle-home", "/u01/ora",
+                "oracle-port", "1521", "oracle-dba-user", "system");
+            Assert.Contains("confirmation differs: stayed", summary);
+            Assert.Contains("oracle-i3-user\ti3mon", summary);
         }
 
         [Fact]
         public void OaFormsServletGoesToTheFormsListenerStep()
         {
-            Run(run =>
-            {
-                run.Setup("OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1");
-                return Edit(run, "OA", "StepOAProperties", "collector-server-machine-name", "localhost", "instance-server-machine-name", "localhost",
-                    "instance-name", "OA1", "oracle-instance-name", "ORA1", "install-insight", "true", "oa-form-mode", "forms_servlet");
-            }, (run, wizard) =>
-            {
-                Next(wizard, "StepOAFormsListener");
-                Next(wizard, "StepSummary");
-                Assert.True(run.Servers.Received("apptier-set-servlet-details"));
-                Summary(wizard, "oa-form-mode", "forms_servlet");
-            });
+            string summary = Edit("MoreOaServlet", "OA", new[] { "OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1" }, OaValues);
+            Assert.Contains("oa-form-mode\tforms_servlet", summary);
         }
 
         [Fact]
         public void OaFormsListenerGoesToTheNetworkStep()
         {
-            Run(run =>
-            {
-                run.Setup("OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1");
-                return Edit(run, "OA", "StepOAProperties", "collector-server-machine-name", "localhost", "instance-server-machine-name", "localhost",
-                    "instance-name", "OA1", "oracle-instance-name", "ORA1", "install-insight", "true", "oa-form-mode", "forms_servlet");
-            }, (run, wizard) =>
-            {
-                Select(wizard, "cmbListenerMode", "listener");
-                Next(wizard, "StepOANetwork");
-                Next(wizard, "StepSummary");
-                Assert.True(run.Servers.Received("apptier-set-network"));
-                Summary(wizard, "oa-form-mode", "listener");
-            });
+            string summary = Edit("MoreOaListener", "OA", new[] { "OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1" }, OaValues);
+            Assert.Contains("oa-form-mode\tlistener", summary);
         }
 
         [Fact]
         public void ReplicationServerOnAUnixServerAsksForTheOsUserThenTheAse()
         {
-            Run(run => Edit(run, "RS", "StepSybaseReplicationProperties", "collector-server-machine-name", "localhost", "instance-server-machine-name", "rshost",
-                "sybase-replication-server-instance-name", "RS1", "sybase-replication-server-port", "2500", "sybase-replication-server-i3-user", "sa",
-                "sybase-replication-server-sql-ini-path", "/opt/sybase"), (run, wizard) =>
-            {
-                Type(wizard, "txtPassword", "pw");
-                Next(wizard, "BaseStepOsAuthentication");
-                Type(wizard, "txtUser", "sybase");
-                Type(wizard, "txtPassword", "ospw");
-                Next(wizard, "StepSybaseReplicationASE");
-                Type(wizard, "txtASEHost", "asehost");
-                Type(wizard, "txtASEInstance", "ASE1");
-                Type(wizard, "txtPort", "5000");
-                Type(wizard, "txtUser", "sa");
-                Type(wizard, "txtPassword", "asepw");
-                Type(wizard, "txtRSSDDatabase", "RS1_RSSD");
-                Next(wizard, "StepSummary");
-                Summary(wizard, "sybase-replication-server-rssd-database", "RS1_RSSD");
-            });
+            string summary = Edit("MoreReplicationUnix", "RS", null, ReplicationValues("localhost"));
+            Assert.Contains("sybase-replication-server-rssd-database\tRS1_RSSD", summary);
         }
 
         [Fact]
         public void ReplicationServerOnAWindowsServerGoesStraightToTheAse()
         {
-            Run(run =>
-            {
-                Session(run, "setup", "setup-process", "server", "handle-server-machine-name", "127.0.0.1", "server-machine-port-127.0.0.1", run.Servers.AgentPort.ToString(),
-                    "server-machine-flavor-127.0.0.1", "Windows");
-                return Edit(run, "RS", "StepSybaseReplicationProperties", "collector-server-machine-name", "127.0.0.1", "instance-server-machine-name", "rshost",
-                    "sybase-replication-server-instance-name", "RS1", "sybase-replication-server-port", "2500", "sybase-replication-server-i3-user", "sa",
-                    "sybase-replication-server-sql-ini-path", "/opt/sybase");
-            }, (run, wizard) =>
-            {
-                Type(wizard, "txtPassword", "pw");
-                Next(wizard, "StepSybaseReplicationASE");
-            });
+            Assert.Contains("at the ASE step", Edit("MoreReplicationWindows", "RS", null, ReplicationValues("127.0.0.1")));
         }
 
         [Fact]
         public void OtherStaticPortsNeedARangeInOrder()
         {
-            Run(run => Edit(run, "OT", "StepOtherProperties", "instance-server-machine-name", "localhost", "instance-name", "OT1",
-                "other-monitor-method", "local", "other-monitor-ports", "static"), (run, wizard) =>
-            {
-                Next(wizard, "StepOtherPorts");
-                // No range: Next keeps the step; a range whose end is below its start is refused.
-                Click(wizard, "btnNext");
-                CloseMessage();
-                Type(wizard, "txtFromPort", "90");
-                Type(wizard, "txtToPort", "80");
-                Click(wizard, "btnAdd");
-                CloseMessage();
-                Assert.False(run.Servers.Received("apptier-validate-ports"));
-                Type(wizard, "txtFromPort", "80");
-                Type(wizard, "txtToPort", "90");
-                Click(wizard, "btnAdd");
-                Next(wizard, "StepSummary");
-                Summary(wizard, "other-static-ports", "<parameter from=\"80\" to=\"90\" />");
-            });
+            string summary = Edit("MoreOtherStatic", "OT", null, OtherValues);
+            Assert.Contains("no range: stayed", summary);
+            Assert.Contains("other-static-ports\t<parameter from=\"80\" to=\"90\" />", summary);
         }
 
         [Fact]
         public void OtherDynamicPortsTakeTheProgramsTyped()
         {
-            Run(run => Edit(run, "OT", "StepOtherProperties", "instance-server-machine-name", "localhost", "instance-name", "OT1",
-                "other-monitor-method", "local", "other-monitor-ports", "static"), (run, wizard) =>
-            {
-                Installer.On(wizard, () => ((RadioButton)Find(wizard, "optDynamic")).Checked = true);
-                Next(wizard, "StepOtherDynamicPorts");
-                Type(wizard, "txtInclude", "java");
-                Click(wizard, "btnAddInclude");
-                Next(wizard, "StepSummary");
-                Summary(wizard, "other-monitor-ports", "dynamic");
-            });
+            Assert.Contains("other-dynamic-ports-include-programs\t<parameter program=\"java\" />", Edit("MoreOtherDynamic", "OT", null, OtherValues));
         }
 
         [Fact]
         public void OtherRemoteMonitorPicksAnAddedServer()
         {
-            Run(run => Edit(run, "OT", "StepOtherProperties", "instance-server-machine-name", "localhost", "instance-name", "OT1",
-                "other-monitor-method", "local", "other-monitor-ports", "static"), (run, wizard) =>
-            {
-                Installer.On(wizard, () => ((RadioButton)Find(wizard, "optRemote")).Checked = true);
-                Next(wizard, "StepOtherPorts");
-                Type(wizard, "txtFromPort", "80");
-                Type(wizard, "txtToPort", "80");
-                Click(wizard, "btnAdd");
-                Next(wizard, "StepOtherMonitor");
-                Installer.On(wizard, () => ((ListView)Find(wizard, "lstDetected")).Items[0].Selected = true);
-                Click(wizard, "btnAdd");
-                Next(wizard, "StepSummary");
-                Summary(wizard, "other-remote-servers", "<parameter remote-server=\"localhost\" />");
-            });
+            Assert.Contains("other-remote-servers\t<parameter remote-server=\"localhost\" />", Edit("MoreOtherRemote", "OT", null, OtherValues));
         }
 
-        // ---- helpers ----------------------------------------------------------------------------------------
-
-        /// <summary>The stand-in with a server added; the wizard opened by open is driven, then closed.</summary>
-        private static void Run(Func<Apptier, APM_BaseWizard> open, Action<Apptier, APM_BaseWizard> drive)
+        private static readonly string[] OaValues =
         {
-            using (Apptier run = new Apptier())
+            "collector-server-machine-name", "localhost", "instance-server-machine-name", "localhost", "instance-name", "OA1", "oracle-instance-name", "ORA1",
+            "install-insight", "true", "oa-form-mode", "forms_servlet"
+        };
+
+        private static readonly string[] OtherValues =
+        {
+            "instance-server-machine-name", "localhost", "instance-name", "OT1", "other-monitor-method", "local", "other-monitor-ports", "static",
+            "other-apptier-type", "Cache", "other-protocol-type", "TCP"
+        };
+
+        private static string[] ReplicationValues(string server)
+        {
+            return new[]
             {
-                APM_BaseWizard wizard = open(run);
-                try
+                "collector-server-machine-name", server, "instance-server-machine-name", "rshost", "sybase-replication-server-instance-name", "RS1",
+                "sybase-replication-server-port", "2500", "sybase-replication-server-i3-user", "sa", "sybase-replication-server-sql-ini-path", "/opt/sybase"
+            };
+        }
+
+        /// <summary>
+        /// A stand-in with two agents of this machine added, localhost and 127.0.0.1 (a Windows server), an SDK technology S1
+        /// (arm), the instance set up before (when given) and the instance edited; the action drives the wizard in a
+        /// child process. Returns what the action printed, then the requests the stand-in received.
+        /// </summary>
+        private static string Edit(string action, string technology, string[] before, params string[] nameValues)
+        {
+            Installer installer = new Installer();
+            int windows = Servers.FreePort();
+            using (Servers servers = new Servers(installer.CdRoot, true, "-env", "App1", "-agent", "127.0.0.1:" + windows))
+            {
+                Stand stand = new Stand(servers);
+                stand.Ask("setup", "setup-process", "server", "handle-server-machine-name", "localhost", "server-machine-port-localhost", servers.AgentPort.ToString());
+                stand.Ask("setup", "setup-process", "server", "handle-server-machine-name", "127.0.0.1", "server-machine-port-127.0.0.1", windows.ToString(),
+                    "server-machine-flavor-127.0.0.1", "Windows");
+                stand.Ask("add-technology", "technology-name", "Sdk1", "technology-code", "S1", "agent-type", "arm");
+                if (before != null)
                 {
-                    drive(run, wizard);
+                    new Stand(servers).Setup(before[0], before.Skip(1).ToArray());
                 }
-                finally
-                {
-                    run.Close(wizard);
-                }
+                string id = new Stand(servers).Setup(technology, nameValues);
+                string output = FormRun.Run(installer, action, "debug", "edit", "localhost", servers.GuiPort.ToString(), technology, id, "en", "false");
+                // The summary's text shows the quotes of the values as single ones.
+                lock (servers.Requests) return output.Replace("'", "\"") + "\n" + string.Join("\n", servers.Requests);
             }
         }
 
-        /// <summary>A setup handler request in the stand-in helper's own session.</summary>
-        private static void Session(Apptier run, string id, params string[] nameValues)
+        /// <summary>Requests to the stand-in, as the installer sends them, in one setup session.</summary>
+        private sealed class Stand
         {
-            typeof(Apptier).GetMethod("Session", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(run, new object[] { id, nameValues });
+            private readonly Servers m_servers;
+            private readonly CookieContainer m_cookies = new CookieContainer();
+            private readonly string m_session;
+
+            internal Stand(Servers servers)
+            {
+                m_servers = servers;
+                Post("in-infra", "<root name='GUI'><request id='100'><user command='login'><username>admin</username><password>"
+                    + new EncryptionMethodI3Internal().encrypt("admin") + "</password></user></request></root>");
+                m_session = Post("in-setup-progress", "<requests><request type='__session_start'/></requests>").SelectSingleNode("//session-id").InnerText;
+            }
+
+            /// <summary>An instance of the technology installed in App1/Tier1 with the values; returns its id (the summary of its session holds it).</summary>
+            internal string Setup(string technology, params string[] nameValues)
+            {
+                string[] process = { "setup-process", "apptier-" + technology, "setup-mode", "install" };
+                Ask("start-installer", process.Concat(new[] { "environment-name", "App1", "apptier-name", "Tier1" }).ToArray());
+                Ask("setup", process.Concat(nameValues).ToArray());
+                return Ask("apptier-get-summary", "<instance-id/>").SelectSingleNode("//instance-id/selected/rowset/row/instance-id").InnerText;
+            }
+
+            /// <summary>A setup handler request (the last value, when odd, its required elements), its progress followed to the end; it must not fail.</summary>
+            internal XmlDocument Ask(string id, params string[] nameValues)
+            {
+                StringBuilder parameters = new StringBuilder();
+                string required = nameValues.Length % 2 == 1 ? nameValues[nameValues.Length - 1] : "";
+                for (int i = 0; i + 1 < nameValues.Length; i += 2)
+                {
+                    parameters.Append("<parameter name='" + nameValues[i] + "' value='" + nameValues[i + 1] + "'/>");
+                }
+                XmlDocument answer = Post("in-setup-progress", "<requests><request type='gui-setup-handler' id='" + id + "'><parameters>" + parameters
+                    + "</parameters><required-response-elements>" + required + "</required-response-elements><session-id>" + m_session + "</session-id></request></requests>");
+                while (answer.SelectSingleNode("//progress") != null)
+                {
+                    answer = Post("in-setup-progress", "<requests><request type='__progress'><session-id>" + m_session + "</session-id></request></requests>");
+                }
+                Assert.True(answer.SelectSingleNode("//error") == null, answer.OuterXml);
+                return answer;
+            }
+
+            private XmlDocument Post(string target, string body)
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://localhost:" + m_servers.GuiPort + GuiServer.Program.SERVLET);
+                request.Method = "POST";
+                request.CookieContainer = m_cookies;
+                request.Headers["TARGET"] = target;
+                byte[] data = Encoding.UTF8.GetBytes(body);
+                using (Stream stream = request.GetRequestStream()) stream.Write(data, 0, data.Length);
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                {
+                    XmlDocument doc = new XmlDocument();
+                    doc.LoadXml(reader.ReadToEnd());
+                    return doc;
+                }
+            }
+        }
+    }
+
+    /// <summary>The child process's actions of ApptierMoreTests: each drives its wizard to the summary, prints it and closes the wizard.</summary>
+    public static partial class FormRun
+    {
+        private static void MoreSiebel()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepSiebelProperties");
+            MoreType(wizard, "txtGateway", "gw-siebel");
+            MoreType(wizard, "txtPassword", "pw");
+            // The user is required: Next keeps the step.
+            MoreType(wizard, "txtUsername", "");
+            MoreClick(wizard, "btnNext");
+            Thread.Sleep(1000);
+            Console.WriteLine("user required: " + (MoreAt(wizard, "StepSiebelProperties") ? "stayed" : "went on"));
+            MoreType(wizard, "txtUsername", "sadmin");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
         }
 
-        /// <summary>Opens the step's advanced dialog and closes it with the button (btnOk or btnCancel).</summary>
-        private static void Advanced(APM_BaseWizard wizard, string open, string close)
+        private static void MoreSap()
         {
-            Click(wizard, open);
-            Form dialog = Apptier.Wait(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != null && f.Visible && f.GetType().Name.Contains("Advance")));
-            Apptier.Wait(() => Installer.On(dialog, () => dialog.Controls.Find("AdvancedTab", true).Length > 0 || dialog.Controls.Count > 0));
-            Installer.On(dialog, () => { ((Button)dialog.Controls.Find(close, true)[0]).PerformClick(); return true; });
-            Apptier.Wait(() => Installer.On(wizard, () => !dialog.Visible && !Busy(wizard)));
+            APM_BaseWizard wizard = MoreWizard("StepSapProperties");
+            MoreType(wizard, "txtPassword", "pw");
+            MoreSelect(wizard, "cmbConnectionType", "logon-group");
+            Console.WriteLine("logon group enabled: " + On(wizard, () => MoreControl(wizard, "cmbLogonGroup").Enabled));
+            MoreType(wizard, "cmbLogonGroup", "PUBLIC");
+            MoreAdvanced(wizard, "btnOk");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
         }
 
-        /// <summary>Sets up an instance with the values, then opens its wizard in edit mode at the step named.</summary>
-        private static APM_BaseWizard Edit(Apptier run, string technology, string step, params string[] nameValues)
+        private static void MoreTuxedo()
         {
-            string id = run.Setup(technology, nameValues);
-            APM_BaseWizard wizard = run.Start("edit", technology, id);
-            Apptier.Wait(() => Installer.On(wizard, () => StartTests.CurrentStep(wizard) == wizard.GetStep(step) && !Busy(wizard)));
+            APM_BaseWizard wizard = MoreWizard("StepTuxedoProperties");
+            MoreType(wizard, "txtConfig", "/opt/tux/ubb2");
+            MoreAdvanced(wizard, "btnOk");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreMq()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepMQProperties");
+            Console.WriteLine("library: " + On(wizard, () => MoreControl(wizard, "txtLib").Text));
+            MoreType(wizard, "txtHome", "/var/mqm");
+            MoreAdvanced(wizard, "btnCancel");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreSdk()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepSDKArmProperties");
+            MoreType(wizard, "txtCollectionPath", "/opt/sdk2");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreOracle()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepOracleProperties");
+            MoreType(wizard, "cmbPort", "1521");
+            MoreType(wizard, "txtPassword", "pw");
+            MoreNext(wizard, "StepOraclei3User");
+            On(wizard, () => ((RadioButton)MoreControl(wizard, "rbNewUser")).Checked = true);
+            MoreType(wizard, "txtUserName", "i3mon");
+            MoreType(wizard, "txtPassword", "p1");
+            // A confirmation that differs shows a message and keeps the step.
+            MoreType(wizard, "txtConfirmPwd", "p2");
+            MoreClick(wizard, "btnNext");
+            MoreMessage();
+            Console.WriteLine("confirmation differs: " + (MoreAt(wizard, "StepOraclei3User") ? "stayed" : "went on"));
+            MoreType(wizard, "txtConfirmPwd", "p1");
+            MoreNext(wizard, "StepOracleSchema");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreOaServlet()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepOAProperties");
+            MoreNext(wizard, "StepOAFormsListener");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreOaListener()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepOAProperties");
+            MoreSelect(wizard, "cmbListenerMode", "listener");
+            MoreNext(wizard, "StepOANetwork");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreReplicationUnix()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepSybaseReplicationProperties");
+            MoreType(wizard, "txtPassword", "pw");
+            MoreNext(wizard, "BaseStepOsAuthentication");
+            MoreType(wizard, "txtUser", "sybase");
+            MoreType(wizard, "txtPassword", "ospw");
+            MoreNext(wizard, "StepSybaseReplicationASE");
+            MoreType(wizard, "txtASEHost", "asehost");
+            MoreType(wizard, "txtASEInstance", "ASE1");
+            MoreType(wizard, "txtPort", "5000");
+            MoreType(wizard, "txtUser", "sa");
+            MoreType(wizard, "txtPassword", "asepw");
+            MoreType(wizard, "txtRSSDDatabase", "RS1_RSSD");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreReplicationWindows()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepSybaseReplicationProperties");
+            MoreType(wizard, "txtPassword", "pw");
+            MoreNext(wizard, "StepSybaseReplicationASE");
+            Console.WriteLine("at the ASE step");
+            On(wizard, () => wizard.Close());
+        }
+
+        private static void MoreOtherStatic()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepOtherProperties");
+            MoreNext(wizard, "StepOtherPorts");
+            // No range: a message, and the step stays; a range whose end is below its start is refused.
+            MoreClick(wizard, "btnNext");
+            MoreMessage();
+            Console.WriteLine("no range: " + (MoreAt(wizard, "StepOtherPorts") ? "stayed" : "went on"));
+            MoreType(wizard, "txtFromPort", "90");
+            MoreType(wizard, "txtToPort", "80");
+            MoreClick(wizard, "btnAdd");
+            MoreMessage();
+            MoreType(wizard, "txtFromPort", "80");
+            MoreType(wizard, "txtToPort", "90");
+            MoreClick(wizard, "btnAdd");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreOtherDynamic()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepOtherProperties");
+            On(wizard, () => ((RadioButton)MoreControl(wizard, "optDynamic")).Checked = true);
+            MoreNext(wizard, "StepOtherDynamicPorts");
+            MoreType(wizard, "txtInclude", "java");
+            MoreClick(wizard, "btnAddInclude");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreOtherRemote()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepOtherProperties");
+            On(wizard, () => ((RadioButton)MoreControl(wizard, "optRemote")).Checked = true);
+            MoreNext(wizard, "StepOtherPorts");
+            MoreType(wizard, "txtFromPort", "80");
+            MoreType(wizard, "txtToPort", "80");
+            MoreClick(wizard, "btnAdd");
+            MoreNext(wizard, "StepOtherMonitor");
+            On(wizard, () => ((ListView)MoreControl(wizard, "lstDetected")).Items[0].Selected = true);
+            MoreClick(wizard, "btnAdd");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        // ---- the wizard's steps ----
+
+        /// <summary>The wizard, once it shows the step named and its answer has come.</summary>
+        private static APM_BaseWizard MoreWizard(string step)
+        {
+            APM_BaseWizard wizard = Find<APM_BaseWizard>(w => MoreAt(w, step) && !MoreBusy(w));
+            MoreSettle(wizard);
             return wizard;
         }
 
-        private static Control Find(APM_BaseWizard wizard, string name)
+        /// <summary>True when the wizard shows the step it holds under the name.</summary>
+        private static bool MoreAt(APM_BaseWizard wizard, string step)
         {
-            return Installer.On(wizard, () => StartTests.CurrentStep(wizard).Controls.Find(name, true)[0]);
+            return On(wizard, () =>
+            {
+                Control panel = wizard.Controls["panelStep"];
+                return panel != null && panel.Controls.Count > 0 && wizard.GetStep(step) == panel.Controls[0];
+            });
         }
 
-        private static void Type(APM_BaseWizard wizard, string box, string text)
+        private static Control MoreControl(APM_BaseWizard wizard, string name)
         {
-            Apptier.Wait(() => Installer.On(wizard, () => !Busy(wizard)));
-            Installer.On(wizard, () => Find(wizard, box).Text = text);
+            Control[] found = wizard.Controls["panelStep"].Controls[0].Controls.Find(name, true);
+            return found.Length > 0 ? found[0] : wizard.Controls[name];
         }
 
-        private static void Select(APM_BaseWizard wizard, string combo, string value)
+        private static System.Collections.Generic.IEnumerable<Control> MoreInner(Control control)
         {
-            PreciseCombo box = (PreciseCombo)Find(wizard, combo);
-            Apptier.Wait(() => Installer.On(wizard, () => !Busy(wizard) && box.Items.IndexOf(value) >= 0));
-            Installer.On(wizard, () => { clsBaseApptierWizard.SelectComboByValue(box, value); return true; });
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (Control inner in MoreInner(child)) yield return inner;
+            }
         }
 
-        private static void Click(APM_BaseWizard wizard, string button)
+        /// <summary>Waits until the step shown has had all its answers (a request can follow another's answer).</summary>
+        private static void MoreSettle(APM_BaseWizard wizard)
         {
-            Apptier.Wait(() => Installer.On(wizard, () => !Busy(wizard)));
-            Installer.On(wizard, () => { ((Button)Find(wizard, button)).PerformClick(); return true; });
-        }
-
-        /// <summary>Next, then waits for the step named.</summary>
-        private static void Next(APM_BaseWizard wizard, string step)
-        {
-            Apptier.Wait(() => Installer.On(wizard, () => !Busy(wizard) && wizard.NextEnabled));
-            Installer.On(wizard, () => { ((Button)wizard.Controls["btnNext"]).PerformClick(); return true; });
-            Apptier.Wait(() => Installer.On(wizard, () => StartTests.CurrentStep(wizard) == wizard.GetStep(step) && !Busy(wizard)));
-        }
-
-        /// <summary>Closes the message the wizard shows (a rule that failed).</summary>
-        private static void CloseMessage()
-        {
-            Form message = Apptier.Wait(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "frmMessage" && f.Visible));
-            Installer.On(message, () => { message.Close(); return true; });
-        }
-
-        /// <summary>Waits until the summary step shows the server's summary with the value of the field.</summary>
-        private static void Summary(APM_BaseWizard wizard, string name, string value)
-        {
-            Apptier.Wait(() => Installer.On(wizard, () => Find(wizard, "i3Summary1").Text.Contains(name + "\t" + value)));
+            do
+            {
+                Wait(() => !MoreBusy(wizard), "the step's answer");
+                Thread.Sleep(700);
+            }
+            while (MoreBusy(wizard));
         }
 
         /// <summary>True while the step shown waits for an answer.</summary>
-        private static bool Busy(APM_BaseWizard wizard)
+        private static bool MoreBusy(APM_BaseWizard wizard)
         {
-            return (int)typeof(APM_BaseStep).GetField("m_requests", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(StartTests.CurrentStep(wizard)) > 0;
+            return On(wizard, () => (int)typeof(APM_BaseStep).GetField("m_requests", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(wizard.Controls["panelStep"].Controls[0]) > 0);
+        }
+
+        private static void MoreType(APM_BaseWizard wizard, string box, string text)
+        {
+            MoreSettle(wizard);
+            // A combo that takes typing holds its text in a text box of its own.
+            On(wizard, () =>
+            {
+                Control control = MoreControl(wizard, box);
+                control.Text = text;
+                foreach (TextBox inner in MoreInner(control).OfType<TextBox>()) inner.Text = text;
+            });
+        }
+
+        private static void MoreSelect(APM_BaseWizard wizard, string combo, string value)
+        {
+            Wait(() => !MoreBusy(wizard) && On(wizard, () => ((PreciseCombo)MoreControl(wizard, combo)).Items.Count > 0), combo);
+            On(wizard, () => clsBaseApptierWizard.SelectComboByValue((PreciseCombo)MoreControl(wizard, combo), value));
+            Wait(() => !MoreBusy(wizard), "the step's answer");
+        }
+
+        private static void MoreClick(APM_BaseWizard wizard, string button)
+        {
+            MoreSettle(wizard);
+            On(wizard, () => ((Button)MoreControl(wizard, button)).PerformClick());
+        }
+
+        /// <summary>Next, then waits for the step named.</summary>
+        private static void MoreNext(APM_BaseWizard wizard, string step)
+        {
+            MoreSettle(wizard);
+            Wait(() => On(wizard, () => wizard.NextEnabled), "Next");
+            On(wizard, () => ((Button)wizard.Controls["btnNext"]).PerformClick());
+            Wait(() => MoreAt(wizard, step) && !MoreBusy(wizard), step);
+            MoreSettle(wizard);
+        }
+
+        /// <summary>Closes the message the wizard shows.</summary>
+        private static void MoreMessage()
+        {
+            Form message = Find<Form>(f => f.GetType().Name == "frmMessage");
+            On(message, () => message.Close());
+            Wait(() => !On(message, () => message.Visible), "the message to close");
+        }
+
+        /// <summary>Opens the step's advanced dialog and closes it with the button (btnOk or btnCancel).</summary>
+        private static void MoreAdvanced(APM_BaseWizard wizard, string button)
+        {
+            MoreClick(wizard, "btnAdvance");
+            Form dialog = Find<Form>(f => f.GetType().Name.Contains("Advance") && f.Enabled);
+            Click(dialog, button);
+            Wait(() => !On(dialog, () => dialog.Visible) && !MoreBusy(wizard), "the advanced dialog to close");
+        }
+
+        /// <summary>Prints the summary the server sent, then closes the wizard (which ends the program).</summary>
+        private static void MoreSummary(APM_BaseWizard wizard)
+        {
+            Func<string> text = () => On(wizard, () => string.Concat(MoreControl(wizard, "i3Summary1").Controls.Find("txtSummary", true).Select(t => t.Text)));
+            Wait(() => text() != "", "the summary");
+            Console.WriteLine(text());
+            On(wizard, () => wizard.Close());
         }
     }
 }

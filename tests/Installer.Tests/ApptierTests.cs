@@ -73,8 +73,14 @@ namespace Installer.Tests
                 dlgNewInstanceDefinition tea = Wait(() => Application.OpenForms.OfType<dlgNewInstanceDefinition>().FirstOrDefault(f => f.IsHandleCreated));
                 Select(tea, "cmbTechnology", technology);
                 Select(tea, "cmbEnvironment", environment);
-                Installer.On(tea, () => ((PreciseCombo)tea.Controls.Find("cmbApptier", true)[0]).Text = tier);
-                Click(tea, "btnOk");
+                // The tier is typed once the environment's tiers are listed (listing them empties the box).
+                Wait(() =>
+                {
+                    Installer.On(tea, () => ((PreciseCombo)tea.Controls.Find("cmbApptier", true)[0]).Text = tier);
+                    Click(tea, "btnOk");
+                    Thread.Sleep(1000);
+                    return tea.IsDisposed || !tea.IsHandleCreated;
+                });
             });
             dialog.IsBackground = true;
             dialog.Start();
@@ -140,6 +146,7 @@ namespace Installer.Tests
 
         internal void Click(Control parent, string button)
         {
+            System.IO.File.AppendAllText("/tmp/h11/err.txt", DateTime.Now + " click " + button + "\n");
             Installer.On(parent, () => { ((Button)parent.Controls.Find(button, true)[0]).PerformClick(); return true; });
         }
 
@@ -238,6 +245,7 @@ namespace Installer.Tests
 
         public void Dispose()
         {
+            System.IO.File.AppendAllText("/tmp/h11/err.txt", DateTime.Now + " dispose\n");
             // The program's windows close on their own threads (a thread may have ended, and Invoke would wait for
             // it for ever); then the message loop of its Main ends, and Main returns.
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
@@ -247,9 +255,11 @@ namespace Installer.Tests
             }
             DateTime closing = DateTime.Now.AddSeconds(10);
             Wait(() => Application.OpenForms.Count == 0 || DateTime.Now > closing);
+            System.IO.File.AppendAllText("/tmp/h11/err.txt", DateTime.Now + " exit " + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.IsHandleCreated + ":" + f.Visible)) + "\n");
             Application.Exit();
+            System.IO.File.AppendAllText("/tmp/h11/err.txt", DateTime.Now + " exited\n");
             Thread main = (Thread)typeof(Installer).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Installer);
-            if (main != null) main.Join(10000);
+            System.IO.File.AppendAllText("/tmp/h11/err.txt", DateTime.Now + " join " + (main != null && main.Join(10000)) + "\n");
             Servers.Dispose();
         }
     }

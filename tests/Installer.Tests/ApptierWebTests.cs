@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
+using com.precise.shared.apptierBase;
 using com.precise.shared.BaseControls;
 using com.precise.shared.encryption;
 using com.precise.shared.I3BaseApptierWizard;
@@ -26,7 +27,6 @@ namespace Installer.Tests
             using (Run run = new Run())
             {
                 APM_BaseWizard wizard = run.Install("WW");
-                run.Next(wizard, "StepWebProperties");
                 run.Select(wizard, "cmbType", "WebLogic");
                 run.Select(wizard, "cmbServers", "localhost");
                 run.Next(wizard, "StepWebInstanceProperties");
@@ -41,6 +41,59 @@ namespace Installer.Tests
             }
         }
 
+        [Fact]
+        public void J2eeInstallSendsTheTypedValuesToTheSummary()
+        {
+            using (Run run = new Run())
+            {
+                APM_BaseWizard wizard = run.Install("JE");
+                run.Select(wizard, "cmbServer", "localhost");
+                run.Select(wizard, "cmbType", "Tomcat");
+                run.Type(wizard, "txtInstance", "j2ee1");
+                run.Next(wizard, "StepSummary");
+                Assert.Contains("j2ee1", run.Summary(wizard));
+                Assert.Contains("Tomcat", run.Summary(wizard));
+                run.Finish(wizard);
+            }
+        }
+
+        /// <summary>
+        /// A j2ee cluster: installed on one server, a second server added in the cluster servers step, then
+        /// edited (the servers step first, both servers in it) and uninstalled with its instances.
+        /// </summary>
+        [Fact]
+        public void J2eeClusterInstallEditAndUninstall()
+        {
+            using (Run run = new Run(true))
+            {
+                APM_BaseWizard wizard = run.Install("JE", "cluster-install");
+                run.Select(wizard, "cmbServer", "localhost");
+                run.Select(wizard, "cmbType", "WebLogic");
+                run.Type(wizard, "txtInstance", "cluster1");
+                run.Next(wizard, "StepSummary");
+                run.Finish(wizard, "StepClusterServers");
+                PreciseTable all = Run.Field<PreciseTable>(wizard, "m_tableAll"), selected = Run.Field<PreciseTable>(wizard, "m_tableSelected");
+                Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 1 && all.Rows.Count == 1));
+                string cluster = Run.Field<string>(wizard, "m_clusterId");
+                Installer.On(wizard, () => { all.Rows[0].Selected = true; Run.Field<PreciseButton>(wizard, "m_buttonRight").PerformClick(); return true; });
+                Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 2));
+                run.Next(wizard, "BaseStepClusterFinish");
+                run.Close();
+
+                wizard = run.Start("cluster-edit", "JE", cluster);
+                Assert.Equal("StepClusterServers", Installer.On(wizard, () => Run.Step(wizard).Name));
+                selected = Run.Field<PreciseTable>(wizard, "m_tableSelected");
+                Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 2));
+                run.Close();
+
+                wizard = run.Start("cluster-uninstall", "JE", cluster);
+                run.Next(wizard, "StepSummary");
+                Assert.Contains("cluster1", run.Summary(wizard));
+                run.Finish(wizard);
+                Assert.True(run.Servers.Received("cluster-uninstall"));
+            }
+        }
+
         /// <summary>A stand-in with an environment and an added server, and the installer started against it.</summary>
         internal sealed class Run : IDisposable
         {
@@ -48,14 +101,18 @@ namespace Installer.Tests
             internal readonly Servers Servers;
             private APM_BaseWizard m_wizard;
 
-            internal Run()
+            private readonly int m_secondAgent = Servers.FreePort();
+
+            /// <summary>The stand-in with a server added (localhost) and, when asked, a second one (127.0.0.1).</summary>
+            internal Run(bool twoServers = false)
             {
-                Servers = new Servers(Installer.CdRoot, true, "-env", "Env1");
-                AddServer();
+                Servers = new Servers(Installer.CdRoot, true, "-env", "Env1", "-agent", "127.0.0.1:" + m_secondAgent);
+                AddServer("localhost", Servers.AgentPort);
+                if (twoServers) AddServer("127.0.0.1", m_secondAgent);
             }
 
             /// <summary>Install mode: the new-instance dialog takes the technology, environment and a new tier.</summary>
-            internal APM_BaseWizard Install(string technology)
+            internal APM_BaseWizard Install(string technology, string mode = "install")
             {
                 Task.Run(() =>
                 {
@@ -67,13 +124,34 @@ namespace Installer.Tests
                     Thread.Sleep(500);
                     Installer.On(dialog, () => { Combo(dialog, "cmbApptier").Text = "Tier1"; ((Button)dialog.Controls.Find("btnOk", true)[0]).PerformClick(); return true; });
                 });
-                return Start("install", technology, "");
+                APM_BaseWizard wizard = Start(mode, technology, "");
+                // The recommend step passes on by itself when the tier has nothing to recommend (its
+                // answer can come before the step shows: then it is moved on here).
+                Thread.Sleep(2000);
+                Installer.On(wizard, () => { if (Step(wizard) == wizard.GetStep("StepRecommend") && !wizard.NextEnabled) wizard.MoveNext(); return true; });
+                return wizard;
             }
 
             internal APM_BaseWizard Start(string mode, string technology, string entity)
             {
                 m_wizard = Installer.StartWizard("debug", mode, "localhost", Servers.GuiPort.ToString(), technology, entity, "en", "false");
+                // Main goes on running its message loop with no form (the program ends by Environment.Exit).
+                Thread main = (Thread)typeof(Installer).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Installer);
+                if (main.IsAlive) main.IsBackground = true;
                 return m_wizard;
+            }
+
+            /// <summary>Closes the wizard as one that is not the main one.</summary>
+            internal void Close()
+            {
+                Installer.On(m_wizard, () => { m_wizard.setIsMainWizard(false); m_wizard.Close(); return true; });
+                WaitFor(() => m_wizard.IsDisposed || !Installer.On(m_wizard, () => m_wizard.Visible));
+            }
+
+            /// <summary>A field of the cluster servers step shown.</summary>
+            internal static T Field<T>(APM_BaseWizard wizard, string name)
+            {
+                return Installer.On(wizard, () => (T)typeof(BaseStepClusterServers).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Step(wizard)));
             }
 
             internal void Select(APM_BaseWizard wizard, string combo, string value)
@@ -156,15 +234,15 @@ namespace Installer.Tests
             }
 
             /// <summary>A server added to the GUI server, as the Add-Server wizard's setup adds it: its agent answers.</summary>
-            private void AddServer()
+            private void AddServer(string host, int agentPort)
             {
                 CookieContainer cookies = new CookieContainer();
                 Post(cookies, "in-infra", "<root name='GUI'><request id='100' desc='user login'><user command='login'><username>admin</username><password>"
                     + new EncryptionMethodI3Internal().encrypt("admin") + "</password></user></request></root>");
                 string session = Post(cookies, "in-setup-progress", "<requests><request type='__session_start'/></requests>").SelectSingleNode("//session-id").InnerText;
                 XmlDocument answer = Post(cookies, "in-setup-progress", "<requests><request type='gui-setup-handler' id='setup'><session-id>" + session
-                    + "</session-id><parameters><parameter name='setup-process' value='server'/><parameter name='handle-server-machine-name' value='localhost'/>"
-                    + "<parameter name='server-machine-port-localhost' value='" + Servers.AgentPort + "'/></parameters></request></requests>");
+                    + "</session-id><parameters><parameter name='setup-process' value='server'/><parameter name='handle-server-machine-name' value='" + host + "'/>"
+                    + "<parameter name='server-machine-port-" + host + "' value='" + agentPort + "'/></parameters></request></requests>");
                 while (answer.SelectSingleNode("//progress") != null)
                 {
                     answer = Post(cookies, "in-setup-progress", "<requests><request type='__progress'><session-id>" + session + "</session-id></request></requests>");
@@ -197,9 +275,8 @@ namespace Installer.Tests
                     state = Installer.On(m_wizard, () => Step(m_wizard).Name + " next=" + m_wizard.NextEnabled + " busy=" + Busy(m_wizard) + " forms=" + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.Name + ":" + f.Visible)));
                     Installer.On(m_wizard, () => { m_wizard.setIsMainWizard(false); m_wizard.Close(); return true; });
                 }
-                // Main goes on running its message loop with no form (the program ends by Environment.Exit).
                 Thread main = (Thread)typeof(Installer).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Installer);
-                if (main != null) main.IsBackground = true;
+                if (main != null && main.IsAlive) main.IsBackground = true;
                 lock (Servers.Requests) System.IO.File.WriteAllLines("/tmp/webdbg.txt", Servers.Requests.Concat(new[] { state }));
                 Servers.Dispose();
             }

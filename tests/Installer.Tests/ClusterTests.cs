@@ -87,10 +87,11 @@ namespace Installer.Tests
             info.EnvironmentVariables["TMPDIR"] = installer.Temp;
             using (Process p = Process.Start(info))
             {
-                string error = "";
+                string error = "", output = "";
                 p.ErrorDataReceived += (s, e) => { if (e.Data != null) error += e.Data + "\n"; };
+                p.OutputDataReceived += (s, e) => { if (e.Data != null) output += e.Data + "\n"; };
                 p.BeginErrorReadLine();
-                string output = p.StandardOutput.ReadToEnd();
+                p.BeginOutputReadLine();
                 if (!p.WaitForExit(180000)) p.Kill();
                 p.WaitForExit();
                 if (p.ExitCode != 0) throw new Exception(action + " ended with " + p.ExitCode + ": " + output + error + installer.Log());

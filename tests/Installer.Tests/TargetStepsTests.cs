@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using System.Xml;
 using com.precise.framework;
 using com.precise.shared.BaseControls;
+using com.precise.shared.I3BrowserDialog;
 using com.precise.shared.i3WizardFramework;
 using com.precise.shared.resource;
 using com.precise.shared.utils;
@@ -106,6 +107,75 @@ namespace Installer.Tests
             Next("StepPWSelection");
             Assert.True(Directory.Exists(folder));
             Directory.Delete(Path.GetDirectoryName(folder), true);
+        }
+
+        [Fact]
+        public void UnixFolderIsBrowsedOnTheTarget()
+        {
+            string folder = "/home/apmtest/t" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Directory.CreateDirectory(Path.Combine(folder, "sub"));
+            try
+            {
+                ToTargetStep("UNIX", "StepFrameworkUnixTemplate");
+                Type("I3EditUser", "apmtest");
+                Type("I3EditPass", Password);
+                Type("I3EditDir", folder);
+                // The browser opens at the folder, listing what the target holds there; OK takes the folder chosen.
+                Click("BtnDir");
+                BrowserDialog browser = null;
+                Wait(() => (browser = Application.OpenForms.OfType<BrowserDialog>().FirstOrDefault()) != null
+                    && Installer.On(browser, () => browser.Visible));
+                TreeView tree = Installer.On(browser, () => (TreeView)browser.Controls.Find("i3NetworkBrowserControl1", true)[0]);
+                Assert.Equal(new[] { "sub" }, Installer.On(browser, () => tree.SelectedNode.Nodes.Cast<TreeNode>().Select(node => node.Text).ToArray()));
+                Installer.On(browser, () => { tree.SelectedNode = tree.SelectedNode.Nodes[0]; ((Button)browser.Controls.Find("btnOk", true)[0]).PerformClick(); return true; });
+                WaitStep("StepFrameworkUnixTemplate");
+                Assert.Equal(folder + "/sub", On(() => Control<Control>("I3EditDir").Text));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void AddServerCredentialsAreCheckedOnTheTarget()
+        {
+            // The Add-Server wizard over an OS apptier install; the server step refuses addresses, and cppi takes this
+            // machine's name as this machine, whose accounts it checks.
+            using (Servers servers = new Servers(installer.CdRoot, false, "-env", "Env1"))
+            {
+                APM_BaseWizard os = AddServerTests.StartApptierInstall(servers, "OS");
+                try
+                {
+                    while (AddServerTests.Wait(() => AddServerTests.CurrentStep(os) == "StepOSProperties" ? (object)os : AddServerTests.OpenForm("frmMessage")) != os)
+                        AddServerTests.AnswerBox(os);
+                    AddServerTests.Post(os, () => AddServerTests.Find<Button>(os, "btnAdd").PerformClick());
+                    wizard = AddServerTests.Wait(() => APM_BaseWizard.m_instance as com.precise.server.APM_Wizard);
+                    AddServerTests.WaitStep(wizard, "StepServer");
+                    PreciseCombo flavor = Control<PreciseCombo>("I3ComboServerType");
+                    Wait(() => On(() => flavor.Items.Count > 0));
+                    On(() => flavor.SelectedIndex = AddServerTests.IndexOf(flavor, "Windows"));
+                    Type("I3EditServerName", Dns.GetHostName());
+                    Next("StepServerWindows");
+                    On(() => Control<RadioButton>("RadioChangeCredentials").Checked = true);
+                    Type("I3EditDomain", ".");
+                    Type("I3EditUser", "apmtest");
+                    Type("I3EditPass", "wrong-password");
+                    Click("btnNext");
+                    Assert.Equal(clsResource.GetRes("AS58"), CloseMessage());
+                    WaitStep("StepServerWindows");
+                    Type("I3EditPass", Password);
+                    Next("StepSummary");
+                }
+                finally
+                {
+                    // Both wizards close as ones that are not the main one, so the test process goes on.
+                    foreach (APM_BaseWizard open in new[] { wizard, os })
+                        if (open != null)
+                            Installer.On(open, () => { open.setIsMainWizard(false); open.Close(); return true; });
+                    wizard = null;
+                }
+            }
         }
 
         [Fact]
@@ -225,8 +295,10 @@ namespace Installer.Tests
         {
             Wait(() => On(() =>
             {
-                string stack = Environment.StackTrace;
-                return StartTests.CurrentStep(wizard).Name == step && !stack.Contains("DoEvents") && !stack.Contains("ShowDialog");
+                // The wizard's own message loop: no handler waiting in a DoEvents loop, and no message shown.
+                string stack = Environment.StackTrace, loop = stack.Substring(0, (stack + "ShowDialog").IndexOf("ShowDialog"));
+                return StartTests.CurrentStep(wizard).Name == step && !loop.Contains("DoEvents")
+                    && !Application.OpenForms.OfType<com.precise.shared.message.frmMessage>().Any(message => !message.InvokeRequired && message.Visible);
             }));
         }
 

@@ -1223,7 +1223,7 @@ namespace com.precise.shared.BaseControls
                	{
                		FillCell(row, xmlRow, column);
                	}
-				this.Rows.Add(row);
+				AddRowValues(row);
 				y++;
             }
         }
@@ -1235,8 +1235,19 @@ namespace com.precise.shared.BaseControls
            	{
            		FillCell(row, data, column);
            	}
-			this.Rows.Add(row);
+			AddRowValues(row);
 			UpdateByExistingRows();
+        }
+
+        /// <summary>
+        /// Adds a row made with its values: Mono's Rows.Add(values) raises SelectionChanged before
+        /// the values are in the cells, which handlers then read as empty.
+        /// </summary>
+        private void AddRowValues(object[] values)
+        {
+            DataGridViewRow row = new DataGridViewRow();
+            row.CreateCells(this, values);
+            this.Rows.Add(row);
         }
 
 		private void ZebraColor()

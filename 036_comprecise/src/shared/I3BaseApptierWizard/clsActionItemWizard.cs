@@ -382,15 +382,16 @@ namespace com.precise.shared.I3BaseApptierWizard
             WebBrowser brws = new WebBrowser();
             brws.Navigate("about:blank");
             // This pumps messages until the control has been created, because Document cannot be
-            // used before then; where no browser control can be created (Mono), the tags are cut out.
+            // used before then; where the browser control is never created or has no document (Mono without
+            // a browser engine), the tags are cut out.
             DateTime until = DateTime.Now.AddSeconds(5);
-            while (!brws.Created)
+            while (!brws.Created && DateTime.Now < until)
             {
-                if (DateTime.Now > until)
-                    return System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(actionItemText, "<[^>]*>", ""));
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
+            if (brws.Document == null)
+                return System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(actionItemText, "<[^>]*>", ""));
             HtmlElement element = brws.Document.CreateElement("BODY");
             element.InnerHtml = actionItemText;
             return element.InnerText;

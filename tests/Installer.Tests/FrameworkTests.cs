@@ -1,0 +1,156 @@
+using System.Net;
+using System.Reflection;
+using System.Windows.Forms;
+using com.precise.shared.BaseControls;
+using com.precise.shared.encryption;
+using com.precise.shared.i3WizardFramework;
+using Xunit;
+
+namespace Installer.Tests
+{
+    /// <summary>
+    /// The framework installer started from the web GUI (12 arguments) against the stand-in: Add connects an existing
+    /// FocalPoint (a second GUI server of the stand-in), Remove disconnects or uninstalls it, each to its finish screen;
+    /// and, from a CD path, the rules of the framework server steps.
+    /// </summary>
+    public class FrameworkTests
+    {
+        [Fact]
+        public void WebConnectRunsToItsFinishScreen()
+        {
+            Installer installer = new Installer();
+            int focalPoint = Servers.FreePort();
+            using (Servers servers = new Servers(installer.CdRoot, false, "-gui", "localhost:" + focalPoint))
+            {
+                Connect(installer, servers, focalPoint);
+                Assert.True(servers.Received(servers.GuiPort + " in-main-progress-handler attach"));
+            }
+        }
+
+        [Fact]
+        public void WebDisconnectRunsToItsFinishScreen()
+        {
+            Installer installer = new Installer();
+            int focalPoint = Servers.FreePort();
+            using (Servers servers = new Servers(installer.CdRoot, false, "-gui", "localhost:" + focalPoint))
+            {
+                Connect(installer, servers, focalPoint);
+                APM_BaseWizard wizard = Remove(installer, servers, "RadioBtnDisconnect");
+                AddServerTests.Next(wizard, "StepFinishConnection");
+                Assert.True(servers.Received(servers.GuiPort + " in-main-progress-handler detach"));
+                Finish(installer, wizard);
+            }
+        }
+
+        [Fact]
+        public void WebUninstallRunsToItsFinishScreen()
+        {
+            Installer installer = new Installer();
+            int focalPoint = Servers.FreePort();
+            using (Servers servers = new Servers(installer.CdRoot, false, "-gui", "localhost:" + focalPoint))
+            {
+                Connect(installer, servers, focalPoint);
+                APM_BaseWizard wizard = Remove(installer, servers, "RadioBtnUninstI3fromMI3");
+                AddServerTests.Next(wizard, "StepUninstall");
+                AddServerTests.WaitStep(wizard, "StepUninstallActionItems", "StepFinish");
+                if (AddServerTests.CurrentStep(wizard) == "StepUninstallActionItems") AddServerTests.Next(wizard, "StepFinish");
+                Assert.True(servers.Received(" setup"));
+                Finish(installer, wizard);
+            }
+        }
+
+        [Fact]
+        public void CdStepsRefuseLocalOrUnknownServersEqualPortsAndPathsWithoutDrive()
+        {
+            Installer installer = new Installer();
+            APM_BaseWizard wizard = installer.StartWizard(installer.CdRoot);
+            try
+            {
+                Installer.On(wizard, () => AddServerTests.Find<RadioButton>(wizard, "RadioBtnAccept").Checked = true);
+                AddServerTests.Next(wizard, "StepFramework");
+                PreciseCombo os = AddServerTests.Find<PreciseCombo>(wizard, "I3ComboServerType");
+                Installer.On(wizard, () => os.SelectedIndex = AddServerTests.IndexOf(os, "Windows"));
+                // The framework server is neither this machine's loopback name nor a name that does not resolve.
+                foreach (string name in new[] { "localhost", "no-such-host.invalid" })
+                {
+                    Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditServerName").Text = name);
+                    AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "btnNext").PerformClick());
+                    AddServerTests.AnswerBox(wizard);
+                    Assert.Equal("StepFramework", AddServerTests.CurrentStep(wizard));
+                }
+                Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditServerName").Text = Dns.GetHostName());
+                AddServerTests.Next(wizard, "StepFrameworkWindows");
+
+                // Listener, GUI and shutdown ports must differ: OK keeps the dialog open until they do.
+                AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "BtnAdvanced").PerformClick());
+                Form advanced = AddServerTests.Wait(() => AddServerTests.OpenForm("FrmFrameworkAdvancedWin"));
+                string gui = Installer.On(advanced, () => AddServerTests.Find<Control>(advanced, "I3EditGuiPort").Text);
+                Installer.On(advanced, () => AddServerTests.Find<Control>(advanced, "I3EditListenerPort").Text = gui);
+                AddServerTests.Post(advanced, () => AddServerTests.Find<Button>(advanced, "btnOk").PerformClick());
+                AddServerTests.AnswerBox(advanced);
+                Assert.NotNull(AddServerTests.OpenForm("FrmFrameworkAdvancedWin"));
+                Installer.On(advanced, () => AddServerTests.Find<Control>(advanced, "I3EditListenerPort").Text = "20702");
+                AddServerTests.Post(advanced, () => AddServerTests.Find<Button>(advanced, "btnOk").PerformClick());
+                AddServerTests.Wait(() => AddServerTests.OpenForm("FrmFrameworkAdvancedWin") == null ? wizard : null);
+
+                // An automatic install needs a Windows folder with its drive.
+                Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditDir").Text = "Precise");
+                AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "btnNext").PerformClick());
+                AddServerTests.AnswerBox(wizard);
+                Assert.Equal("StepFrameworkWindows", AddServerTests.CurrentStep(wizard));
+            }
+            finally
+            {
+                installer.Close(wizard);
+            }
+        }
+
+        /// <summary>Web Add, Connect: the FocalPoint at localhost:port joins the GUI server.</summary>
+        private static void Connect(Installer installer, Servers servers, int port)
+        {
+            APM_BaseWizard wizard = installer.StartWizard(WebArguments(installer, servers, "Add"));
+            Choose(wizard, "RadioBtnConnect");
+            AddServerTests.Next(wizard, "StepConnectI3");
+            Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditServerName").Text = "localhost");
+            Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditListenerPort").Text = port.ToString());
+            Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditAdminUser").Text = "admin");
+            Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditAdminPass").Text = "admin");
+            AddServerTests.Next(wizard, "StepFinishConnection");
+            Finish(installer, wizard);
+        }
+
+        /// <summary>Web Remove of the FocalPoint "localhost", up to its summary with the radio chosen.</summary>
+        private static APM_BaseWizard Remove(Installer installer, Servers servers, string radio)
+        {
+            APM_BaseWizard wizard = installer.StartWizard(WebArguments(installer, servers, "Remove"));
+            Choose(wizard, radio);
+            AddServerTests.Next(wizard, "StepUninstallSummary");
+            return wizard;
+        }
+
+        /// <summary>Waits for the step's radio to show and checks it.</summary>
+        private static void Choose(APM_BaseWizard wizard, string radio)
+        {
+            AddServerTests.WaitStep(wizard, "StepInstallType");
+            Control step = Installer.On(wizard, () => wizard.Controls["panelStep"].Controls[0]);
+            RadioButton button = (RadioButton)step.GetType().GetField(radio, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(step);
+            AddServerTests.Wait(() => Installer.On(wizard, () => button.Visible) ? button : null);
+            Installer.On(wizard, () => button.Checked = true);
+        }
+
+        /// <summary>Presses Finish; the wizard closes.</summary>
+        private static void Finish(Installer installer, APM_BaseWizard wizard)
+        {
+            Installer.On(wizard, () => { wizard.setIsMainWizard(false); return true; });
+            AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "btnNext").PerformClick());
+            AddServerTests.Wait(() => wizard.IsDisposed || !wizard.IsHandleCreated ? wizard : null);
+        }
+
+        private static string[] WebArguments(Installer installer, Servers servers, string startFrom)
+        {
+            return new[] { "-APMInstall%Framework", "-StartFrom%" + startFrom, "-Server%localhost", "-Port%" + servers.GuiPort, "-Alias%localhost",
+                "-Lang%en", "-SSL%false", "-FP%localhost", "-User%admin", "-Pass%" + new EncryptionMethodI3Internal().encrypt("admin"),
+                "-CD%" + installer.CdRoot, "-X%x" };
+        }
+    }
+}
