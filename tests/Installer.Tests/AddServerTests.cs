@@ -114,9 +114,10 @@ namespace Installer.Tests
         internal static string AnswerBox(Form owner)
         {
             Form box = Wait(() => OpenForm("frmMessage"));
+            lock (Answered) Answered.Add(box);
             string text = Installer.On(box, () => box.Text);
-            Post(box, () => ((Button)Installer.On(box, () => FirstButton(box))).PerformClick());
-            Wait(() => OpenForm("frmMessage") == null ? owner : null);
+            Post(box, () => FirstButton(box).PerformClick());
+            Wait(() => box.IsDisposed || !Installer.On(box, () => box.Visible) ? owner : null);
             return text;
         }
 
@@ -152,13 +153,16 @@ namespace Installer.Tests
             control.BeginInvoke(action);
         }
 
+        /// <summary>The message boxes answered: one closing is not taken for the next.</summary>
+        private static readonly System.Collections.Generic.HashSet<Form> Answered = new System.Collections.Generic.HashSet<Form>();
+
         internal static Form OpenForm(string typeName)
         {
-            lock (Application.OpenForms)
+            lock (Answered)
             {
                 foreach (Form form in Application.OpenForms)
                 {
-                    if (form.GetType().Name == typeName && form.IsHandleCreated && form.Visible) return form;
+                    if (form.GetType().Name == typeName && form.IsHandleCreated && form.Visible && !Answered.Contains(form)) return form;
                 }
             }
             return null;

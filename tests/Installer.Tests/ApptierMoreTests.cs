@@ -462,7 +462,7 @@ namespace Installer.Tests
             {
                 Control control = MoreControl(wizard, box);
                 control.Text = text;
-                foreach (TextBox inner in MoreInner(control).OfType<TextBox>()) inner.Text = text;
+                if (control is PreciseCombo) foreach (TextBox inner in MoreInner(control).OfType<TextBox>()) inner.Text = text;
             });
         }
 
@@ -485,7 +485,14 @@ namespace Installer.Tests
             MoreSettle(wizard);
             Wait(() => On(wizard, () => wizard.NextEnabled), "Next");
             On(wizard, () => ((Button)wizard.Controls["btnNext"]).PerformClick());
-            Wait(() => MoreAt(wizard, step) && !MoreBusy(wizard), step);
+            Wait(() =>
+            {
+                // A message shown instead of the step tells why.
+                Form message = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != null && f.GetType().Name == "frmMessage" && f.Visible);
+                if (message != null) throw new Exception(step + " not shown: " + message.Text);
+                return MoreAt(wizard, step) && !MoreBusy(wizard);
+            }, step + On(wizard, () => string.Concat(MoreInner(wizard).Where(c => c.GetType().Name == "ErrorWindow" && c.Visible)
+                .Select(c => " invalid:" + c.Parent.Controls[Math.Max(0, c.Parent.Controls.GetChildIndex(c) - 1)].Name + "/" + c.Parent.Controls[Math.Min(c.Parent.Controls.Count - 1, c.Parent.Controls.GetChildIndex(c) + 1)].Name))));
             MoreSettle(wizard);
         }
 
@@ -494,7 +501,7 @@ namespace Installer.Tests
         {
             Form message = Find<Form>(f => f.GetType().Name == "frmMessage");
             On(message, () => message.Close());
-            Wait(() => !On(message, () => message.Visible), "the message to close");
+            Wait(() => message.IsDisposed || !message.Visible, "the message to close");
         }
 
         /// <summary>Opens the step's advanced dialog and closes it with the button (btnOk or btnCancel).</summary>
@@ -503,7 +510,7 @@ namespace Installer.Tests
             MoreClick(wizard, "btnAdvance");
             Form dialog = Find<Form>(f => f.GetType().Name.Contains("Advance") && f.Enabled);
             Click(dialog, button);
-            Wait(() => !On(dialog, () => dialog.Visible) && !MoreBusy(wizard), "the advanced dialog to close");
+            Wait(() => On(wizard, () => dialog.IsDisposed || !dialog.Visible) && !MoreBusy(wizard), "the advanced dialog to close");
         }
 
         /// <summary>Prints the summary the server sent, then closes the wizard (which ends the program).</summary>

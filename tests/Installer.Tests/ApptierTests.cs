@@ -27,7 +27,14 @@ namespace Installer.Tests
             using (Apptier run = new Apptier())
             {
                 APM_BaseWizard wizard = run.Install("OS", "App1", "Tier1");
-                run.Select(run.WaitStep(wizard, "StepOSProperties"), "cmbServers", "localhost");
+                Control step = run.WaitStep(wizard, "StepOSProperties");
+                // A server is required: without one, Next stays on the step and asks the server nothing.
+                Apptier.Wait(() => run.Servers.Received("apptier-get-servers"));
+                run.Next(wizard);
+                Thread.Sleep(1000);
+                Assert.Same(step, run.WaitStep(wizard, "StepOSProperties"));
+                Assert.False(run.Servers.Received("apptier-set-server"));
+                run.Select(step, "cmbServers", "localhost");
                 run.Next(wizard);
                 Assert.Contains("collector-server-machine-name\tlocalhost", run.Summary(wizard));
                 run.Finish(wizard);
@@ -48,6 +55,45 @@ namespace Installer.Tests
                 run.Finish(wizard);
             }
         }
+
+        [Fact]
+        public void OsUninstall()
+        {
+            using (Apptier run = new Apptier())
+            {
+                string id = run.Setup("OS", "collector-server-machine-name", "localhost");
+                APM_BaseWizard wizard = run.Start("uninstall", "OS", id);
+                run.WaitStep(wizard, "StepUninstallProperties");
+                run.Next(wizard);
+                Assert.Contains("setup-mode\tuninstall", run.Summary(wizard));
+                run.Finish(wizard);
+                // The server is free for a new OS instance.
+                run.Setup("OS", "collector-server-machine-name", "localhost");
+            }
+        }
+
+        [Fact]
+        public void VCenterInstall()
+        {
+            using (Apptier run = new Apptier())
+            {
+                APM_BaseWizard wizard = run.Install("VC", "App1", "Tier1");
+                Control step = run.WaitStep(wizard, "StepVCProperties");
+                run.Select(step, "cmbServers", "localhost");
+                run.Select(step, "cmbInstanceServers", "localhost");
+                Installer.On(step, () =>
+                {
+                    step.Controls.Find("txtPort", true)[0].Text = "443";
+                    step.Controls.Find("txtLogin", true)[0].Text = "vcadmin";
+                    return step.Controls.Find("txtPassword", true)[0].Text = "secret";
+                });
+                run.Next(wizard);
+                string summary = run.Summary(wizard);
+                Assert.Contains("vmware-center-user\tvcadmin", summary);
+                Assert.Contains("vmware-center-port\t443", summary);
+                run.Finish(wizard);
+            }
+        }
     }
 
     /// <summary>
@@ -61,6 +107,8 @@ namespace Installer.Tests
 
         internal Apptier()
         {
+            // Requests of a wizard closed by an earlier test can hold pool threads (their answers wait for its window).
+            ThreadPool.SetMinThreads(64, 64);
             Servers = new Servers(Installer.CdRoot, true, "-env", "App1");
             AddServer("localhost", Servers.AgentPort);
         }
@@ -68,9 +116,12 @@ namespace Installer.Tests
         /// <summary>The install mode: the new-instance dialog is answered, then the wizard is returned.</summary>
         internal APM_BaseWizard Install(string technology, string environment, string tier)
         {
+            Exception failed = null;
             Thread dialog = new Thread(() =>
             {
-                dlgNewInstanceDefinition tea = Wait(() => Application.OpenForms.OfType<dlgNewInstanceDefinition>().FirstOrDefault(f => f.IsHandleCreated));
+              try
+              {
+                dlgNewInstanceDefinition tea = Wait(() => Application.OpenForms.Cast<Form>().ToArray().OfType<dlgNewInstanceDefinition>().FirstOrDefault(f => f.IsHandleCreated && !f.IsDisposed));
                 Select(tea, "cmbTechnology", technology);
                 Select(tea, "cmbEnvironment", environment);
                 // The tier is typed once the environment's tiers are listed (listing them empties the box).
@@ -81,10 +132,22 @@ namespace Installer.Tests
                     Thread.Sleep(1000);
                     return tea.IsDisposed || !tea.IsHandleCreated;
                 });
+              }
+              catch (Exception e)
+              {
+                  failed = e;
+              }
             });
             dialog.IsBackground = true;
             dialog.Start();
-            return Installer.StartWizard("debug", "install", "localhost", Servers.GuiPort.ToString(), "x", "", "en", "false");
+            try
+            {
+                return Installer.StartWizard("debug", "install", "localhost", Servers.GuiPort.ToString(), "x", "", "en", "false");
+            }
+            catch (TimeoutException e)
+            {
+                throw new TimeoutException("the new-instance dialog: " + failed, e);
+            }
         }
 
         /// <summary>Runs the installer in the mode (edit, uninstall ...) on the instance.</summary>
@@ -146,7 +209,6 @@ namespace Installer.Tests
 
         internal void Click(Control parent, string button)
         {
-            System.IO.File.AppendAllText("/tmp/h11/err.txt", DateTime.Now + " click " + button + "\n");
             Installer.On(parent, () => { ((Button)parent.Controls.Find(button, true)[0]).PerformClick(); return true; });
         }
 
@@ -245,7 +307,6 @@ namespace Installer.Tests
 
         public void Dispose()
         {
-            System.IO.File.AppendAllText("/tmp/h11/err.txt", DateTime.Now + " dispose\n");
             // The program's windows close on their own threads (a thread may have ended, and Invoke would wait for
             // it for ever); then the message loop of its Main ends, and Main returns.
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
@@ -255,12 +316,33 @@ namespace Installer.Tests
             }
             DateTime closing = DateTime.Now.AddSeconds(10);
             Wait(() => Application.OpenForms.Count == 0 || DateTime.Now > closing);
-            System.IO.File.AppendAllText("/tmp/h11/err.txt", DateTime.Now + " exit " + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.IsHandleCreated + ":" + f.Visible)) + "\n");
-            Application.Exit();
-            System.IO.File.AppendAllText("/tmp/h11/err.txt", DateTime.Now + " exited\n");
             Thread main = (Thread)typeof(Installer).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Installer);
-            System.IO.File.AppendAllText("/tmp/h11/err.txt", DateTime.Now + " join " + (main != null && main.Join(10000)) + "\n");
+            if (main != null)
+            {
+                Quit(main);
+                main.Join(10000);
+            }
             Servers.Dispose();
+        }
+
+        /// <summary>
+        /// Ends the message loop of the thread. Mono's Application.Exit posts its quit message to the queue of the
+        /// process's first window thread only (an earlier test's), so the message goes to the thread's own queue.
+        /// </summary>
+        private static void Quit(Thread thread)
+        {
+            Assembly forms = typeof(Form).Assembly;
+            Type x11 = forms.GetType("System.Windows.Forms.XplatUIX11"), hwndType = forms.GetType("System.Windows.Forms.Hwnd"), msg = forms.GetType("System.Windows.Forms.Msg");
+            BindingFlags all = BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            object driver = x11.GetMethod("GetInstance", all).Invoke(null, null);
+            IntPtr foster = (IntPtr)x11.GetField("FosterParent", all).GetValue(null);
+            object hwnd = hwndType.GetMethod("ObjectFromHandle", all).Invoke(null, new object[] { foster });
+            FieldInfo queue = hwndType.GetField("queue", all);
+            object own = queue.GetValue(hwnd);
+            queue.SetValue(hwnd, x11.GetMethod("ThreadQueue", all).Invoke(driver, new object[] { thread }));
+            x11.GetMethod("PostMessage", all, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null)
+                .Invoke(driver, new object[] { foster, Enum.ToObject(msg, 0x12), IntPtr.Zero, IntPtr.Zero });
+            queue.SetValue(hwnd, own);
         }
     }
 }

@@ -108,6 +108,7 @@ namespace Installer.Tests
             {
                 Servers = new Servers(Installer.CdRoot, true, "-env", "Env1", "-agent", "127.0.0.1:" + m_secondAgent);
                 AddServer("localhost", Servers.AgentPort);
+                new Thread(() => { while (true) { Thread.Sleep(1000); lock (Servers.Requests) System.IO.File.WriteAllLines("/tmp/webdbg2.txt", Servers.Requests); } }) { IsBackground = true }.Start();
                 if (twoServers) AddServer("127.0.0.1", m_secondAgent);
             }
 

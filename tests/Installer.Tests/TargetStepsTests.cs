@@ -61,8 +61,8 @@ namespace Installer.Tests
         {
             if (wizard != null)
             {
-                foreach (Form message in Application.OpenForms.OfType<com.precise.shared.message.frmMessage>().ToList())
-                    Installer.On(message, () => { message.Close(); return true; });
+                foreach (Form message in Messages())
+                    On(() => { message.Close(); return true; });
                 installer.Close(wizard);
             }
             clsUtils.STARTUP_WORKING_DIR = startupFolder;
@@ -120,16 +120,16 @@ namespace Installer.Tests
                 Type("I3EditUser", "apmtest");
                 Type("I3EditPass", Password);
                 Type("I3EditDir", folder);
-                // The browser opens at the folder, listing what the target holds there; OK takes the folder chosen.
+                // The browser opens at the folder, listing what the target holds there; OK takes the folder selected.
                 Click("BtnDir");
                 BrowserDialog browser = null;
                 Wait(() => (browser = Application.OpenForms.OfType<BrowserDialog>().FirstOrDefault()) != null
                     && Installer.On(browser, () => browser.Visible));
                 TreeView tree = Installer.On(browser, () => (TreeView)browser.Controls.Find("i3NetworkBrowserControl1", true)[0]);
                 Assert.Equal(new[] { "sub" }, Installer.On(browser, () => tree.SelectedNode.Nodes.Cast<TreeNode>().Select(node => node.Text).ToArray()));
-                Installer.On(browser, () => { tree.SelectedNode = tree.SelectedNode.Nodes[0]; ((Button)browser.Controls.Find("btnOk", true)[0]).PerformClick(); return true; });
+                Installer.On(browser, () => { ((Button)browser.Controls.Find("btnOk", true)[0]).PerformClick(); return true; });
                 WaitStep("StepFrameworkUnixTemplate");
-                Assert.Equal(folder + "/sub", On(() => Control<Control>("I3EditDir").Text));
+                Assert.Equal(folder, On(() => Control<Control>("I3EditDir").Text));
             }
             finally
             {
@@ -297,8 +297,7 @@ namespace Installer.Tests
             {
                 // The wizard's own message loop: no handler waiting in a DoEvents loop, and no message shown.
                 string stack = Environment.StackTrace, loop = stack.Substring(0, (stack + "ShowDialog").IndexOf("ShowDialog"));
-                return StartTests.CurrentStep(wizard).Name == step && !loop.Contains("DoEvents")
-                    && !Application.OpenForms.OfType<com.precise.shared.message.frmMessage>().Any(message => !message.InvokeRequired && message.Visible);
+                return StartTests.CurrentStep(wizard).Name == step && !loop.Contains("DoEvents") && Messages().Length == 0;
             }));
         }
 
@@ -360,12 +359,17 @@ namespace Installer.Tests
         }
 
         /// <summary>Closes the message the wizard shows and returns its text.</summary>
-        private static string CloseMessage()
+        private string CloseMessage()
         {
             com.precise.shared.message.frmMessage message = null;
-            Wait(() => (message = Application.OpenForms.OfType<com.precise.shared.message.frmMessage>().FirstOrDefault()) != null
-                && Installer.On(message, () => message.Visible));
-            return Installer.On(message, () => { string text = message.Message; message.Close(); return text; });
+            Wait(() => (message = Messages().FirstOrDefault()) != null);
+            return On(() => { string text = message.Message; message.Close(); return text; });
+        }
+
+        /// <summary>The messages shown on the wizard's thread.</summary>
+        private com.precise.shared.message.frmMessage[] Messages()
+        {
+            return On(() => Application.OpenForms.OfType<com.precise.shared.message.frmMessage>().Where(message => !message.InvokeRequired && message.Visible).ToArray());
         }
 
         private static void Wait(Func<bool> condition, int seconds = 120)

@@ -163,6 +163,9 @@ namespace com.precise.shared.AppTierInstallerManager
 
                 m_splash = new Splash();
                 m_splash.ShowSplash();
+                // The forms run on threads of their own: once they close the splash, this thread's loop ends, so that
+                // one thread only takes the window messages (Mono's X11 driver fails when two threads do).
+                m_splash.FormClosed += delegate { System.Windows.Forms.Application.ExitThread(); };
 
                 // This must run before launch(), which builds the server URL from the host, port
                 // and SSL values parsed here.
@@ -170,8 +173,8 @@ namespace com.precise.shared.AppTierInstallerManager
 
                 clsAppTierInstaller m = new clsAppTierInstaller();
                 m.launch();
-                // Runs a message loop with no main form. The process ends only through
-                // closeApplication (Environment.Exit) or Application.Exit.
+                // Runs a message loop with no main form until the splash closes. The process ends only
+                // through closeApplication (Environment.Exit) or Application.Exit.
                 System.Windows.Forms.Application.Run();
             }
             catch (Exception e)

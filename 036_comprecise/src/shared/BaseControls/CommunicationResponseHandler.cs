@@ -88,6 +88,12 @@ namespace com.precise.shared.BaseControls{
 
 		private void SendRequestCallback(string response)
 		{
+			// Before the form has its window InvokeRequired is false on any thread: the answer to a request
+			// the form sent while it was being built waits for the window, so its handler runs on the form's thread.
+			for (int wait = 0; m_async && !m_owner.IsHandleCreated && !m_owner.IsDisposed && wait < 100; wait++)
+			{
+				System.Threading.Thread.Sleep(100);
+			}
 			// Replies can come in on a worker thread, so the handler calls itself again through
 			// Invoke on the UI thread.
 			if (m_owner.InvokeRequired)

@@ -478,10 +478,9 @@ namespace com.precise.shared.progressRequest
         protected override void ActivateCallBackFunction(string serviceId)
         {
             // Mono answers InvokeRequired false on other threads while a form that has its window is still being
-            // created and loaded (Windows queues a call to it until Load has run), and so does any form before its
-            // window exists: an answer that comes sooner waits, so that its callback and its message boxes run on
-            // the form's thread.
-            for (int wait = 0; m_isAsync && m_owner != null && (!m_owner.IsHandleCreated || !m_owner.InvokeRequired) && !m_owner.IsDisposed && wait < 100; wait++)
+            // created and loaded (Windows queues a call to it until Load has run): an answer that comes sooner waits,
+            // so that its callback and its message boxes run on the form's thread.
+            for (int wait = 0; m_isAsync && m_owner != null && m_owner.IsHandleCreated && !m_owner.InvokeRequired && !m_owner.IsDisposed && wait < 100; wait++)
             {
                 Thread.Sleep(100);
             }
