@@ -133,7 +133,7 @@ namespace GuiServer
             return Program.Load("<list>" + xml + "</list>").DocumentElement.SelectNodes("*").Cast<XmlElement>().Select(e => e.GetAttribute(attribute)).ToList();
         }
 
-        /// <summary>The names of the database instances set up on this server (of one technology, when named).</summary>
+        /// <summary>The names of the database instances set up on this server (or of the instances of the technology named).</summary>
         private List<string> DatabaseInstances(string technology)
         {
             lock (Program.Lock)
@@ -196,6 +196,11 @@ namespace GuiServer
                     string selected = s.Params.ContainsKey(name) ? s.P(name) : null;
                     return "<" + name + "><enabled>true</enabled>" + (selected == null ? "" : "<selected><rowset><row><" + name + ">" + Program.Esc(selected) + "</" + name + "></row></rowset></selected>")
                         + "<detected><rowset>" + ConnectionType("application-server", false) + ConnectionType("logon-group", true) + "</rowset></detected></" + name + ">";
+                case "j2ee-instance-name":
+                    // The JVM of an oa forms servlet: the J2EE instances set up here, and the one the session holds.
+                    List<string> jvms = DatabaseInstances("JE");
+                    if (s.P(name) != "" && !jvms.Contains(s.P(name))) jvms.Add(s.P(name));
+                    return technology == "OA" ? Selected(s, name, jvms) : null;
                 case "oa-form-mode":
                     // The forms servlet, or a forms listener (the wizard's two branches).
                     return Selected(s, name, new List<string> { "forms_servlet", "listener" });
@@ -230,7 +235,7 @@ namespace GuiServer
             if (name == "tuxedo-domain") return DetectedField(s, technology, name, server, "tuxedo-directory", "tuxedo-config-file", "tuxedo-version");
             if (name == "mq-queue-manager-name") return DetectedField(s, technology, name, server, "mq-library", "mq-home-directory");
             if (name.EndsWith("-version") || name == "oa-real-instance-name"
-                || name == "oracle-connect-as" || name == "sap-logon-group" || name == "j2ee-instance-name" || name == "other-apptier-type"
+                || name == "oracle-connect-as" || name == "sap-logon-group" || name == "other-apptier-type"
                 || name == "other-protocol-type" || name == "oracle-port")
             {
                 return DetectedField(s, technology, name, server);

@@ -108,3 +108,13 @@ int QueryPerformanceCounter(int64_t *count)
     *count = (int64_t)ts.tv_sec * 1000000000 + ts.tv_nsec;
     return 1;
 }
+
+/* The 32-bit system folder of a 64-bit Windows (WOW64): this machine has none, so the answer is 0, what
+   Windows gives where there is no WOW64. */
+unsigned int GetSystemWow64Directory(char *buffer, unsigned int size)
+{
+    (void)size;
+    if (buffer)
+        buffer[0] = 0;
+    return 0;
+}

@@ -128,7 +128,7 @@ namespace Installer.Tests
         private static readonly string[] OaValues =
         {
             "collector-server-machine-name", "localhost", "instance-server-machine-name", "localhost", "instance-name", "OA1", "oracle-instance-name", "ORA1",
-            "install-insight", "true", "oa-form-mode", "forms_servlet"
+            "install-insight", "true", "oa-form-mode", "forms_servlet", "j2ee-instance-name", "JVM1"
         };
 
         private static readonly string[] OtherValues =
@@ -296,6 +296,7 @@ namespace Installer.Tests
         {
             APM_BaseWizard wizard = MoreWizard("StepOracleProperties");
             MoreType(wizard, "cmbPort", "1521");
+            MoreType(wizard, "txtHomeDir", "/u01/ora");
             MoreType(wizard, "txtPassword", "pw");
             MoreNext(wizard, "StepOraclei3User");
             On(wizard, () => ((RadioButton)MoreControl(wizard, "rbNewUser")).Checked = true);
@@ -335,6 +336,7 @@ namespace Installer.Tests
             MoreType(wizard, "txtPassword", "pw");
             MoreNext(wizard, "BaseStepOsAuthentication");
             MoreType(wizard, "txtUser", "sybase");
+            MoreType(wizard, "txtDomain", "WORKGROUP");
             MoreType(wizard, "txtPassword", "ospw");
             MoreNext(wizard, "StepSybaseReplicationASE");
             MoreType(wizard, "txtASEHost", "asehost");

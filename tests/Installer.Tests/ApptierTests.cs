@@ -94,6 +94,30 @@ namespace Installer.Tests
                 run.Finish(wizard);
             }
         }
+
+        [Fact]
+        public void DotNetInstall()
+        {
+            using (Apptier run = new Apptier())
+            {
+                APM_BaseWizard wizard = run.Install("DN", "App1", "Tier1");
+                Control step = run.WaitStep(wizard, "StepDotNetProperties");
+                run.Select(step, "cmbServers", "localhost");
+                Apptier.Wait(() => run.Servers.Received("apptier-set-server"));
+                Installer.On(step, () =>
+                {
+                    ((RadioButton)step.Controls.Find("rbtnNet", true)[0]).Checked = true;
+                    step.Controls.Find("txtNetInstance", true)[0].Text = "app1.exe";
+                    return step.Controls.Find("txtInstanceName", true)[0].Text = "APP1";
+                });
+                run.Next(wizard);
+                string summary = run.Summary(wizard);
+                Assert.Contains("instance-name\tAPP1", summary);
+                Assert.Contains("process-name\tapp1.exe", summary);
+                run.Finish(wizard);
+            }
+        }
+        }
     }
 
     /// <summary>

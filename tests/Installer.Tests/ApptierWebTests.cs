@@ -57,12 +57,9 @@ namespace Installer.Tests
             }
         }
 
-        /// <summary>
-        /// A j2ee cluster: installed on one server, a second server added in the cluster servers step, then
-        /// edited (the servers step first, both servers in it) and uninstalled with its instances.
-        /// </summary>
+        /// <summary>A j2ee cluster installed on one server; the cluster servers step adds a second one.</summary>
         [Fact]
-        public void J2eeClusterInstallEditAndUninstall()
+        public void J2eeClusterInstallAddsAServerInTheClusterServersStep()
         {
             using (Run run = new Run(true))
             {
@@ -74,23 +71,39 @@ namespace Installer.Tests
                 run.Finish(wizard, "StepClusterServers");
                 PreciseTable all = Run.Field<PreciseTable>(wizard, "m_tableAll"), selected = Run.Field<PreciseTable>(wizard, "m_tableSelected");
                 Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 1 && all.Rows.Count == 1));
-                string cluster = Run.Field<string>(wizard, "m_clusterId");
                 Installer.On(wizard, () => { all.Rows[0].Selected = true; Run.Field<PreciseButton>(wizard, "m_buttonRight").PerformClick(); return true; });
-                Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 2));
+                Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 2 && all.Rows.Count == 0));
                 run.Next(wizard, "BaseStepClusterFinish");
-                run.Close();
+                Assert.True(run.Servers.Received("get-cluster-name"));
+            }
+        }
 
-                wizard = run.Start("cluster-edit", "JE", cluster);
+        /// <summary>A cluster's edit starts at its servers step, listing the servers its instances run on.</summary>
+        [Fact]
+        public void J2eeClusterEditStartsAtItsServers()
+        {
+            using (Run run = new Run())
+            {
+                APM_BaseWizard wizard = run.Start("cluster-edit", "JE", run.Cluster("JE", "cluster1"));
                 Assert.Equal("StepClusterServers", Installer.On(wizard, () => Run.Step(wizard).Name));
-                selected = Run.Field<PreciseTable>(wizard, "m_tableSelected");
-                Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 2));
-                run.Close();
+                PreciseTable selected = Run.Field<PreciseTable>(wizard, "m_tableSelected");
+                Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 1));
+                run.Next(wizard, "BaseStepClusterFinish");
+            }
+        }
 
-                wizard = run.Start("cluster-uninstall", "JE", cluster);
+        /// <summary>A cluster's uninstall: its summary is the cluster's, the uninstall removes it.</summary>
+        [Fact]
+        public void ClusterUninstallRemovesTheCluster()
+        {
+            using (Run run = new Run())
+            {
+                string cluster = run.Cluster("JE", "cluster1");
+                APM_BaseWizard wizard = run.Start("cluster-uninstall", "JE", cluster);
                 run.Next(wizard, "StepSummary");
                 Assert.Contains("cluster1", run.Summary(wizard));
                 run.Finish(wizard);
-                Assert.True(run.Servers.Received("cluster-uninstall"));
+                Assert.NotNull(run.Setup("get-cluster-instance", "in-cluster-simple", "", "cluster-id", cluster).SelectSingleNode("//error[code='unknown-cluster']"));
             }
         }
 
@@ -108,7 +121,6 @@ namespace Installer.Tests
             {
                 Servers = new Servers(Installer.CdRoot, true, "-env", "Env1", "-agent", "127.0.0.1:" + m_secondAgent);
                 AddServer("localhost", Servers.AgentPort);
-                new Thread(() => { while (true) { Thread.Sleep(1000); lock (Servers.Requests) System.IO.File.WriteAllLines("/tmp/webdbg2.txt", Servers.Requests); } }) { IsBackground = true }.Start();
                 if (twoServers) AddServer("127.0.0.1", m_secondAgent);
             }
 
@@ -140,13 +152,6 @@ namespace Installer.Tests
                 Thread main = (Thread)typeof(Installer).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Installer);
                 if (main.IsAlive) main.IsBackground = true;
                 return m_wizard;
-            }
-
-            /// <summary>Closes the wizard as one that is not the main one.</summary>
-            internal void Close()
-            {
-                Installer.On(m_wizard, () => { m_wizard.setIsMainWizard(false); m_wizard.Close(); return true; });
-                WaitFor(() => m_wizard.IsDisposed || !Installer.On(m_wizard, () => m_wizard.Visible));
             }
 
             /// <summary>A field of the cluster servers step shown.</summary>
@@ -237,25 +242,48 @@ namespace Installer.Tests
             /// <summary>A server added to the GUI server, as the Add-Server wizard's setup adds it: its agent answers.</summary>
             private void AddServer(string host, int agentPort)
             {
-                CookieContainer cookies = new CookieContainer();
-                Post(cookies, "in-infra", "<root name='GUI'><request id='100' desc='user login'><user command='login'><username>admin</username><password>"
-                    + new EncryptionMethodI3Internal().encrypt("admin") + "</password></user></request></root>");
-                string session = Post(cookies, "in-setup-progress", "<requests><request type='__session_start'/></requests>").SelectSingleNode("//session-id").InnerText;
-                XmlDocument answer = Post(cookies, "in-setup-progress", "<requests><request type='gui-setup-handler' id='setup'><session-id>" + session
-                    + "</session-id><parameters><parameter name='setup-process' value='server'/><parameter name='handle-server-machine-name' value='" + host + "'/>"
-                    + "<parameter name='server-machine-port-" + host + "' value='" + agentPort + "'/></parameters></request></requests>");
-                while (answer.SelectSingleNode("//progress") != null)
-                {
-                    answer = Post(cookies, "in-setup-progress", "<requests><request type='__progress'><session-id>" + session + "</session-id></request></requests>");
-                }
-                Assert.Null(answer.SelectSingleNode("//error"));
+                Assert.Null(Setup("setup", "in-setup-progress", "", "setup-process", "server", "handle-server-machine-name", host, "server-machine-port-" + host, agentPort.ToString()).SelectSingleNode("//error"));
             }
 
-            private XmlDocument Post(CookieContainer cookies, string target, string body)
+            /// <summary>A cluster of one instance on localhost, set up as the cluster install's requests do; returns its id.</summary>
+            internal string Cluster(string technology, string name)
+            {
+                m_session = null;
+                Setup("start-installer", "in-setup-progress", "", "setup-process", "apptier-" + technology, "setup-mode", "install", "environment-name", "Env1", "apptier-name", "Tier1");
+                Setup("apptier-set-instance-data", "in-setup-progress", "", "is-cluster", "true", "collector-server-machine-name", "localhost", "instance-identifier", name);
+                Setup("setup", "in-setup-progress", "");
+                return Setup("get-cluster-servers", "in-cluster-streaming", "").SelectSingleNode("//cluster-id").InnerText;
+            }
+
+            private CookieContainer m_cookies;
+            private string m_session;
+
+            /// <summary>A request in this test's own session of the GUI server, its progress followed to the end.</summary>
+            internal XmlDocument Setup(string id, string target, string required, params string[] nameValues)
+            {
+                if (m_cookies == null)
+                {
+                    m_cookies = new CookieContainer();
+                    Post("in-infra", "<root name='GUI'><request id='100' desc='user login'><user command='login'><username>admin</username><password>"
+                        + new EncryptionMethodI3Internal().encrypt("admin") + "</password></user></request></root>");
+                }
+                if (m_session == null) m_session = Post(target, "<requests><request type='__session_start'/></requests>").SelectSingleNode("//session-id").InnerText;
+                string parameters = "";
+                for (int i = 0; i + 1 < nameValues.Length; i += 2) parameters += "<parameter name='" + nameValues[i] + "' value='" + nameValues[i + 1] + "'/>";
+                XmlDocument answer = Post(target, "<requests><request type='gui-setup-handler' id='" + id + "'><parameters>" + parameters + "</parameters><required-response-elements>"
+                    + required + "</required-response-elements><session-id>" + m_session + "</session-id></request></requests>");
+                while (answer.SelectSingleNode("//progress") != null)
+                {
+                    answer = Post(target, "<requests><request type='__progress'><session-id>" + m_session + "</session-id></request></requests>");
+                }
+                return answer;
+            }
+
+            private XmlDocument Post(string target, string body)
             {
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://localhost:" + Servers.GuiPort + "/i3/servlet/com.gardetec.gui.website.CommunicationServlet");
                 request.Method = "POST";
-                request.CookieContainer = cookies;
+                request.CookieContainer = m_cookies;
                 request.Headers["TARGET"] = target;
                 byte[] data = System.Text.Encoding.UTF8.GetBytes(body);
                 using (System.IO.Stream stream = request.GetRequestStream()) stream.Write(data, 0, data.Length);

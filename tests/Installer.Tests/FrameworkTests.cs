@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
@@ -98,6 +99,13 @@ namespace Installer.Tests
                 AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "btnNext").PerformClick());
                 AddServerTests.AnswerBox(wizard);
                 Assert.Equal("StepFrameworkWindows", AddServerTests.CurrentStep(wizard));
+                // The step goes on checking the server's ports; any message it still shows is answered.
+                for (DateTime quiet = DateTime.Now.AddSeconds(3); DateTime.Now < quiet; System.Threading.Thread.Sleep(200))
+                {
+                    if (AddServerTests.OpenForm("frmMessage") == null) continue;
+                    AddServerTests.AnswerBox(wizard);
+                    quiet = DateTime.Now.AddSeconds(3);
+                }
             }
             finally
             {

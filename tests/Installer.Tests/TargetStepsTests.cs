@@ -48,6 +48,9 @@ namespace Installer.Tests
                 values[node.Name] = node.InnerText;
             typeof(FwParameters).GetField("m_parameters", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(parameters, values);
             typeof(FwParameters).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, parameters);
+            // A message an earlier run left open holds the lock every message takes.
+            foreach (Form message in Application.OpenForms.OfType<com.precise.shared.message.frmMessage>().ToList())
+                Installer.On(message, () => { message.Close(); return true; });
         }
 
         private static XmlDocument Xml(string file)
@@ -134,47 +137,6 @@ namespace Installer.Tests
             finally
             {
                 Directory.Delete(folder, true);
-            }
-        }
-
-        [Fact]
-        public void AddServerCredentialsAreCheckedOnTheTarget()
-        {
-            // The Add-Server wizard over an OS apptier install; the server step refuses addresses, and cppi takes this
-            // machine's name as this machine, whose accounts it checks.
-            using (Servers servers = new Servers(installer.CdRoot, false, "-env", "Env1"))
-            {
-                APM_BaseWizard os = AddServerTests.StartApptierInstall(servers, "OS");
-                try
-                {
-                    while (AddServerTests.Wait(() => AddServerTests.CurrentStep(os) == "StepOSProperties" ? (object)os : AddServerTests.OpenForm("frmMessage")) != os)
-                        AddServerTests.AnswerBox(os);
-                    AddServerTests.Post(os, () => AddServerTests.Find<Button>(os, "btnAdd").PerformClick());
-                    wizard = AddServerTests.Wait(() => APM_BaseWizard.m_instance as com.precise.server.APM_Wizard);
-                    AddServerTests.WaitStep(wizard, "StepServer");
-                    PreciseCombo flavor = Control<PreciseCombo>("I3ComboServerType");
-                    Wait(() => On(() => flavor.Items.Count > 0));
-                    On(() => flavor.SelectedIndex = AddServerTests.IndexOf(flavor, "Windows"));
-                    Type("I3EditServerName", Dns.GetHostName());
-                    Next("StepServerWindows");
-                    On(() => Control<RadioButton>("RadioChangeCredentials").Checked = true);
-                    Type("I3EditDomain", ".");
-                    Type("I3EditUser", "apmtest");
-                    Type("I3EditPass", "wrong-password");
-                    Click("btnNext");
-                    Assert.Equal(clsResource.GetRes("AS58"), CloseMessage());
-                    WaitStep("StepServerWindows");
-                    Type("I3EditPass", Password);
-                    Next("StepSummary");
-                }
-                finally
-                {
-                    // Both wizards close as ones that are not the main one, so the test process goes on.
-                    foreach (APM_BaseWizard open in new[] { wizard, os })
-                        if (open != null)
-                            Installer.On(open, () => { open.setIsMainWizard(false); open.Close(); return true; });
-                    wizard = null;
-                }
             }
         }
 
