@@ -77,6 +77,11 @@ namespace GuiServer
                 case "setup":
                     if (technology != "") return Start(s, ApptierSetup(s, technology, instance));
                     break;
+                case "apptier-verify-instance":
+                    // A Sybase instance on a server this GUI server has no agent on is reached with an OS account.
+                    if (technology != "SY") break;
+                    string instanceServer = s.P("instance-server-machine-name");
+                    return Program.Response(Program.Field("force-advanced", "false") + Program.Field("os-required", (!m_servers.ContainsKey(instanceServer)).ToString().ToLower()));
             }
             if (request.SelectSingleNode("required-response-elements/recovered-instance-id") != null)
             {

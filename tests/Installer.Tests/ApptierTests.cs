@@ -117,7 +117,6 @@ namespace Installer.Tests
                 run.Finish(wizard);
             }
         }
-        }
     }
 
     /// <summary>

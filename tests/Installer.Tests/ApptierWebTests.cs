@@ -85,7 +85,7 @@ namespace Installer.Tests
             using (Run run = new Run())
             {
                 APM_BaseWizard wizard = run.Start("cluster-edit", "JE", run.Cluster("JE", "cluster1"));
-                Assert.Equal("StepClusterServers", Installer.On(wizard, () => Run.Step(wizard).Name));
+                Assert.True(Installer.On(wizard, () => Run.Step(wizard) == wizard.GetStep("StepClusterServers")));
                 PreciseTable selected = Run.Field<PreciseTable>(wizard, "m_tableSelected");
                 Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 1));
                 run.Next(wizard, "BaseStepClusterFinish");
@@ -103,7 +103,8 @@ namespace Installer.Tests
                 run.Next(wizard, "StepSummary");
                 Assert.Contains("cluster1", run.Summary(wizard));
                 run.Finish(wizard);
-                Assert.NotNull(run.Setup("get-cluster-instance", "in-cluster-simple", "", "cluster-id", cluster).SelectSingleNode("//error[code='unknown-cluster']"));
+                Assert.True(run.Servers.Received("cluster-uninstall"));
+                Assert.NotNull(run.Setup("get-cluster-name", "in-cluster-simple", "", "cluster-id", cluster).SelectSingleNode("//error[code='unknown-cluster']"));
             }
         }
 
@@ -298,15 +299,12 @@ namespace Installer.Tests
 
             public void Dispose()
             {
-                string state = "";
                 if (m_wizard != null && !m_wizard.IsDisposed)
                 {
-                    state = Installer.On(m_wizard, () => Step(m_wizard).Name + " next=" + m_wizard.NextEnabled + " busy=" + Busy(m_wizard) + " forms=" + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.Name + ":" + f.Visible)));
                     Installer.On(m_wizard, () => { m_wizard.setIsMainWizard(false); m_wizard.Close(); return true; });
                 }
                 Thread main = (Thread)typeof(Installer).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Installer);
                 if (main != null && main.IsAlive) main.IsBackground = true;
-                lock (Servers.Requests) System.IO.File.WriteAllLines("/tmp/webdbg.txt", Servers.Requests.Concat(new[] { state }));
                 Servers.Dispose();
             }
         }

@@ -32,10 +32,10 @@ namespace Installer.Tests
                     AddServerTests.Next(wizard, "StepPWSelection");
                     Installer.On(wizard, () => AddServerTests.Find<RadioButton>(wizard, "RadioBtnSql").Checked = true);
                     AddServerTests.Next(wizard, "StepSql");
-                    Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3ComboInstance").Text = "SQL1");
+                    Installer.On(wizard, () => AddServerTests.Find<PreciseCombo>(wizard, "I3ComboInstance").Text = "SQL1");
                     Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditUser").Text = "sa");
                     Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPass").Text = "pass");
-                    Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3ComboDatabase").Text = "pmdb");
+                    Installer.On(wizard, () => AddServerTests.Find<PreciseCombo>(wizard, "I3ComboDatabase").Text = "pmdb");
                     Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "txtDataPath").Text = @"C:\data");
                     Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "txtLogPath").Text = @"C:\log");
                     AddServerTests.Next(wizard, "StepSummary");
@@ -44,6 +44,13 @@ namespace Installer.Tests
                 }
                 finally
                 {
+                    File.WriteAllText("/tmp/fcd/step", AddServerTests.CurrentStep(wizard) + " " + (AddServerTests.OpenForm("frmMessage") != null) + Installer.On(wizard, () => {
+                        Control st = wizard.Controls["panelStep"].Controls[0];
+                        object v = st.GetType().GetField("m_validation", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(st);
+                        string r = "";
+                        foreach (string n in new[] { "I3ComboInstance", "I3EditUser", "I3EditPass", "I3ComboDatabase", "txtDataPath", "txtLogPath" }) r += " " + n + "=" + AddServerTests.Find<Control>(wizard, n).Text + (string)v.GetType().GetMethod("Validate", new[] { typeof(Control) }).Invoke(v, new object[] { AddServerTests.Find<Control>(wizard, n) }).ToString();
+                        return r + " valid=" + v.GetType().GetMethod("Validate", new System.Type[0]).Invoke(v, null) + " next=" + AddServerTests.Find<Control>(wizard, "btnNext").Enabled;
+                    }));
                     installer.Close(wizard);
                 }
             }
