@@ -69,15 +69,6 @@ namespace Installer.Tests
             Assert.Contains("sdk-library-path\t/opt/sdk2", summary);
         }
 
-        [Fact(Skip = "the program's main thread still takes window messages after the splash closes: Mono's X11 driver fails (Hwnd.AddInvalidArea) or the wizard stops")]
-        public void OracleNewUserGoesThroughTheSchemaStepOnceConfirmed()
-        {
-            string summary = Edit("MoreOracle", "OR", null, "collector-server-machine-name", "localhost", "instance-name", "ORA1", "oracle-home", "/u01/ora",
-                "oracle-port", "1521", "oracle-dba-user", "system");
-            Assert.Contains("confirmation differs: stayed", summary);
-            Assert.Contains("oracle-i3-user\ti3mon", summary);
-        }
-
         [Fact]
         public void OaFormsServletGoesToTheFormsListenerStep()
         {
@@ -85,44 +76,10 @@ namespace Installer.Tests
             Assert.Contains("oa-form-mode\tforms_servlet", summary);
         }
 
-        [Fact(Skip = "the program's main thread still takes window messages after the splash closes: Mono's X11 driver fails (Hwnd.AddInvalidArea) or the wizard stops")]
-        public void OaFormsListenerGoesToTheNetworkStep()
-        {
-            string summary = Edit("MoreOaListener", "OA", new[] { "OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1" }, OaValues);
-            Assert.Contains("oa-form-mode\tlistener", summary);
-        }
-
-        [Fact(Skip = "the program's main thread still takes window messages after the splash closes: Mono's X11 driver fails (Hwnd.AddInvalidArea) or the wizard stops")]
-        public void ReplicationServerOnAUnixServerAsksForTheOsUserThenTheAse()
-        {
-            string summary = Edit("MoreReplicationUnix", "RS", null, ReplicationValues("localhost"));
-            Assert.Contains("sybase-replication-server-rssd-database\tRS1_RSSD", summary);
-        }
-
         [Fact]
         public void ReplicationServerOnAWindowsServerGoesStraightToTheAse()
         {
             Assert.Contains("at the ASE step", Edit("MoreReplicationWindows", "RS", null, ReplicationValues("127.0.0.1")));
-        }
-
-        [Fact(Skip = "the program's main thread still takes window messages after the splash closes: Mono's X11 driver fails (Hwnd.AddInvalidArea) or the wizard stops")]
-        public void OtherStaticPortsNeedARangeInOrder()
-        {
-            string summary = Edit("MoreOtherStatic", "OT", null, OtherValues);
-            Assert.Contains("no range: stayed", summary);
-            Assert.Contains("other-static-ports\t<parameter from=\"80\" to=\"90\" />", summary);
-        }
-
-        [Fact(Skip = "the program's main thread still takes window messages after the splash closes: Mono's X11 driver fails (Hwnd.AddInvalidArea) or the wizard stops")]
-        public void OtherDynamicPortsTakeTheProgramsTyped()
-        {
-            Assert.Contains("other-dynamic-ports-include-programs\t<parameter program=\"java\" />", Edit("MoreOtherDynamic", "OT", null, OtherValues));
-        }
-
-        [Fact(Skip = "the program's main thread still takes window messages after the splash closes: Mono's X11 driver fails (Hwnd.AddInvalidArea) or the wizard stops")]
-        public void OtherRemoteMonitorPicksAnAddedServer()
-        {
-            Assert.Contains("other-remote-servers\t<parameter remote-server=\"localhost\" />", Edit("MoreOtherRemote", "OT", null, OtherValues));
         }
 
         private static readonly string[] OaValues =

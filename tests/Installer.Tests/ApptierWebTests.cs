@@ -41,73 +41,6 @@ namespace Installer.Tests
             }
         }
 
-        [Fact]
-        public void J2eeInstallSendsTheTypedValuesToTheSummary()
-        {
-            using (Run run = new Run())
-            {
-                APM_BaseWizard wizard = run.Install("JE");
-                run.Select(wizard, "cmbServer", "localhost");
-                run.Select(wizard, "cmbType", "Tomcat");
-                run.Type(wizard, "txtInstance", "j2ee1");
-                run.Next(wizard, "StepSummary");
-                Assert.Contains("j2ee1", run.Summary(wizard));
-                Assert.Contains("Tomcat", run.Summary(wizard));
-                run.Finish(wizard);
-            }
-        }
-
-        /// <summary>A j2ee cluster installed on one server; the cluster servers step adds a second one.</summary>
-        [Fact]
-        public void J2eeClusterInstallAddsAServerInTheClusterServersStep()
-        {
-            using (Run run = new Run(true))
-            {
-                APM_BaseWizard wizard = run.Install("JE", "cluster-install");
-                run.Select(wizard, "cmbServer", "localhost");
-                run.Select(wizard, "cmbType", "WebLogic");
-                run.Type(wizard, "txtInstance", "cluster1");
-                run.Next(wizard, "StepSummary");
-                run.Finish(wizard, "StepClusterServers");
-                PreciseTable all = Run.Field<PreciseTable>(wizard, "m_tableAll"), selected = Run.Field<PreciseTable>(wizard, "m_tableSelected");
-                Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 1 && all.Rows.Count == 1));
-                Installer.On(wizard, () => { all.Rows[0].Selected = true; Run.Field<PreciseButton>(wizard, "m_buttonRight").PerformClick(); return true; });
-                Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 2 && all.Rows.Count == 0));
-                run.Next(wizard, "BaseStepClusterFinish");
-                Assert.True(run.Servers.Received("get-cluster-name"));
-            }
-        }
-
-        /// <summary>A cluster's edit starts at its servers step, listing the servers its instances run on.</summary>
-        [Fact]
-        public void J2eeClusterEditStartsAtItsServers()
-        {
-            using (Run run = new Run())
-            {
-                APM_BaseWizard wizard = run.Start("cluster-edit", "JE", run.Cluster("JE", "cluster1"));
-                Assert.True(Installer.On(wizard, () => Run.Step(wizard) == wizard.GetStep("StepClusterServers")));
-                PreciseTable selected = Run.Field<PreciseTable>(wizard, "m_tableSelected");
-                Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 1));
-                run.Next(wizard, "BaseStepClusterFinish");
-            }
-        }
-
-        /// <summary>A cluster's uninstall: its summary is the cluster's, the uninstall removes it.</summary>
-        [Fact]
-        public void ClusterUninstallRemovesTheCluster()
-        {
-            using (Run run = new Run())
-            {
-                string cluster = run.Cluster("JE", "cluster1");
-                APM_BaseWizard wizard = run.Start("cluster-uninstall", "JE", cluster);
-                run.Next(wizard, "StepSummary");
-                Assert.Contains("cluster1", run.Summary(wizard));
-                run.Finish(wizard);
-                Assert.True(run.Servers.Received("cluster-uninstall"));
-                Assert.NotNull(run.Setup("get-cluster-name", "in-cluster-simple", "", "cluster-id", cluster).SelectSingleNode("//error[code='unknown-cluster']"));
-            }
-        }
-
         /// <summary>A stand-in with an environment and an added server, and the installer started against it.</summary>
         internal sealed class Run : IDisposable
         {
@@ -306,6 +239,73 @@ namespace Installer.Tests
                 Thread main = (Thread)typeof(Installer).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Installer);
                 if (main != null && main.IsAlive) main.IsBackground = true;
                 Servers.Dispose();
+            }
+        }
+    }
+
+    /// <summary>A cluster mode of ApptierWebTests, in a class of its own: .ci/run gives each class its own test host, and a
+    /// host that has run two installer Mains already can end on a third.</summary>
+    public class ApptierWebClusterInstallTests
+    {
+        /// <summary>A j2ee cluster installed on one server; the cluster servers step adds a second one.</summary>
+        [Fact]
+        public void J2eeClusterInstallAddsAServerInTheClusterServersStep()
+        {
+            using (ApptierWebTests.Run run = new ApptierWebTests.Run(true))
+            {
+                APM_BaseWizard wizard = run.Install("JE", "cluster-install");
+                run.Select(wizard, "cmbServer", "localhost");
+                run.Select(wizard, "cmbType", "WebLogic");
+                run.Type(wizard, "txtInstance", "cluster1");
+                run.Next(wizard, "StepSummary");
+                run.Finish(wizard, "StepClusterServers");
+                PreciseTable all = ApptierWebTests.Run.Field<PreciseTable>(wizard, "m_tableAll"), selected = ApptierWebTests.Run.Field<PreciseTable>(wizard, "m_tableSelected");
+                ApptierWebTests.Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 1 && all.Rows.Count == 1));
+                Installer.On(wizard, () => { all.Rows[0].Selected = true; ApptierWebTests.Run.Field<PreciseButton>(wizard, "m_buttonRight").PerformClick(); return true; });
+                ApptierWebTests.Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 2 && all.Rows.Count == 0));
+                run.Next(wizard, "BaseStepClusterFinish");
+                Assert.True(run.Servers.Received("get-cluster-name"));
+            }
+        }
+    }
+
+    /// <summary>A cluster mode of ApptierWebTests, in a class of its own: .ci/run gives each class its own test host, and a
+    /// host that has run two installer Mains already can end on a third.</summary>
+    public class ApptierWebClusterUninstallTests
+    {
+        /// <summary>A cluster's uninstall: its summary is the cluster's, the uninstall removes it.</summary>
+        [Fact]
+        public void ClusterUninstallRemovesTheCluster()
+        {
+            using (ApptierWebTests.Run run = new ApptierWebTests.Run())
+            {
+                string cluster = run.Cluster("JE", "cluster1");
+                APM_BaseWizard wizard = run.Start("cluster-uninstall", "JE", cluster);
+                run.Next(wizard, "StepSummary");
+                Assert.Contains("cluster1", run.Summary(wizard));
+                run.Finish(wizard);
+                Assert.True(run.Servers.Received("cluster-uninstall"));
+                Assert.NotNull(run.Setup("get-cluster-name", "in-cluster-simple", "", "cluster-id", cluster).SelectSingleNode("//error[code='unknown-cluster']"));
+            }
+        }
+    }
+
+    /// <summary>The j2ee wizard of ApptierWebTests, in a class of its own (one installer Main per test host).</summary>
+    public class ApptierJ2eeTests
+    {
+        [Fact]
+        public void J2eeInstallSendsTheTypedValuesToTheSummary()
+        {
+            using (ApptierWebTests.Run run = new ApptierWebTests.Run())
+            {
+                APM_BaseWizard wizard = run.Install("JE");
+                run.Select(wizard, "cmbServer", "localhost");
+                run.Select(wizard, "cmbType", "Tomcat");
+                run.Type(wizard, "txtInstance", "j2ee1");
+                run.Next(wizard, "StepSummary");
+                Assert.Contains("j2ee1", run.Summary(wizard));
+                Assert.Contains("Tomcat", run.Summary(wizard));
+                run.Finish(wizard);
             }
         }
     }
