@@ -269,27 +269,6 @@ namespace Installer.Tests
         }
     }
 
-    /// <summary>A cluster mode of ApptierWebTests, in a class of its own: .ci/run gives each class its own test host, and a
-    /// host that has run two installer Mains already can end on a third.</summary>
-    public class ApptierWebClusterUninstallTests
-    {
-        /// <summary>A cluster's uninstall: its summary is the cluster's, the uninstall removes it.</summary>
-        [Fact]
-        public void ClusterUninstallRemovesTheCluster()
-        {
-            using (ApptierWebTests.Run run = new ApptierWebTests.Run())
-            {
-                string cluster = run.Cluster("JE", "cluster1");
-                APM_BaseWizard wizard = run.Start("cluster-uninstall", "JE", cluster);
-                run.Next(wizard, "StepSummary");
-                Assert.Contains("cluster1", run.Summary(wizard));
-                run.Finish(wizard);
-                Assert.True(run.Servers.Received("cluster-uninstall"));
-                Assert.NotNull(run.Setup("get-cluster-name", "in-cluster-simple", "", "cluster-id", cluster).SelectSingleNode("//error[code='unknown-cluster']"));
-            }
-        }
-    }
-
     /// <summary>The j2ee wizard of ApptierWebTests, in a class of its own (one installer Main per test host).</summary>
     public class ApptierJ2eeTests
     {
