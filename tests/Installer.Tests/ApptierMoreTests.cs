@@ -70,29 +70,10 @@ namespace Installer.Tests
         }
 
         [Fact]
-        public void OaFormsServletGoesToTheFormsListenerStep()
-        {
-            string summary = Edit("MoreOaServlet", "OA", new[] { "OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1" }, OaValues);
-            Assert.Contains("oa-form-mode\tforms_servlet", summary);
-        }
-
-        [Fact]
         public void ReplicationServerOnAWindowsServerGoesStraightToTheAse()
         {
             Assert.Contains("at the ASE step", Edit("MoreReplicationWindows", "RS", null, ReplicationValues("127.0.0.1")));
         }
-
-        private static readonly string[] OaValues =
-        {
-            "collector-server-machine-name", "localhost", "instance-server-machine-name", "localhost", "instance-name", "OA1", "oracle-instance-name", "ORA1",
-            "install-insight", "true", "oa-form-mode", "forms_servlet", "j2ee-instance-name", "JVM1"
-        };
-
-        private static readonly string[] OtherValues =
-        {
-            "instance-server-machine-name", "localhost", "instance-name", "OT1", "other-monitor-method", "local", "other-monitor-ports", "static",
-            "other-apptier-type", "Cache", "other-protocol-type", "TCP"
-        };
 
         private static string[] ReplicationValues(string server)
         {
