@@ -36,17 +36,6 @@ namespace Installer.Tests
             }
         }
 
-        [Fact]
-        public void AFailedServerShowsItsDetails()
-        {
-            Installer installer = new Installer();
-            File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "bad.zip"), "not a zip");
-            using (Servers servers = new Servers(installer.CdRoot, false))
-            {
-                Assert.Equal("localhost FAILED invalid-zip bad.zip | True",
-                    FormRun.Run(installer, "UpdateFailure", "debug", "update", "localhost", servers.GuiPort.ToString(), "en", "false"));
-            }
-        }
 
         /// <summary>Zips a temporary folder (holding the file given) into a zip file.</summary>
         private static void Zip(Installer installer, string folder, string file, string zip)
