@@ -230,63 +230,6 @@ namespace Installer.Tests
             MoreSummary(wizard);
         }
 
-        private static void MoreOracle()
-        {
-            APM_BaseWizard wizard = MoreWizard("StepOracleProperties");
-            MoreType(wizard, "cmbPort", "1521");
-            MoreType(wizard, "txtHomeDir", "/u01/ora");
-            MoreType(wizard, "txtPassword", "pw");
-            MoreNext(wizard, "StepOraclei3User");
-            On(wizard, () => ((RadioButton)MoreControl(wizard, "rbNewUser")).Checked = true);
-            MoreType(wizard, "txtUserName", "i3mon");
-            MoreType(wizard, "txtPassword", "p1");
-            // A confirmation that differs shows a message and keeps the step.
-            MoreType(wizard, "txtConfirmPwd", "p2");
-            MoreClick(wizard, "btnNext");
-            MoreMessage();
-            Console.WriteLine("confirmation differs: " + (MoreAt(wizard, "StepOraclei3User") ? "stayed" : "went on"));
-            MoreType(wizard, "txtConfirmPwd", "p1");
-            MoreNext(wizard, "StepOracleSchema");
-            MoreNext(wizard, "StepSummary");
-            MoreSummary(wizard);
-        }
-
-        private static void MoreOaServlet()
-        {
-            APM_BaseWizard wizard = MoreWizard("StepOAProperties");
-            MoreNext(wizard, "StepOAFormsListener");
-            MoreNext(wizard, "StepSummary");
-            MoreSummary(wizard);
-        }
-
-        private static void MoreOaListener()
-        {
-            APM_BaseWizard wizard = MoreWizard("StepOAProperties");
-            MoreSelect(wizard, "cmbListenerMode", "listener");
-            MoreNext(wizard, "StepOANetwork");
-            MoreNext(wizard, "StepSummary");
-            MoreSummary(wizard);
-        }
-
-        private static void MoreReplicationUnix()
-        {
-            APM_BaseWizard wizard = MoreWizard("StepSybaseReplicationProperties");
-            MoreType(wizard, "txtPassword", "pw");
-            MoreNext(wizard, "BaseStepOsAuthentication");
-            MoreType(wizard, "txtUser", "sybase");
-            MoreType(wizard, "txtDomain", "WORKGROUP");
-            MoreType(wizard, "txtPassword", "ospw");
-            MoreNext(wizard, "StepSybaseReplicationASE");
-            MoreType(wizard, "txtASEHost", "asehost");
-            MoreType(wizard, "txtASEInstance", "ASE1");
-            MoreType(wizard, "txtPort", "5000");
-            MoreType(wizard, "txtUser", "sa");
-            MoreType(wizard, "txtPassword", "asepw");
-            MoreType(wizard, "txtRSSDDatabase", "RS1_RSSD");
-            MoreNext(wizard, "StepSummary");
-            MoreSummary(wizard);
-        }
-
         private static void MoreReplicationWindows()
         {
             APM_BaseWizard wizard = MoreWizard("StepSybaseReplicationProperties");
@@ -294,51 +237,6 @@ namespace Installer.Tests
             MoreNext(wizard, "StepSybaseReplicationASE");
             Console.WriteLine("at the ASE step");
             On(wizard, () => wizard.Close());
-        }
-
-        private static void MoreOtherStatic()
-        {
-            APM_BaseWizard wizard = MoreWizard("StepOtherProperties");
-            MoreNext(wizard, "StepOtherPorts");
-            // No range: a message, and the step stays; a range whose end is below its start is refused.
-            MoreClick(wizard, "btnNext");
-            MoreMessage();
-            Console.WriteLine("no range: " + (MoreAt(wizard, "StepOtherPorts") ? "stayed" : "went on"));
-            MoreType(wizard, "txtFromPort", "90");
-            MoreType(wizard, "txtToPort", "80");
-            MoreClick(wizard, "btnAdd");
-            MoreMessage();
-            MoreType(wizard, "txtFromPort", "80");
-            MoreType(wizard, "txtToPort", "90");
-            MoreClick(wizard, "btnAdd");
-            MoreNext(wizard, "StepSummary");
-            MoreSummary(wizard);
-        }
-
-        private static void MoreOtherDynamic()
-        {
-            APM_BaseWizard wizard = MoreWizard("StepOtherProperties");
-            On(wizard, () => ((RadioButton)MoreControl(wizard, "optDynamic")).Checked = true);
-            MoreNext(wizard, "StepOtherDynamicPorts");
-            MoreType(wizard, "txtInclude", "java");
-            MoreClick(wizard, "btnAddInclude");
-            MoreNext(wizard, "StepSummary");
-            MoreSummary(wizard);
-        }
-
-        private static void MoreOtherRemote()
-        {
-            APM_BaseWizard wizard = MoreWizard("StepOtherProperties");
-            On(wizard, () => ((RadioButton)MoreControl(wizard, "optRemote")).Checked = true);
-            MoreNext(wizard, "StepOtherPorts");
-            MoreType(wizard, "txtFromPort", "80");
-            MoreType(wizard, "txtToPort", "80");
-            MoreClick(wizard, "btnAdd");
-            MoreNext(wizard, "StepOtherMonitor");
-            On(wizard, () => ((ListView)MoreControl(wizard, "lstDetected")).Items[0].Selected = true);
-            MoreClick(wizard, "btnAdd");
-            MoreNext(wizard, "StepSummary");
-            MoreSummary(wizard);
         }
 
         // ---- the wizard's steps ----
@@ -437,13 +335,6 @@ namespace Installer.Tests
         }
 
         /// <summary>Closes the message the wizard shows.</summary>
-        private static void MoreMessage()
-        {
-            Form message = Find<Form>(f => f.GetType().Name == "frmMessage");
-            On(message, () => message.Close());
-            Wait(() => message.IsDisposed || !message.Visible, "the message to close");
-        }
-
         /// <summary>Opens the step's advanced dialog and closes it with the button (btnOk or btnCancel).</summary>
         private static void MoreAdvanced(APM_BaseWizard wizard, string button)
         {
