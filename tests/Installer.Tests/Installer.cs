@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -87,10 +88,29 @@ namespace Installer.Tests
         }
 
         /// <summary>Closes the wizard as a wizard that is not the main one, so the test process goes on.</summary>
+        /// Messages that a step still running shows after the wizard closed are closed too, until Main returns.
         internal void Close(APM_BaseWizard wizard)
         {
-            On(wizard, () => { wizard.setIsMainWizard(false); wizard.Close(); return true; });
-            Assert(thread.Join(60000), "Main did not return after the wizard closed");
+            for (int i = 0; i < 30 && thread.IsAlive; i++)
+            {
+                try
+                {
+                    On(wizard, () =>
+                    {
+                        foreach (Form form in Application.OpenForms.OfType<Form>().ToArray())
+                            if (form != wizard && !form.InvokeRequired) form.Close();
+                        wizard.setIsMainWizard(false);
+                        wizard.Close();
+                        return true;
+                    });
+                }
+                catch (InvalidOperationException)
+                {
+                    // The wizard's window is gone: its thread is ending.
+                }
+                thread.Join(2000);
+            }
+            Assert(!thread.IsAlive, "Main did not return after the wizard closed");
         }
 
         /// <summary>Runs the function on the wizard's thread.</summary>
