@@ -459,10 +459,11 @@ namespace GuiServer
                 "EDIT_ALLOWED", "true", "DISCONNECT_ALLOWED", (i.Tiers.Count > 1).ToString().ToLower(), "ACTION_ITEMS", ""))));
         }
 
+        /// <summary>A tier combo of the move dialog: the tiers offered, the first one selected.</summary>
         private static string TierField(string name, IEnumerable<KeyValuePair<App, AppTier>> tiers)
         {
             return "<" + name + "><enabled>true</enabled><detected>" + Rowset(tiers.Select(p => Row("name", p.Key.Name + "/" + p.Value.Name, "value", p.Value.Id.ToString())))
-                + "</detected></" + name + ">";
+                + "</detected><selected>" + Rowset(tiers.Take(1).Select(p => Row("value", p.Value.Id.ToString()))) + "</selected></" + name + ">";
         }
 
         /// <summary>An SLA type: availability (per instance) or the rule-based SLA of a technology.</summary>

@@ -97,7 +97,7 @@ namespace GuiServer
                 }
                 return Program.Response(fields);
             }
-            return ApptierMore(s, type, request) ?? ApptierWeb(s, type, request);
+            return ApptierMore(s, type, request) ?? ApptierWeb(s, type, request) ?? ApptierDb(s, type, request);
         }
 
         /// <summary>setup of an apptier instance: a new one gets its id (an instance of its technology, server and name is there once).</summary>

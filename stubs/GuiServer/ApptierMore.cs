@@ -30,6 +30,7 @@ namespace GuiServer
         private string ApptierMore(Session s, string type, XmlElement request)
         {
             string technology = s.P("setup-process").StartsWith("apptier-") ? s.P("setup-process").Substring("apptier-".Length) : "", agentType;
+            if (s.Service == "in-file-list") return FileList(s, request);
             lock (Program.Lock)
             {
                 if (type == "add-technology")
@@ -178,6 +179,9 @@ namespace GuiServer
             }
             switch (name)
             {
+                case "detected-proxy-id":
+                    // The FocalPoints this GUI server knows, its own among them, are numbered in the order of their names.
+                    return Program.Field(name, (ProxyHosts().IndexOf(Host) + 1).ToString());
                 case "siebel-database-instance-name":
                     return Selected(s, name, DatabaseInstances(null));
                 case "oracle-instance-name":
@@ -186,6 +190,8 @@ namespace GuiServer
                 case "default-app-server":
                     return Selected(s, name, m_servers.Keys.OrderBy(k => k, StringComparer.Ordinal).ToList());
                 case "instance-name":
+                    // The Oracle instances set up on the server, each with its home and version.
+                    if (technology == "OR") return DetectedField(s, technology, name, server, "oracle-home", "oracle-version");
                     if (technology != "OT") return null;
                     // The "other" instances whose values a new one can take over.
                     List<string> others;
@@ -241,6 +247,41 @@ namespace GuiServer
                 return DetectedField(s, technology, name, server);
             }
             return null;
+        }
+
+        private List<string> ProxyHosts()
+        {
+            return m_proxies.Keys.Concat(new[] { Host }).Distinct().OrderBy(h => h, StringComparer.Ordinal).ToList();
+        }
+
+        /// <summary>
+        /// A file list of a monitored server (the remote browser): routed through a FocalPoint this GUI server knows to the
+        /// agent of an added server; an agent of this machine lists the folder (its files and sub-folders, sorted).
+        /// </summary>
+        private string FileList(Session s, XmlElement request)
+        {
+            string[] route = s.Route.Split('/');
+            int proxy;
+            if (route.Length < 6 || route[1] != "proxy" || !int.TryParse(route[2], out proxy) || proxy < 1 || proxy > ProxyHosts().Count) return Program.Error("unknown-proxy", "proxy", s.Route);
+            string server = route[4];
+            Dictionary<string, string> added;
+            string port;
+            int number;
+            Agent agent;
+            if (!m_servers.TryGetValue(server, out added) || !added.TryGetValue("server-machine-port-" + server, out port) || !int.TryParse(port, out number)
+                || !Program.Agents.TryGetValue(number, out agent) || agent.Host != server.ToLowerInvariant())
+            {
+                return Program.Error("no-listener", "server", server);
+            }
+            string folder = Program.Text(request, "//file-name") ?? "/";
+            if (!System.IO.Directory.Exists(folder)) return Program.Error("file-not-found", "file-name", folder);
+            StringBuilder files = new StringBuilder();
+            foreach (string path in System.IO.Directory.GetFileSystemEntries(folder).OrderBy(f => f, StringComparer.Ordinal))
+            {
+                files.Append("<file-info><file-name>" + Program.Esc(System.IO.Path.GetFileName(path)) + "</file-name><is-directory>"
+                    + System.IO.Directory.Exists(path).ToString().ToLower() + "</is-directory></file-info>");
+            }
+            return Program.Response(files.ToString());
         }
 
         private static string ConnectionType(string value, bool logonGroup)

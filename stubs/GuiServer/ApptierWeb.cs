@@ -1,7 +1,7 @@
 // Part of the GUI server stand-in (see GuiServer.cs): the apptier wizards of web and j2ee and the cluster modes.
 // A web instance's type names the properties step the wizard shows next (web-dialog-resource-id); the values the
-// server would detect on the monitored server (versions, applications, web sites, ports) are not detected here: a
-// field with nothing detected comes back disabled, with the value the session holds. After the setup of a cluster
+// server would detect on the monitored server (versions, applications, web sites) are those the instances set up on it
+// before hold, and the session's value: a field with nothing detected comes back disabled. After the setup of a cluster
 // session (is-cluster) a cluster (Cluster.cs) is made of the instance set up (Applications.cs), or an edited cluster's
 // instances take the new values; the cluster servers step adds or removes an instance on a server whose agent
 // answers; a cluster uninstall removes the cluster and its instances.
@@ -102,6 +102,8 @@ namespace GuiServer
                     return Start(s, UninstallCluster(s, cluster));
             }
             if (!web && !j2ee) return null;
+            // The steps of a cluster's advanced edit ask as for a new one: the setup of an existing cluster edits it.
+            if (cluster != null && s.P("setup-mode") == "install") s.Params["setup-mode"] = "edit";
             if (type == "apptier-edit")
             {
                 // The instance edited: its values as its setup left them.
@@ -131,7 +133,9 @@ namespace GuiServer
                 }
                 else if (Detected.Contains(name))
                 {
-                    fields.Append(Program.Field(name, s.P(name)).Replace("<enabled>true</enabled>", "<enabled>" + (s.P(name) != "").ToString().ToLower() + "</enabled>"));
+                    // A detected web site or instance row carries the values the steps take from it.
+                    fields.Append(DetectedField(s, web ? "WW" : "JE", name, s.P("collector-server-machine-name"), name == "web-real-name" || name == "web-detected-web-site"
+                        ? new[] { "instance-identifier", "web-iis-instance-number", "web-configuration-file", "web-apache-configuration-file", "web-server-version", "web-server-bits" } : new string[0]));
                 }
                 else if (name == "web-ports")
                 {

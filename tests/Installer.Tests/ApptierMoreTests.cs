@@ -75,6 +75,90 @@ namespace Installer.Tests
             Assert.Contains("at the ASE step", Edit("MoreReplicationWindows", "RS", null, ReplicationValues("127.0.0.1")));
         }
 
+        [Fact]
+        public void OracleNewUserNeedsItsPasswordConfirmedAndShowsTheSchema()
+        {
+            string summary = Edit("MoreOracleNewUser", "OR", null, "collector-server-machine-name", "localhost", "instance-name", "ORA1", "oracle-home", "/u01/ora",
+                "oracle-version", "11g", "oracle-port", "1521", "oracle-dba-user", "system", "oracle-connect-as", "SYSDBA");
+            Assert.Contains("port 65536 typed: 6553\n", summary);
+            Assert.Contains("confirmation: 762", summary);
+            Assert.Contains("schema: CREATE USER PRECISE", summary);
+            Assert.Contains("oracle-port\t1522", summary);
+            Assert.Contains("oracle-i3-user\tPRECISE", summary);
+        }
+
+        [Fact]
+        public void OracleInstallWithAnExistingUserAndTheAdvancedTabs()
+        {
+            string summary = Install("MoreOracleInstall", "OR", new[] { "OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1", "oracle-home", "/u01/ora",
+                "oracle-version", "11g", "oracle-port", "1521", "oracle-i3-user", "PRECISE" });
+            Assert.Contains("home: /u01/ora", summary);
+            Assert.Contains("tabs: tabFocalPoint,tabInterpoint,tabSettings,tabStorage,tabSchema,tabRAC", summary);
+            Assert.Contains("oracle-tablespaces-folder\t/tmp", summary);
+            Assert.Contains("oracle-i3-user\tPRECISE", summary);
+            Assert.Equal(3, summary.Split('\n').Count(l => l.EndsWith(" apptier-get-advanced")));
+        }
+
+        [Fact]
+        public void OaFormsServletRunsInAJvmSetUpHere()
+        {
+            string summary = Install("MoreOaServlet", "OA", new[] { "OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1" },
+                new[] { "JE", "collector-server-machine-name", "localhost", "instance-name", "JVM1" });
+            Assert.Contains("j2ee-instance-name\tJVM1", summary);
+            Assert.Contains("oa-form-mode\tforms_servlet", summary);
+            Assert.Contains("instance-name\tOA1", summary);
+        }
+
+        [Fact]
+        public void OaFormsListenerNeedsANetworkPort()
+        {
+            string summary = Edit("MoreOaListener", "OA", new[] { "OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1" },
+                "collector-server-machine-name", "localhost", "instance-server-machine-name", "localhost", "oracle-instance-name", "ORA1", "install-insight", "true",
+                "oa-form-mode", "listener", "oa-real-instance-name", "PROD", "instance-name", "OA1");
+            Assert.Contains("no port: 136", summary);
+            Assert.Contains("port=\"9000\"", summary);
+        }
+
+        [Fact]
+        public void OtherStaticPortsRangeMustGoUp()
+        {
+            string summary = Install("MoreOtherStatic", "OT", new[] { "OT", "instance-server-machine-name", "localhost", "instance-name", "OT0", "other-apptier-type", "tcp",
+                "other-protocol-type", "http", "other-monitor-method", "local", "other-monitor-ports", "static" });
+            Assert.Contains("9100-9000: 135", summary);
+            Assert.Contains("from=\"9000\" to=\"9100\"", summary);
+            Assert.Contains("other-apptier-type\ttcp", summary);
+        }
+
+        [Fact]
+        public void OtherDynamicPortsTakeTheProgramsTyped()
+        {
+            string summary = Edit("MoreOtherDynamic", "OT", null, "instance-server-machine-name", "localhost", "instance-name", "OT1", "other-apptier-type", "tcp",
+                "other-protocol-type", "http", "other-monitor-method", "local", "other-monitor-ports", "static");
+            Assert.Contains("no program: 137", summary);
+            Assert.Contains("program=\"srv.exe\"", summary);
+            Assert.Contains("other-monitor-ports\tdynamic", summary);
+        }
+
+        [Fact]
+        public void OtherRemoteMonitorChoosesItsServers()
+        {
+            string summary = Edit("MoreOtherRemote", "OT", null, "instance-server-machine-name", "localhost", "instance-name", "OT1", "other-apptier-type", "tcp",
+                "other-protocol-type", "http", "other-monitor-method", "local", "other-monitor-ports", "static");
+            Assert.Contains("none chosen: stayed", summary);
+            Assert.Contains("remote-server=\"127.0.0.1\"", summary);
+            Assert.Contains("other-monitor-method\tremote", summary);
+        }
+
+        [Fact]
+        public void ReplicationServerOnAUnixServerAsksForItsOsUser()
+        {
+            string summary = Install("MoreReplicationUnix", "RS", new[] { "OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1" });
+            Assert.Contains("port 0 typed: '' stayed", summary);
+            Assert.Contains("os-user\tsybase", summary);
+            Assert.Contains("sybase-replication-server-rssd-instance\tASE1", summary);
+            Assert.Contains("sybase-replication-server-instance-name\tRS2", summary);
+        }
+
         private static string[] ReplicationValues(string server)
         {
             return new[]
@@ -91,6 +175,17 @@ namespace Installer.Tests
         /// </summary>
         private static string Edit(string action, string technology, string[] before, params string[] nameValues)
         {
+            return Run(action, technology, before, nameValues, null);
+        }
+
+        /// <summary>As Edit, but the wizard is opened by the install command line (its new-instance dialog), after the instances given are set up in App1/Tier1.</summary>
+        private static string Install(string action, string technology, params string[][] before)
+        {
+            return Run(action, technology, before.FirstOrDefault(), null, before.Skip(1).ToArray());
+        }
+
+        private static string Run(string action, string technology, string[] before, string[] nameValues, string[][] more)
+        {
             Installer installer = new Installer();
             int windows = Servers.FreePort();
             using (Servers servers = new Servers(installer.CdRoot, true, "-env", "App1", "-agent", "127.0.0.1:" + windows))
@@ -104,10 +199,12 @@ namespace Installer.Tests
                 {
                     new Stand(servers).Setup(before[0], before.Skip(1).ToArray());
                 }
-                string id = new Stand(servers).Setup(technology, nameValues);
-                string output = FormRun.Run(installer, action, "debug", "edit", "localhost", servers.GuiPort.ToString(), technology, id, "en", "false");
+                foreach (string[] instance in more ?? new string[0][]) new Stand(servers).Setup(instance[0], instance.Skip(1).ToArray());
+                string output = nameValues == null
+                    ? FormRun.Run(installer, action, "debug", "install", "localhost", servers.GuiPort.ToString(), "x", "", "en", "false")
+                    : FormRun.Run(installer, action, "debug", "edit", "localhost", servers.GuiPort.ToString(), technology, new Stand(servers).Setup(technology, nameValues), "en", "false");
                 // The summary's text shows the quotes of the values as single ones.
-                lock (servers.Requests) return output.Replace("'", "\"") + "\n" + string.Join("\n", servers.Requests);
+                lock (servers.Requests) { File.WriteAllText("/tmp/h11/" + action, output.Replace("'", "\"") + "\n" + string.Join("\n", servers.Requests)); return output.Replace("'", "\"") + "\n" + string.Join("\n", servers.Requests); } //DEBUG
             }
         }
 
@@ -237,6 +334,221 @@ namespace Installer.Tests
             MoreNext(wizard, "StepSybaseReplicationASE");
             Console.WriteLine("at the ASE step");
             On(wizard, () => wizard.Close());
+        }
+
+        private static void MoreOracleNewUser()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepOracleProperties");
+            MoreType(wizard, "txtPassword", "pw");
+            // The port's mask takes no digit past 65535.
+            Console.WriteLine("port 65536 typed: " + MoreKeys(wizard, "cmbPort", "65536"));
+            MoreType(wizard, "cmbPort", "1522");
+            MoreNext(wizard, "StepOraclei3User");
+            On(wizard, () => ((RadioButton)MoreControl(wizard, "rbNewUser")).Checked = true);
+            MoreType(wizard, "txtUserName", "PRECISE");
+            MoreType(wizard, "txtPassword", "a1");
+            MoreType(wizard, "txtConfirmPwd", "a2");
+            Console.WriteLine("confirmation: " + MoreMessage(wizard, wizard));
+            MoreType(wizard, "txtConfirmPwd", "a1");
+            MoreNext(wizard, "StepOracleSchema");
+            Console.WriteLine("schema: " + On(wizard, () => MoreControl(wizard, "txtSchema").Text));
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreOracleInstall()
+        {
+            MoreTea("OR");
+            APM_BaseWizard wizard = MoreWizard("StepOracleProperties");
+            MoreSelect(wizard, "cmbServers", "localhost");
+            MoreSelect(wizard, "cmbSID", "ORA1");
+            Console.WriteLine("home: " + On(wizard, () => MoreControl(wizard, "txtHomeDir").Text));
+            MoreSelect(wizard, "cmbPort", "1521");
+            MoreType(wizard, "txtUser", "system");
+            MoreType(wizard, "txtPassword", "pw");
+            MoreNext(wizard, "StepOraclei3User");
+            MoreType(wizard, "txtExistUser", "PRECISE");
+            MoreType(wizard, "txtExistPassword", "pw");
+            // The advanced dialog: each tab, a new tablespace in a folder browsed on the server, OK; then opened again and cancelled.
+            MoreClick(wizard, "btnAdvance");
+            Form dialog = Find<Form>(f => f.GetType().Name == "dlgAdvanced" && f.Enabled);
+            TabControl tabs = On(dialog, () => dialog.Controls.Find("AdvancedTab", true).OfType<TabControl>().First());
+            On(dialog, () =>
+            {
+                foreach (string[] box in new[] { new[] { "cmbTablespace", "PERF" }, new[] { "cmbTmpTablespace", "PERFTEMP" } })
+                {
+                    Control combo = dialog.Controls.Find(box[0], true)[0];
+                    combo.Text = box[1];
+                    foreach (TextBox inner in MoreInner(combo).OfType<TextBox>()) inner.Text = box[1];
+                }
+                Button browse = (Button)dialog.Controls.Find("btnBrowseTablespace", true)[0];
+                // A button clicks only where it is shown: its tab first.
+                for (Control tab = browse; tab != null; tab = tab.Parent) if (tab is TabPage) tabs.SelectedTab = (TabPage)tab;
+                dialog.BeginInvoke(new Action(() => browse.PerformClick()));
+            });
+            Form browser = Find<Form>(f => f.GetType().Name == "BrowserDialog");
+            TreeView tree = On(browser, () => browser.Controls.Find("i3NetworkBrowserControl1", true).OfType<TreeView>().First());
+            On(browser, () => tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "tmp"));
+            Click(browser, "btnOk");
+            Wait(() => On(dialog, () => dialog.Controls.Find("txtDir", true)[0].Text != ""), "the folder browsed");
+            Console.WriteLine("tabs: " + On(dialog, () => string.Join(",", tabs.TabPages.Cast<TabPage>().Select(t => { tabs.SelectedTab = t; return tabs.SelectedTab.Name; }))));
+            Click(dialog, "btnOk");
+            Wait(() => On(wizard, () => dialog.IsDisposed || !dialog.Visible) && !MoreBusy(wizard), "the advanced dialog to close");
+            MoreAdvanced(wizard, "btnCancel");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreOaServlet()
+        {
+            MoreTea("OA");
+            APM_BaseWizard wizard = MoreWizard("StepOAProperties");
+            MoreSelect(wizard, "cmbServer", "localhost");
+            MoreSelect(wizard, "cmbSID", "ORA1");
+            On(wizard, () => ((CheckBox)MoreControl(wizard, "chkInsight")).Checked = true);
+            MoreSelect(wizard, "cmbListenerMode", "forms_servlet");
+            MoreSelect(wizard, "cmbFormServer", "localhost");
+            MoreType(wizard, "cmbInstances", "PROD");
+            MoreType(wizard, "txtInstanceName", "OA1");
+            MoreNext(wizard, "StepOAFormsListener");
+            MoreSelect(wizard, "cmbJVM", "JVM1");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreOaListener()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepOAProperties");
+            MoreNext(wizard, "StepOANetwork");
+            Console.WriteLine("no port: " + MoreMessage(wizard, wizard));
+            MoreType(wizard, "txtPort", "9000");
+            MoreClick(wizard, "btnAdd");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreOtherStatic()
+        {
+            MoreTea("OT");
+            APM_BaseWizard wizard = MoreWizard("StepOtherProperties");
+            MoreSelect(wizard, "cmbInstance", "OT0");
+            MoreType(wizard, "cmbInstance", "OT2");
+            MoreNext(wizard, "StepOtherPorts");
+            MoreType(wizard, "txtFromPort", "9100");
+            MoreType(wizard, "txtToPort", "9000");
+            Console.WriteLine("9100-9000: " + MoreMessage(wizard, MoreControl(wizard, "btnAdd")));
+            MoreType(wizard, "txtFromPort", "9000");
+            MoreType(wizard, "txtToPort", "9100");
+            MoreClick(wizard, "btnAdd");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreOtherDynamic()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepOtherProperties");
+            On(wizard, () => ((RadioButton)MoreControl(wizard, "optDynamic")).Checked = true);
+            MoreNext(wizard, "StepOtherDynamicPorts");
+            Console.WriteLine("no program: " + MoreMessage(wizard, wizard));
+            MoreKeys(wizard, "txtInclude", "srv.exe");
+            MoreClick(wizard, "btnAddInclude");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreOtherRemote()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepOtherProperties");
+            On(wizard, () => ((RadioButton)MoreControl(wizard, "optRemote")).Checked = true);
+            MoreSettle(wizard);
+            MoreNext(wizard, "StepOtherPorts");
+            MoreType(wizard, "txtFromPort", "8080");
+            MoreType(wizard, "txtToPort", "8080");
+            MoreClick(wizard, "btnAdd");
+            MoreNext(wizard, "StepOtherMonitor");
+            Console.WriteLine("none chosen: " + MoreStays(wizard, "StepOtherMonitor"));
+            On(wizard, () => ((ListView)MoreControl(wizard, "lstDetected")).Items.Cast<ListViewItem>().First(i => i.Text == "127.0.0.1").Selected = true);
+            MoreClick(wizard, "btnAdd");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreReplicationUnix()
+        {
+            MoreTea("RS");
+            APM_BaseWizard wizard = MoreWizard("StepSybaseReplicationProperties");
+            MoreSelect(wizard, "cmbServers", "localhost");
+            MoreType(wizard, "txtRSHost", "rshost");
+            MoreType(wizard, "txtRSInstance", "RS2");
+            MoreType(wizard, "txtUser", "sa");
+            MoreType(wizard, "txtPassword", "pw");
+            MoreType(wizard, "txtSQLPath", "/opt/sybase/interfaces");
+            // No port 0: the port stays empty, and a step without its port does not go on.
+            Console.WriteLine("port 0 typed: '" + MoreKeys(wizard, "txtPort", "0") + "' " + MoreStays(wizard, "StepSybaseReplicationProperties"));
+            MoreType(wizard, "txtPort", "2500");
+            MoreNext(wizard, "StepSybaseReplicationOsAuthentication");
+            MoreType(wizard, "txtUser", "sybase");
+            MoreType(wizard, "txtPassword", "pw");
+            MoreNext(wizard, "StepSybaseReplicationASE");
+            MoreType(wizard, "txtASEHost", "asehost");
+            MoreType(wizard, "txtASEInstance", "ASE1");
+            MoreType(wizard, "txtPort", "5000");
+            MoreType(wizard, "txtRSSDDatabase", "RS2_RSSD");
+            MoreType(wizard, "txtUser", "sa");
+            MoreType(wizard, "txtPassword", "pw");
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        /// <summary>The new-instance dialog of an install: the technology, in App1's tier Tier1.</summary>
+        private static void MoreTea(string technology)
+        {
+            Form tea = Find<Form>(f => f.GetType().Name == "dlgNewInstanceDefinition");
+            Choose(tea, "cmbTechnology", technology);
+            Choose(tea, "cmbEnvironment", "App1");
+            Choose(tea, "cmbApptier", "Tier1");
+            Click(tea, "btnOk");
+        }
+
+        /// <summary>Types the keys one by one into the box (as the keyboard does: each key the box's KeyPress lets through); returns the text it shows.</summary>
+        private static string MoreKeys(APM_BaseWizard wizard, string box, string keys)
+        {
+            MoreSettle(wizard);
+            return On(wizard, () =>
+            {
+                Control control = MoreControl(wizard, box);
+                TextBox inner = MoreInner(control).OfType<TextBox>().LastOrDefault() ?? (TextBox)control;
+                inner.Text = "";
+                foreach (char key in keys)
+                {
+                    KeyPressEventArgs e = new KeyPressEventArgs(key);
+                    typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(inner, new object[] { e });
+                    if (!e.Handled) inner.AppendText(key.ToString());
+                    typeof(Control).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(inner, new object[] { new KeyEventArgs((Keys)char.ToUpperInvariant(key)) });
+                }
+                return inner.Text;
+            });
+        }
+
+        /// <summary>Next where the step's own rule keeps the wizard on it: "stayed" when no request went out and the step is still shown.</summary>
+        private static string MoreStays(APM_BaseWizard wizard, string step)
+        {
+            MoreSettle(wizard);
+            On(wizard, () => ((Button)wizard.Controls["btnNext"]).PerformClick());
+            return !MoreBusy(wizard) && MoreAt(wizard, step) ? "stayed" : "went on";
+        }
+
+        /// <summary>Clicks the control (the wizard: its Next) where a rule shows a message; returns the message's caption, once closed.</summary>
+        private static string MoreMessage(APM_BaseWizard wizard, Control button)
+        {
+            MoreSettle(wizard);
+            button = button == wizard ? wizard.Controls["btnNext"] : button;
+            wizard.BeginInvoke(new Action(() => ((Button)button).PerformClick()));
+            Form message = Find<Form>(f => f.GetType().Name == "frmMessage");
+            string caption = On(message, () => message.Text);
+            Click(message, c => c is Button && "Ok".Equals(c.Tag));
+            Wait(() => On(wizard, () => message.IsDisposed || !message.Visible), "the message to close");
+            return caption;
         }
 
         // ---- the wizard's steps ----

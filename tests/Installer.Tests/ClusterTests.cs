@@ -259,10 +259,15 @@ namespace Installer.Tests
             Click(form, c => c.Name == button);
         }
 
+        /// <summary>Clicks the button once it and the form take input (checked and clicked in one go: a request may disable them).</summary>
         internal static bool Click(Form form, Func<Control, bool> which)
         {
-            Wait(() => On(form, () => form.Enabled && All(form).Any(c => which(c) && c.Enabled)), "a button of " + form.Name);
-            On(form, () => ((Button)All(form).First(which)).PerformClick());
+            Wait(() => On(form, () =>
+            {
+                Button button = form.Enabled ? (Button)All(form).FirstOrDefault(c => which(c) && c.Enabled) : null;
+                if (button != null) button.PerformClick();
+                return button != null;
+            }), "a button of " + form.Name);
             return true;
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
@@ -25,6 +26,58 @@ namespace Installer.Tests
             {
                 Connect(installer, servers, focalPoint);
                 Assert.True(servers.Received(servers.GuiPort + " in-main-progress-handler attach"));
+            }
+        }
+
+        [Fact]
+        public void WebInstallOnNewServerRunsThroughItsActionItemsToFinish()
+        {
+            Installer installer = new Installer();
+            string host = Dns.GetHostName().ToLowerInvariant();
+            int agentPort = Servers.FreePort();
+            // A basic agent already answers on the new server: the GUI server uploads the FocalPoint to it and switches it.
+            // The installer's folder and parameters.xml as TargetStepsTests sets them (the free space is checked).
+            using (new TargetStepsTests())
+            using (Servers servers = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort))
+            {
+                APM_BaseWizard wizard = installer.StartWizard(WebArguments(installer, servers, "Add"));
+                Choose(wizard, "RadioBtnInstI3onMI3");
+                AddServerTests.Next(wizard, "StepFramework");
+                PreciseCombo os = AddServerTests.Find<PreciseCombo>(wizard, "I3ComboServerType");
+                Installer.On(wizard, () => os.SelectedIndex = AddServerTests.IndexOf(os, "Windows"));
+                Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditServerName").Text = host);
+                AddServerTests.Next(wizard, "StepFrameworkWindows");
+                Form advanced = Dialog(wizard, "BtnAdvanced", "FrmFrameworkAdvancedWin");
+                Installer.On(advanced, () => AddServerTests.Find<Control>(advanced, "I3EditListenerPort").Text = agentPort.ToString());
+                Installer.On(advanced, () => AddServerTests.Find<Control>(advanced, "I3EditGuiPort").Text = Servers.FreePort().ToString());
+                Installer.On(advanced, () => AddServerTests.Find<Control>(advanced, "I3EditShutDownPort").Text = Servers.FreePort().ToString());
+                Ok(wizard, advanced);
+                // The step tells that a basic agent answers at that port.
+                AddServerTests.AnswerBox(wizard);
+                Installer.On(wizard, () => AddServerTests.Find<RadioButton>(wizard, "RadioBtnManual").Checked = true);
+                AddServerTests.Next(wizard, "StepPWSelection");
+                Installer.On(wizard, () => AddServerTests.Find<RadioButton>(wizard, "RadioBtnSql").Checked = true);
+                AddServerTests.Next(wizard, "StepSql");
+                Installer.On(wizard, () => AddServerTests.Find<PreciseCombo>(wizard, "I3ComboInstance").Text = "SQL1");
+                Installer.On(wizard, () => AddServerTests.Find<PreciseCombo>(wizard, "I3ComboDatabase").Text = "precise");
+                foreach (string[] box in new[] { new[] { "I3EditUser", "sa" }, new[] { "I3EditPass", "pw" }, new[] { "txtDataPath", "C:\\data" }, new[] { "txtLogPath", "C:\\log" } })
+                    Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, box[0]).Text = box[1]);
+                // A manual schema: the repository is created by hand, an action item of the install.
+                Form sql = Dialog(wizard, "BtnAdvanced", "FrmPwAdvancedSql");
+                Installer.On(sql, () => AddServerTests.Find<CheckBox>(sql, "chkManualSchema").Checked = true);
+                Ok(wizard, sql);
+                AddServerTests.Next(wizard, "StepSummary");
+                AddServerTests.Next(wizard, "StepUninstallActionItems");
+                Assert.True(servers.Received(servers.GuiPort + " in-main-progress-handler install-new-framework"));
+                Assert.True(servers.Received(agentPort + " agent in-switch-to-i3fp"));
+                // The item is checked and marked performed: none is left, the step goes on by itself.
+                CheckBox item = AddServerTests.Wait(() => Installer.On(wizard, () => wizard.Controls.Find("ucChkBox", true).FirstOrDefault() as CheckBox));
+                Installer.On(wizard, () => item.Checked = true);
+                Button performed = AddServerTests.Find<Button>(wizard, "btnPerformed");
+                AddServerTests.Wait(() => Installer.On(wizard, () => performed.Visible && performed.Enabled) ? performed : null);
+                AddServerTests.Post(wizard, () => performed.PerformClick());
+                AddServerTests.WaitStep(wizard, "StepFinish");
+                Finish(installer, wizard);
             }
         }
 
@@ -144,6 +197,20 @@ namespace Installer.Tests
             RadioButton button = (RadioButton)step.GetType().GetField(radio, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(step);
             AddServerTests.Wait(() => Installer.On(wizard, () => button.Visible) ? button : null);
             Installer.On(wizard, () => button.Checked = true);
+        }
+
+        /// <summary>Clicks the button and waits for the dialog it opens.</summary>
+        private static Form Dialog(APM_BaseWizard wizard, string button, string dialog)
+        {
+            AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, button).PerformClick());
+            return AddServerTests.Wait(() => AddServerTests.OpenForm(dialog));
+        }
+
+        /// <summary>Presses the dialog's OK and waits for it to close.</summary>
+        private static void Ok(APM_BaseWizard wizard, Form dialog)
+        {
+            AddServerTests.Post(dialog, () => AddServerTests.Find<Button>(dialog, "btnOk").PerformClick());
+            AddServerTests.Wait(() => AddServerTests.OpenForm(dialog.GetType().Name) == null ? wizard : null);
         }
 
         /// <summary>Presses Finish; the wizard closes.</summary>

@@ -121,8 +121,14 @@ namespace Installer.Tests
             {
                 ToTargetStep("UNIX", "StepFrameworkUnixTemplate");
                 Type("I3EditUser", "apmtest");
-                Type("I3EditPass", Password);
+                Type("I3EditPass", "wrong-password");
                 Type("I3EditDir", folder);
+                // A refused login shows the error and opens no browser.
+                Click("BtnDir");
+                Assert.NotEqual("", CloseMessage());
+                WaitStep("StepFrameworkUnixTemplate");
+                Assert.Empty(On(() => Application.OpenForms.OfType<BrowserDialog>().Where(dialog => dialog.Visible).ToArray()));
+                Type("I3EditPass", Password);
                 // The browser opens at the folder, listing what the target holds there; OK takes the folder selected.
                 Click("BtnDir");
                 BrowserDialog browser = null;
@@ -234,6 +240,39 @@ namespace Installer.Tests
                     System.Diagnostics.Process.GetProcessById(int.Parse(File.ReadAllText(pid).Trim())).Kill();
                 if (Directory.Exists(folder))
                     Directory.Delete(Path.GetDirectoryName(folder), true);
+            }
+        }
+
+        [Fact]
+        public void AddServerWindowsCredentialsAreCheckedOnTheTarget()
+        {
+            // The Add-Server wizard over an OS apptier install (as AddServerTests opens it), automatic install on this
+            // machine by its name, whose own accounts cppi checks.
+            using (Servers servers = new Servers(installer.CdRoot, false, "-env", "Env1"))
+            {
+                APM_BaseWizard os = AddServerTests.StartApptierInstall(servers, "OS");
+                while (AddServerTests.Wait(() => AddServerTests.CurrentStep(os) == "StepOSProperties" ? (object)os : AddServerTests.OpenForm("frmMessage")) != os)
+                    AddServerTests.AnswerBox(os);
+                AddServerTests.Post(os, () => AddServerTests.Find<Button>(os, "btnAdd").PerformClick());
+                APM_BaseWizard add = AddServerTests.Wait(() => APM_BaseWizard.m_instance is com.precise.server.APM_Wizard ? APM_BaseWizard.m_instance : null);
+                AddServerTests.WaitStep(add, "StepServer");
+                PreciseCombo flavor = AddServerTests.Find<PreciseCombo>(add, "I3ComboServerType");
+                AddServerTests.Wait(() => Installer.On(add, () => flavor.Items.Count > 0) ? flavor : null);
+                Installer.On(add, () => flavor.SelectedIndex = AddServerTests.IndexOf(flavor, "Windows"));
+                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditServerName").Text = Dns.GetHostName());
+                AddServerTests.Next(add, "StepServerWindows");
+                Installer.On(add, () => AddServerTests.Find<RadioButton>(add, "RadioChangeCredentials").Checked = true);
+                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditDomain").Text = ".");
+                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditUser").Text = "apmtest");
+                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditPass").Text = "wrong-password");
+                AddServerTests.Post(add, () => AddServerTests.Find<Button>(add, "btnNext").PerformClick());
+                var refused = (com.precise.shared.message.frmMessage)AddServerTests.Wait(() => AddServerTests.OpenForm("frmMessage"));
+                Assert.Equal(clsResource.GetRes("AS58"), Installer.On(refused, () => refused.Message));
+                AddServerTests.AnswerBox(add);
+                Assert.Equal("StepServerWindows", AddServerTests.CurrentStep(add));
+                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditPass").Text = Password);
+                AddServerTests.Next(add, "StepSummary");
+                Installer.On(os, () => { add.Close(); os.setIsMainWizard(false); os.Close(); return true; });
             }
         }
 

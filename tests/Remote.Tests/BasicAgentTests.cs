@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using com.precise.shared.clsI3BAInstallerUnix;
+using com.precise.shared.i3exception;
 using Xunit;
 
 namespace Remote.Tests
@@ -51,6 +52,15 @@ namespace Remote.Tests
             }
             Assert.Equal("<setup/>", File.ReadAllText(Path.Combine(folder, "setup.xml")));
             Assert.Equal("installed\n", File.ReadAllText(Path.Combine(folder, "agent-installed.txt")));
+        }
+
+        [Fact]
+        public void FolderTheUserCannotCreateStopsTheInstall()
+        {
+            string distribution = Path.GetTempPath();
+            clsI3BAInstallerUnix installer = new clsI3BAInstallerUnix(distribution, UnixTarget.Host, FreePort(), UnixTarget.User,
+                UnixTarget.Password, "/proc/precise/i3", distribution, false, delegate { });
+            Assert.Equal(com.precise.shared.resource.clsResource.GetRes("360"), Assert.Throws<clsI3Exception>(() => installer.CreateBasicAgent()).Message);
         }
     }
 }

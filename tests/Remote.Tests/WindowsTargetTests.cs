@@ -86,10 +86,30 @@ namespace Remote.Tests
             // The detector comes in the SQL package: Win.exe unpacks it on this machine, Unix.zip goes to the Unix target.
             DetectOsCmd local = new DetectOsCmd(SessionPool.getSession(UnixTarget.ThisMachine, OSType.Local, "", ""));
             Assert.Equal(System.Environment.OSVersion.Platform.ToString(), local.GetOs(null).Trim());
-            Assert.Equal("true", Verified(new DetectOsCmd(SessionPool.getSession(UnixTarget.Host, OSType.Unix, UnixTarget.User, UnixTarget.Password)).execute()));
+            AbstractSession unix = SessionPool.getSession(UnixTarget.Host, OSType.Unix, UnixTarget.User, UnixTarget.Password);
+            Assert.Equal("Linux", new DetectOsCmd(unix).GetOs(null).Trim());
+            unix.closeSession();
             Assert.Contains("-1", new DetectOsCmd(SessionPool.getSession(UnixTarget.Host, OSType.Unix, UnixTarget.User, "wrong-password")).execute().OuterXml);
             ADInstallerServices.cleanServer(UnixTarget.ThisMachine, OSType.Local, "", "");
             ADInstallerServices.cleanServer(UnixTarget.Host, OSType.Unix, UnixTarget.User, UnixTarget.Password);
+        }
+
+        [Fact]
+        public void PooledSessionIsReusedUntilTheServerIsCleaned()
+        {
+            // A Unix session keeps its shell and its temporary folder on the target between commands.
+            AbstractSession session = SessionPool.getSession(UnixTarget.Host, OSType.Unix, UnixTarget.User, UnixTarget.Password);
+            Assert.Equal("apmtest", session.execute("whoami", "").Trim());
+            string temp = session.TempDir;
+            Assert.True(Directory.Exists(temp));
+            session.closeSession();
+            Assert.Same(session, SessionPool.getSession(UnixTarget.Host, OSType.Unix, UnixTarget.User, UnixTarget.Password));
+            Assert.NotSame(session, SessionPool.getSession(UnixTarget.Host, OSType.Unix, UnixTarget.User, "other-password"));
+            session.closeSession();
+            ADInstallerServices.cleanServer(UnixTarget.Host, OSType.Unix, UnixTarget.User, UnixTarget.Password);
+            Assert.False(session.IsOpen);
+            Assert.False(Directory.Exists(temp));
+            Assert.NotSame(session, SessionPool.getSession(UnixTarget.Host, OSType.Unix, UnixTarget.User, UnixTarget.Password));
         }
 
         [Fact]

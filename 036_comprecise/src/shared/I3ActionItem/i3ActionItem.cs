@@ -113,7 +113,8 @@ namespace com.precise.shared.I3ActionItem
 
         private void updateLocation()
         {
-            if (webBrowser1.Document.Body != null)
+            // Without a browser engine (Mono) there is no document: the height stays as it is.
+            if (webBrowser1.Document != null && webBrowser1.Document.Body != null)
             {
                 // Grows or shrinks to the document's full scroll height, since the browser has
                 // scroll bars disabled.

@@ -365,6 +365,9 @@ namespace com.precise.shared.I3BaseApptierWizard
                     item.isRunnable = true;
                 item.showMandatory(XmlUtility.GetTextAsBoolWithDefault(dataRow, "BLOCKING", false));
                 m_items.Add(item);
+                // Without a browser engine (Mono) no document completes: the item is ready as it is.
+                if (item.webBrws.Document == null)
+                    item_OnReady(item);
                 // A blank line separates the items in the copied text.
                 m_strClipboard += "\r\n\r\n";
             }

@@ -21,7 +21,8 @@ namespace com.precise.shared.ad_installer_toolkit.commands
             // The detector executable ships in the SQL package, so that package is copied before
             // it runs.
             m_session.copyPackage( DBType.Sql ); //package must be copied
-            result = m_session.execute( DETECT_COMMAND, DETECT_COMMAND_ARGUMENT );
+            // A Unix shell doesn't look in its current folder, where the package is unzipped.
+            result = m_session.execute( (m_session.OsType == OSType.Unix ? "./" : "") + DETECT_COMMAND, DETECT_COMMAND_ARGUMENT );
             return result;
         }
 
