@@ -211,9 +211,12 @@ namespace GuiServer
                     // The forms servlet, or a forms listener (the wizard's two branches).
                     return Selected(s, name, new List<string> { "forms_servlet", "listener" });
                 case "os-required":
-                    // The sybase replication server's files are read as an OS user on a server that is not a Windows one.
+                case "os-domain":
+                    // The sybase replication server's files are read as an OS user on a server that is not a Windows one (whose user has no domain).
+                    if (technology != "RS") return null;
                     Dictionary<string, string> added;
                     bool windows = m_servers.TryGetValue(server, out added) && added.Any(p => p.Key.StartsWith("server-machine-flavor-") && p.Value.ToLower().Contains("windows"));
+                    if (name == "os-domain") return Program.Field(name, s.P(name)).Replace("<enabled>true</enabled>", "<enabled>" + windows.ToString().ToLower() + "</enabled>");
                     return Program.Field(name, (!windows).ToString().ToLower());
                 case "sybase-replication-server-rssd-instance":
                 case "sybase-replication-server-rssd-database":

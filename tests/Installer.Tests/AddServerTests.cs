@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Reflection;
@@ -12,9 +13,9 @@ using Xunit;
 namespace Installer.Tests
 {
     /// <summary>
-    /// The Add-Server wizard (server/) opened over an OS apptier install as the README starts it, against the stand-in
-    /// with a basic agent on this machine's own name: the server step's rules, then a manual Windows install (setup.xml
-    /// and the agent saved) through summary, install, action items and finish.
+    /// The Add-Server wizard (server/) opened over an OS apptier install as the README starts it, against the stand-in,
+    /// this machine's own name as the server: the server step's rules, then a manual Windows install (setup.xml and the
+    /// agent saved) through summary, install, action items and finish. The automatic paths are in the classes below.
     /// </summary>
     public class AddServerTests
     {
@@ -27,15 +28,8 @@ namespace Installer.Tests
             File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_WIN.exe"), "agent");
             using (Servers servers = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort, "-env", "Env1"))
             {
-                APM_BaseWizard os = StartApptierInstall(servers, "OS");
-                // The recommend step skips itself when the server suggests no instance.
-                while (Wait(() => CurrentStep(os) == "StepOSProperties" ? (object)os : OpenForm("frmMessage")) != os) AnswerBox(os);
-                Post(os, () => Find<Button>(os, "btnAdd").PerformClick());
-                APM_BaseWizard wizard = Wait(() => APM_BaseWizard.m_instance is com.precise.server.APM_Wizard ? APM_BaseWizard.m_instance : null);
-                WaitStep(wizard, "StepServer");
-                PreciseCombo flavor = Find<PreciseCombo>(wizard, "I3ComboServerType");
-                Wait(() => Installer.On(wizard, () => flavor.Items.Count > 0) ? flavor : null);
-                Installer.On(wizard, () => flavor.SelectedIndex = AddServerTests.IndexOf(flavor, "Windows"));
+                APM_BaseWizard os;
+                APM_BaseWizard wizard = OpenAddServer(servers, "Windows", out os);
 
                 // localhost is refused with a message; the name keeps to its mask.
                 Installer.On(wizard, () => Find<Control>(wizard, "I3EditServerName").Text = "localhost");
@@ -44,14 +38,7 @@ namespace Installer.Tests
                 Assert.Equal("StepServer", CurrentStep(wizard));
 
                 // Manual Windows: setup.xml and the agent saved, the agent answers, the server is added.
-                Installer.On(wizard, () => Find<Control>(wizard, "I3EditServerName").Text = host.ToUpperInvariant());
-                // The advanced dialog sets the agent's listener port.
-                Post(wizard, () => Find<Button>(wizard, "BtnAdvanced").PerformClick());
-                Form advanced = Wait(() => OpenForm("dlgAdvancedWindows"));
-                Installer.On(advanced, () => Find<Control>(advanced, "I3EditListenerPort").Text = agentPort.ToString());
-                Post(advanced, () => Find<Button>(advanced, "btnOk").PerformClick());
-                Wait(() => OpenForm("dlgAdvancedWindows") == null ? wizard : null);
-                Next(wizard, "StepServerWindows");
+                ToMethodStep(wizard, host.ToUpperInvariant(), "dlgAdvancedWindows", agentPort, "StepServerWindows");
                 Installer.On(wizard, () => Find<RadioButton>(wizard, "RadioBtnManual").Checked = true);
                 Next(wizard, "StepAgentWin");
                 string folder = Path.Combine(installer.Temp, "agent");
@@ -61,15 +48,63 @@ namespace Installer.Tests
                 Assert.Contains("<port>" + agentPort + "</port>", File.ReadAllText(Path.Combine(folder, "setup.xml")));
                 Assert.Equal("agent", File.ReadAllText(Path.Combine(folder, "psin_ba_WIN.exe")));
                 Next(wizard, "StepSummary");
-                Next(wizard, "StepInstall");
-                WaitStep(wizard, "StepActionItems", "StepFinish");
-                if (CurrentStep(wizard) == "StepActionItems") Next(wizard, "StepFinish");
-                Assert.True(servers.Received("setup"));
-                Post(wizard, () => Find<Button>(wizard, "btnNext").PerformClick());
-                // The apptier's server combo offers the server just added.
-                PreciseCombo offered = Find<PreciseCombo>(os, "cmbServers");
-                Wait(() => Installer.On(os, () => IndexOf(offered, host) >= 0) ? os : null);
-                Installer.On(os, () => { os.setIsMainWizard(false); os.Close(); return true; });
+                Install(servers, os, wizard, host);
+            }
+        }
+
+        /// <summary>An OS apptier install as the README starts it, its Add button pressed: the Add-Server wizard with the flavor chosen.</summary>
+        internal static APM_BaseWizard OpenAddServer(Servers servers, string flavor, out APM_BaseWizard os)
+        {
+            APM_BaseWizard apptier = os = StartApptierInstall(servers, "OS");
+            // The recommend step skips itself when the server suggests no instance.
+            while (Wait(() => CurrentStep(apptier) == "StepOSProperties" ? (object)apptier : OpenForm("frmMessage")) != apptier) AnswerBox(apptier);
+            Post(apptier, () => Find<Button>(apptier, "btnAdd").PerformClick());
+            APM_BaseWizard wizard = Wait(() => APM_BaseWizard.m_instance is com.precise.server.APM_Wizard ? APM_BaseWizard.m_instance : null);
+            WaitStep(wizard, "StepServer");
+            PreciseCombo flavors = Find<PreciseCombo>(wizard, "I3ComboServerType");
+            Wait(() => Installer.On(wizard, () => flavors.Items.Count > 0) ? flavors : null);
+            Installer.On(wizard, () => flavors.SelectedIndex = IndexOf(flavors, flavor));
+            return wizard;
+        }
+
+        /// <summary>The server named, the agent's listener port set in the advanced dialog, then Next to the method step.</summary>
+        internal static void ToMethodStep(APM_BaseWizard wizard, string name, string dialog, int agentPort, string step)
+        {
+            Installer.On(wizard, () => Find<Control>(wizard, "I3EditServerName").Text = name);
+            Post(wizard, () => Find<Button>(wizard, "BtnAdvanced").PerformClick());
+            Form advanced = Wait(() => OpenForm(dialog));
+            Installer.On(advanced, () => Find<Control>(advanced, "I3EditListenerPort").Text = agentPort.ToString());
+            Post(advanced, () => Find<Button>(advanced, "btnOk").PerformClick());
+            Wait(() => OpenForm(dialog) == null ? wizard : null);
+            Next(wizard, step);
+        }
+
+        /// <summary>From the summary: install, action items, finish; the apptier's server combo then offers the server added.</summary>
+        internal static void Install(Servers servers, APM_BaseWizard os, APM_BaseWizard wizard, string host)
+        {
+            Next(wizard, "StepInstall");
+            WaitStep(wizard, "StepActionItems", "StepFinish");
+            if (CurrentStep(wizard) == "StepActionItems") Next(wizard, "StepFinish");
+            Assert.True(servers.Received("setup"));
+            Post(wizard, () => Find<Button>(wizard, "btnNext").PerformClick());
+            PreciseCombo offered = Find<PreciseCombo>(os, "cmbServers");
+            Wait(() => Installer.On(os, () => IndexOf(offered, host) >= 0) ? os : null);
+            Installer.On(os, () => { os.setIsMainWizard(false); os.Close(); return true; });
+        }
+
+        /// <summary>Ends the agent the wizard started in the folder (its command line names the folder).</summary>
+        internal static void EndAgent(string folder)
+        {
+            foreach (string process in Directory.GetDirectories("/proc"))
+            {
+                try
+                {
+                    if (File.ReadAllText(Path.Combine(process, "cmdline")).Contains(folder)) Process.GetProcessById(int.Parse(Path.GetFileName(process))).Kill();
+                }
+                catch (Exception)
+                {
+                    // Not a process, or one already gone.
+                }
             }
         }
 
@@ -184,6 +219,65 @@ namespace Installer.Tests
                 Thread.Sleep(200);
             }
             throw new TimeoutException();
+        }
+    }
+
+    /// <summary>The Add-Server wizard's automatic Windows path, in a class of its own (one installer Main per test host).</summary>
+    public class AddServerAutomaticWindowsTests
+    {
+        [Fact]
+        public void AddServerAutomaticWindowsInstallsTheAgentOnThisMachine()
+        {
+            Installer installer = new Installer();
+            string host = Dns.GetHostName().ToLowerInvariant(), folder = Path.Combine(installer.Temp, "precise");
+            int agentPort = Servers.FreePort();
+            // The agent the GUI server hands out: the stand-in, which run as "psin_ba_WIN.exe /c" starts the agent its setup.xml names.
+            File.Copy(Path.Combine(Installer.ProgramFolder, "GuiServer.exe"), Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_WIN.exe"));
+            // The installer's tools (cppi.exe, cmd.exe) as TargetStepsTests sets them: the credentials are checked on this machine.
+            using (new TargetStepsTests())
+            using (Servers servers = new Servers(installer.CdRoot, false, "-env", "Env1"))
+            {
+                try
+                {
+                    APM_BaseWizard os;
+                    APM_BaseWizard wizard = AddServerTests.OpenAddServer(servers, "Windows", out os);
+                    AddServerTests.ToMethodStep(wizard, host, "dlgAdvancedWindows", agentPort, "StepServerWindows");
+                    // Automatic with the current account, into a folder of this machine.
+                    Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditDir").Text = folder);
+                    AddServerTests.Next(wizard, "StepSummary");
+                    AddServerTests.Install(servers, os, wizard, host);
+                    Assert.Contains("<port>" + agentPort + "</port>", File.ReadAllText(Path.Combine(folder, "setup.xml")));
+                }
+                finally
+                {
+                    AddServerTests.EndAgent(folder);
+                }
+            }
+        }
+    }
+
+    /// <summary>The Add-Server wizard's automatic Unix path, in a class of its own (one installer Main per test host).</summary>
+    public class AddServerAutomaticUnixTests
+    {
+        [Fact]
+        public void AddServerAutomaticUnixRunsToFinish()
+        {
+            Installer installer = new Installer();
+            string host = Dns.GetHostName().ToLowerInvariant();
+            int agentPort = Servers.FreePort();
+            // The GUI server installs the agent of an automatic Unix server itself: here it answers already.
+            using (Servers servers = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort, "-env", "Env1"))
+            {
+                APM_BaseWizard os;
+                APM_BaseWizard wizard = AddServerTests.OpenAddServer(servers, "UNIX", out os);
+                AddServerTests.ToMethodStep(wizard, host, "dlgAdvancedUnix", agentPort, "StepServerUnix");
+                Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditDir").Text = "/home/apmtest/precise");
+                Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditUser").Text = "apmtest");
+                Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPass").Text = "apmtest1");
+                AddServerTests.Next(wizard, "StepSummary");
+                AddServerTests.Install(servers, os, wizard, host);
+                Assert.True(servers.Received("server-summary"));
+            }
         }
     }
 }

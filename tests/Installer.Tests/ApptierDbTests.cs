@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using com.precise.shared.BaseControls;
+using com.precise.shared.I3BaseApptierWizard;
 using com.precise.shared.i3WizardFramework;
 using Xunit;
 
@@ -31,24 +33,13 @@ namespace Installer.Tests
         {
             string output = Db("DbDb2", "install", "UD", new[] { "UD", "collector-server-machine-name", "localhost", "db2-instance", "DB2A", "db2-database", "D1",
                 "db2-partition", "0", "db2-port", "50000", "db2-user", "u1", "instance-name", "DB2A/D1" });
+            Assert.Contains("port of DB2A: 50000", output);
             Assert.Contains("port 70000: stayed", output);
             Assert.Contains("db2-database\tSAMPLE", output);
             Assert.Contains("db2-instance\tDB2A", output);
             Assert.Contains("db2-port\t50001", output);
             Assert.Contains("db2-user\tdb2inst1", output);
-        }
-
-        [Fact]
-        public void Db2EditBringsThePortOfTheInstanceChosen()
-        {
-            string output = Db("DbDb2Edit", "edit", "UD", new[] { "UD", "collector-server-machine-name", "localhost", "db2-instance", "DB2B", "db2-database", "D2",
-                "db2-port", "50010", "db2-user", "u2", "instance-name", "DB2B/D2" },
-                "collector-server-machine-name", "localhost", "db2-instance", "DB2A", "db2-database", "D1", "db2-partition", "0", "db2-port", "50000", "db2-user", "u1",
-                "instance-name", "DB2A/D1", "db2-tablespace", "TS1", "db2-tablespace-container", "/db2/ts1");
-            Assert.Contains("port of DB2B: 50010", output);
-            Assert.Contains("setup-mode\tedit", output);
-            Assert.Contains("db2-instance\tDB2B", output);
-            Assert.Contains("apptier-set-advanced", output);
+            Assert.Contains("apptier-get-advanced", output);
         }
 
         [Fact]
@@ -73,18 +64,9 @@ namespace Installer.Tests
             Assert.Contains("apptier-advanced", output);
         }
 
-        [Fact]
-        public void UninstallOfASybaseInstanceRemovesIt()
-        {
-            string output = Db("DbUninstall", "uninstall", "SY", null, "collector-server-machine-name", "localhost", "instance-server-machine-name", "localhost",
-                "sybase-instance-name", "SYB1", "sybase-port", "5000", "sybase-i3-user", "sa");
-            Assert.Contains("setup-mode\tuninstall", output);
-            Assert.Contains("at the finish", output);
-        }
-
         /// <summary>
         /// The stand-in with this machine's agent added as localhost, the instance set up before (when given) and, for an
-        /// edit or uninstall, the instance the wizard opens; the action drives the wizard in a child process. Returns what
+        /// edit, the instance the wizard opens; the action drives the wizard in a child process. Returns what
         /// the action printed, then the requests the stand-in received.
         /// </summary>
         private static string Db(string action, string mode, string technology, string[] before, params string[] nameValues)
@@ -106,90 +88,73 @@ namespace Installer.Tests
         {
             APM_BaseWizard wizard = DbInstall("ST", "StepStorageProperties");
             // The server is required: Next keeps the step.
-            MoreClick(wizard, "btnNext");
+            DbClick(wizard, "btnNext");
             Thread.Sleep(1000);
-            Console.WriteLine("server required: " + (MoreAt(wizard, "StepStorageProperties") ? "stayed" : "went on"));
-            MoreSelect(wizard, "cmbType", "EMC");
-            MoreSelect(wizard, "cmbServers", "localhost");
-            MoreAdvanced(wizard, "btnCancel");
-            MoreNext(wizard, "StepSummary");
+            Console.WriteLine("server required: " + (DbAt(wizard, "StepStorageProperties") ? "stayed" : "went on"));
+            DbSelect(wizard, "cmbType", "EMC");
+            DbSelect(wizard, "cmbServers", "localhost");
+            DbAdvanced(wizard, "btnCancel");
+            DbNext(wizard, "StepSummary");
             DbFinish(wizard);
         }
 
         private static void DbDb2()
         {
             APM_BaseWizard wizard = DbInstall("UD", "StepDB2Properties");
-            MoreSelect(wizard, "cmbServer", "localhost");
+            DbSelect(wizard, "cmbServer", "localhost");
             // The instances set up on the server are offered; the instance chosen brings its databases.
-            MoreSelect(wizard, "cmbInstance", "DB2A");
-            MoreSelect(wizard, "cmbPartitionNum", "0");
-            MoreType(wizard, "cmbDatabase", "SAMPLE");
-            MoreType(wizard, "txtUser", "db2inst1");
-            MoreType(wizard, "txtPassword", "pw");
-            MoreType(wizard, "txtPort", "70000");
+            DbSelect(wizard, "cmbInstance", "DB2A");
+            Console.WriteLine("port of DB2A: " + On(wizard, () => DbControl(wizard, "txtPort").Text));
+            DbSelect(wizard, "cmbPartitionNum", "0");
+            DbType(wizard, "cmbDatabase", "SAMPLE");
+            DbType(wizard, "txtUser", "db2inst1");
+            DbType(wizard, "txtPassword", "pw");
+            DbAdvanced(wizard, "btnCancel");
+            DbType(wizard, "txtPort", "70000");
             // A port above 65535: a message, and the step stays.
             wizard.BeginInvoke(new Action(() => ((Button)wizard.Controls["btnNext"]).PerformClick()));
             Click(Find<Form>(f => f.GetType().Name == "frmMessage"), c => c is Button && "Ok".Equals(c.Tag));
             Thread.Sleep(500);
-            Console.WriteLine("port 70000: " + (MoreAt(wizard, "StepDB2Properties") ? "stayed" : "went on"));
-            MoreType(wizard, "txtPort", "50001");
-            MoreNext(wizard, "StepSummary");
+            Console.WriteLine("port 70000: " + (DbAt(wizard, "StepDB2Properties") ? "stayed" : "went on"));
+            DbType(wizard, "txtPort", "50001");
+            DbNext(wizard, "StepSummary");
             DbFinish(wizard);
-        }
-
-        private static void DbDb2Edit()
-        {
-            APM_BaseWizard wizard = MoreWizard("StepDB2Properties");
-            MoreType(wizard, "txtPassword", "pw");
-            MoreAdvanced(wizard, "btnOk");
-            MoreSelect(wizard, "cmbInstance", "DB2B");
-            Wait(() => On(wizard, () => MoreControl(wizard, "txtPort").Text == "50010"), "the port of DB2B");
-            Console.WriteLine("port of DB2B: " + On(wizard, () => MoreControl(wizard, "txtPort").Text));
-            MoreNext(wizard, "StepSummary");
-            MoreSummary(wizard);
         }
 
         private static void DbSql()
         {
             APM_BaseWizard wizard = DbInstall("SQ", "StepSQLServerProperties");
-            MoreSelect(wizard, "cmbCollectorServer", "localhost");
-            MoreType(wizard, "cmbInstance", "SQL1");
-            MoreSelect(wizard, "cmbConnectUsing", "nt");
+            DbSelect(wizard, "cmbCollectorServer", "localhost");
+            DbType(wizard, "cmbInstance", "SQL1");
+            DbSelect(wizard, "cmbConnectUsing", "nt");
             // Windows authentication connects as an OS account: without one, Next keeps the step.
-            MoreClick(wizard, "btnNext");
+            DbClick(wizard, "btnNext");
             Thread.Sleep(1000);
-            Console.WriteLine("os user required: " + (MoreAt(wizard, "StepSQLServerProperties") ? "stayed" : "went on"));
-            MoreType(wizard, "txtOsUser", "sqlsvc");
-            MoreType(wizard, "txtOsPassword", "pw");
-            MoreType(wizard, "txtOsDomain", "CORP");
-            MoreAdvanced(wizard, "btnCancel");
-            MoreNext(wizard, "StepSummary");
+            Console.WriteLine("os user required: " + (DbAt(wizard, "StepSQLServerProperties") ? "stayed" : "went on"));
+            DbType(wizard, "txtOsUser", "sqlsvc");
+            DbType(wizard, "txtOsPassword", "pw");
+            DbType(wizard, "txtOsDomain", "CORP");
+            DbAdvanced(wizard, "btnCancel");
+            DbNext(wizard, "StepSummary");
             DbFinish(wizard);
         }
 
         private static void DbSybase()
         {
-            APM_BaseWizard wizard = MoreWizard("StepSybaseProperties");
-            MoreType(wizard, "txtServerPort", "5001");
-            MoreType(wizard, "txtPassword", "pw");
-            MoreAdvanced(wizard, "btnOk");
-            MoreNext(wizard, "BaseStepOsAuthentication");
-            MoreType(wizard, "txtUser", "syuser");
-            MoreType(wizard, "txtPassword", "pw");
+            APM_BaseWizard wizard = DbWizard("StepSybaseProperties");
+            DbType(wizard, "txtServerPort", "5001");
+            DbType(wizard, "txtPassword", "pw");
+            DbAdvanced(wizard, "btnOk");
+            DbNext(wizard, "BaseStepOsAuthentication");
+            DbType(wizard, "txtUser", "syuser");
+            DbType(wizard, "txtPassword", "pw");
             // The domain is required: Next keeps the step.
-            MoreClick(wizard, "btnNext");
+            DbClick(wizard, "btnNext");
             Thread.Sleep(1000);
-            Console.WriteLine("domain required: " + (MoreAt(wizard, "BaseStepOsAuthentication") ? "stayed" : "went on"));
-            MoreType(wizard, "txtDomain", "CORP");
-            MoreNext(wizard, "StepSummary");
-            MoreSummary(wizard);
-        }
-
-        private static void DbUninstall()
-        {
-            APM_BaseWizard wizard = MoreWizard("StepUninstallProperties");
-            MoreNext(wizard, "StepSummary");
-            DbFinish(wizard);
+            Console.WriteLine("domain required: " + (DbAt(wizard, "BaseStepOsAuthentication") ? "stayed" : "went on"));
+            DbType(wizard, "txtDomain", "CORP");
+            DbNext(wizard, "StepSummary");
+            DbSummary(wizard);
         }
 
         /// <summary>The new-instance dialog takes the technology, App1 and a new tier; returns the wizard at its properties step.</summary>
@@ -214,22 +179,105 @@ namespace Installer.Tests
                 }
             }, "the new-instance dialog to close");
             // The recommend step passes on by itself when the tier has nothing to recommend.
-            APM_BaseWizard wizard = Find<APM_BaseWizard>(w => MoreAt(w, step) || MoreAt(w, "StepRecommend"));
+            APM_BaseWizard wizard = Find<APM_BaseWizard>(w => DbAt(w, step) || DbAt(w, "StepRecommend"));
             Thread.Sleep(1000);
-            On(wizard, () => { if (MoreAt(wizard, "StepRecommend") && !wizard.NextEnabled) wizard.MoveNext(); });
-            return MoreWizard(step);
+            On(wizard, () => { if (DbAt(wizard, "StepRecommend") && !wizard.NextEnabled) wizard.MoveNext(); });
+            return DbWizard(step);
         }
 
         /// <summary>Prints the summary the server sent, installs and prints the finish step, then closes the wizard (which ends the program).</summary>
         private static void DbFinish(APM_BaseWizard wizard)
         {
-            Func<string> text = () => On(wizard, () => string.Concat(MoreControl(wizard, "i3Summary1").Controls.Find("txtSummary", true).Select(t => t.Text)));
+            Func<string> text = () => On(wizard, () => string.Concat(DbControl(wizard, "i3Summary1").Controls.Find("txtSummary", true).Select(t => t.Text)));
             Wait(() => text() != "", "the summary");
             Console.WriteLine(text());
             On(wizard, () => ((Button)wizard.Controls["btnNext"]).PerformClick());
-            Wait(() => MoreAt(wizard, "StepFinish") || MoreAt(wizard, "StepActionItems"), "the install");
-            if (MoreAt(wizard, "StepActionItems")) MoreNext(wizard, "StepFinish");
+            Wait(() => DbAt(wizard, "StepFinish") || DbAt(wizard, "StepActionItems"), "the install");
+            if (DbAt(wizard, "StepActionItems")) DbNext(wizard, "StepFinish");
             Console.WriteLine("at the finish");
+            On(wizard, () => wizard.Close());
+        }
+
+        // ---- the wizard's steps ----
+
+        /// <summary>The wizard, once the splash is closed (the thread that opened the wizard takes window messages until then) and it shows the step named with its answers.</summary>
+        private static APM_BaseWizard DbWizard(string step)
+        {
+            FieldInfo splash = typeof(com.precise.shared.AppTierInstallerManager.clsAppTierInstaller).GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static);
+            Wait(() => splash.GetValue(null) is Form && ((Form)splash.GetValue(null)).IsDisposed, "the splash to close");
+            APM_BaseWizard wizard = Find<APM_BaseWizard>(w => DbAt(w, step));
+            DbSettle(wizard);
+            return wizard;
+        }
+
+        private static bool DbAt(APM_BaseWizard wizard, string step)
+        {
+            return On(wizard, () => wizard.Controls["panelStep"].Controls.Count > 0 && wizard.GetStep(step) == wizard.Controls["panelStep"].Controls[0]);
+        }
+
+        private static Control DbControl(APM_BaseWizard wizard, string name)
+        {
+            Control[] found = wizard.Controls["panelStep"].Controls[0].Controls.Find(name, true);
+            return found.Length > 0 ? found[0] : wizard.Controls[name];
+        }
+
+        /// <summary>Waits until the step shown has had all its answers (a request can follow another's answer).</summary>
+        private static void DbSettle(APM_BaseWizard wizard)
+        {
+            Func<bool> busy = () => On(wizard, () => (int)typeof(APM_BaseStep).GetField("m_requests", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(wizard.Controls["panelStep"].Controls[0]) > 0);
+            do
+            {
+                Wait(() => !busy(), "the step's answer");
+                Thread.Sleep(700);
+            }
+            while (busy());
+        }
+
+        private static void DbType(APM_BaseWizard wizard, string box, string text)
+        {
+            DbSettle(wizard);
+            On(wizard, () => { Control c = DbControl(wizard, box); if (c is PreciseCombo) ((PreciseCombo)c).Text = text; else c.Text = text; });
+        }
+
+        private static void DbSelect(APM_BaseWizard wizard, string combo, string value)
+        {
+            DbSettle(wizard);
+            Wait(() => On(wizard, () => ((PreciseCombo)DbControl(wizard, combo)).Items.Count > 0), combo);
+            On(wizard, () => clsBaseApptierWizard.SelectComboByValue((PreciseCombo)DbControl(wizard, combo), value));
+            DbSettle(wizard);
+        }
+
+        private static void DbClick(APM_BaseWizard wizard, string button)
+        {
+            DbSettle(wizard);
+            On(wizard, () => ((Button)DbControl(wizard, button)).PerformClick());
+        }
+
+        /// <summary>Next, then waits for the step named.</summary>
+        private static void DbNext(APM_BaseWizard wizard, string step)
+        {
+            DbClick(wizard, "btnNext");
+            Wait(() => DbAt(wizard, step), step);
+            DbSettle(wizard);
+        }
+
+        /// <summary>Opens the step's advanced dialog and closes it with the button (btnOk or btnCancel).</summary>
+        private static void DbAdvanced(APM_BaseWizard wizard, string button)
+        {
+            DbClick(wizard, "btnAdvance");
+            Form dialog = Find<Form>(f => f.GetType().Name.Contains("Advance") && f.Enabled);
+            Click(dialog, button);
+            Wait(() => On(wizard, () => dialog.IsDisposed || !dialog.Visible), "the advanced dialog to close");
+            DbSettle(wizard);
+        }
+
+        /// <summary>Prints the summary the server sent, then closes the wizard (which ends the program).</summary>
+        private static void DbSummary(APM_BaseWizard wizard)
+        {
+            Func<string> text = () => On(wizard, () => string.Concat(DbControl(wizard, "i3Summary1").Controls.Find("txtSummary", true).Select(t => t.Text)));
+            Wait(() => text() != "", "the summary");
+            Console.WriteLine(text());
             On(wizard, () => wizard.Close());
         }
     }

@@ -76,6 +76,13 @@ namespace Installer.Tests
         }
 
         [Fact]
+        public void ZProbe()
+        {
+            Edit("MoreProbe", "SP", null, "instance-name", "SAP1", "sap-system", "S01", "default-app-server", "localhost", "db-system-number", "00",
+                "sap-user", "sapu", "client-id", "100", "sap-connection-type", "application-server");
+        }
+
+        [Fact]
         public void OracleNewUserNeedsItsPasswordConfirmedAndShowsTheSchema()
         {
             string summary = Edit("MoreOracleNewUser", "OR", null, "collector-server-machine-name", "localhost", "instance-name", "ORA1", "oracle-home", "/u01/ora",
@@ -153,7 +160,8 @@ namespace Installer.Tests
         public void ReplicationServerOnAUnixServerAsksForItsOsUser()
         {
             string summary = Install("MoreReplicationUnix", "RS", new[] { "OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1" });
-            Assert.Contains("port 0 typed: '' stayed", summary);
+            Assert.Contains("port 0 typed: \"\" stayed", summary);
+            Assert.Contains("domain: False", summary);
             Assert.Contains("os-user\tsybase", summary);
             Assert.Contains("sybase-replication-server-rssd-instance\tASE1", summary);
             Assert.Contains("sybase-replication-server-instance-name\tRS2", summary);
@@ -204,7 +212,7 @@ namespace Installer.Tests
                     ? FormRun.Run(installer, action, "debug", "install", "localhost", servers.GuiPort.ToString(), "x", "", "en", "false")
                     : FormRun.Run(installer, action, "debug", "edit", "localhost", servers.GuiPort.ToString(), technology, new Stand(servers).Setup(technology, nameValues), "en", "false");
                 // The summary's text shows the quotes of the values as single ones.
-                lock (servers.Requests) { File.WriteAllText("/tmp/h11/" + action, output.Replace("'", "\"") + "\n" + string.Join("\n", servers.Requests)); return output.Replace("'", "\"") + "\n" + string.Join("\n", servers.Requests); } //DEBUG
+                lock (servers.Requests) return output.Replace("'", "\"") + "\n" + string.Join("\n", servers.Requests);
             }
         }
 
@@ -334,6 +342,14 @@ namespace Installer.Tests
             MoreNext(wizard, "StepSybaseReplicationASE");
             Console.WriteLine("at the ASE step");
             On(wizard, () => wizard.Close());
+        }
+
+        private static void MoreProbe()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepSapProperties");
+            Form splash = (Form)typeof(com.precise.shared.AppTierInstallerManager.clsAppTierInstaller).GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            for (int i = 0; i < 10; i++) { Console.Error.WriteLine("PROBE " + DateTime.Now.ToString("HH:mm:ss.fff") + " " + splash.IsDisposed + " " + splash.Visible + " " + splash.IsHandleCreated); Thread.Sleep(1000); }
+            throw new Exception("probe");
         }
 
         private static void MoreOracleNewUser()
@@ -486,7 +502,8 @@ namespace Installer.Tests
             // No port 0: the port stays empty, and a step without its port does not go on.
             Console.WriteLine("port 0 typed: '" + MoreKeys(wizard, "txtPort", "0") + "' " + MoreStays(wizard, "StepSybaseReplicationProperties"));
             MoreType(wizard, "txtPort", "2500");
-            MoreNext(wizard, "StepSybaseReplicationOsAuthentication");
+            MoreNext(wizard, "BaseStepOsAuthentication");
+            Console.WriteLine("domain: " + On(wizard, () => ((PreciseTextBox)MoreControl(wizard, "txtDomain")).Enabled));
             MoreType(wizard, "txtUser", "sybase");
             MoreType(wizard, "txtPassword", "pw");
             MoreNext(wizard, "StepSybaseReplicationASE");

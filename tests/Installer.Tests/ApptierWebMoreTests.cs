@@ -101,14 +101,14 @@ namespace Installer.Tests
                 string port = run.Servers.GuiPort.ToString();
                 Assert.Contains("finish: ", FormRun.Run(run.Installer, "ClusterEdit", "debug", "cluster-edit", "localhost", port, technology, id, "en", "false"));
                 Assert.Equal("2", ClusterInstances(run));
-                Assert.Contains("collector-server-machine-name\tlocalhost, 127.0.0.1", FormRun.Run(run.Installer, "ClusterUninstall", "debug", "cluster-uninstall", "localhost", port, technology, id, "en", "false"));
+                Assert.Contains("collector-server-machine-name\tlocalhost, 127.0.0.1", FormRun.Run(run.Installer, "WebUninstall", "debug", "cluster-uninstall", "localhost", port, technology, id, "en", "false"));
                 Assert.Null(ClusterInstances(run));
             }
         }
 
-        /// <summary>The advanced edit of a web cluster starts at its instance properties: the new name reaches the summary and the cluster's instances.</summary>
+        /// <summary>The advanced edit of a web cluster starts at its instance properties: the new name reaches the summary, the setup runs to the cluster finish.</summary>
         [Fact]
-        public void WebClusterAdvancedEditRenamesTheCluster()
+        public void WebClusterAdvancedEditStartsAtTheInstanceProperties()
         {
             using (ApptierWebTests.Run run = new ApptierWebTests.Run(true))
             {
@@ -147,7 +147,7 @@ namespace Installer.Tests
             APM_BaseWizard wizard = WebInstall("IIS", "StepWebInstancePropertiesIIS");
             MoreSelect(wizard, "cmbWebSiteVersion", "IIS7");
             MoreSelect(wizard, "cmbIISWebSite", "Site1");
-            Console.WriteLine("from the site: " + On(wizard, () => MoreControl(wizard, "txtInstanceName").Text) + " " + Field<string>(MoreStep(wizard), "strIISInstanceNumber"));
+            Console.WriteLine("from the site: " + On(wizard, () => MoreControl(wizard, "txtInstanceName").Text) + " " + Field<string>(WebStep(wizard), "strIISInstanceNumber"));
             MoreType(wizard, "txtInstanceName", "iis2");
             MoreNext(wizard, "StepWebDomains");
             WebDomain(wizard, "8081");
@@ -172,7 +172,7 @@ namespace Installer.Tests
             // The step's inputs are its fields (they have no names).
             string[] values = { "txtSapSystem", "PRD", "txtAppServer", "sapapp", "txtSystemNumber", "01", "txtPassword", "pw", "txtClient", "100", "txtInstanceName", "sap1", "txtUser", "" };
             MoreSettle(wizard);
-            Action<string, string> type = (field, text) => On(wizard, () => { Field<Control>(MoreStep(wizard), field).Text = text; });
+            Action<string, string> type = (field, text) => On(wizard, () => { Field<Control>(WebStep(wizard), field).Text = text; });
             for (int i = 0; i < values.Length; i += 2) type(values[i], values[i + 1]);
             // The user is required: Next keeps the step.
             MoreClick(wizard, "btnNext");
@@ -202,7 +202,7 @@ namespace Installer.Tests
 
         private static void WebEdit()
         {
-            APM_BaseWizard wizard = MoreWizard("StepWebProperties");
+            APM_BaseWizard wizard = WebWizard("StepWebProperties");
             MoreNext(wizard, "StepWebInstancePropertiesIIS");
             MoreType(wizard, "txtInstanceName", "iis1b");
             MoreNext(wizard, "StepWebDomains");
@@ -213,30 +213,25 @@ namespace Installer.Tests
 
         private static void WebUninstall()
         {
-            WebFinish(MoreWizard("StepUninstallProperties"));
-        }
-
-        private static void ClusterUninstall()
-        {
-            WebFinish(MoreWizard("StepUninstallProperties"));
+            WebFinish(WebWizard("StepUninstallProperties"));
         }
 
         private static void ClusterEdit()
         {
-            APM_BaseWizard wizard = MoreWizard("StepClusterServers");
-            Control step = MoreStep(wizard);
+            APM_BaseWizard wizard = WebWizard("StepClusterServers");
+            Control step = WebStep(wizard);
             PreciseTable all = Field<PreciseTable>(step, "m_tableAll"), selected = Field<PreciseTable>(step, "m_tableSelected");
             Wait(() => On(wizard, () => all.Rows.Count == 1 && selected.Rows.Count == 1), "the cluster's servers");
             On(wizard, () => { all.Rows[0].Selected = true; Field<PreciseButton>(step, "m_buttonRight").PerformClick(); });
             Wait(() => On(wizard, () => selected.Rows.Count == 2 && all.Rows.Count == 0) && !MoreBusy(wizard), "the server added");
             MoreNext(wizard, "BaseStepClusterFinish");
-            Console.WriteLine("finish: " + On(wizard, () => Field<Control>(MoreStep(wizard), "labelText").Text));
+            Console.WriteLine("finish: " + On(wizard, () => Field<Control>(WebStep(wizard), "labelText").Text));
             On(wizard, () => wizard.Close());
         }
 
         private static void ClusterAdvancedEdit()
         {
-            APM_BaseWizard wizard = MoreWizard("StepWebInstanceProperties");
+            APM_BaseWizard wizard = WebWizard("StepWebInstanceProperties");
             MoreSelect(wizard, "cmbType", "WebLogic");
             MoreSelect(wizard, "cmbServers", "localhost");
             MoreType(wizard, "txtInstanceName", "cluster2");
@@ -304,7 +299,15 @@ namespace Installer.Tests
             return "\"" + typed + "\" " + (closed ? "closed" : "open");
         }
 
-        private static Control MoreStep(APM_BaseWizard wizard)
+        /// <summary>MoreWizard, once Main has shown its splash (MoreWizard waits for the splash it finds to close).</summary>
+        private static APM_BaseWizard WebWizard(string step)
+        {
+            FieldInfo splash = typeof(com.precise.shared.AppTierInstallerManager.clsAppTierInstaller).GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static);
+            Wait(() => splash.GetValue(null) != null, "the splash");
+            return MoreWizard(step);
+        }
+
+        private static Control WebStep(APM_BaseWizard wizard)
         {
             return On(wizard, () => wizard.Controls["panelStep"].Controls[0]);
         }

@@ -264,7 +264,8 @@ namespace Installer.Tests
                 Installer.On(wizard, () => { all.Rows[0].Selected = true; ApptierWebTests.Run.Field<PreciseButton>(wizard, "m_buttonRight").PerformClick(); return true; });
                 ApptierWebTests.Run.WaitFor(() => Installer.On(wizard, () => selected.Rows.Count == 2 && all.Rows.Count == 0));
                 run.Next(wizard, "BaseStepClusterFinish");
-                Assert.True(run.Servers.Received("get-cluster-name"));
+                // The finish step asks for the cluster's name once it shows.
+                ApptierWebTests.Run.WaitFor(() => run.Servers.Received("get-cluster-name"));
             }
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -19,7 +20,10 @@ namespace Installer.Tests
     /// machine's own name, driven in a child process (FormRun) as the wizard's close ends the program: the SQL Server
     /// PMDB on a manual Windows install, whose agent the user starts once its files are saved, through progress
     /// (the agent becomes the new FocalPoint and sets up the framework), the licence step and finish; and the Oracle
-    /// PMDB with its schema and tablespaces dialog on an agent already running, whose licence is refused.
+    /// PMDB with its schema and tablespaces dialog on an agent already running, whose licence is refused. The automatic
+    /// methods install the agent on the test servers' 127.0.0.1 (TargetStepsTests): Windows through cppi as apmwin, with
+    /// SQL Server on Windows authentication and the SQL advanced dialog; Unix over SSH as apmtest, with the Unix advanced
+    /// dialog and Oracle on a manual schema, the action item the framework setup leaves.
     /// </summary>
     public class FrameworkCdTests
     {
@@ -86,6 +90,79 @@ namespace Installer.Tests
                     Assert.Contains(value, framework);
                 Assert.True(agent.Received(guiPort + " in-license-simple apply-license"));
             }
+        }
+
+        [Fact]
+        public void CdSqlServerWindowsAuthenticationAutomaticWindowsRunsToFinish()
+        {
+            Installer installer = new Installer();
+            int agentPort = Servers.FreePort(), guiPort = Servers.FreePort(), shutdownPort = Servers.FreePort();
+            string name = "t" + Guid.NewGuid().ToString("N").Substring(0, 8), folder = "/Temp/" + name;
+            // The CD's agent: the stand-in, which run in its folder starts the agent its setup.xml names.
+            File.Copy(Path.Combine(Installer.ProgramFolder, "GuiServer.exe"), Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_WIN.exe"));
+            // The SQL Server instance the Windows account logs on to ("~" is how the detectors are told to use it).
+            File.WriteAllText(Path.Combine(installer.Temp, "apm-databases.xml"), "<databases><sql-server instance='SQL1' user='~' password='~' edition='Enterprise Edition'"
+                + " collation='Latin1_General_CS_AS' data-path='C:\\data' version='Microsoft SQL Server 2008 R2 (RTM) - 10.50.1600.1 (X64)'><database name='master' case-sensitive='true'/></sql-server></databases>");
+            File.WriteAllLines(Path.Combine(installer.Temp, "input.txt"), new[] { @"C:\Temp\" + name, agentPort.ToString(), guiPort.ToString(), shutdownPort.ToString(), installer.Temp });
+            try
+            {
+                Assert.Equal("Finish", FormRun.Run(installer, "CdSqlWindowsAuthentication", installer.CdRoot));
+                // The agent was copied to the target over cppi and started there, became the FocalPoint and set up the framework.
+                string framework = File.ReadAllLines(Path.Combine(folder, "agent.log")).First(line => line.StartsWith(guiPort + " framework "));
+                foreach (string value in new[] { "dbms-type=mssql", "dbms-instance=SQL1", "dbms-database=pmdb", "dbms-use-win-authentication=true",
+                    "server-machine-service-authentication-user-127.0.0.1=sqlsvc", "server-machine-service-authentication-domain-127.0.0.1=CORP",
+                    "dbms-file-groups=PMDB_FG", "dbms-collation=Latin1_General_CS_AS", "dbms-data-size=300", "dbms-data-growth=20", "dbms-log-size=100", "dbms-log-growth=10" })
+                    Assert.Contains(value, framework);
+            }
+            finally
+            {
+                CdEndAgent(folder);
+            }
+        }
+
+        [Fact]
+        public void CdOracleManualSchemaAutomaticUnixRunsThroughItsActionItemToFinish()
+        {
+            Installer installer = new Installer();
+            int agentPort = Servers.FreePort(), guiPort = Servers.FreePort(), shutdownPort = Servers.FreePort();
+            string folder = "/home/apmtest/t" + Guid.NewGuid().ToString("N").Substring(0, 8) + "/precise";
+            // The CD's agent for the target's OS: run in the folder it is copied to, it starts the basic agent stand-in there.
+            File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_Linux"), "#!/bin/sh\nnohup mono '" + Path.Combine(Installer.ProgramFolder, "GuiServer.exe")
+                + "' -cd '" + installer.CdRoot + "' -data \"$PWD/data\" -agent 127.0.0.1:" + agentPort + " >agent.log 2>&1 &\n");
+            File.WriteAllLines(Path.Combine(installer.Temp, "input.txt"), new[] { folder, agentPort.ToString(), guiPort.ToString(), shutdownPort.ToString(), installer.Temp });
+            try
+            {
+                // (The program prints what the target's shell answers.)
+                Assert.Equal("Finish", FormRun.Run(installer, "CdOracleManualSchemaUnix", installer.CdRoot).Split('\n').Last());
+                // The listener bound to the server's address, as the Unix advanced dialog asked.
+                Assert.Contains("<bind-listener-address>127.0.0.1</bind-listener-address>", File.ReadAllText(Path.Combine(folder, "setup.xml")));
+                string framework = File.ReadAllLines(Path.Combine(folder, "agent.log")).First(line => line.StartsWith(guiPort + " framework "));
+                foreach (string value in new[] { "dbms-type=oracle", "dbms-server=127.0.0.1", "dbms-instance=ORCL", "dbms-port=1521", "dbms-version=11g",
+                    "dbms-i3-user=PMDB_USER", "dbms-tablespaces-folder=/u01/oradata" })
+                    Assert.Contains(value, framework);
+            }
+            finally
+            {
+                CdEndAgent(folder);
+                Directory.Delete(Path.GetDirectoryName(folder), true);
+            }
+        }
+
+        /// <summary>Ends the agent started in the folder and removes the folder.</summary>
+        private static void CdEndAgent(string folder)
+        {
+            foreach (string process in Directory.GetDirectories("/proc"))
+            {
+                try
+                {
+                    if (File.ReadAllText(Path.Combine(process, "cmdline")).Contains(folder + "/")) System.Diagnostics.Process.GetProcessById(int.Parse(Path.GetFileName(process))).Kill();
+                }
+                catch (Exception)
+                {
+                    // Not a process, or one that ended.
+                }
+            }
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
         }
     }
 
@@ -177,6 +254,142 @@ namespace Installer.Tests
             AddServerTests.AnswerBox(wizard);
             Wait(() => StepProgress.checkListenerStatus(input[0], int.Parse(input[1])) != ListenerType.NO_LISTENER, "the agent");
             AddServerTests.Next(wizard, "StepApplyLicense");
+            CdFinish(wizard);
+        }
+
+        /// <summary>Next, then waits for the step once its handlers are done: none is waiting in a DoEvents loop (TargetStepsTests).</summary>
+        private static void CdNext(APM_BaseWizard wizard, string step)
+        {
+            AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "btnNext").PerformClick());
+            Wait(() => AddServerTests.CurrentStep(wizard) == step && !On(wizard, () => Environment.StackTrace.Contains("DoEvents")), step);
+        }
+
+        /// <summary>
+        /// From the EULA to the automatic method step of the OS given, for 127.0.0.1 (the test servers) after this machine
+        /// was named (the framework server step refuses that address, TargetStepsTests), the folder (input[0]) typed in. The
+        /// installer's tools are in its own folder and the detectors run here read the home folder input[4].
+        /// </summary>
+        private static APM_BaseWizard CdAutomatic(string[] input, string os, string step)
+        {
+            string folder = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(folder, "036_comprecise"))) folder = Path.GetDirectoryName(folder.TrimEnd('/'));
+            Environment.CurrentDirectory = com.precise.shared.utils.clsUtils.STARTUP_WORKING_DIR = Path.Combine(folder, "036_comprecise", "bin");
+            Environment.SetEnvironmentVariable("HOME", input[4]);
+            CdParameters();
+            APM_BaseWizard wizard = Find<APM_BaseWizard>(w => w.Controls["lblStepTitle"].Text != "");
+            On(wizard, () => AddServerTests.Find<RadioButton>(wizard, "RadioBtnAccept").Checked = true);
+            AddServerTests.Next(wizard, "StepFramework");
+            CdType(AddServerTests.Find<Control>(wizard, "I3ComboServerType"), os);
+            CdType(AddServerTests.Find<Control>(wizard, "I3EditServerName"), Dns.GetHostName());
+            CdNext(wizard, step);
+            InstallParameters.FwServerName = "127.0.0.1";
+            CdType(AddServerTests.Find<Control>(wizard, "I3EditDir"), input[0]);
+            return wizard;
+        }
+
+        /// <summary>The advanced dialog of the method step: the agent's listener and the new FocalPoint's ports (input[1..3]).</summary>
+        private static string[][] CdPorts(string[] input, params string[][] more)
+        {
+            return new[] { new[] { "I3EditListenerPort", input[1] }, new[] { "I3EditGuiPort", input[2] }, new[] { "I3EditShutDownPort", input[3] } }.Concat(more).ToArray();
+        }
+
+        /// <summary>
+        /// Opens the dialog of the step's Advanced button, types the values in its boxes (again, until the dialog has loaded
+        /// its own and shows them) and presses OK.
+        /// </summary>
+        private static void CdAdvanced(APM_BaseWizard wizard, string dialog, string[][] values)
+        {
+            AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "BtnAdvanced").PerformClick());
+            Form advanced = AddServerTests.Wait(() => AddServerTests.OpenForm(dialog));
+            Wait(() =>
+            {
+                foreach (string[] value in values) CdType(AddServerTests.Find<Control>(advanced, value[0]), value[1]);
+                Thread.Sleep(500);
+                return values.All(value => On(advanced, () => CdText(AddServerTests.Find<Control>(advanced, value[0]))) == value[1]);
+            }, "the typed values");
+            AddServerTests.Post(advanced, () => AddServerTests.Find<Button>(advanced, "btnOk").PerformClick());
+            AddServerTests.Wait(() => AddServerTests.OpenForm(dialog) == null ? wizard : null);
+        }
+
+        /// <summary>What a box shows: a check box's state, a combo's own text (typed into its text box), another control's Text.</summary>
+        private static string CdText(Control box)
+        {
+            if (box is CheckBox) return ((CheckBox)box).Checked.ToString();
+            return box is PreciseCombo ? ((PreciseCombo)box).Text : box.Text;
+        }
+
+        /// <summary>Types the text in the box: a combo's item of that value is selected, a check box set.</summary>
+        private static void CdType(Control box, string text)
+        {
+            PreciseCombo combo = box as PreciseCombo;
+            On(box, () =>
+            {
+                if (box is CheckBox) ((CheckBox)box).Checked = bool.Parse(text);
+                else if (combo == null) box.Text = text;
+                else if (AddServerTests.IndexOf(combo, text) >= 0) combo.SelectedIndex = AddServerTests.IndexOf(combo, text);
+                else combo.Text = text;
+            });
+        }
+
+        /// <summary>
+        /// Windows automatic on 127.0.0.1 as apmwin; the PMDB on SQL Server with Windows authentication, a new database
+        /// whose file groups, sizes and collation the SQL advanced dialog sets; the login and version checked on this machine.
+        /// </summary>
+        private static void CdSqlWindowsAuthentication()
+        {
+            string[] input = File.ReadAllLines(Path.Combine(Path.GetTempPath(), "input.txt"));
+            APM_BaseWizard wizard = CdAutomatic(input, "Windows", "StepFrameworkWindows");
+            CdAdvanced(wizard, "FrmFrameworkAdvancedWin", CdPorts(input));
+            On(wizard, () => AddServerTests.Find<RadioButton>(wizard, "RadioChangeCredentials").Checked = true);
+            foreach (string[] value in new[] { new[] { "I3EditDomain", "." }, new[] { "I3EditUser", "apmwin" }, new[] { "I3EditPass", "apmtest1" } })
+                CdType(AddServerTests.Find<Control>(wizard, value[0]), value[1]);
+            CdNext(wizard, "StepPWSelection");
+            On(wizard, () => AddServerTests.Find<RadioButton>(wizard, "RadioBtnSqlWinAuthentication").Checked = true);
+            CdNext(wizard, "StepSqlWinAuthentication");
+            foreach (string[] value in new[] { new[] { "I3ComboInstance", "SQL1" }, new[] { "I3ComboDatabase", "pmdb" }, new[] { "I3EditDomain", "CORP" },
+                new[] { "I3EditUser", "sqlsvc" }, new[] { "I3EditPass", "pw" }, new[] { "txtDataPath", @"C:\data" }, new[] { "txtLogPath", @"C:\log" } })
+                CdType(AddServerTests.Find<Control>(wizard, value[0]), value[1]);
+            // A new database: its file groups, sizes and collation.
+            CdAdvanced(wizard, "FrmPwAdvancedSql", new[] { new[] { "txtFileGroups", "PMDB_FG" }, new[] { "txtDataSize", "300" }, new[] { "txtDataGrowth", "20" },
+                new[] { "txtLogSize", "100" }, new[] { "txtLogGrowth", "10" }, new[] { "cmbCollation", "Latin1_General_CS_AS" } });
+            // Next checks the login and the version as the Windows account.
+            CdNext(wizard, "StepSummary");
+            AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "btnNext").PerformClick());
+            AddServerTests.Wait(() => AddServerTests.CurrentStep(wizard) == "StepApplyLicense" ? wizard : null, 150);
+            CdFinish(wizard);
+        }
+
+        /// <summary>
+        /// Unix automatic on 127.0.0.1 as apmtest, the listener bound to that address (the Unix advanced dialog); the PMDB on
+        /// Oracle with a manual schema (its advanced dialog), which the framework setup leaves as an action item.
+        /// </summary>
+        private static void CdOracleManualSchemaUnix()
+        {
+            string[] input = File.ReadAllLines(Path.Combine(Path.GetTempPath(), "input.txt"));
+            APM_BaseWizard wizard = CdAutomatic(input, "UNIX", "StepFrameworkUnixTemplate");
+            CdType(AddServerTests.Find<Control>(wizard, "I3EditUser"), "apmtest");
+            CdType(AddServerTests.Find<Control>(wizard, "I3EditPass"), "apmtest1");
+            CdAdvanced(wizard, "FrmFrameworkAdvancedUnix", CdPorts(input, new[] { "chkBindAddress", "True" }));
+            CdNext(wizard, "StepPWSelection");
+            On(wizard, () => AddServerTests.Find<RadioButton>(wizard, "RadioBtnOracle").Checked = true);
+            CdNext(wizard, "StepOracle");
+            foreach (string[] value in new[] { new[] { "I3ComboServer", "127.0.0.1" }, new[] { "I3ComboSid", "ORCL" }, new[] { "I3EditPort", "1521" } })
+                CdType(AddServerTests.Find<Control>(wizard, value[0]), value[1]);
+            // The schema is made by hand: the DBA login is not asked for.
+            CdAdvanced(wizard, "FrmPwAdvancedOracle_manualSchema", new[] { new[] { "chkManualSchema", "True" }, new[] { "chkUsePartition", "True" }, new[] { "comboDbVersion", "11g" } });
+            CdNext(wizard, "StepOracleSchema");
+            foreach (string[] value in new[] { new[] { "I3ComboUser", "PMDB_USER" }, new[] { "I3EditPass", "secret" }, new[] { "I3EditPassConfirm", "secret" }, new[] { "I3EditDir", "/u01/oradata" } })
+                CdType(AddServerTests.Find<Control>(wizard, value[0]), value[1]);
+            CdNext(wizard, "StepSummary");
+            AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "btnNext").PerformClick());
+            AddServerTests.Wait(() => AddServerTests.CurrentStep(wizard) == "StepUninstallActionItems" ? wizard : null, 150);
+            // The item is checked and marked performed: none is left, the step goes on by itself.
+            CheckBox item = AddServerTests.Wait(() => On(wizard, () => wizard.Controls.Find("ucChkBox", true).FirstOrDefault() as CheckBox));
+            On(wizard, () => item.Checked = true);
+            Button performed = AddServerTests.Find<Button>(wizard, "btnPerformed");
+            AddServerTests.Wait(() => On(wizard, () => performed.Visible && performed.Enabled) ? performed : null);
+            AddServerTests.Post(wizard, () => performed.PerformClick());
+            AddServerTests.WaitStep(wizard, "StepApplyLicense");
             CdFinish(wizard);
         }
 

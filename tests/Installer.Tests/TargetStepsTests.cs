@@ -243,39 +243,6 @@ namespace Installer.Tests
             }
         }
 
-        [Fact]
-        public void AddServerWindowsCredentialsAreCheckedOnTheTarget()
-        {
-            // The Add-Server wizard over an OS apptier install (as AddServerTests opens it), automatic install on this
-            // machine by its name, whose own accounts cppi checks.
-            using (Servers servers = new Servers(installer.CdRoot, false, "-env", "Env1"))
-            {
-                APM_BaseWizard os = AddServerTests.StartApptierInstall(servers, "OS");
-                while (AddServerTests.Wait(() => AddServerTests.CurrentStep(os) == "StepOSProperties" ? (object)os : AddServerTests.OpenForm("frmMessage")) != os)
-                    AddServerTests.AnswerBox(os);
-                AddServerTests.Post(os, () => AddServerTests.Find<Button>(os, "btnAdd").PerformClick());
-                APM_BaseWizard add = AddServerTests.Wait(() => APM_BaseWizard.m_instance is com.precise.server.APM_Wizard ? APM_BaseWizard.m_instance : null);
-                AddServerTests.WaitStep(add, "StepServer");
-                PreciseCombo flavor = AddServerTests.Find<PreciseCombo>(add, "I3ComboServerType");
-                AddServerTests.Wait(() => Installer.On(add, () => flavor.Items.Count > 0) ? flavor : null);
-                Installer.On(add, () => flavor.SelectedIndex = AddServerTests.IndexOf(flavor, "Windows"));
-                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditServerName").Text = Dns.GetHostName());
-                AddServerTests.Next(add, "StepServerWindows");
-                Installer.On(add, () => AddServerTests.Find<RadioButton>(add, "RadioChangeCredentials").Checked = true);
-                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditDomain").Text = ".");
-                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditUser").Text = "apmtest");
-                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditPass").Text = "wrong-password");
-                AddServerTests.Post(add, () => AddServerTests.Find<Button>(add, "btnNext").PerformClick());
-                var refused = (com.precise.shared.message.frmMessage)AddServerTests.Wait(() => AddServerTests.OpenForm("frmMessage"));
-                Assert.Equal(clsResource.GetRes("AS58"), Installer.On(refused, () => refused.Message));
-                AddServerTests.AnswerBox(add);
-                Assert.Equal("StepServerWindows", AddServerTests.CurrentStep(add));
-                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditPass").Text = Password);
-                AddServerTests.Next(add, "StepSummary");
-                Installer.On(os, () => { add.Close(); os.setIsMainWizard(false); os.Close(); return true; });
-            }
-        }
-
         // ---- helpers ----------------------------------------------------------------------------------------
 
         /// <summary>The licence accepted, this machine named as the framework server of the OS given, then the target step
@@ -381,6 +348,63 @@ namespace Installer.Tests
                 if (DateTime.Now > end)
                     throw new TimeoutException();
                 Thread.Sleep(200);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The Add-Server wizard's Windows server step, which checks the credentials on the target (a class of its own: the
+    /// apptier run it opens over is left to its test host).
+    /// </summary>
+    public class AddServerTargetTests : IDisposable
+    {
+        private readonly string startupFolder = clsUtils.STARTUP_WORKING_DIR, currentFolder = Environment.CurrentDirectory;
+
+        public AddServerTargetTests()
+        {
+            // The installer runs its tools (cppi.exe, cmd.exe) from its own folder.
+            string folder = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(folder, "036_comprecise")))
+                folder = Path.GetDirectoryName(folder);
+            Environment.CurrentDirectory = clsUtils.STARTUP_WORKING_DIR = Path.Combine(folder, "036_comprecise", "bin");
+        }
+
+        public void Dispose()
+        {
+            clsUtils.STARTUP_WORKING_DIR = startupFolder;
+            Environment.CurrentDirectory = currentFolder;
+        }
+
+        [Fact]
+        public void AddServerWindowsCredentialsAreCheckedOnTheTarget()
+        {
+            // The Add-Server wizard over an OS apptier install (as AddServerTests opens it), automatic install on this
+            // machine by its name, whose own accounts cppi checks.
+            using (Servers servers = new Servers(new Installer().CdRoot, false, "-env", "Env1"))
+            {
+                APM_BaseWizard os = AddServerTests.StartApptierInstall(servers, "OS");
+                while (AddServerTests.Wait(() => AddServerTests.CurrentStep(os) == "StepOSProperties" ? (object)os : AddServerTests.OpenForm("frmMessage")) != os)
+                    AddServerTests.AnswerBox(os);
+                AddServerTests.Post(os, () => AddServerTests.Find<Button>(os, "btnAdd").PerformClick());
+                APM_BaseWizard add = AddServerTests.Wait(() => APM_BaseWizard.m_instance is com.precise.server.APM_Wizard ? APM_BaseWizard.m_instance : null);
+                AddServerTests.WaitStep(add, "StepServer");
+                PreciseCombo flavor = AddServerTests.Find<PreciseCombo>(add, "I3ComboServerType");
+                AddServerTests.Wait(() => Installer.On(add, () => flavor.Items.Count > 0) ? flavor : null);
+                Installer.On(add, () => flavor.SelectedIndex = AddServerTests.IndexOf(flavor, "Windows"));
+                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditServerName").Text = Dns.GetHostName());
+                AddServerTests.Next(add, "StepServerWindows");
+                Installer.On(add, () => AddServerTests.Find<RadioButton>(add, "RadioChangeCredentials").Checked = true);
+                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditDomain").Text = ".");
+                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditUser").Text = "apmtest");
+                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditPass").Text = "wrong-password");
+                AddServerTests.Post(add, () => AddServerTests.Find<Button>(add, "btnNext").PerformClick());
+                var refused = (com.precise.shared.message.frmMessage)AddServerTests.Wait(() => AddServerTests.OpenForm("frmMessage"));
+                Assert.Equal(clsResource.GetRes("AS58"), Installer.On(refused, () => refused.Message));
+                AddServerTests.AnswerBox(add);
+                Assert.Equal("StepServerWindows", AddServerTests.CurrentStep(add));
+                Installer.On(add, () => AddServerTests.Find<Control>(add, "I3EditPass").Text = "apmtest1");
+                AddServerTests.Next(add, "StepSummary");
+                Installer.On(os, () => { add.Close(); os.setIsMainWizard(false); os.Close(); return true; });
             }
         }
     }

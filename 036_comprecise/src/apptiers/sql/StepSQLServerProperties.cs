@@ -499,6 +499,8 @@ namespace com.precise.apptiers.sql
                 {
                     sqlcheck.Checked = false;
                 }
+                // Nothing is sent: the Next or Advanced that asked is over.
+                m_isNext = m_isAdvanced = false;
                 return;
             }
             
