@@ -108,6 +108,8 @@ namespace GuiServer
                     return Program.Field(name, Own(s, name), Known("OR", s, "instance-name"));
                 case "emc-asm-port":
                     return Program.Field(name, Known("OR", s, "oracle-port", "instance-name=emc-asm-instance").FirstOrDefault() ?? s.P(name));
+                case "emc-asm-home":
+                    return Program.Field(name, Known("OR", s, "oracle-home", "instance-name=emc-asm-instance").FirstOrDefault() ?? s.P(name));
                 case "sqlserver-authentication":
                     // Windows authentication, and the other methods the SQL Server instances set up use.
                     return Program.Field(name, Own(s, name), new[] { "nt" }.Union(Known(technology, null, name)).ToList());

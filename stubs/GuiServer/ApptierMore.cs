@@ -31,6 +31,8 @@ namespace GuiServer
         {
             string technology = s.P("setup-process").StartsWith("apptier-") ? s.P("setup-process").Substring("apptier-".Length) : "", agentType;
             if (s.Service == "in-file-list") return FileList(s, request);
+            // The cluster requests (in-cluster-*) of these technologies are the cluster modes' (ApptierWeb.cs).
+            if (s.Service != null && s.Service.StartsWith("in-cluster-")) return null;
             lock (Program.Lock)
             {
                 if (type == "add-technology")

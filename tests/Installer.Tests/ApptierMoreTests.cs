@@ -17,9 +17,10 @@ namespace Installer.Tests
 {
     /// <summary>
     /// The siebel, sap, tuxedo, mq, sdk, oracle, oa, sybase replication and other apptier wizards, each opened in a
-    /// child process (FormRun) from its debug edit command line on an instance set up on the GUI server stand-in: the
-    /// values typed reach the server, whose summary the wizard shows; each properties step's rules keep the wizard on
-    /// the step.
+    /// child process (FormRun) from its debug edit command line on an instance set up on the GUI server stand-in, or
+    /// from its install command line through the new-instance dialog: the values typed reach the server, whose summary
+    /// the wizard shows; each step's rules (required fields, port masks and ranges, password confirmation) keep the
+    /// wizard on the step.
     /// </summary>
     public class ApptierMoreTests
     {
@@ -73,13 +74,6 @@ namespace Installer.Tests
         public void ReplicationServerOnAWindowsServerGoesStraightToTheAse()
         {
             Assert.Contains("at the ASE step", Edit("MoreReplicationWindows", "RS", null, ReplicationValues("127.0.0.1")));
-        }
-
-        [Fact]
-        public void ZProbe()
-        {
-            Edit("MoreProbe", "SP", null, "instance-name", "SAP1", "sap-system", "S01", "default-app-server", "localhost", "db-system-number", "00",
-                "sap-user", "sapu", "client-id", "100", "sap-connection-type", "application-server");
         }
 
         [Fact]
@@ -344,14 +338,6 @@ namespace Installer.Tests
             On(wizard, () => wizard.Close());
         }
 
-        private static void MoreProbe()
-        {
-            APM_BaseWizard wizard = MoreWizard("StepSapProperties");
-            Form splash = (Form)typeof(com.precise.shared.AppTierInstallerManager.clsAppTierInstaller).GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            for (int i = 0; i < 10; i++) { Console.Error.WriteLine("PROBE " + DateTime.Now.ToString("HH:mm:ss.fff") + " " + splash.IsDisposed + " " + splash.Visible + " " + splash.IsHandleCreated); Thread.Sleep(1000); }
-            throw new Exception("probe");
-        }
-
         private static void MoreOracleNewUser()
         {
             APM_BaseWizard wizard = MoreWizard("StepOracleProperties");
@@ -573,6 +559,11 @@ namespace Installer.Tests
         /// <summary>The wizard, once it shows the step named and its answer has come.</summary>
         private static APM_BaseWizard MoreWizard(string step)
         {
+            // Until the thread that opened the wizard closes the splash, it and Main's thread take window messages too: the
+            // wizard's thread waits meanwhile (Mono's X11 driver fails when two threads handle one window's messages).
+            APM_BaseWizard shown = Find<APM_BaseWizard>(w => true);
+            Form splash = (Form)typeof(com.precise.shared.AppTierInstallerManager.clsAppTierInstaller).GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            On(shown, () => { for (DateTime end = DateTime.Now.AddSeconds(30); !splash.IsDisposed && DateTime.Now < end; ) Thread.Sleep(50); });
             APM_BaseWizard wizard = Find<APM_BaseWizard>(w => MoreAt(w, step) && !MoreBusy(w));
             MoreSettle(wizard);
             return wizard;

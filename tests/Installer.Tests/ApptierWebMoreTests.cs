@@ -299,11 +299,18 @@ namespace Installer.Tests
             return "\"" + typed + "\" " + (closed ? "closed" : "open");
         }
 
-        /// <summary>MoreWizard, once Main has shown its splash (MoreWizard waits for the splash it finds to close).</summary>
+        /// <summary>
+        /// MoreWizard, once Main's splash is closed: Main's idle loop takes the splash's messages until the program closes
+        /// it, 5 s after the wizard shows, and under Mono a second thread taking X messages then can crash; so the splash
+        /// closes as soon as it shows (its FormClosed ends that loop).
+        /// </summary>
         private static APM_BaseWizard WebWizard(string step)
         {
-            FieldInfo splash = typeof(com.precise.shared.AppTierInstallerManager.clsAppTierInstaller).GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static);
-            Wait(() => splash.GetValue(null) != null, "the splash");
+            FieldInfo field = typeof(com.precise.shared.AppTierInstallerManager.clsAppTierInstaller).GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static);
+            com.precise.shared.clsSplashScreen.Splash splash = null;
+            Wait(() => (splash = (com.precise.shared.clsSplashScreen.Splash)field.GetValue(null)) != null && splash.IsHandleCreated, "the splash");
+            System.Threading.Thread.Sleep(1000);
+            splash.BeginInvoke(new Action(splash.CloseSplash));
             return MoreWizard(step);
         }
 

@@ -72,8 +72,8 @@ namespace Installer.Tests
                 Assert.True(servers.Received(agentPort + " agent in-switch-to-i3fp"));
                 // The item is checked and marked performed: none is left, the step goes on by itself.
                 CheckBox item = AddServerTests.Wait(() => Installer.On(wizard, () => wizard.Controls.Find("ucChkBox", true).FirstOrDefault() as CheckBox));
+                Assert.Contains("dbms-instance=SQL1", Installer.On(wizard, () => string.Concat(item.Parent.Controls.OfType<Label>().Select(l => l.Text))));
                 Installer.On(wizard, () => item.Checked = true);
-                System.Threading.Thread.Sleep(2000); Installer.On(wizard, () => { var bmp = new System.Drawing.Bitmap(wizard.Width, wizard.Height); wizard.DrawToBitmap(bmp, new System.Drawing.Rectangle(0, 0, wizard.Width, wizard.Height)); bmp.Save("/tmp/h9/ai.png"); return true; });
                 Button performed = AddServerTests.Find<Button>(wizard, "btnPerformed");
                 AddServerTests.Wait(() => Installer.On(wizard, () => performed.Visible && performed.Enabled) ? performed : null);
                 AddServerTests.Post(wizard, () => performed.PerformClick());

@@ -365,9 +365,17 @@ namespace com.precise.shared.I3BaseApptierWizard
                     item.isRunnable = true;
                 item.showMandatory(XmlUtility.GetTextAsBoolWithDefault(dataRow, "BLOCKING", false));
                 m_items.Add(item);
-                // Without a browser engine (Mono) no document completes: the item is ready as it is.
+                // Without a browser engine (Mono) no document completes and nothing shows: the item's text is shown
+                // plain in the browser's place, and the item is ready as it is.
                 if (item.webBrws.Document == null)
+                {
+                    Label text = new Label();
+                    text.Text = removeHtmlTags(dataRow.SelectSingleNode("TEXT").InnerText);
+                    text.Bounds = item.webBrws.Bounds;
+                    item.Controls.Add(text);
+                    text.BringToFront();
                     item_OnReady(item);
+                }
                 // A blank line separates the items in the copied text.
                 m_strClipboard += "\r\n\r\n";
             }
