@@ -73,7 +73,12 @@ namespace GuiServer
                 case "apptier-set-server-next":
                     string server = s.P("collector-server-machine-name");
                     if (!m_servers.ContainsKey(server)) return Program.Error("unknown-server", "server", server);
-                    break;
+                    // The ASP.NET instances a server runs: the web .NET instances set up on it (none: a general process).
+                    if (technology != "DN" || request.SelectSingleNode("required-response-elements/detected-web-instances") == null) break;
+                    List<Dictionary<string, string>> web = WebInstances(server);
+                    return Program.Response("<detected-web-instances><enabled>" + (web.Count > 0).ToString().ToLower() + "</enabled><detected><rowset>" + string.Concat(web.Select(p => "<row>"
+                        + string.Concat(new[] { "application-name", "process-name", "instance-name" }.Select(c => "<" + c + ">" + Program.Esc(p[c]) + "</" + c + ">")) + "</row>"))
+                        + "</rowset></detected></detected-web-instances>" + Program.Field("type", web.Count > 0 ? "web" : "general"));
                 case "setup":
                     if (technology != "") return Start(s, ApptierSetup(s, technology, instance));
                     break;
@@ -93,11 +98,24 @@ namespace GuiServer
                 string fields = Program.Field("recovered-instance-id", s.Params.ContainsKey("recovered-instance-id") ? s.P("recovered-instance-id") : null, recovered), error;
                 foreach (XmlNode required in request.SelectNodes("required-response-elements/*[name() != 'recovered-instance-id']"))
                 {
-                    fields += RequiredField(s, required.Name, out error);
+                    // The application pools of a .NET instance's server: those of its web instances, and the session's.
+                    fields += technology == "DN" && required.Name == "application-pool" ? Program.Field(required.Name, s.Params.ContainsKey(required.Name) ? s.P(required.Name) : null,
+                        WebInstances(s.P("collector-server-machine-name")).Select(p => p[required.Name]).Where(v => v != "").Distinct()) : RequiredField(s, required.Name, out error);
                 }
                 return Program.Response(fields);
             }
             return ApptierMore(s, type, request) ?? ApptierWeb(s, type, request) ?? ApptierDb(s, type, request);
+        }
+
+        /// <summary>The parameters of the web .NET instances set up on the server, each with its application, process, name and pool.</summary>
+        private List<Dictionary<string, string>> WebInstances(string server)
+        {
+            string[] columns = { "application-name", "process-name", "instance-name", "application-pool" };
+            lock (m_instances)
+            {
+                return m_instances.Where(i => !i.Uninstalled && i.Technology == "DN" && i.Server == server && i.Params.ContainsKey("type") && i.Params["type"] == "web")
+                    .Select(i => columns.ToDictionary(c => c, c => i.Params.ContainsKey(c) ? i.Params[c] : "")).ToList();
+            }
         }
 
         /// <summary>setup of an apptier instance: a new one gets its id (an instance of its technology, server and name is there once).</summary>

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using com.precise.shared.AppTierInstallerManager;
 using com.precise.shared.BaseControls;
 using com.precise.shared.i3WizardFramework;
+using com.precise.shared.resource;
 using Xunit;
 
 namespace Installer.Tests
@@ -242,8 +243,19 @@ namespace Installer.Tests
                     APM_BaseWizard os;
                     APM_BaseWizard wizard = AddServerTests.OpenAddServer(servers, "Windows", out os);
                     AddServerTests.ToMethodStep(wizard, host, "dlgAdvancedWindows", agentPort, "StepServerWindows");
-                    // Automatic with the current account, into a folder of this machine.
+                    // Automatic into a folder of this machine, as apmtest: a wrong password is refused on the target
+                    // (AS58) and the step stays; the right one goes on.
                     Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditDir").Text = folder);
+                    Installer.On(wizard, () => AddServerTests.Find<RadioButton>(wizard, "RadioChangeCredentials").Checked = true);
+                    Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditDomain").Text = ".");
+                    Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditUser").Text = "apmtest");
+                    Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPass").Text = "wrong-password");
+                    AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "btnNext").PerformClick());
+                    var refused = (com.precise.shared.message.frmMessage)AddServerTests.Wait(() => AddServerTests.OpenForm("frmMessage"));
+                    Assert.Equal(clsResource.GetRes("AS58"), Installer.On(refused, () => refused.Message));
+                    AddServerTests.AnswerBox(wizard);
+                    Assert.Equal("StepServerWindows", AddServerTests.CurrentStep(wizard));
+                    Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPass").Text = "apmtest1");
                     AddServerTests.Next(wizard, "StepSummary");
                     AddServerTests.Install(servers, os, wizard, host);
                     Assert.Contains("<port>" + agentPort + "</port>", File.ReadAllText(Path.Combine(folder, "setup.xml")));

@@ -322,7 +322,7 @@ namespace Installer.Tests
             On(form, () => { rows().ClearSelection(); rows().Rows[0].Selected = true; });
             Wait(() => On(form, () => Field<PreciseButton>(tier(), "m_btnMove").Enabled), "Move");
             DialogMove move = Dialog<DialogMove>(form, tier(), "m_btnMove", d => true, null);
-            report += " | " + On(move, () => ((PreciseCombo)Field<PreciseCombo>(move, "m_cmbThisApplication")).Text);
+            report += " | " + On(move, () => Field<PreciseCombo>(move, "m_cmbThisApplication").Text);
             Click(move, "btnOK");
             Wait(() => On(form, () => Current(form).Enabled && rows() != null && rows().Rows.Count == 0), "the moved instance gone");
             report += " | " + On(form, () => rows().Rows.Count);

@@ -96,6 +96,18 @@ namespace Installer.Tests
             Assert.Contains("process-name\tapp1.exe", output);
         }
 
+        [Fact]
+        public void AspNetInstanceAdvancedHasTheIisTabWhoseOkCarriesThePool()
+        {
+            string output = Install("InsAspNetAdvanced", "install", new[] { "DN", "collector-server-machine-name", "localhost", "instance-name", "WEB1", "type", "web",
+                "application-name", "site/app1", "process-name", "w3wp.exe", "application-pool", "Pool1" });
+            Assert.Contains("asp.net: True, instance: WEB1", output);
+            Assert.Contains("tabs: tabFocalPoint,tabIIS; after cancel: False, pool: \n", output);
+            Assert.Contains("application-pool\tPool1", output);
+            Assert.Contains("application-name\tsite/app1", output);
+            Assert.Contains("instance-name\tWEB2", output);
+        }
+
         /// <summary>
         /// The stand-in with this machine's agent added as localhost, an SDK technology S2 (file agent) and the instance
         /// set up before (when given); the action drives the wizard the mode opens in a child process. Returns what the
@@ -177,6 +189,18 @@ namespace Installer.Tests
             InsSummary(wizard);
         }
 
+        private static void InsAspNetAdvanced()
+        {
+            APM_BaseWizard wizard = InsTea("DN", "StepDotNetProperties");
+            InsSelect(wizard, "cmbServers", "localhost");
+            InsSelect(wizard, "cmbAspDotNetInstance", "w3wp.exe");
+            Console.WriteLine(On(wizard, () => "asp.net: " + ((RadioButton)InsControl(wizard, "rbtnAspInstance")).Checked + ", instance: " + InsControl(wizard, "txtInstanceName").Text));
+            InsType(wizard, "txtInstanceName", "WEB2");
+            InsAlerts(wizard, "Pool1");
+            InsNext(wizard, "StepSummary");
+            InsSummary(wizard);
+        }
+
         private static void InsOsAdvanced()
         {
             APM_BaseWizard wizard = InsTea("OS", "StepOSProperties");
@@ -199,10 +223,10 @@ namespace Installer.Tests
         }
 
         /// <summary>
-        /// The advanced dialog: its tabs printed, the alerts checked and cancelled; opened again (printing whether the
-        /// alerts came back checked), checked and OK.
+        /// The advanced dialog: its tabs printed, the alerts checked (and the application pool chosen, when given) and
+        /// cancelled; opened again (printing whether they came back), set again and OK.
         /// </summary>
-        private static void InsAlerts(APM_BaseWizard wizard)
+        private static void InsAlerts(APM_BaseWizard wizard, string pool = null)
         {
             string report = "";
             foreach (string button in new[] { "btnCancel", "btnOk" })
@@ -212,8 +236,9 @@ namespace Installer.Tests
                 CheckBox alerts = On(dialog, () => dialog.Controls.Find("m_chkAlerts", true).OfType<CheckBox>().First());
                 report += button == "btnCancel"
                     ? "tabs: " + On(dialog, () => string.Join(",", dialog.Controls.Find("AdvancedTab", true).OfType<TabControl>().First().TabPages.Cast<TabPage>().Select(t => t.Name)))
-                    : "; after cancel: " + On(dialog, () => alerts.Checked);
+                    : "; after cancel: " + On(dialog, () => alerts.Checked) + (pool == null ? "" : ", pool: " + On(dialog, () => dialog.Controls.Find("cmbApplicationPool", true)[0].Text) + "\n");
                 On(dialog, () => alerts.Checked = true);
+                if (pool != null) On(dialog, () => clsBaseApptierWizard.SelectComboByValue((PreciseCombo)dialog.Controls.Find("cmbApplicationPool", true)[0], pool));
                 Click(dialog, button);
                 Wait(() => On(wizard, () => dialog.IsDisposed || !dialog.Visible), "the advanced dialog to close");
                 InsSettle(wizard);

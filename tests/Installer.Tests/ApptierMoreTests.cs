@@ -559,11 +559,6 @@ namespace Installer.Tests
         /// <summary>The wizard, once it shows the step named and its answer has come.</summary>
         private static APM_BaseWizard MoreWizard(string step)
         {
-            // Until the thread that opened the wizard closes the splash, it and Main's thread take window messages too: the
-            // wizard's thread waits meanwhile (Mono's X11 driver fails when two threads handle one window's messages).
-            APM_BaseWizard shown = Find<APM_BaseWizard>(w => true);
-            Form splash = (Form)typeof(com.precise.shared.AppTierInstallerManager.clsAppTierInstaller).GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            On(shown, () => { for (DateTime end = DateTime.Now.AddSeconds(30); !splash.IsDisposed && DateTime.Now < end; ) Thread.Sleep(50); });
             APM_BaseWizard wizard = Find<APM_BaseWizard>(w => MoreAt(w, step) && !MoreBusy(w));
             MoreSettle(wizard);
             return wizard;

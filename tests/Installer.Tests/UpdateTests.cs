@@ -106,6 +106,5 @@ namespace Installer.Tests
             Console.WriteLine(report + " | " + Step<StepFinish>(form, s => true).GetType().Name);
             Click(form, "btnCancel");
         }
-
     }
 }

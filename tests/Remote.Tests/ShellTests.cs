@@ -1,4 +1,5 @@
 using System.IO;
+using System.Net.Sockets;
 using com.precise.shared.clsAPMTelnetHandler;
 using com.precise.shared.clsTelnetHandler;
 using Xunit;
@@ -15,6 +16,18 @@ namespace Remote.Tests
             clsTelnetHandler shell = new clsTelnetHandler(UnixTarget.Host, UnixTarget.User, UnixTarget.Password);
             Assert.True(shell.OpenConnection(20));
             Assert.Equal("apmtest", shell.RunCommand("whoami"));
+            Assert.Contains("marker.txt", shell.RunCommand("ls " + folder));
+            shell.CloseConnection();
+        }
+
+        [Fact]
+        public void ShellFallsBackToTelnetWhereNoSshdListens()
+        {
+            Assert.ThrowsAny<SocketException>(() => new TcpClient(UnixTarget.TelnetOnlyHost, 22));
+            string folder = UnixTarget.NewFolder();
+            File.WriteAllText(Path.Combine(folder, "marker.txt"), "x");
+            clsTelnetHandler shell = new clsTelnetHandler(UnixTarget.TelnetOnlyHost, UnixTarget.User, UnixTarget.Password);
+            Assert.True(shell.OpenConnection(20));
             Assert.Contains("marker.txt", shell.RunCommand("ls " + folder));
             shell.CloseConnection();
         }

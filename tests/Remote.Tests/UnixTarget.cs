@@ -8,6 +8,8 @@ namespace Remote.Tests
     internal static class UnixTarget
     {
         public const string Host = "127.0.0.1";
+        /// <summary>The same machine on a loopback address where telnetd answers and no sshd listens.</summary>
+        public const string TelnetOnlyHost = "127.0.0.2";
         public const string User = "apmtest";
         public const string Password = "apmtest1";
         public const string Home = "/home/apmtest";

@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts the Unix target the remote-access tests reach on 127.0.0.1 (run as root, from .ci/run or by hand):
-# sshd (port 22: ssh shell and sftp), vsftpd (port 21) and telnetd under inetd (port 23), with the test user
-# apmtest / apmtest1 that tests/Remote.Tests logs in as. Needs Debian's openssh-server, vsftpd, inetutils-telnetd,
+# sshd (port 22: ssh shell and sftp), vsftpd (port 21) and telnetd under inetd (port 23, also on 127.0.0.2), with the
+# test user apmtest / apmtest1 that tests/Remote.Tests logs in as. Needs Debian's openssh-server, vsftpd, inetutils-telnetd,
 # openbsd-inetd and ksh (the installer's Unix shell runs ksh).
 # The Windows-style target is the user apmwin / apmtest1 on the same sshd: its shell is the installer's cmd.exe
 # stand-in (036_comprecise/bin, once built), which takes C:\Temp as /Temp.
@@ -30,5 +30,14 @@ pam_service_name=vsftpd
 secure_chroot_dir=/var/run/vsftpd/empty
 CONF
 pgrep -x vsftpd >/dev/null || /usr/sbin/vsftpd "$conf/vsftpd.conf"
-echo '127.0.0.1:telnet stream tcp nowait root /usr/sbin/telnetd telnetd' > "$conf/inetd.conf"
-pgrep -x inetd >/dev/null || /usr/sbin/inetd "$conf/inetd.conf"
+# telnetd also on 127.0.0.2, where no sshd listens: the Unix shell's fallback from SSH to telnet. An inetd already
+# running gets the missing line in its own file and re-reads it (HUP keeps the sockets it has open).
+printf '%s:telnet stream tcp nowait root /usr/sbin/telnetd telnetd\n' 127.0.0.1 127.0.0.2 > "$conf/inetd.conf"
+inetd=$(pgrep -xo inetd || true)
+if [ -z "$inetd" ]; then /usr/sbin/inetd "$conf/inetd.conf"
+else
+  running=$(tr '\0' '\n' < "/proc/$inetd/cmdline" | tail -n 1)
+  if [ -f "$running" ] && ! grep -q '^127.0.0.2:telnet' "$running"; then
+    tail -n 1 "$conf/inetd.conf" >> "$running" && kill -HUP "$inetd"
+  fi
+fi
