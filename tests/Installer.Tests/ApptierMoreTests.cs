@@ -282,9 +282,7 @@ namespace Installer.Tests
             MoreType(wizard, "txtPassword", "pw");
             // The user is required: Next keeps the step.
             MoreType(wizard, "txtUsername", "");
-            MoreClick(wizard, "btnNext");
-            Thread.Sleep(1000);
-            Console.WriteLine("user required: " + (MoreAt(wizard, "StepSiebelProperties") ? "stayed" : "went on"));
+            Console.WriteLine("user required: " + MoreStays(wizard, "StepSiebelProperties"));
             MoreType(wizard, "txtUsername", "sadmin");
             MoreNext(wizard, "StepSummary");
             MoreSummary(wizard);

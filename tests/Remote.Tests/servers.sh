@@ -1,8 +1,8 @@
 #!/usr/bin/env bash
 # Starts the Unix target the remote-access tests reach on 127.0.0.1 (run as root, from .ci/run or by hand):
 # sshd (port 22: ssh shell and sftp), vsftpd (port 21) and telnetd under inetd (port 23, also on 127.0.0.2), with the
-# test user apmtest / apmtest1 that tests/Remote.Tests logs in as. Needs Debian's openssh-server, vsftpd, inetutils-telnetd,
-# openbsd-inetd and ksh (the installer's Unix shell runs ksh).
+# test user apmtest / apmtest1 that tests/Remote.Tests logs in as. Needs Debian's openssh-server, vsftpd,
+# inetutils-telnetd, openbsd-inetd and ksh (the installer's Unix shell runs ksh).
 # The Windows-style target is the user apmwin / apmtest1 on the same sshd: its shell is the installer's cmd.exe
 # stand-in (036_comprecise/bin, once built), which takes C:\Temp as /Temp.
 set -eu
