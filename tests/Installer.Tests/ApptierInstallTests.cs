@@ -252,12 +252,19 @@ namespace Installer.Tests
             Form tea = Find<Form>(f => f.GetType().Name == "dlgNewInstanceDefinition");
             Choose(tea, "cmbTechnology", technology);
             Choose(tea, "cmbEnvironment", "App1");
-            // The tier is typed once the environment's tiers are listed (listing them empties the box).
+            // The tier is typed once the environment's tiers are listed (listing them empties the box: typed and Ok
+            // again then; Ok with the tier typed sends the start request, whose answer closes the dialog).
             Wait(() =>
             {
                 try
                 {
-                    On(tea, () => { ((PreciseCombo)tea.Controls.Find("cmbApptier", true)[0]).Text = "Tier1"; ((Button)tea.Controls.Find("btnOk", true)[0]).PerformClick(); });
+                    On(tea, () =>
+                    {
+                        PreciseCombo tier = (PreciseCombo)tea.Controls.Find("cmbApptier", true)[0];
+                        if (tier.Text == "Tier1") return;
+                        tier.Text = "Tier1";
+                        ((Button)tea.Controls.Find("btnOk", true)[0]).PerformClick();
+                    });
                     Thread.Sleep(1000);
                     return !tea.IsHandleCreated || On(tea, () => !tea.Visible);
                 }
