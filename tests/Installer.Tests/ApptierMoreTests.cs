@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -204,8 +203,8 @@ namespace Installer.Tests
                 }
                 foreach (string[] instance in more ?? new string[0][]) new Stand(servers).Setup(instance[0], instance.Skip(1).ToArray());
                 string output = nameValues == null
-                    ? FormRun.MoreRun(installer, action, "debug", "install", "localhost", servers.GuiPort.ToString(), "x", "", "en", "false")
-                    : FormRun.MoreRun(installer, action, "debug", "edit", "localhost", servers.GuiPort.ToString(), technology, new Stand(servers).Setup(technology, nameValues), "en", "false");
+                    ? FormRun.Run(installer, action, "debug", "install", "localhost", servers.GuiPort.ToString(), "x", "", "en", "false")
+                    : FormRun.Run(installer, action, "debug", "edit", "localhost", servers.GuiPort.ToString(), technology, new Stand(servers).Setup(technology, nameValues), "en", "false");
                 // The summary's text shows the quotes of the values as single ones.
                 lock (servers.Requests) return output.Replace("'", "\"") + "\n" + string.Join("\n", servers.Requests);
             }
@@ -313,6 +312,8 @@ namespace Installer.Tests
         private static void MoreMq()
         {
             APM_BaseWizard wizard = MoreWizard("StepMQProperties");
+            // The queue manager's row brings its library (its answer can follow the step's first ones).
+            Wait(() => On(wizard, () => MoreControl(wizard, "txtLib").Text != ""), "the library");
             Console.WriteLine("library: " + On(wizard, () => MoreControl(wizard, "txtLib").Text));
             MoreType(wizard, "txtHome", "/var/mqm");
             MoreAdvanced(wizard, "btnCancel");
@@ -448,6 +449,8 @@ namespace Installer.Tests
         private static void MoreOtherDynamic()
         {
             APM_BaseWizard wizard = MoreWizard("StepOtherProperties");
+            // The edited instance's values come in a second answer (load-instance-data), its server list in a third.
+            Wait(() => !MoreBusy(wizard) && On(wizard, () => MoreControl(wizard, "cmbServer").Text != ""), "the instance's values");
             On(wizard, () => ((RadioButton)MoreControl(wizard, "optDynamic")).Checked = true);
             MoreNext(wizard, "StepOtherDynamicPorts");
             Console.WriteLine("no program: " + MoreMessage(wizard, wizard));
@@ -460,6 +463,8 @@ namespace Installer.Tests
         private static void MoreOtherRemote()
         {
             APM_BaseWizard wizard = MoreWizard("StepOtherProperties");
+            // The edited instance's values come in a second answer (load-instance-data), its server list in a third.
+            Wait(() => !MoreBusy(wizard) && On(wizard, () => MoreControl(wizard, "cmbServer").Text != ""), "the instance's values");
             On(wizard, () => ((RadioButton)MoreControl(wizard, "optRemote")).Checked = true);
             MoreSettle(wizard);
             MoreNext(wizard, "StepOtherPorts");
@@ -551,73 +556,6 @@ namespace Installer.Tests
             Click(message, c => c is Button && "Ok".Equals(c.Tag));
             Wait(() => On(wizard, () => message.IsDisposed || !message.Visible), "the message to close");
             return caption;
-        }
-
-        /// <summary>
-        /// As Run, but the child runs Main's steps as the applications form's run (MoreChild): without Main's idle message
-        /// loop and splash, which under Mono also handle the X events of the wizard's windows, on a thread of their own.
-        /// </summary>
-        internal static string MoreRun(Installer installer, string action, params string[] args)
-        {
-            string script = Path.Combine(installer.Temp, action + ".csx");
-            File.WriteAllText(script, "Installer.Tests.FormRun.MoreChild(\"" + action + "\", new string[] { \"" + string.Join("\", \"", args) + "\" });\n");
-            ProcessStartInfo info = new ProcessStartInfo("csharp", "-r:System.Windows.Forms -r:System.Xml -r:APMInstanceInstaller.exe -r:Installer.Tests.dll \"" + script + "\"");
-            info.WorkingDirectory = Installer.ProgramFolder;
-            info.UseShellExecute = false;
-            info.RedirectStandardOutput = true;
-            info.RedirectStandardError = true;
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
-            info.EnvironmentVariables["TMPDIR"] = installer.Temp;
-            using (Process p = Process.Start(info))
-            {
-                string error = "", output = "";
-                p.ErrorDataReceived += (s, e) => { if (e.Data != null) error += e.Data + "\n"; };
-                p.OutputDataReceived += (s, e) => { if (e.Data != null) output += e.Data + "\n"; };
-                p.BeginErrorReadLine();
-                p.BeginOutputReadLine();
-                if (!p.WaitForExit(180000)) p.Kill();
-                p.WaitForExit();
-                if (p.ExitCode != 0) throw new Exception(action + " ended with " + p.ExitCode + ": " + output + error + installer.Log());
-                return output.Trim();
-            }
-        }
-
-        public static void MoreChild(string action, string[] args)
-        {
-            AppDomain domain = AppDomain.CreateDomain("installer", null, new AppDomainSetup
-            {
-                ApplicationBase = Environment.CurrentDirectory,
-                ConfigurationFile = Path.Combine(Environment.CurrentDirectory, "APMInstanceInstaller.exe.config")
-            });
-            domain.SetData("action", action);
-            domain.SetData("args", args);
-            domain.DoCallBack(MoreDrive);
-        }
-
-        private static void MoreDrive()
-        {
-            string action = (string)AppDomain.CurrentDomain.GetData("action");
-            string[] args = (string[])AppDomain.CurrentDomain.GetData("args");
-            Thread thread = new Thread(() =>
-            {
-                Type installer = typeof(com.precise.shared.AppTierInstallerManager.clsAppTierInstaller);
-                installer.GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new com.precise.shared.clsSplashScreen.Splash());
-                installer.GetMethod("splitCommandLineArray", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { args });
-                new com.precise.shared.AppTierInstallerManager.clsAppTierInstaller().launch();
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.IsBackground = true;
-            thread.Start();
-            try
-            {
-                typeof(FormRun).GetMethod(action, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-                Wait(() => false, "the form to end the program");
-            }
-            catch (Exception e)
-            {
-                Console.Error.WriteLine(e);
-                Environment.Exit(2);
-            }
         }
 
         // ---- the wizard's steps ----
