@@ -421,6 +421,7 @@ namespace Installer.Tests
         private static void MoreOaListener()
         {
             APM_BaseWizard wizard = MoreWizard("StepOAProperties");
+            Wait(() => !MoreBusy(wizard) && On(wizard, () => ((PreciseCombo)MoreControl(wizard, "cmbFormServer")).Text != ""), "the instance's values");
             MoreNext(wizard, "StepOANetwork");
             Console.WriteLine("no port: " + MoreMessage(wizard, wizard));
             MoreType(wizard, "txtPort", "9000");
@@ -450,7 +451,7 @@ namespace Installer.Tests
         {
             APM_BaseWizard wizard = MoreWizard("StepOtherProperties");
             // The edited instance's values come in a second answer (load-instance-data), its server list in a third.
-            Wait(() => !MoreBusy(wizard) && On(wizard, () => MoreControl(wizard, "cmbServer").Text != ""), "the instance's values");
+            Wait(() => !MoreBusy(wizard) && On(wizard, () => ((PreciseCombo)MoreControl(wizard, "cmbServer")).Text != ""), "the instance's values");
             On(wizard, () => ((RadioButton)MoreControl(wizard, "optDynamic")).Checked = true);
             MoreNext(wizard, "StepOtherDynamicPorts");
             Console.WriteLine("no program: " + MoreMessage(wizard, wizard));
@@ -464,7 +465,7 @@ namespace Installer.Tests
         {
             APM_BaseWizard wizard = MoreWizard("StepOtherProperties");
             // The edited instance's values come in a second answer (load-instance-data), its server list in a third.
-            Wait(() => !MoreBusy(wizard) && On(wizard, () => MoreControl(wizard, "cmbServer").Text != ""), "the instance's values");
+            Wait(() => !MoreBusy(wizard) && On(wizard, () => ((PreciseCombo)MoreControl(wizard, "cmbServer")).Text != ""), "the instance's values");
             On(wizard, () => ((RadioButton)MoreControl(wizard, "optRemote")).Checked = true);
             MoreSettle(wizard);
             MoreNext(wizard, "StepOtherPorts");

@@ -415,7 +415,12 @@ namespace com.precise.shared.AppTierInstallerManager
         private void openWizardInNewThread()
         {
             ThreadUtil.GuiThreadStart(new ThreadStart(startThread));
-            utils.clsUtils.Sleep(5000);
+            // Mono's X11 driver takes the window events of every thread from one queue: a DoEvents loop here, beside
+            // the wizard's and Main's loops, fails there.
+            if (Type.GetType("Mono.Runtime") != null)
+                Thread.Sleep(5000);
+            else
+                utils.clsUtils.Sleep(5000);
             m_splash.CloseSplash();
         }
         private void startThread()

@@ -90,7 +90,7 @@ namespace com.precise.shared.BaseControls{
 		{
 			// Before the form has its window InvokeRequired is false on any thread: the answer to a request
 			// the form sent while it was being built waits for the window, so its handler runs on the form's thread.
-			for (int wait = 0; m_async && !m_owner.IsHandleCreated && !m_owner.IsDisposed && wait < 100; wait++)
+			for (int wait = 0; m_async && !m_owner.IsHandleCreated && !m_owner.IsDisposed && wait < 600; wait++)
 			{
 				System.Threading.Thread.Sleep(100);
 			}
