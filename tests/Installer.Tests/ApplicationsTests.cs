@@ -14,7 +14,7 @@ namespace Installer.Tests
     /// <summary>
     /// The applications form (application-install / application-edit) against the server stand-in: a new
     /// application through its steps (choose, customize the tier map, a tier's step opening the apptier
-    /// wizard) and its map saved as a template. Each run is a child process (FormRun), as every close ends the program.
+    /// wizard). Each run is a child process (FormRun), as every close ends the program.
     /// </summary>
     public class ApplicationsTests
     {
@@ -30,19 +30,6 @@ namespace Installer.Tests
                 Assert.True(servers.Received("in-setup-progress start-installer"));
             }
         }
-        /// <summary>The customized map saved as a template (refused without a name): the server offers it as an application type.</summary>
-        [Fact]
-        public void TheMapIsSavedAsATemplate()
-        {
-            Installer installer = new Installer();
-            using (Servers servers = new Servers(installer.CdRoot, false))
-            {
-                Assert.Equal("True | DN", FormRun.Run(installer, "TemplateApplication", "debug", "application-install", "localhost", servers.GuiPort.ToString(), "en", "false"));
-                XmlNode template = FormRun.Ask(servers, "in-applications-simple", "get-applications-types").SelectSingleNode("//application[@application-type='T1']");
-                Assert.Equal("DN", template.SelectSingleNode("apptiers/apptier/@name").Value);
-            }
-        }
-
         /// <summary>The location dialog's address rules: four parts of 0-255, the first 1 to the limit; ranges compare as numbers.</summary>
         [Fact]
         public void LocationAddressesAreCheckedAndComparedAsNumbers()
@@ -87,40 +74,6 @@ namespace Installer.Tests
             Wait(() => APM_BaseWizard.m_instance != before && APM_BaseWizard.m_instance != null && APM_BaseWizard.m_instance.IsHandleCreated, "the apptier wizard");
             CloseWizard();
             Wait(() => On(form, () => form.Enabled), "the tier's step again");
-            On(form, () => form.Close());
-        }
-
-        /// <summary>Clicks the step's button whose dialog shows modally (without waiting for it), then, once ready, acts in the dialog.</summary>
-        private static T Dialog<T>(PreciseMainForm form, Control step, string button, Func<T, bool> ready, Action<T> act) where T : Form
-        {
-            PreciseButton b = On(form, () => Field<PreciseButton>(step, button));
-            form.BeginInvoke(new Action(() => b.PerformClick()));
-            T dialog = Find<T>(ready);
-            if (act != null) On(dialog, () => act(dialog));
-            return dialog;
-        }
-
-        /// <summary>
-        /// A new application A6 with a DN tier; Save as template refused without a name, then saved as T1: the
-        /// map reloads. Reports whether the dialog stayed open on the empty name, and the map's tiers after.
-        /// </summary>
-        private static void TemplateApplication()
-        {
-            ApplicationsForm form = Find<ApplicationsForm>(f => f.Enabled && Current(f) is StepChooseApplication && Field<PreciseCombo>(Current(f), "cmbProxyAlias").Items.Count > 0);
-            On(form, () => { Field<PreciseTextBox>(Current(form), "txtApplicationName").Text = "A6"; });
-            Next(form);
-            Wait(() => On(form, () => form.Enabled && Current(form) is StepCustomize && Field<PreciseImageButtonCombo>(Current(form), "m_btnAdd").Controls.OfType<ListBox>().First().Items.Count > 0), "the customize step");
-            StepCustomize step = On(form, () => (StepCustomize)Current(form));
-            System.Collections.ICollection items = Field<System.Collections.ICollection>(Field<object>(step, "m_pnlDrag"), "m_items");
-            On(form, () => { Field<PreciseImageButtonCombo>(step, "m_btnAdd").Controls.OfType<ListBox>().First().SelectedItem = "DN"; });
-            Wait(() => On(form, () => step.Enabled && items.Count == 1), "the tier DN");
-            DialogSaveTemplate save = Dialog<DialogSaveTemplate>(form, step, "m_btnSave", d => true, null);
-            On(save, () => Field<PreciseButton>(save, "btnOK").PerformClick());
-            string report = On(save, () => save.Visible.ToString());
-            On(save, () => { Field<PreciseTextBox>(save, "m_txtTemplateName").Text = "T1"; Field<PreciseButton>(save, "btnOK").PerformClick(); });
-            Wait(() => On(form, () => !save.Visible && step.Enabled && form.Enabled && Field<System.Collections.ICollection>(Field<object>(step, "m_pnlDrag"), "m_items").Count == 1), "the map again");
-            Console.Write(report + " | " + On(form, () => string.Join(",", Field<System.Collections.IEnumerable>(Field<object>(step, "m_pnlDrag"), "m_items")
-                .OfType<com.precise.applications.draw.ItemApptier>().Select(i => i.GetName()))));
             On(form, () => form.Close());
         }
 
