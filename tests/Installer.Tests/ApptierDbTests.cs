@@ -88,13 +88,13 @@ namespace Installer.Tests
         {
             APM_BaseWizard wizard = DbInstall("ST", "StepStorageProperties");
             // The server is required: Next keeps the step.
-            DbClick(wizard, "btnNext");
+            InsClick(wizard, "btnNext");
             Thread.Sleep(1000);
-            Console.WriteLine("server required: " + (DbAt(wizard, "StepStorageProperties") ? "stayed" : "went on"));
+            Console.WriteLine("server required: " + (InsAt(wizard, "StepStorageProperties") ? "stayed" : "went on"));
             DbSelect(wizard, "cmbType", "EMC");
             DbSelect(wizard, "cmbServers", "localhost");
             DbAdvanced(wizard, "btnCancel");
-            DbNext(wizard, "StepSummary");
+            InsNext(wizard, "StepSummary");
             DbFinish(wizard);
         }
 
@@ -104,7 +104,7 @@ namespace Installer.Tests
             DbSelect(wizard, "cmbServer", "localhost");
             // The instances set up on the server are offered; the instance chosen brings its databases.
             DbSelect(wizard, "cmbInstance", "DB2A");
-            Console.WriteLine("port of DB2A: " + On(wizard, () => DbControl(wizard, "txtPort").Text));
+            Console.WriteLine("port of DB2A: " + On(wizard, () => InsControl(wizard, "txtPort").Text));
             DbSelect(wizard, "cmbPartitionNum", "0");
             DbType(wizard, "cmbDatabase", "SAMPLE");
             DbType(wizard, "txtUser", "db2inst1");
@@ -115,9 +115,9 @@ namespace Installer.Tests
             wizard.BeginInvoke(new Action(() => ((Button)wizard.Controls["btnNext"]).PerformClick()));
             Click(Find<Form>(f => f.GetType().Name == "frmMessage"), c => c is Button && "Ok".Equals(c.Tag));
             Thread.Sleep(500);
-            Console.WriteLine("port 70000: " + (DbAt(wizard, "StepDB2Properties") ? "stayed" : "went on"));
+            Console.WriteLine("port 70000: " + (InsAt(wizard, "StepDB2Properties") ? "stayed" : "went on"));
             DbType(wizard, "txtPort", "50001");
-            DbNext(wizard, "StepSummary");
+            InsNext(wizard, "StepSummary");
             DbFinish(wizard);
         }
 
@@ -128,14 +128,14 @@ namespace Installer.Tests
             DbType(wizard, "cmbInstance", "SQL1");
             DbSelect(wizard, "cmbConnectUsing", "nt");
             // Windows authentication connects as an OS account: without one, Next keeps the step.
-            DbClick(wizard, "btnNext");
+            InsClick(wizard, "btnNext");
             Thread.Sleep(1000);
-            Console.WriteLine("os user required: " + (DbAt(wizard, "StepSQLServerProperties") ? "stayed" : "went on"));
+            Console.WriteLine("os user required: " + (InsAt(wizard, "StepSQLServerProperties") ? "stayed" : "went on"));
             DbType(wizard, "txtOsUser", "sqlsvc");
             DbType(wizard, "txtOsPassword", "pw");
             DbType(wizard, "txtOsDomain", "CORP");
             DbAdvanced(wizard, "btnCancel");
-            DbNext(wizard, "StepSummary");
+            InsNext(wizard, "StepSummary");
             DbFinish(wizard);
         }
 
@@ -145,16 +145,16 @@ namespace Installer.Tests
             DbType(wizard, "txtServerPort", "5001");
             DbType(wizard, "txtPassword", "pw");
             DbAdvanced(wizard, "btnOk");
-            DbNext(wizard, "BaseStepOsAuthentication");
+            InsNext(wizard, "BaseStepOsAuthentication");
             DbType(wizard, "txtUser", "syuser");
             DbType(wizard, "txtPassword", "pw");
             // The domain is required: Next keeps the step.
-            DbClick(wizard, "btnNext");
+            InsClick(wizard, "btnNext");
             Thread.Sleep(1000);
-            Console.WriteLine("domain required: " + (DbAt(wizard, "BaseStepOsAuthentication") ? "stayed" : "went on"));
+            Console.WriteLine("domain required: " + (InsAt(wizard, "BaseStepOsAuthentication") ? "stayed" : "went on"));
             DbType(wizard, "txtDomain", "CORP");
-            DbNext(wizard, "StepSummary");
-            DbSummary(wizard);
+            InsNext(wizard, "StepSummary");
+            InsSummary(wizard);
         }
 
         /// <summary>The new-instance dialog takes the technology, App1 and a new tier; returns the wizard at its properties step.</summary>
@@ -179,21 +179,21 @@ namespace Installer.Tests
                 }
             }, "the new-instance dialog to close");
             // The recommend step passes on by itself when the tier has nothing to recommend.
-            APM_BaseWizard wizard = Find<APM_BaseWizard>(w => DbAt(w, step) || DbAt(w, "StepRecommend"));
+            APM_BaseWizard wizard = Find<APM_BaseWizard>(w => InsAt(w, step) || InsAt(w, "StepRecommend"));
             Thread.Sleep(1000);
-            On(wizard, () => { if (DbAt(wizard, "StepRecommend") && !wizard.NextEnabled) wizard.MoveNext(); });
+            On(wizard, () => { if (InsAt(wizard, "StepRecommend") && !wizard.NextEnabled) wizard.MoveNext(); });
             return DbWizard(step);
         }
 
         /// <summary>Prints the summary the server sent, installs and prints the finish step, then closes the wizard (which ends the program).</summary>
         private static void DbFinish(APM_BaseWizard wizard)
         {
-            Func<string> text = () => On(wizard, () => string.Concat(DbControl(wizard, "i3Summary1").Controls.Find("txtSummary", true).Select(t => t.Text)));
+            Func<string> text = () => On(wizard, () => string.Concat(InsControl(wizard, "i3Summary1").Controls.Find("txtSummary", true).Select(t => t.Text)));
             Wait(() => text() != "", "the summary");
             Console.WriteLine(text());
             On(wizard, () => ((Button)wizard.Controls["btnNext"]).PerformClick());
-            Wait(() => DbAt(wizard, "StepFinish") || DbAt(wizard, "StepActionItems"), "the install");
-            if (DbAt(wizard, "StepActionItems")) DbNext(wizard, "StepFinish");
+            Wait(() => InsAt(wizard, "StepFinish") || InsAt(wizard, "StepActionItems"), "the install");
+            if (InsAt(wizard, "StepActionItems")) InsNext(wizard, "StepFinish");
             Console.WriteLine("at the finish");
             On(wizard, () => wizard.Close());
         }
@@ -205,80 +205,33 @@ namespace Installer.Tests
         {
             FieldInfo splash = typeof(com.precise.shared.AppTierInstallerManager.clsAppTierInstaller).GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static);
             Wait(() => splash.GetValue(null) is Form && ((Form)splash.GetValue(null)).IsDisposed, "the splash to close");
-            APM_BaseWizard wizard = Find<APM_BaseWizard>(w => DbAt(w, step));
-            DbSettle(wizard);
+            APM_BaseWizard wizard = Find<APM_BaseWizard>(w => InsAt(w, step));
+            InsSettle(wizard);
             return wizard;
-        }
-
-        private static bool DbAt(APM_BaseWizard wizard, string step)
-        {
-            return On(wizard, () => wizard.Controls["panelStep"].Controls.Count > 0 && wizard.GetStep(step) == wizard.Controls["panelStep"].Controls[0]);
-        }
-
-        private static Control DbControl(APM_BaseWizard wizard, string name)
-        {
-            Control[] found = wizard.Controls["panelStep"].Controls[0].Controls.Find(name, true);
-            return found.Length > 0 ? found[0] : wizard.Controls[name];
-        }
-
-        /// <summary>Waits until the step shown has had all its answers (a request can follow another's answer).</summary>
-        private static void DbSettle(APM_BaseWizard wizard)
-        {
-            Func<bool> busy = () => On(wizard, () => (int)typeof(APM_BaseStep).GetField("m_requests", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(wizard.Controls["panelStep"].Controls[0]) > 0);
-            do
-            {
-                Wait(() => !busy(), "the step's answer");
-                Thread.Sleep(700);
-            }
-            while (busy());
         }
 
         private static void DbType(APM_BaseWizard wizard, string box, string text)
         {
-            DbSettle(wizard);
-            On(wizard, () => { Control c = DbControl(wizard, box); if (c is PreciseCombo) ((PreciseCombo)c).Text = text; else c.Text = text; });
+            InsSettle(wizard);
+            On(wizard, () => { Control c = InsControl(wizard, box); if (c is PreciseCombo) ((PreciseCombo)c).Text = text; else c.Text = text; });
         }
 
         private static void DbSelect(APM_BaseWizard wizard, string combo, string value)
         {
-            DbSettle(wizard);
-            Wait(() => On(wizard, () => ((PreciseCombo)DbControl(wizard, combo)).Items.Count > 0), combo);
-            On(wizard, () => clsBaseApptierWizard.SelectComboByValue((PreciseCombo)DbControl(wizard, combo), value));
-            DbSettle(wizard);
-        }
-
-        private static void DbClick(APM_BaseWizard wizard, string button)
-        {
-            DbSettle(wizard);
-            On(wizard, () => ((Button)DbControl(wizard, button)).PerformClick());
-        }
-
-        /// <summary>Next, then waits for the step named.</summary>
-        private static void DbNext(APM_BaseWizard wizard, string step)
-        {
-            DbClick(wizard, "btnNext");
-            Wait(() => DbAt(wizard, step), step);
-            DbSettle(wizard);
+            InsSettle(wizard);
+            Wait(() => On(wizard, () => ((PreciseCombo)InsControl(wizard, combo)).Items.Count > 0), combo);
+            On(wizard, () => clsBaseApptierWizard.SelectComboByValue((PreciseCombo)InsControl(wizard, combo), value));
+            InsSettle(wizard);
         }
 
         /// <summary>Opens the step's advanced dialog and closes it with the button (btnOk or btnCancel).</summary>
         private static void DbAdvanced(APM_BaseWizard wizard, string button)
         {
-            DbClick(wizard, "btnAdvance");
+            InsClick(wizard, "btnAdvance");
             Form dialog = Find<Form>(f => f.GetType().Name.Contains("Advance") && f.Enabled);
             Click(dialog, button);
             Wait(() => On(wizard, () => dialog.IsDisposed || !dialog.Visible), "the advanced dialog to close");
-            DbSettle(wizard);
-        }
-
-        /// <summary>Prints the summary the server sent, then closes the wizard (which ends the program).</summary>
-        private static void DbSummary(APM_BaseWizard wizard)
-        {
-            Func<string> text = () => On(wizard, () => string.Concat(DbControl(wizard, "i3Summary1").Controls.Find("txtSummary", true).Select(t => t.Text)));
-            Wait(() => text() != "", "the summary");
-            Console.WriteLine(text());
-            On(wizard, () => wizard.Close());
+            InsSettle(wizard);
         }
     }
 }
