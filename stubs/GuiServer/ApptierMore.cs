@@ -181,9 +181,6 @@ namespace GuiServer
             }
             switch (name)
             {
-                case "detected-proxy-id":
-                    // The FocalPoints this GUI server knows, its own among them, are numbered in the order of their names.
-                    return Program.Field(name, (ProxyHosts().IndexOf(Host) + 1).ToString());
                 case "siebel-database-instance-name":
                     return Selected(s, name, DatabaseInstances(null));
                 case "oracle-instance-name":

@@ -268,4 +268,28 @@ namespace Installer.Tests
         }
     }
 
+    /// <summary>The Add-Server wizard's automatic Unix path, in a class of its own (one installer Main per test host).</summary>
+    public class AddServerAutomaticUnixTests
+    {
+        [Fact]
+        public void AddServerAutomaticUnixRunsToFinish()
+        {
+            Installer installer = new Installer();
+            string host = Dns.GetHostName().ToLowerInvariant();
+            int agentPort = Servers.FreePort();
+            // The GUI server installs the agent of an automatic Unix server itself: here it answers already.
+            using (Servers servers = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort, "-env", "Env1"))
+            {
+                APM_BaseWizard os;
+                APM_BaseWizard wizard = AddServerTests.OpenAddServer(servers, "UNIX", out os);
+                AddServerTests.ToMethodStep(wizard, host, "dlgAdvancedUnix", agentPort, "StepServerUnix");
+                Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditDir").Text = "/home/apmtest/precise");
+                Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditUser").Text = "apmtest");
+                Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPass").Text = "apmtest1");
+                AddServerTests.Next(wizard, "StepSummary");
+                AddServerTests.Install(servers, os, wizard, host);
+                Assert.True(servers.Received("server-summary"));
+            }
+        }
+    }
 }
