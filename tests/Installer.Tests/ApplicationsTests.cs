@@ -144,7 +144,11 @@ namespace Installer.Tests
         private static void EditApplication()
         {
             ApplicationsForm form = Find<ApplicationsForm>(f => Current(f) is StepChooseApplication && Field<PreciseTextBox>(Current(f), "txtApplicationName").Text == "A2");
-            Wait(() => On(form, () => Current(form) is StepChooseApplication && Current(form).Enabled && Current(form).Controls.Find("pnlApplication", true)[0].Controls.Count > 0), "the map");
+            Wait(() => On(form, () =>
+            {
+                PreciseStep step = Current(form);
+                return step is StepChooseApplication && step.Enabled && step.Controls.Find("pnlApplication", true)[0].Controls.Count > 0;
+            }), "the map");
             Console.Write(On(form, () => string.Join(",", ((System.Collections.IEnumerable)Field<object>(((com.precise.applications.map.ApptiersMap)Current(form).Controls.Find("pnlApplication", true)[0].Controls[0]).GetDragAndDrop(), "m_items"))
                 .OfType<com.precise.applications.draw.ItemApptier>().Select(i => i.GetName()).OrderBy(n => n))));
             On(form, () => form.MoveToStep("DN", true, true, false));
