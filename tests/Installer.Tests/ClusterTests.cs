@@ -78,7 +78,14 @@ namespace Installer.Tests
         {
             string script = Path.Combine(installer.Temp, action + ".csx");
             File.WriteAllText(script, "Installer.Tests.FormRun.Child(\"" + action + "\", new string[] { \"" + string.Join("\", \"", args) + "\" });\n");
-            ProcessStartInfo info = new ProcessStartInfo("csharp", "-r:System.Windows.Forms -r:System.Xml -r:APMInstanceInstaller.exe -r:Installer.Tests.dll \"" + script + "\"");
+            // Mono's C# shell copied beside the program, with the program's configuration (its binding redirects) as its own.
+            string shell = Path.Combine(Installer.ProgramFolder, "csharp.exe");
+            if (!File.Exists(shell + ".config"))
+            {
+                File.Copy("/usr/lib/mono/4.5/csharp.exe", shell, true);
+                File.Copy(Path.Combine(Installer.ProgramFolder, "APMInstanceInstaller.exe.config"), shell + ".config", true);
+            }
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + shell + "\" -r:System.Windows.Forms -r:System.Xml -r:APMInstanceInstaller.exe -r:Installer.Tests.dll \"" + script + "\"");
             info.WorkingDirectory = Installer.ProgramFolder;
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
@@ -100,19 +107,14 @@ namespace Installer.Tests
         }
 
         /// <summary>
-        /// The child: in a domain with the program's own configuration (its binding redirects), Main on its own
-        /// STA thread and the action on this one; the form's close ends the process.
+        /// The child (its configuration is the program's own, with its binding redirects): Main on its own STA thread
+        /// and the action on this one; the form's close ends the process.
         /// </summary>
         public static void Child(string action, string[] args)
         {
-            AppDomain domain = AppDomain.CreateDomain("installer", null, new AppDomainSetup
-            {
-                ApplicationBase = Environment.CurrentDirectory,
-                ConfigurationFile = Path.Combine(Environment.CurrentDirectory, "APMInstanceInstaller.exe.config")
-            });
-            domain.SetData("action", action);
-            domain.SetData("args", args);
-            domain.DoCallBack(Drive);
+            AppDomain.CurrentDomain.SetData("action", action);
+            AppDomain.CurrentDomain.SetData("args", args);
+            Drive();
         }
 
         private static void Drive()

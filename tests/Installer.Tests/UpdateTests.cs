@@ -36,6 +36,18 @@ namespace Installer.Tests
             }
         }
 
+        [Fact]
+        public void AFailedServerShowsItsDetails()
+        {
+            Installer installer = new Installer();
+            File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "bad.zip"), "not a zip");
+            using (Servers servers = new Servers(installer.CdRoot, false))
+            {
+                Assert.Equal("localhost FAILED invalid-zip bad.zip | True",
+                    FormRun.Run(installer, "UpdateFailure", "debug", "update", "localhost", servers.GuiPort.ToString(), "en", "false"));
+            }
+        }
+
         /// <summary>Zips a temporary folder (holding the file given) into a zip file.</summary>
         private static void Zip(Installer installer, string folder, string file, string zip)
         {
@@ -104,6 +116,23 @@ namespace Installer.Tests
             Form message = Find<Form>(f => f.GetType().Name == "frmMessage");
             Click(message, c => c is Button && c.Tag != null);
             Console.WriteLine(report + " | " + Step<StepFinish>(form, s => true).GetType().Name);
+            Click(form, "btnCancel");
+        }
+
+        private static void UpdateFailure()
+        {
+            UpdateMainForm form = Find<UpdateMainForm>(f => true);
+            ChooseAll(form, Step<StepSelectUpdates>(form, s => Field<PreciseTable>(s, "m_tableAvailable").RowCount == 1));
+            // The prepare step fails (the error box is closed): the server's row tells why, Back is on again; its
+            // description opens the details.
+            Click(Find<Form>(f => f.GetType().Name == "frmMessage"), c => c is Button && c.Tag != null);
+            StepPrepare prepare = Step<StepPrepare>(form, s => Field<Button>(s, "btnBack").Enabled);
+            PreciseTable progress = Field<PreciseTable>(prepare, "m_tableProgress");
+            string report = On(form, () => progress.GetCellValue(0, "name") + " " + progress.GetCellValue(0, "status") + " " + progress.GetCellValue(0, "progress-description"));
+            progress.BeginInvoke(new Action(() => progress.SimulateClick(0, "progress-description-click")));
+            FailureDetails details = Find<FailureDetails>(f => true);
+            Click(details, "btnOK");
+            Console.WriteLine(report + " | " + On(form, () => details.IsDisposed || !details.Visible));
             Click(form, "btnCancel");
         }
     }
