@@ -78,14 +78,7 @@ namespace Installer.Tests
         {
             string script = Path.Combine(installer.Temp, action + ".csx");
             File.WriteAllText(script, "Installer.Tests.FormRun.Child(\"" + action + "\", new string[] { \"" + string.Join("\", \"", args) + "\" });\n");
-            // Mono's C# shell copied beside the program, with the program's configuration (its binding redirects) as its own.
-            string shell = Path.Combine(Installer.ProgramFolder, "csharp.exe");
-            if (!File.Exists(shell + ".config"))
-            {
-                File.Copy("/usr/lib/mono/4.5/csharp.exe", shell, true);
-                File.Copy(Path.Combine(Installer.ProgramFolder, "APMInstanceInstaller.exe.config"), shell + ".config", true);
-            }
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + shell + "\" -r:System.Windows.Forms -r:System.Xml -r:APMInstanceInstaller.exe -r:Installer.Tests.dll \"" + script + "\"");
+            ProcessStartInfo info = new ProcessStartInfo("csharp", "-r:System.Windows.Forms -r:System.Xml -r:APMInstanceInstaller.exe -r:Installer.Tests.dll \"" + script + "\"");
             info.WorkingDirectory = Installer.ProgramFolder;
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
@@ -107,14 +100,19 @@ namespace Installer.Tests
         }
 
         /// <summary>
-        /// The child (its configuration is the program's own, with its binding redirects): Main on its own STA thread
-        /// and the action on this one; the form's close ends the process.
+        /// The child: in a domain with the program's own configuration (its binding redirects), Main on its own
+        /// STA thread and the action on this one; the form's close ends the process.
         /// </summary>
         public static void Child(string action, string[] args)
         {
-            AppDomain.CurrentDomain.SetData("action", action);
-            AppDomain.CurrentDomain.SetData("args", args);
-            Drive();
+            AppDomain domain = AppDomain.CreateDomain("installer", null, new AppDomainSetup
+            {
+                ApplicationBase = Environment.CurrentDirectory,
+                ConfigurationFile = Path.Combine(Environment.CurrentDirectory, "APMInstanceInstaller.exe.config")
+            });
+            domain.SetData("action", action);
+            domain.SetData("args", args);
+            domain.DoCallBack(Drive);
         }
 
         private static void Drive()
@@ -211,7 +209,16 @@ namespace Installer.Tests
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
                 {
-                    if (f is T && f.IsHandleCreated && f.Visible && On(f, () => ready((T)f))) found = (T)f;
+                    if (!(f is T) || !f.IsHandleCreated || !f.Visible) continue;
+                    // A form whose thread does not answer (the program's splash while it closes) is passed over.
+                    try
+                    {
+                        IAsyncResult asked = f.BeginInvoke(new Func<bool>(() => ready((T)f)));
+                        if (asked.AsyncWaitHandle.WaitOne(2000) && (bool)f.EndInvoke(asked)) found = (T)f;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
                 }
                 return found != null;
             }, typeof(T).Name);
