@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Threading;
@@ -15,8 +16,9 @@ namespace Installer.Tests
 {
     /// <summary>
     /// The Add-Server wizard (server/) opened over an OS apptier install as the README starts it, against the stand-in,
-    /// this machine's own name as the server: the server step's rules, then a manual Windows install (setup.xml and the
-    /// agent saved) through summary, install, action items and finish. The automatic paths are in the classes below.
+    /// this machine's own name as the server: the server step's rules and its advanced dialog (OK and Cancel), then a manual
+    /// Windows install (setup.xml and the agent saved) through summary, install, action items and finish. The automatic
+    /// paths are in the classes below.
     /// </summary>
     public class AddServerTests
     {
@@ -40,13 +42,29 @@ namespace Installer.Tests
 
                 // Manual Windows: setup.xml and the agent saved, the agent answers, the server is added.
                 ToMethodStep(wizard, host.ToUpperInvariant(), "dlgAdvancedWindows", agentPort, "StepServerWindows");
+                // Back to the server step: the advanced dialog shows the port set there; a service account set with OK
+                // goes into setup.xml, a port changed and cancelled does not.
+                Post(wizard, () => Find<Button>(wizard, "btnBack").PerformClick());
+                WaitStep(wizard, "StepServer");
+                Form advanced = Advanced(wizard, "dlgAdvancedWindows");
+                Assert.Equal(agentPort.ToString(), Installer.On(advanced, () => Find<Control>(advanced, "I3EditListenerPort").Text));
+                Installer.On(advanced, () => Find<CheckBox>(advanced, "I3ChkBoxAgents").Checked = true);
+                foreach (string[] box in new[] { new[] { "I3EditUser", "apmwin" }, new[] { "I3EditPass", "apmtest1" }, new[] { "I3EditDomain", "." } })
+                    Installer.On(advanced, () => Find<Control>(advanced, box[0]).Text = box[1]);
+                Close(wizard, advanced, "btnOk");
+                advanced = Advanced(wizard, "dlgAdvancedWindows");
+                Installer.On(advanced, () => Find<Control>(advanced, "I3EditListenerPort").Text = Servers.FreePort().ToString());
+                Close(wizard, advanced, "btnCancel");
+                Next(wizard, "StepServerWindows");
                 Installer.On(wizard, () => Find<RadioButton>(wizard, "RadioBtnManual").Checked = true);
                 Next(wizard, "StepAgentWin");
                 string folder = Path.Combine(installer.Temp, "agent");
                 Installer.On(wizard, () => Find<Control>(wizard, "I3EditDir").Text = folder);
                 Post(wizard, () => Find<Button>(wizard, "I3BtnSaveFiles").PerformClick());
                 AnswerBox(wizard);
-                Assert.Contains("<port>" + agentPort + "</port>", File.ReadAllText(Path.Combine(folder, "setup.xml")));
+                string setup = File.ReadAllText(Path.Combine(folder, "setup.xml"));
+                Assert.Contains("<port>" + agentPort + "</port>", setup);
+                Assert.Contains("<mode>user</mode><user>apmwin</user>", setup);
                 Assert.Equal("agent", File.ReadAllText(Path.Combine(folder, "psin_ba_WIN.exe")));
                 Next(wizard, "StepSummary");
                 Install(servers, os, wizard, host);
@@ -72,18 +90,38 @@ namespace Installer.Tests
         internal static void ToMethodStep(APM_BaseWizard wizard, string name, string dialog, int agentPort, string step)
         {
             Installer.On(wizard, () => Find<Control>(wizard, "I3EditServerName").Text = name);
-            Post(wizard, () => Find<Button>(wizard, "BtnAdvanced").PerformClick());
-            Form advanced = Wait(() => OpenForm(dialog));
+            Form advanced = Advanced(wizard, dialog);
             Installer.On(advanced, () => Find<Control>(advanced, "I3EditListenerPort").Text = agentPort.ToString());
-            Post(advanced, () => Find<Button>(advanced, "btnOk").PerformClick());
-            Wait(() => OpenForm(dialog) == null ? wizard : null);
+            Close(wizard, advanced, "btnOk");
             Next(wizard, step);
         }
 
-        /// <summary>From the summary: install, action items, finish; the apptier's server combo then offers the server added.</summary>
-        internal static void Install(Servers servers, APM_BaseWizard os, APM_BaseWizard wizard, string host)
+        /// <summary>The server step's Advanced button pressed: the dialog it opens.</summary>
+        internal static Form Advanced(APM_BaseWizard wizard, string dialog)
+        {
+            Post(wizard, () => Find<Button>(wizard, "BtnAdvanced").PerformClick());
+            return Wait(() => OpenForm(dialog));
+        }
+
+        /// <summary>The dialog's button (btnOk, btnCancel) pressed; waits until the dialog is closed.</summary>
+        internal static void Close(APM_BaseWizard wizard, Form dialog, string button)
+        {
+            Post(dialog, () => Find<Button>(dialog, button).PerformClick());
+            Wait(() => OpenForm(dialog.GetType().Name) == null ? wizard : null);
+        }
+
+        /// <summary>
+        /// From the summary: install, action items (handled by the child action when one is given), finish; the apptier's
+        /// server combo then offers the server added.
+        /// </summary>
+        internal static void Install(Servers servers, APM_BaseWizard os, APM_BaseWizard wizard, string host, Action actionItems = null)
         {
             Next(wizard, "StepInstall");
+            if (actionItems != null)
+            {
+                WaitStep(wizard, "StepActionItems");
+                actionItems();
+            }
             WaitStep(wizard, "StepActionItems", "StepFinish");
             if (CurrentStep(wizard) == "StepActionItems") Next(wizard, "StepFinish");
             Assert.True(servers.Received("setup"));
@@ -287,9 +325,40 @@ namespace Installer.Tests
                 Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditUser").Text = "apmtest");
                 Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPass").Text = "apmtest1");
                 AddServerTests.Next(wizard, "StepSummary");
-                AddServerTests.Install(servers, os, wizard, host);
+                // Installed as apmtest, not root: two action items, the runnable one checked. The copy holds both; Run
+                // has the server run the first (it checks the agent), Mark as performed the other; then none is left.
+                AddServerTests.Install(servers, os, wizard, host, () =>
+                {
+                    Func<int, CheckBox[]> items = count => Installer.On(wizard, () =>
+                    {
+                        CheckBox[] boxes = wizard.Controls.Find("ucChkBox", true).OfType<CheckBox>().ToArray();
+                        return boxes.Length == count ? boxes : null;
+                    });
+                    CheckBox[] shown = AddServerTests.Wait(() => items(2));
+                    Assert.True(Installer.On(wizard, () => shown[0].Checked && !shown[1].Checked));
+                    AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "btnClipboard").PerformClick());
+                    string copied = AddServerTests.Wait(() => Installer.On(wizard, () => Clipboard.ContainsText() ? Clipboard.GetText() : null));
+                    Assert.Contains("restart the agent at " + host + ":" + agentPort, copied);
+                    Assert.Contains("as root: start the agent in /home/apmtest/precise at boot", copied);
+                    Press(wizard, "btnRun");
+                    CheckBox left = AddServerTests.Wait(() => items(1))[0];
+                    Assert.True(servers.Received(" restart " + host + ":" + agentPort + " True"));
+                    Assert.Contains("as root", Installer.On(wizard, () => string.Concat(left.Parent.Controls.OfType<Label>().Select(l => l.Text))));
+                    Installer.On(wizard, () => left.Checked = true);
+                    Assert.False(Installer.On(wizard, () => AddServerTests.Find<Button>(wizard, "btnRun").Enabled));
+                    Press(wizard, "btnPerformed");
+                    AddServerTests.WaitStep(wizard, "StepFinish");
+                });
                 Assert.True(servers.Received("server-summary"));
             }
+        }
+
+        /// <summary>Presses an action-items button once it is enabled.</summary>
+        private static void Press(APM_BaseWizard wizard, string name)
+        {
+            Button button = AddServerTests.Find<Button>(wizard, name);
+            AddServerTests.Wait(() => Installer.On(wizard, () => button.Visible && button.Enabled) ? button : null);
+            AddServerTests.Post(wizard, () => button.PerformClick());
         }
     }
 }

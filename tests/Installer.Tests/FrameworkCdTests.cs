@@ -19,8 +19,9 @@ namespace Installer.Tests
     /// The framework installer started from a CD root (one argument) against the stand-in's basic agent on this
     /// machine's own name, driven in a child process (FormRun) as the wizard's close ends the program: the SQL Server
     /// PMDB on a manual Windows install, whose agent the user starts once its files are saved, through progress
-    /// (the agent becomes the new FocalPoint and sets up the framework), the licence step and finish; and the Oracle
-    /// PMDB with its schema and tablespaces dialog on an agent already running, whose licence is refused. The automatic
+    /// (the agent becomes the new FocalPoint and sets up the framework), the licence step and finish; the Oracle PMDB
+    /// on a manual Unix install, whose agent of the flavour chosen is saved the same way; and the Oracle PMDB with its
+    /// schema and tablespaces dialog on an agent already running, whose licence is refused. The automatic
     /// methods install the agent on the test servers' 127.0.0.1 (TargetStepsTests): Windows through cppi as apmwin, with
     /// SQL Server on Windows authentication and the SQL advanced dialog; Unix over SSH as apmtest, with the Unix advanced
     /// dialog and Oracle on a manual schema, the action item the framework setup leaves.
@@ -67,6 +68,46 @@ namespace Installer.Tests
             // The agent became the FocalPoint, which set up the framework on the PMDB typed in.
             string framework = agent.Requests.Find(line => line.StartsWith(guiPort + " framework "));
             foreach (string value in new[] { "dbms-type=mssql", "dbms-instance=SQL1", "dbms-database=pmdb", "dbms-dba-user=sa", @"dbms-data-path=C:\data", @"dbms-log-path=C:\log" })
+                Assert.Contains(value, framework);
+        }
+
+        [Fact]
+        public void CdOracleManualUnixRunsToFinish()
+        {
+            Installer installer = new Installer();
+            string host = Dns.GetHostName();
+            int agentPort = Servers.FreePort(), guiPort = Servers.FreePort(), shutdownPort = Servers.FreePort();
+            string folder = Path.Combine(installer.Temp, "agent");
+            File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_Linux"), "agent");
+            File.WriteAllLines(Path.Combine(installer.Temp, "input.txt"), new[] { host, agentPort.ToString(), guiPort.ToString(), shutdownPort.ToString(), folder });
+            Servers agent = null;
+            ManualResetEvent ended = new ManualResetEvent(false);
+            // The user starts the agent of the flavour chosen once its files are saved.
+            Thread user = new Thread(() =>
+            {
+                while (!File.Exists(Path.Combine(folder, "psin_ba_Linux")))
+                    if (ended.WaitOne(200)) return;
+                agent = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort);
+            });
+            user.Start();
+            try
+            {
+                Assert.Equal("Finish", FormRun.Run(installer, "CdOracleManualUnix", installer.CdRoot));
+            }
+            finally
+            {
+                ended.Set();
+                user.Join();
+                if (agent != null) agent.Dispose();
+            }
+            // The ports of the Unix advanced dialog.
+            XmlDocument setup = new XmlDocument();
+            setup.Load(Path.Combine(folder, "setup.xml"));
+            Assert.Equal(agentPort.ToString(), setup.SelectSingleNode("//IN/port").InnerText);
+            Assert.Equal(guiPort.ToString(), setup.SelectSingleNode("//tomcat-port").InnerText);
+            Assert.Equal("agent", File.ReadAllText(Path.Combine(folder, "psin_ba_Linux")));
+            string framework = agent.Requests.Find(line => line.StartsWith(guiPort + " framework "));
+            foreach (string value in new[] { "dbms-type=oracle", "dbms-tablespaces-folder=/u01/oradata" })
                 Assert.Contains(value, framework);
         }
 
@@ -171,20 +212,8 @@ namespace Installer.Tests
         private static void CdOracleWithTablespaces()
         {
             string[] input = File.ReadAllLines(Path.Combine(Path.GetTempPath(), "input.txt"));
-            APM_BaseWizard wizard = CdWindowsManual(input, true);
-            On(wizard, () => AddServerTests.Find<RadioButton>(wizard, "RadioBtnOracle").Checked = true);
-            AddServerTests.Next(wizard, "StepOracle");
-            PreciseCombo server = AddServerTests.Find<PreciseCombo>(wizard, "I3ComboServer");
-            On(wizard, () => server.SelectedIndex = AddServerTests.IndexOf(server, input[0]));
-            On(wizard, () => AddServerTests.Find<PreciseCombo>(wizard, "I3ComboSid").Text = "ORCL");
-            On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPort").Text = "1521");
-            On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditUser").Text = "system");
-            On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPass").Text = "manager");
-            AddServerTests.Next(wizard, "StepOracleSchema");
-            On(wizard, () => AddServerTests.Find<PreciseCombo>(wizard, "I3ComboUser").Text = "PMDB_USER");
-            On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPass").Text = "secret");
-            On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPassConfirm").Text = "secret");
-            On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditDir").Text = @"C:\oradata");
+            APM_BaseWizard wizard = CdManual(input, true, false);
+            CdOracle(wizard, input, @"C:\oradata");
             // The tablespaces dialog: the temporary tablespace, its file and bigfile tablespaces.
             AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "BtnAdvanced").PerformClick());
             Form advanced = AddServerTests.Wait(() => AddServerTests.OpenForm("FrmPwAdvancedOracle_tablespaces"));
@@ -207,37 +236,67 @@ namespace Installer.Tests
             CdFinish(wizard);
         }
 
-        /// <summary>From the EULA to the PMDB choice of a manual Windows install on the framework server and ports typed in.</summary>
-        private static APM_BaseWizard CdWindowsManual(string[] input, bool agentListens)
+        /// <summary>From the EULA to the PMDB choice of a manual Windows or Unix install on the framework server and ports typed in.</summary>
+        private static APM_BaseWizard CdManual(string[] input, bool agentListens, bool unix)
         {
             CdParameters();
             APM_BaseWizard wizard = Find<APM_BaseWizard>(w => w.Controls["lblStepTitle"].Text != "");
             Installer.On(wizard, () => AddServerTests.Find<RadioButton>(wizard, "RadioBtnAccept").Checked = true);
             AddServerTests.Next(wizard, "StepFramework");
-            PreciseCombo os = AddServerTests.Find<PreciseCombo>(wizard, "I3ComboServerType");
-            On(wizard, () => os.SelectedIndex = AddServerTests.IndexOf(os, "Windows"));
+            CdType(AddServerTests.Find<Control>(wizard, "I3ComboServerType"), unix ? "UNIX" : "Windows");
             On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditServerName").Text = input[0]);
-            AddServerTests.Next(wizard, "StepFrameworkWindows");
+            CdNext(wizard, unix ? "StepFrameworkUnixTemplate" : "StepFrameworkWindows");
             // The advanced dialog: the agent's listener and the new FocalPoint's GUI port.
-            AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "BtnAdvanced").PerformClick());
-            Form advanced = AddServerTests.Wait(() => AddServerTests.OpenForm("FrmFrameworkAdvancedWin"));
-            Wait(() => On(advanced, () => AddServerTests.Find<Control>(advanced, "I3EditListenerPort").Text) == "20702", "the default ports");
-            On(advanced, () => AddServerTests.Find<Control>(advanced, "I3EditListenerPort").Text = input[1]);
-            On(advanced, () => AddServerTests.Find<Control>(advanced, "I3EditGuiPort").Text = input[2]);
-            On(advanced, () => AddServerTests.Find<Control>(advanced, "I3EditShutDownPort").Text = input[3]);
-            AddServerTests.Post(advanced, () => AddServerTests.Find<Button>(advanced, "btnOk").PerformClick());
-            AddServerTests.Wait(() => AddServerTests.OpenForm("FrmFrameworkAdvancedWin") == null ? wizard : null);
+            CdAdvanced(wizard, unix ? "FrmFrameworkAdvancedUnix" : "FrmFrameworkAdvancedWin", CdPorts(input));
             // The listener is checked at the new port: an agent there is told about.
             if (agentListens) AddServerTests.AnswerBox(wizard);
             On(wizard, () => AddServerTests.Find<RadioButton>(wizard, "RadioBtnManual").Checked = true);
-            AddServerTests.Next(wizard, "StepPWSelection");
+            CdNext(wizard, "StepPWSelection");
             return wizard;
+        }
+
+        /// <summary>The Oracle PMDB of the framework server (input[0]) with the DBA login, and its schema with the tablespaces folder.</summary>
+        private static void CdOracle(APM_BaseWizard wizard, string[] input, string folder)
+        {
+            On(wizard, () => AddServerTests.Find<RadioButton>(wizard, "RadioBtnOracle").Checked = true);
+            CdNext(wizard, "StepOracle");
+            PreciseCombo server = AddServerTests.Find<PreciseCombo>(wizard, "I3ComboServer");
+            On(wizard, () => server.SelectedIndex = AddServerTests.IndexOf(server, input[0]));
+            On(wizard, () => AddServerTests.Find<PreciseCombo>(wizard, "I3ComboSid").Text = "ORCL");
+            On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPort").Text = "1521");
+            On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditUser").Text = "system");
+            On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPass").Text = "manager");
+            CdNext(wizard, "StepOracleSchema");
+            On(wizard, () => AddServerTests.Find<PreciseCombo>(wizard, "I3ComboUser").Text = "PMDB_USER");
+            On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPass").Text = "secret");
+            On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPassConfirm").Text = "secret");
+            On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditDir").Text = folder);
+        }
+
+        /// <summary>
+        /// The Oracle PMDB on a manual Unix install: the agent page's flavour and folder, its files saved, the agent
+        /// the user starts answers Next.
+        /// </summary>
+        private static void CdOracleManualUnix()
+        {
+            string[] input = File.ReadAllLines(Path.Combine(Path.GetTempPath(), "input.txt"));
+            APM_BaseWizard wizard = CdManual(input, false, true);
+            CdOracle(wizard, input, "/u01/oradata");
+            CdNext(wizard, "StepSummary");
+            CdNext(wizard, "StepAgentUnix");
+            CdType(AddServerTests.Find<Control>(wizard, "I3ComboFlavor"), "Linux");
+            On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditDir").Text = input[4]);
+            AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "I3BtnSaveFiles").PerformClick());
+            AddServerTests.AnswerBox(wizard);
+            Wait(() => StepProgress.checkListenerStatus(input[0], int.Parse(input[1])) != ListenerType.NO_LISTENER, "the agent");
+            CdNext(wizard, "StepApplyLicense");
+            CdFinish(wizard);
         }
 
         private static void CdSqlServerManualWindows()
         {
             string[] input = File.ReadAllLines(Path.Combine(Path.GetTempPath(), "input.txt"));
-            APM_BaseWizard wizard = CdWindowsManual(input, false);
+            APM_BaseWizard wizard = CdManual(input, false, false);
             On(wizard, () => AddServerTests.Find<RadioButton>(wizard, "RadioBtnSql").Checked = true);
             AddServerTests.Next(wizard, "StepSql");
             // The combos' Text is their own (typed into their text box), not the Control's.
@@ -248,12 +307,12 @@ namespace Installer.Tests
             On(wizard, () => AddServerTests.Find<Control>(wizard, "txtDataPath").Text = @"C:\data");
             On(wizard, () => AddServerTests.Find<Control>(wizard, "txtLogPath").Text = @"C:\log");
             AddServerTests.Next(wizard, "StepSummary");
-            AddServerTests.Next(wizard, "StepAgentWindows");
+            CdNext(wizard, "StepAgentWindows");
             On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditDir").Text = input[4]);
             AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "I3BtnSaveFiles").PerformClick());
             AddServerTests.AnswerBox(wizard);
             Wait(() => StepProgress.checkListenerStatus(input[0], int.Parse(input[1])) != ListenerType.NO_LISTENER, "the agent");
-            AddServerTests.Next(wizard, "StepApplyLicense");
+            CdNext(wizard, "StepApplyLicense");
             CdFinish(wizard);
         }
 

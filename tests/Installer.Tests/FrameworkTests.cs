@@ -12,7 +12,8 @@ namespace Installer.Tests
 {
     /// <summary>
     /// The framework installer started from the web GUI (12 arguments) against the stand-in: Add connects an existing
-    /// FocalPoint (a second GUI server of the stand-in), Remove disconnects or uninstalls it, each to its finish screen;
+    /// FocalPoint (a second GUI server of the stand-in) or installs a new one, Remove disconnects or uninstalls it (asking while
+    /// its agent is down), each to its finish screen;
     /// and, from a CD path, the rules of the framework server steps.
     /// </summary>
     public class FrameworkTests
@@ -30,15 +31,17 @@ namespace Installer.Tests
         }
 
         [Fact]
-        public void WebInstallOnNewServerRunsThroughItsActionItemsToFinish()
+        public void WebInstallOnNewServerRunsThroughItsActionItemsToFinishAndItsUninstallAsksWhileItsAgentIsDown()
         {
             Installer installer = new Installer();
             string host = Dns.GetHostName().ToLowerInvariant();
             int agentPort = Servers.FreePort();
-            // A basic agent already answers on the new server: the GUI server uploads the FocalPoint to it and switches it.
+            // A basic agent already answers on the new server (a stand-in of its own, stopped later): the GUI server
+            // uploads the FocalPoint to it and switches it.
             // The installer's folder and parameters.xml as TargetStepsTests sets them (the free space is checked).
             using (new TargetStepsTests())
-            using (Servers servers = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort))
+            using (Servers servers = new Servers(installer.CdRoot, false))
+            using (Servers agent = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort))
             {
                 APM_BaseWizard wizard = installer.StartWizard(WebArguments(installer, servers, "Add"));
                 Choose(wizard, "RadioBtnInstI3onMI3");
@@ -69,7 +72,7 @@ namespace Installer.Tests
                 AddServerTests.Next(wizard, "StepSummary");
                 AddServerTests.Next(wizard, "StepUninstallActionItems");
                 Assert.True(servers.Received(servers.GuiPort + " in-main-progress-handler install-new-framework"));
-                Assert.True(servers.Received(agentPort + " agent in-switch-to-i3fp"));
+                Assert.True(agent.Received(agentPort + " agent in-switch-to-i3fp"));
                 // The item is checked and marked performed: none is left, the step goes on by itself.
                 CheckBox item = AddServerTests.Wait(() => Installer.On(wizard, () => wizard.Controls.Find("ucChkBox", true).FirstOrDefault() as CheckBox));
                 Assert.Contains("dbms-instance=SQL1", Installer.On(wizard, () => string.Concat(item.Parent.Controls.OfType<Label>().Select(l => l.Text))));
@@ -79,6 +82,23 @@ namespace Installer.Tests
                 AddServerTests.Post(wizard, () => performed.PerformClick());
                 AddServerTests.WaitStep(wizard, "StepFinish");
                 Finish(installer, wizard);
+                agent.Dispose();
+                // Its agent is down: the uninstall asks (uninstall-error); Retry asks again, Ignore goes on to the finish.
+                APM_BaseWizard remove = Remove(installer, servers, "RadioBtnUninstI3fromMI3", host);
+                AddServerTests.Next(remove, "StepUninstall");
+                Form shown = null;
+                foreach (string radio in new[] { "radioRetry", "radioIgnore" })
+                {
+                    Form previous = shown;
+                    shown = AddServerTests.Wait(() => { Form f = AddServerTests.OpenForm("dlgUninstallError"); return f != previous ? f : null; });
+                    Form dialog = shown;
+                    Assert.Contains("no-listener", Installer.On(dialog, () => AddServerTests.Find<Control>(dialog, "lblError").Text));
+                    Installer.On(dialog, () => AddServerTests.Find<RadioButton>(dialog, radio).Checked = true);
+                    AddServerTests.Post(dialog, () => AddServerTests.Find<Button>(dialog, "btnOk").PerformClick());
+                }
+                AddServerTests.WaitStep(remove, "StepUninstallActionItems", "StepFinish");
+                if (AddServerTests.CurrentStep(remove) == "StepUninstallActionItems") AddServerTests.Next(remove, "StepFinish");
+                Finish(installer, remove);
             }
         }
 
@@ -182,9 +202,9 @@ namespace Installer.Tests
         }
 
         /// <summary>Web Remove of the FocalPoint "localhost", up to its summary with the radio chosen.</summary>
-        private static APM_BaseWizard Remove(Installer installer, Servers servers, string radio)
+        private static APM_BaseWizard Remove(Installer installer, Servers servers, string radio, string alias = "localhost")
         {
-            APM_BaseWizard wizard = installer.StartWizard(WebArguments(installer, servers, "Remove"));
+            APM_BaseWizard wizard = installer.StartWizard(WebArguments(installer, servers, "Remove", alias));
             Choose(wizard, radio);
             AddServerTests.Next(wizard, "StepUninstallSummary");
             return wizard;
@@ -222,9 +242,9 @@ namespace Installer.Tests
             AddServerTests.Wait(() => wizard.IsDisposed || !wizard.IsHandleCreated ? wizard : null);
         }
 
-        private static string[] WebArguments(Installer installer, Servers servers, string startFrom)
+        private static string[] WebArguments(Installer installer, Servers servers, string startFrom, string alias = "localhost")
         {
-            return new[] { "-APMInstall%Framework", "-StartFrom%" + startFrom, "-Server%localhost", "-Port%" + servers.GuiPort, "-Alias%localhost",
+            return new[] { "-APMInstall%Framework", "-StartFrom%" + startFrom, "-Server%localhost", "-Port%" + servers.GuiPort, "-Alias%" + alias,
                 "-Lang%en", "-SSL%false", "-FP%localhost", "-User%admin", "-Pass%" + new EncryptionMethodI3Internal().encrypt("admin"),
                 "-CD%" + installer.CdRoot, "-X%x" };
         }
