@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml;
 
 namespace GuiServer
@@ -225,16 +226,16 @@ namespace GuiServer
                     // A new monitoring user is created from a schema the DBA runs (the schema step shows it).
                     return Program.Field(name, s.P("oracle-create-new-user") == "true" ? "CREATE USER " + s.P("oracle-i3-user") : "");
                 case "oracle-user-filter":
-                    // The users the Oracle instances set up here use whose names start as the filter does.
-                    string filter = s.P(name).TrimEnd('*', '%');
+                    // The users the setups of this Oracle instance (on this server) gave it that match the filter (% and * any text, _ one character).
+                    Regex filter = new Regex("^" + Regex.Escape(s.P(name)).Replace("%", ".*").Replace("\\*", ".*").Replace("_", ".") + "$", RegexOptions.IgnoreCase);
                     SortedSet<string> users = new SortedSet<string>(StringComparer.Ordinal);
                     lock (Program.Lock)
                     {
-                        foreach (AppInstance i in SetupInstances.Where(i => i.Technology == "OR"))
+                        foreach (AppInstance i in SetupInstances.Where(i => i.Technology == "OR" && i.Name == s.P("instance-name") && i.Server == server))
                         {
                             foreach (string user in new[] { "oracle-i3-user", "oracle-dba-user" }.Where(i.Params.ContainsKey).Select(k => i.Params[k]))
                             {
-                                if (user != "" && user.StartsWith(filter, StringComparison.OrdinalIgnoreCase)) users.Add(user);
+                                if (user != "" && filter.IsMatch(user)) users.Add(user);
                             }
                         }
                     }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -93,7 +94,7 @@ namespace Installer.Tests
             string output = Install("InsDotNetAdvanced", "install", null);
             Assert.Contains("tabs: tabFocalPoint; after cancel: False", output);
             Assert.Contains("install-alerts-customized\ttrue", output);
-            Assert.Contains("process-name\tapp1.exe", output);
+            Assert.Matches("process-name\t/\\S*/app1/app1.exe", output);
         }
 
         [Fact]
@@ -215,7 +216,13 @@ namespace Installer.Tests
             APM_BaseWizard wizard = InsTea("DN", "StepDotNetProperties");
             InsSelect(wizard, "cmbServers", "localhost");
             On(wizard, () => ((RadioButton)InsControl(wizard, "rbtnNet")).Checked = true);
-            InsType(wizard, "txtNetInstance", "app1.exe");
+            // Browse: the process chosen in the server's files, from the folder typed.
+            string folder = Path.Combine(Path.GetTempPath(), "app1");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "app1.exe"), "");
+            InsType(wizard, "txtNetInstance", folder);
+            Browse(wizard, (Button)InsControl(wizard, "btnBrowse"), "app1.exe");
+            Wait(() => On(wizard, () => InsControl(wizard, "txtNetInstance").Text == Path.Combine(folder, "app1.exe")), "the process browsed");
             InsType(wizard, "txtInstanceName", "APP1");
             InsAlerts(wizard);
             InsNext(wizard, "StepSummary");

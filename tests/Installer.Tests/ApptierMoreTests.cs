@@ -92,12 +92,14 @@ namespace Installer.Tests
         public void OracleInstallWithAnExistingUserAndTheAdvancedTabs()
         {
             string summary = Install("MoreOracleInstall", "OR", new[] { "OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1", "oracle-home", "/u01/ora",
-                "oracle-version", "11g", "oracle-port", "1521", "oracle-i3-user", "PRECISE" });
+                "oracle-version", "11g", "oracle-port", "1521", "oracle-i3-user", "PRECISE", "oracle-dba-user", "SYSTEM" });
             Assert.Contains("home: /u01/ora", summary);
+            Assert.Contains("users: PRECISE\n", summary);
+            Assert.Contains(" apptier-set-user-filter", summary);
             Assert.Contains("tabs: tabFocalPoint,tabInterpoint,tabSettings,tabStorage,tabSchema,tabRAC", summary);
             Assert.Contains("oracle-tablespaces-folder\t/tmp", summary);
             Assert.Contains("oracle-i3-user\tPRECISE", summary);
-            Assert.Equal(3, summary.Split('\n').Count(l => l.EndsWith(" apptier-get-advanced")));
+            Assert.Equal(3, summary.Split('\n').Count(l => l.Split(' ').Contains("apptier-get-advanced")));
         }
 
         [Fact]
@@ -105,6 +107,8 @@ namespace Installer.Tests
         {
             string summary = Install("MoreOaServlet", "OA", new[] { "OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1" },
                 new[] { "JE", "collector-server-machine-name", "localhost", "instance-name", "JVM1" });
+            Assert.Contains("tabs: tabFocalPoint\n", summary);
+            Assert.Contains("install-alerts-customized\ttrue", summary);
             Assert.Contains("j2ee-instance-name\tJVM1", summary);
             Assert.Contains("oa-form-mode\tforms_servlet", summary);
             Assert.Contains("instance-name\tOA1", summary);
@@ -127,6 +131,7 @@ namespace Installer.Tests
                 "other-protocol-type", "http", "other-monitor-method", "local", "other-monitor-ports", "static" });
             Assert.Contains("9100-9000: 135", summary);
             Assert.Contains("from=\"9000\" to=\"9100\"", summary);
+            Assert.Contains("install-alerts-customized\ttrue", summary);
             Assert.Contains("other-apptier-type\ttcp", summary);
         }
 
@@ -159,6 +164,7 @@ namespace Installer.Tests
             Assert.Contains("os-user\tsybase", summary);
             Assert.Contains("sybase-replication-server-rssd-instance\tASE1", summary);
             Assert.Contains("sybase-replication-server-instance-name\tRS2", summary);
+            Assert.Contains("install-alerts-customized\ttrue", summary);
         }
 
         private static string[] ReplicationValues(string server)
@@ -369,7 +375,16 @@ namespace Installer.Tests
             MoreType(wizard, "txtUser", "system");
             MoreType(wizard, "txtPassword", "pw");
             MoreNext(wizard, "StepOraclei3User");
-            MoreType(wizard, "txtExistUser", "PRECISE");
+            // Find User: the users of the instance that match the part typed; the one chosen fills the step.
+            MoreType(wizard, "txtExistUser", "PRE");
+            wizard.BeginInvoke(new Action(() => ((Button)MoreControl(wizard, "btnFindUser")).PerformClick()));
+            Form find = Find<com.precise.apptiers.oracle.dlgFindUser>(f => true);
+            ListView users = On(find, () => find.Controls.Find("listViewUsers", true).OfType<ListView>().First());
+            Wait(() => On(find, () => users.Items.Count > 0), "the users found");
+            Console.WriteLine("users: " + On(find, () => string.Join(",", users.Items.Cast<ListViewItem>().Select(i => i.Text))));
+            On(find, () => users.Items[0].Selected = true);
+            Click(find, "btnOk");
+            Wait(() => On(wizard, () => find.IsDisposed || !find.Visible), "the find dialog to close");
             MoreType(wizard, "txtExistPassword", "pw");
             // The advanced dialog: each tab, a new tablespace in a folder browsed on the server, OK; then opened again and cancelled.
             MoreClick(wizard, "btnAdvance");
@@ -412,6 +427,7 @@ namespace Installer.Tests
             MoreSelect(wizard, "cmbFormServer", "localhost");
             MoreType(wizard, "cmbInstances", "PROD");
             MoreType(wizard, "txtInstanceName", "OA1");
+            MoreAdvanced(wizard, "btnOk", "m_chkAlerts");
             MoreNext(wizard, "StepOAFormsListener");
             MoreSelect(wizard, "cmbJVM", "JVM1");
             MoreNext(wizard, "StepSummary");
@@ -436,6 +452,7 @@ namespace Installer.Tests
             APM_BaseWizard wizard = MoreWizard("StepOtherProperties");
             MoreSelect(wizard, "cmbInstance", "OT0");
             MoreType(wizard, "cmbInstance", "OT2");
+            MoreAdvanced(wizard, "btnOk", "m_chkAlerts");
             MoreNext(wizard, "StepOtherPorts");
             MoreType(wizard, "txtFromPort", "9100");
             MoreType(wizard, "txtToPort", "9000");
@@ -493,6 +510,7 @@ namespace Installer.Tests
             // No port 0: the port stays empty, and a step without its port does not go on.
             Console.WriteLine("port 0 typed: '" + MoreKeys(wizard, "txtPort", "0") + "' " + MoreStays(wizard, "StepSybaseReplicationProperties"));
             MoreType(wizard, "txtPort", "2500");
+            MoreAdvanced(wizard, "btnOk", "m_chkAlerts");
             MoreNext(wizard, "BaseStepOsAuthentication");
             Console.WriteLine("domain: " + On(wizard, () => ((PreciseTextBox)MoreControl(wizard, "txtDomain")).Enabled));
             MoreType(wizard, "txtUser", "sybase");
@@ -561,10 +579,15 @@ namespace Installer.Tests
 
         // ---- the wizard's steps ----
 
-        /// <summary>The wizard, once it shows the step named and its answer has come.</summary>
+        /// <summary>
+        /// The wizard, once it shows the step named and its answer has come, and the program's splash has closed: Main's own
+        /// message loop then runs a moment, and Mono's X11 driver fails when two threads take the window events at once.
+        /// </summary>
         private static APM_BaseWizard MoreWizard(string step)
         {
             APM_BaseWizard wizard = Find<APM_BaseWizard>(w => MoreAt(w, step) && !MoreBusy(w));
+            Wait(() => !Application.OpenForms.Cast<Form>().ToList().Any(f => f is com.precise.shared.clsSplashScreen.Splash), "the splash to close");
+            Thread.Sleep(2000);
             MoreSettle(wizard);
             return wizard;
         }
@@ -654,12 +677,21 @@ namespace Installer.Tests
             MoreSettle(wizard);
         }
 
-        /// <summary>Closes the message the wizard shows.</summary>
-        /// <summary>Opens the step's advanced dialog and closes it with the button (btnOk or btnCancel).</summary>
-        private static void MoreAdvanced(APM_BaseWizard wizard, string button)
+        /// <summary>
+        /// Opens the step's advanced dialog and closes it with the button (btnOk or btnCancel); with a check box named, first
+        /// visits each tab (printing their names) and checks the box.
+        /// </summary>
+        private static void MoreAdvanced(APM_BaseWizard wizard, string button, string check = null)
         {
             MoreClick(wizard, "btnAdvance");
-            Form dialog = Find<Form>(f => f.GetType().Name.Contains("Advance") && f.Enabled);
+            // Looked for by its type: the program's splash, closing meanwhile, would never answer the question asked of a form.
+            Form dialog = Find<com.precise.shared.apptierBase.clsBaseApptierAdvancedDialog>(f => f.Enabled);
+            if (check != null)
+            {
+                TabControl tabs = On(dialog, () => dialog.Controls.Find("AdvancedTab", true).OfType<TabControl>().First());
+                Console.WriteLine("tabs: " + On(dialog, () => string.Join(",", tabs.TabPages.Cast<TabPage>().Select(t => { tabs.SelectedTab = t; return tabs.SelectedTab.Name; }))));
+                On(dialog, () => ((CheckBox)dialog.Controls.Find(check, true)[0]).Checked = true);
+            }
             Click(dialog, button);
             Wait(() => On(wizard, () => dialog.IsDisposed || !dialog.Visible) && !MoreBusy(wizard), "the advanced dialog to close");
         }
