@@ -32,41 +32,16 @@ namespace Installer.Tests
         public void CdSqlServerManualWindowsRunsToFinish()
         {
             Installer installer = new Installer();
-            string host = Dns.GetHostName();
-            int agentPort = Servers.FreePort(), guiPort = Servers.FreePort(), shutdownPort = Servers.FreePort();
-            string folder = Path.Combine(installer.Temp, "agent");
-            File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_WIN.exe"), "agent");
-            // What the user types in the wizard.
-            File.WriteAllLines(Path.Combine(installer.Temp, "input.txt"), new[] { host, agentPort.ToString(), guiPort.ToString(), shutdownPort.ToString(), folder });
-            Servers agent = null;
-            ManualResetEvent ended = new ManualResetEvent(false);
-            // The user starts the agent on the server once its files are saved.
-            Thread user = new Thread(() =>
-            {
-                while (!File.Exists(Path.Combine(folder, "psin_ba_WIN.exe")))
-                    if (ended.WaitOne(200)) return;
-                agent = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort);
-            });
-            user.Start();
-            try
-            {
-                Assert.Equal("Finish", FormRun.Run(installer, "CdSqlServerManualWindows", installer.CdRoot));
-            }
-            finally
-            {
-                ended.Set();
-                user.Join();
-                if (agent != null) agent.Dispose();
-            }
+            string[] input;
+            string framework = RunManual(installer, "CdSqlServerManualWindows", "psin_ba_WIN.exe", out input);
             XmlDocument setup = new XmlDocument();
-            setup.Load(Path.Combine(folder, "setup.xml"));
-            Assert.Equal(agentPort.ToString(), setup.SelectSingleNode("//IN/port").InnerText);
-            Assert.Equal(guiPort.ToString(), setup.SelectSingleNode("//tomcat-port").InnerText);
-            Assert.Equal(shutdownPort.ToString(), setup.SelectSingleNode("//tomcat-shutdown-port").InnerText);
-            Assert.Equal(host, setup.SelectSingleNode("//host-name").InnerText);
-            Assert.Equal("agent", File.ReadAllText(Path.Combine(folder, "psin_ba_WIN.exe")));
+            setup.Load(Path.Combine(input[4], "setup.xml"));
+            Assert.Equal(input[1], setup.SelectSingleNode("//IN/port").InnerText);
+            Assert.Equal(input[2], setup.SelectSingleNode("//tomcat-port").InnerText);
+            Assert.Equal(input[3], setup.SelectSingleNode("//tomcat-shutdown-port").InnerText);
+            Assert.Equal(input[0], setup.SelectSingleNode("//host-name").InnerText);
+            Assert.Equal("agent", File.ReadAllText(Path.Combine(input[4], "psin_ba_WIN.exe")));
             // The agent became the FocalPoint, which set up the framework on the PMDB typed in.
-            string framework = agent.Requests.Find(line => line.StartsWith(guiPort + " framework "));
             foreach (string value in new[] { "dbms-type=mssql", "dbms-instance=SQL1", "dbms-database=pmdb", "dbms-dba-user=sa", @"dbms-data-path=C:\data", @"dbms-log-path=C:\log" })
                 Assert.Contains(value, framework);
         }
@@ -75,24 +50,41 @@ namespace Installer.Tests
         public void CdOracleManualUnixRunsToFinish()
         {
             Installer installer = new Installer();
-            string host = Dns.GetHostName();
-            int agentPort = Servers.FreePort(), guiPort = Servers.FreePort(), shutdownPort = Servers.FreePort();
-            string folder = Path.Combine(installer.Temp, "agent");
-            File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_Linux"), "agent");
-            File.WriteAllLines(Path.Combine(installer.Temp, "input.txt"), new[] { host, agentPort.ToString(), guiPort.ToString(), shutdownPort.ToString(), folder });
+            string[] input;
+            string framework = RunManual(installer, "CdOracleManualUnix", "psin_ba_Linux", out input);
+            // The ports of the Unix advanced dialog.
+            XmlDocument setup = new XmlDocument();
+            setup.Load(Path.Combine(input[4], "setup.xml"));
+            Assert.Equal(input[1], setup.SelectSingleNode("//IN/port").InnerText);
+            Assert.Equal(input[2], setup.SelectSingleNode("//tomcat-port").InnerText);
+            Assert.Equal("agent", File.ReadAllText(Path.Combine(input[4], "psin_ba_Linux")));
+            foreach (string value in new[] { "dbms-type=oracle", "dbms-tablespaces-folder=/u01/oradata" })
+                Assert.Contains(value, framework);
+        }
+
+        /// <summary>
+        /// Runs the child action of a manual install to Finish on what the user types (input: this machine's name, free
+        /// listener, GUI and shutdown ports, the agent's folder); the user starts the agent once the CD's agent file named
+        /// is saved in that folder. Returns the framework setup the agent, become the FocalPoint, printed.
+        /// </summary>
+        private static string RunManual(Installer installer, string action, string agentFile, out string[] input)
+        {
+            File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", agentFile), "agent");
+            string host = Dns.GetHostName(), folder = Path.Combine(installer.Temp, "agent");
+            string[] typed = input = new[] { host, Servers.FreePort().ToString(), Servers.FreePort().ToString(), Servers.FreePort().ToString(), folder };
+            File.WriteAllLines(Path.Combine(installer.Temp, "input.txt"), typed);
             Servers agent = null;
             ManualResetEvent ended = new ManualResetEvent(false);
-            // The user starts the agent of the flavour chosen once its files are saved.
             Thread user = new Thread(() =>
             {
-                while (!File.Exists(Path.Combine(folder, "psin_ba_Linux")))
+                while (!File.Exists(Path.Combine(folder, agentFile)))
                     if (ended.WaitOne(200)) return;
-                agent = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort);
+                agent = new Servers(installer.CdRoot, false, "-agent", host + ":" + typed[1]);
             });
             user.Start();
             try
             {
-                Assert.Equal("Finish", FormRun.Run(installer, "CdOracleManualUnix", installer.CdRoot));
+                Assert.Equal("Finish", FormRun.Run(installer, action, installer.CdRoot));
             }
             finally
             {
@@ -100,15 +92,7 @@ namespace Installer.Tests
                 user.Join();
                 if (agent != null) agent.Dispose();
             }
-            // The ports of the Unix advanced dialog.
-            XmlDocument setup = new XmlDocument();
-            setup.Load(Path.Combine(folder, "setup.xml"));
-            Assert.Equal(agentPort.ToString(), setup.SelectSingleNode("//IN/port").InnerText);
-            Assert.Equal(guiPort.ToString(), setup.SelectSingleNode("//tomcat-port").InnerText);
-            Assert.Equal("agent", File.ReadAllText(Path.Combine(folder, "psin_ba_Linux")));
-            string framework = agent.Requests.Find(line => line.StartsWith(guiPort + " framework "));
-            foreach (string value in new[] { "dbms-type=oracle", "dbms-tablespaces-folder=/u01/oradata" })
-                Assert.Contains(value, framework);
+            return agent.Requests.Find(line => line.StartsWith(typed[2] + " framework "));
         }
 
         [Fact]
