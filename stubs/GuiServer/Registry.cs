@@ -1,15 +1,17 @@
 // Part of the GUI server stand-in (see GuiServer.cs): the registry editor's requests. The server's XML registry (an
 // element is a tree entry: its path is the display names from the root, its content the element's XML, sent
 // encrypted as the installer's EncryptionMethodI3Internal does), its loggers (in-logger-simple), the STS instances
-// (in-nrt-simple: the application tier instances installed through this server), the thread list (in-list-threads)
-// and the update of all FocalPoints (in-update-all).
+// (in-nrt-simple: the application tier instances installed through this server), the thread list (in-list-threads),
+// the update of all FocalPoints (in-update-all) and the editor's PMDB queries (query-pmdb).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using Mono.Data.Sqlite;
 
 namespace GuiServer
 {
@@ -69,6 +71,8 @@ namespace GuiServer
                         }
                         return Program.Response(rows + "</rowset>");
                     }
+                case "in-registry-editor query-pmdb":
+                    return QueryPmdb(Program.Text(request, "query") ?? "");
                 case "in-logger-simple get-logs":
                     lock (m_loggers)
                     {
@@ -113,6 +117,42 @@ namespace GuiServer
                     return Program.Response("");
             }
             return null;
+        }
+
+        /// <summary>
+        /// The query run on the PMDB. The real server's PMDB (Oracle or SQL Server) can't be had here: the query runs, in
+        /// SQLite's SQL, on a database in this server's folder, which holds what earlier queries stored. The rows of its
+        /// (first) result, each column an element named as the column; an SQL error is answered as an error.
+        /// </summary>
+        private string QueryPmdb(string query)
+        {
+            try
+            {
+                using (SqliteConnection db = new SqliteConnection("Data Source=" + Path.Combine(Dir, "pmdb.sqlite")))
+                using (SqliteCommand command = new SqliteCommand(query, db))
+                {
+                    db.Open();
+                    using (SqliteDataReader reader = command.ExecuteReader())
+                    {
+                        StringBuilder rows = new StringBuilder("<rowset>");
+                        while (reader.Read())
+                        {
+                            rows.Append("<row>");
+                            for (int i = 0; i < reader.FieldCount; i++)
+                            {
+                                string name = XmlConvert.EncodeLocalName(reader.GetName(i));
+                                rows.Append("<" + name + ">" + Program.Esc(Convert.ToString(reader.GetValue(i), CultureInfo.InvariantCulture)) + "</" + name + ">");
+                            }
+                            rows.Append("</row>");
+                        }
+                        return Program.Response(rows + "</rowset>");
+                    }
+                }
+            }
+            catch (SqliteException e)
+            {
+                return Program.Error("query-failed", "details", e.Message);
+            }
         }
 
         /// <summary>The application tier instances installed through this server (Apptier.cs), by name, with the parameters they were set up with.</summary>

@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using com.precise.shared.BaseControls;
-using com.precise.shared.I3BaseApptierWizard;
 using com.precise.shared.i3WizardFramework;
 using Xunit;
 
@@ -86,143 +83,78 @@ namespace Installer.Tests
     {
         private static void DbStorage()
         {
-            APM_BaseWizard wizard = DbInstall("ST", "StepStorageProperties");
+            APM_BaseWizard wizard = InsTea("ST", "StepStorageProperties");
             // The server is required: Next keeps the step.
             InsClick(wizard, "btnNext");
             Thread.Sleep(1000);
             Console.WriteLine("server required: " + (InsAt(wizard, "StepStorageProperties") ? "stayed" : "went on"));
-            DbSelect(wizard, "cmbType", "EMC");
-            DbSelect(wizard, "cmbServers", "localhost");
+            InsSelect(wizard, "cmbType", "EMC");
+            InsSelect(wizard, "cmbServers", "localhost");
             DbAdvanced(wizard, "btnCancel");
             InsNext(wizard, "StepSummary");
-            DbFinish(wizard);
+            InsSummary(wizard, true);
         }
 
         private static void DbDb2()
         {
-            APM_BaseWizard wizard = DbInstall("UD", "StepDB2Properties");
-            DbSelect(wizard, "cmbServer", "localhost");
+            APM_BaseWizard wizard = InsTea("UD", "StepDB2Properties");
+            InsSelect(wizard, "cmbServer", "localhost");
             // The instances set up on the server are offered; the instance chosen brings its databases.
-            DbSelect(wizard, "cmbInstance", "DB2A");
+            InsSelect(wizard, "cmbInstance", "DB2A");
             Console.WriteLine("port of DB2A: " + On(wizard, () => InsControl(wizard, "txtPort").Text));
-            DbSelect(wizard, "cmbPartitionNum", "0");
-            DbType(wizard, "cmbDatabase", "SAMPLE");
-            DbType(wizard, "txtUser", "db2inst1");
-            DbType(wizard, "txtPassword", "pw");
+            InsSelect(wizard, "cmbPartitionNum", "0");
+            InsType(wizard, "cmbDatabase", "SAMPLE");
+            InsType(wizard, "txtUser", "db2inst1");
+            InsType(wizard, "txtPassword", "pw");
             DbAdvanced(wizard, "btnCancel");
-            DbType(wizard, "txtPort", "70000");
+            InsType(wizard, "txtPort", "70000");
             // A port above 65535: a message, and the step stays.
             wizard.BeginInvoke(new Action(() => ((Button)wizard.Controls["btnNext"]).PerformClick()));
             Click(Find<Form>(f => f.GetType().Name == "frmMessage"), c => c is Button && "Ok".Equals(c.Tag));
             Thread.Sleep(500);
             Console.WriteLine("port 70000: " + (InsAt(wizard, "StepDB2Properties") ? "stayed" : "went on"));
-            DbType(wizard, "txtPort", "50001");
+            InsType(wizard, "txtPort", "50001");
             InsNext(wizard, "StepSummary");
-            DbFinish(wizard);
+            InsSummary(wizard, true);
         }
 
         private static void DbSql()
         {
-            APM_BaseWizard wizard = DbInstall("SQ", "StepSQLServerProperties");
-            DbSelect(wizard, "cmbCollectorServer", "localhost");
-            DbType(wizard, "cmbInstance", "SQL1");
-            DbSelect(wizard, "cmbConnectUsing", "nt");
+            APM_BaseWizard wizard = InsTea("SQ", "StepSQLServerProperties");
+            InsSelect(wizard, "cmbCollectorServer", "localhost");
+            InsType(wizard, "cmbInstance", "SQL1");
+            InsSelect(wizard, "cmbConnectUsing", "nt");
             // Windows authentication connects as an OS account: without one, Next keeps the step.
             InsClick(wizard, "btnNext");
             Thread.Sleep(1000);
             Console.WriteLine("os user required: " + (InsAt(wizard, "StepSQLServerProperties") ? "stayed" : "went on"));
-            DbType(wizard, "txtOsUser", "sqlsvc");
-            DbType(wizard, "txtOsPassword", "pw");
-            DbType(wizard, "txtOsDomain", "CORP");
+            InsType(wizard, "txtOsUser", "sqlsvc");
+            InsType(wizard, "txtOsPassword", "pw");
+            InsType(wizard, "txtOsDomain", "CORP");
             DbAdvanced(wizard, "btnCancel");
             InsNext(wizard, "StepSummary");
-            DbFinish(wizard);
+            InsSummary(wizard, true);
         }
 
         private static void DbSybase()
         {
-            APM_BaseWizard wizard = DbWizard("StepSybaseProperties");
-            DbType(wizard, "txtServerPort", "5001");
-            DbType(wizard, "txtPassword", "pw");
+            APM_BaseWizard wizard = InsWizard("StepSybaseProperties");
+            InsType(wizard, "txtServerPort", "5001");
+            InsType(wizard, "txtPassword", "pw");
             DbAdvanced(wizard, "btnOk");
             InsNext(wizard, "BaseStepOsAuthentication");
-            DbType(wizard, "txtUser", "syuser");
-            DbType(wizard, "txtPassword", "pw");
+            InsType(wizard, "txtUser", "syuser");
+            InsType(wizard, "txtPassword", "pw");
             // The domain is required: Next keeps the step.
             InsClick(wizard, "btnNext");
             Thread.Sleep(1000);
             Console.WriteLine("domain required: " + (InsAt(wizard, "BaseStepOsAuthentication") ? "stayed" : "went on"));
-            DbType(wizard, "txtDomain", "CORP");
+            InsType(wizard, "txtDomain", "CORP");
             InsNext(wizard, "StepSummary");
             InsSummary(wizard);
         }
 
-        /// <summary>The new-instance dialog takes the technology, App1 and a new tier; returns the wizard at its properties step.</summary>
-        private static APM_BaseWizard DbInstall(string technology, string step)
-        {
-            Form tea = Find<Form>(f => f.GetType().Name == "dlgNewInstanceDefinition");
-            Choose(tea, "cmbTechnology", technology);
-            Choose(tea, "cmbEnvironment", "App1");
-            // The tier is typed once the environment's tiers are listed (listing them empties the box).
-            Wait(() =>
-            {
-                try
-                {
-                    On(tea, () => { ((PreciseCombo)tea.Controls.Find("cmbApptier", true)[0]).Text = "Tier1"; ((Button)tea.Controls.Find("btnOk", true)[0]).PerformClick(); });
-                    Thread.Sleep(1000);
-                    return !tea.IsHandleCreated || On(tea, () => !tea.Visible);
-                }
-                catch (InvalidOperationException)
-                {
-                    // The dialog's window is gone.
-                    return true;
-                }
-            }, "the new-instance dialog to close");
-            // The recommend step passes on by itself when the tier has nothing to recommend.
-            APM_BaseWizard wizard = Find<APM_BaseWizard>(w => InsAt(w, step) || InsAt(w, "StepRecommend"));
-            Thread.Sleep(1000);
-            On(wizard, () => { if (InsAt(wizard, "StepRecommend") && !wizard.NextEnabled) wizard.MoveNext(); });
-            return DbWizard(step);
-        }
-
-        /// <summary>Prints the summary the server sent, installs and prints the finish step, then closes the wizard (which ends the program).</summary>
-        private static void DbFinish(APM_BaseWizard wizard)
-        {
-            Func<string> text = () => On(wizard, () => string.Concat(InsControl(wizard, "i3Summary1").Controls.Find("txtSummary", true).Select(t => t.Text)));
-            Wait(() => text() != "", "the summary");
-            Console.WriteLine(text());
-            On(wizard, () => ((Button)wizard.Controls["btnNext"]).PerformClick());
-            Wait(() => InsAt(wizard, "StepFinish") || InsAt(wizard, "StepActionItems"), "the install");
-            if (InsAt(wizard, "StepActionItems")) InsNext(wizard, "StepFinish");
-            Console.WriteLine("at the finish");
-            On(wizard, () => wizard.Close());
-        }
-
         // ---- the wizard's steps ----
-
-        /// <summary>The wizard, once the splash is closed (the thread that opened the wizard takes window messages until then) and it shows the step named with its answers.</summary>
-        private static APM_BaseWizard DbWizard(string step)
-        {
-            FieldInfo splash = typeof(com.precise.shared.AppTierInstallerManager.clsAppTierInstaller).GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static);
-            Wait(() => splash.GetValue(null) is Form && ((Form)splash.GetValue(null)).IsDisposed, "the splash to close");
-            APM_BaseWizard wizard = Find<APM_BaseWizard>(w => InsAt(w, step));
-            InsSettle(wizard);
-            return wizard;
-        }
-
-        private static void DbType(APM_BaseWizard wizard, string box, string text)
-        {
-            InsSettle(wizard);
-            On(wizard, () => { Control c = InsControl(wizard, box); if (c is PreciseCombo) ((PreciseCombo)c).Text = text; else c.Text = text; });
-        }
-
-        private static void DbSelect(APM_BaseWizard wizard, string combo, string value)
-        {
-            InsSettle(wizard);
-            Wait(() => On(wizard, () => ((PreciseCombo)InsControl(wizard, combo)).Items.Count > 0), combo);
-            On(wizard, () => clsBaseApptierWizard.SelectComboByValue((PreciseCombo)InsControl(wizard, combo), value));
-            InsSettle(wizard);
-        }
 
         /// <summary>Opens the step's advanced dialog and closes it with the button (btnOk or btnCancel).</summary>
         private static void DbAdvanced(APM_BaseWizard wizard, string button)

@@ -326,7 +326,8 @@ namespace Installer.Tests
         private static void InsType(APM_BaseWizard wizard, string box, string text)
         {
             InsSettle(wizard);
-            On(wizard, () => { InsControl(wizard, box).Text = text; });
+            // A PreciseCombo's own Text (it hides the control's) is what the step reads.
+            On(wizard, () => { Control c = InsControl(wizard, box); if (c is PreciseCombo) ((PreciseCombo)c).Text = text; else c.Text = text; });
         }
 
         private static void InsSelect(APM_BaseWizard wizard, string combo, string value)
@@ -351,12 +352,22 @@ namespace Installer.Tests
             InsSettle(wizard);
         }
 
-        /// <summary>Prints the summary the server sent, then closes the wizard (which ends the program).</summary>
-        private static void InsSummary(APM_BaseWizard wizard)
+        /// <summary>
+        /// Prints the summary the server sent (and, to install, installs and prints the finish step), then closes the wizard
+        /// (which ends the program).
+        /// </summary>
+        private static void InsSummary(APM_BaseWizard wizard, bool install = false)
         {
             Func<string> text = () => On(wizard, () => string.Concat(InsControl(wizard, "i3Summary1").Controls.Find("txtSummary", true).Select(t => t.Text)));
             Wait(() => text() != "", "the summary");
             Console.WriteLine(text());
+            if (install)
+            {
+                On(wizard, () => ((Button)wizard.Controls["btnNext"]).PerformClick());
+                Wait(() => InsAt(wizard, "StepFinish") || InsAt(wizard, "StepActionItems"), "the install");
+                if (InsAt(wizard, "StepActionItems")) InsNext(wizard, "StepFinish");
+                Console.WriteLine("at the finish");
+            }
             On(wizard, () => wizard.Close());
         }
     }

@@ -10,7 +10,8 @@ namespace Installer.Tests
     /// <summary>
     /// The registry editor (registry-editor mode) against the GUI server stand-in: the registry's entries are
     /// listed, added, edited, deleted and saved; loggers are added and deleted; an STS instance's statistics are
-    /// shown; the thread list opens in the viewer. Each run is a child process (FormRun) that the editor's close ends.
+    /// shown; the thread list opens in the viewer; queries typed in Query PMDB run on the stand-in's PMDB. Each run is
+    /// a child process (FormRun) that the editor's close ends.
     /// </summary>
     public class RegistryTests
     {
@@ -36,6 +37,18 @@ namespace Installer.Tests
         public void StsStatisticsAndTheThreadListAreShown()
         {
             Assert.Equal("APP1 | Thread List", Run("RegistryStsAndThreads", "DN", "instance-name", "APP1"));
+        }
+
+        [Fact]
+        public void PmdbQueriesShowTheRowsUnderTheirColumnNames()
+        {
+            Assert.Equal("id name | 1 h1 | 2 h2", Run("RegistryQueryPmdb"));
+        }
+
+        [Fact]
+        public void AFailedPmdbQueryShowsTheServerErrorAndNoRows()
+        {
+            Assert.Equal("query-failed | ''", Run("RegistryQueryPmdbError"));
         }
 
         /// <summary>The editor started as its README line does, driven by the action; an apptier setup first when given.</summary>
@@ -157,6 +170,40 @@ namespace Installer.Tests
             Viewer viewer = Find<Viewer>(f => true);
             Console.WriteLine(report + " | " + On(viewer, () => viewer.Text.Substring(0, "Thread List".Length)));
             On(form, () => form.Close());
+        }
+
+        /// <summary>A table made, filled and read in one query; the result box's text, its columns separated by " ", its lines by " | ".</summary>
+        private static void RegistryQueryPmdb()
+        {
+            RegistryEditorForm form = Editor();
+            QueryPmdb query = Query(form, "create table hosts (id integer, name text); insert into hosts values (2, 'h2'); insert into hosts values (1, 'h1');\n"
+                + "select id, name from hosts order by id");
+            Console.WriteLine(On(query, () => Field<RichTextBox>(query, "txtResult").Text.TrimEnd('\n').Replace("\t", " ").Replace("\n", " | ")));
+            On(form, () => form.Close());
+        }
+
+        /// <summary>A query on a table that is not there: the error's caption, then the result box (quoted).</summary>
+        private static void RegistryQueryPmdbError()
+        {
+            RegistryEditorForm form = Editor();
+            QueryPmdb query = Query(form, "select * from missing", false);
+            Form message = Find<Form>(f => f.GetType().Name == "frmMessage");
+            string report = On(message, () => message.Text);
+            Click(message, c => c is Button && "Ok".Equals(c.Tag));
+            Wait(() => On(query, () => Field<Button>(query, "btnRun").Enabled), "the query's end");
+            Console.WriteLine(report + " | '" + On(query, () => Field<RichTextBox>(query, "txtResult").Text) + "'");
+            On(form, () => form.Close());
+        }
+
+        /// <summary>Opens Query PMDB from the editor and runs the query typed; waits, unless told not to, for its rows.</summary>
+        private static QueryPmdb Query(RegistryEditorForm form, string text, bool rows = true)
+        {
+            Press(form, "preciseQueryPmdb");
+            QueryPmdb query = Find<QueryPmdb>(f => true);
+            On(query, () => Field<RichTextBox>(query, "txtQuery").Text = text);
+            Click(query, "btnRun");
+            if (rows) Wait(() => On(query, () => Field<RichTextBox>(query, "txtResult").Text != ""), "the rows");
+            return query;
         }
     }
 }
