@@ -12,14 +12,14 @@ using Xunit;
 namespace Installer.Tests
 {
     /// <summary>
-    /// The web wizard's IIS, Oracle and SAP ABAP instance steps, and the cluster edit, advanced
+    /// The web wizard's IIS, Oracle and SAP ABAP instance steps, web edit and uninstall, and the cluster edit, advanced
     /// edit and uninstall of web and j2ee, each run in a child process (FormRun) from its debug command line against the
     /// GUI server stand-in, with localhost and 127.0.0.1 added (their agents answer).
     /// </summary>
     public class ApptierWebMoreTests
     {
         /// <summary>An IIS instance set up before: its version and site are what the server detects on its server.</summary>
-        private static string[] Iis1(string server)
+        internal static string[] Iis1(string server)
         {
             return new[]
             {
@@ -123,6 +123,28 @@ namespace Installer.Tests
         }
     }
 
+    /// <summary>The single-instance web edit and uninstall of ApptierWebMoreTests, in a class of its own (a host of its own in .ci/run).</summary>
+    public class ApptierWebEditTests
+    {
+        /// <summary>Edit of an IIS instance to the finish (its new name reaches the summary), then its uninstall removes it.</summary>
+        [Fact]
+        public void WebEditThenUninstall()
+        {
+            using (ApptierWebTests.Run run = new ApptierWebTests.Run(true))
+            {
+                run.Setup("start-installer", "in-setup-progress", "", "setup-process", "apptier-WW", "setup-mode", "install", "environment-name", "Env1", "apptier-name", "Tier1");
+                run.Setup("setup", "in-setup-progress", "", ApptierWebMoreTests.Iis1("localhost"));
+                string id = run.Setup("apptier-get-summary", "in-setup-progress", "<instance-id/>").SelectSingleNode("//instance-id/selected/rowset/row/instance-id").InnerText;
+                string edit = FormRun.Run(run.Installer, "WebEdit", "debug", "edit", "localhost", run.Servers.GuiPort.ToString(), "WW", id, "en", "false");
+                Assert.Contains("instance-identifier\tiis1b", edit);
+                Assert.Contains("web-real-name\tSite1", edit);
+                Assert.Contains("finish", edit);
+                Assert.Contains("finish", FormRun.Run(run.Installer, "WebUninstall", "debug", "uninstall", "localhost", run.Servers.GuiPort.ToString(), "WW", id, "en", "false"));
+                Assert.NotNull(run.Setup("start-installer", "in-setup-progress", "", "setup-process", "apptier-WW", "setup-mode", "edit", "instance-id", id).SelectSingleNode("//error"));
+            }
+        }
+    }
+
     /// <summary>The child process's actions of ApptierWebMoreTests.</summary>
     public static partial class FormRun
     {
@@ -199,6 +221,17 @@ namespace Installer.Tests
             Console.WriteLine("65536: " + WebDomain(wizard, "65536"));
             MoreNext(wizard, "StepSummary");
             MoreSummary(wizard);
+        }
+
+        private static void WebEdit()
+        {
+            APM_BaseWizard wizard = WebWizard("StepWebProperties");
+            MoreNext(wizard, "StepWebInstancePropertiesIIS");
+            MoreType(wizard, "txtInstanceName", "iis1b");
+            MoreNext(wizard, "StepWebDomains");
+            WebDomain(wizard, "8082");
+            MoreNext(wizard, "StepSummary");
+            WebFinish(wizard);
         }
 
         private static void WebUninstall()

@@ -145,6 +145,10 @@ namespace com.precise.shared.AppTierInstallerManager
                 sOut += sParam + "\n";
             }
             clsLogger.log("started with args:\n" + sOut, clsLogger.LogLevels.Config);
+            // No code here posts to a synchronization context. Under Mono the HTTP client can hand an answer to the
+            // WinForms one of a thread that sent an earlier request; this thread stops taking messages once the splash
+            // closes (below), and such an answer was never read.
+            System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
 
             // The framework installer ends the program when MainFramework returns.
             if (isFrameworkInstaller(args))
