@@ -98,9 +98,11 @@ namespace GuiServer
                 string fields = Program.Field("recovered-instance-id", s.Params.ContainsKey("recovered-instance-id") ? s.P("recovered-instance-id") : null, recovered), error;
                 foreach (XmlNode required in request.SelectNodes("required-response-elements/*[name() != 'recovered-instance-id']"))
                 {
-                    // The application pools of a .NET instance's server: those of its web instances, and the session's.
+                    // The application pools of a .NET instance's server: those of its web instances, and the session's. A list
+                    // (the oa RAC instances) is answered as the lists of ApptierMore.cs are.
                     fields += technology == "DN" && required.Name == "application-pool" ? Program.Field(required.Name, s.Params.ContainsKey(required.Name) ? s.P(required.Name) : null,
-                        WebInstances(s.P("collector-server-machine-name")).Select(p => p[required.Name]).Where(v => v != "").Distinct()) : RequiredField(s, required.Name, out error);
+                        WebInstances(s.P("collector-server-machine-name")).Select(p => p[required.Name]).Where(v => v != "").Distinct())
+                        : ListFields.Contains(required.Name) ? MoreField(s, technology, required.Name) : RequiredField(s, required.Name, out error);
                 }
                 return Program.Response(fields);
             }

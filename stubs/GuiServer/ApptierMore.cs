@@ -2,8 +2,9 @@
 // What the server would detect on a monitored server (versions, domains, queue managers, form servers ...) is not
 // detected here: a detected list holds the values the instances of the technology set up on that server (Apptier.cs)
 // gave the field, and the session's own value; with none, the field comes back disabled. The database instances a
-// siebel or oa instance runs on are the database instances set up on this server; an "other" instance can take
-// over the values of another one. The set and verify requests check the server, the ports and the database chosen.
+// siebel or oa instance runs on are the database instances set up on this server (an oa instance's RAC instances: those
+// of its database); an "other" instance can take over the values of another one. The set and verify requests check the
+// server, the ports and the database chosen.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -178,7 +179,9 @@ namespace GuiServer
                     if (e.Attributes.Count == 0) rows.Append("<" + name + ">" + Program.Esc(e.InnerText) + "</" + name + ">");
                     rows.Append("</row>");
                 }
-                return rows.Append("</rowset></selected></" + name + ">").ToString();
+                rows.Append("</rowset></selected>");
+                if (name == "oa-rac-instances") rows.Append(RacInstances(s, name));
+                return rows.Append("</" + name + ">").ToString();
             }
             switch (name)
             {
@@ -331,6 +334,23 @@ namespace GuiServer
                 field.Append("</row>");
             }
             return field.Append("</rowset></detected></" + name + ">").ToString();
+        }
+
+        /// <summary>The RAC instances not chosen yet: the Oracle instances set up of the database (Cluster.cs) the oa instance runs on, each with its name and server.</summary>
+        private string RacInstances(Session s, string name)
+        {
+            List<string> names = ListValues(s.P(name), "name"), servers = ListValues(s.P(name), "server");
+            StringBuilder rows = new StringBuilder("<detected><rowset>");
+            lock (Program.Lock)
+            {
+                AppInstance on = SetupInstances.FirstOrDefault(i => i.Technology == "OR" && i.Name == s.P("oracle-instance-name"));
+                foreach (AppInstance i in SetupInstances.Where(i => on != null && i.Technology == "OR" && Database(i) == Database(on)
+                    && !Enumerable.Range(0, names.Count).Any(n => names[n] == i.Name && servers[n] == i.Server)))
+                {
+                    rows.Append("<row><name>" + Program.Esc(i.Name) + "</name><server>" + Program.Esc(i.Server) + "</server></row>");
+                }
+            }
+            return rows.Append("</rowset></detected>").ToString();
         }
 
         /// <summary>The Oracle instances an oa instance can run on, each with rac (true when it is in an Oracle cluster).</summary>

@@ -105,9 +105,11 @@ namespace Installer.Tests
         [Fact]
         public void OaFormsServletRunsInAJvmSetUpHere()
         {
-            string summary = Install("MoreOaServlet", "OA", new[] { "OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1" },
+            string summary = Install("MoreOaServlet", "OA", new[] { "OR", "collector-server-machine-name", "127.0.0.1", "instance-name", "ORA1", "oracle-cluster-name", "RAC1" },
                 new[] { "JE", "collector-server-machine-name", "localhost", "instance-name", "JVM1" });
-            Assert.Contains("tabs: tabFocalPoint\n", summary);
+            Assert.Contains("tabs: tabFocalPoint,tabRAC\n", summary);
+            Assert.Contains("rac: ORA1 127.0.0.1\n", summary);
+            Assert.Contains("name=\"ORA1\" server=\"127.0.0.1\"", summary);
             Assert.Contains("install-alerts-customized\ttrue", summary);
             Assert.Contains("j2ee-instance-name\tJVM1", summary);
             Assert.Contains("oa-form-mode\tforms_servlet", summary);
@@ -427,7 +429,14 @@ namespace Installer.Tests
             MoreSelect(wizard, "cmbFormServer", "localhost");
             MoreType(wizard, "cmbInstances", "PROD");
             MoreType(wizard, "txtInstanceName", "OA1");
-            MoreAdvanced(wizard, "btnOk", "m_chkAlerts");
+            // ORA1 is in a RAC: the advanced dialog's RAC tab offers the instances of its database; the one offered is chosen.
+            MoreAdvanced(wizard, "btnOk", "m_chkAlerts", dialog =>
+            {
+                ListView detected = On(dialog, () => dialog.Controls.Find("lvDetected", true).OfType<ListView>().First());
+                Console.WriteLine("rac: " + On(dialog, () => string.Join(",", detected.Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[1].Text))));
+                On(dialog, () => { ((TabControl)detected.Parent.Parent).SelectedTab = (TabPage)detected.Parent; detected.Items[0].Selected = true; });
+                Click(dialog, "btnRACAdd");
+            });
             MoreNext(wizard, "StepOAFormsListener");
             MoreSelect(wizard, "cmbJVM", "JVM1");
             MoreNext(wizard, "StepSummary");
@@ -679,9 +688,9 @@ namespace Installer.Tests
 
         /// <summary>
         /// Opens the step's advanced dialog and closes it with the button (btnOk or btnCancel); with a check box named, first
-        /// visits each tab (printing their names) and checks the box.
+        /// visits each tab (printing their names) and checks the box; then does what the dialog's own action does.
         /// </summary>
-        private static void MoreAdvanced(APM_BaseWizard wizard, string button, string check = null)
+        private static void MoreAdvanced(APM_BaseWizard wizard, string button, string check = null, Action<Form> action = null)
         {
             MoreClick(wizard, "btnAdvance");
             // Looked for by its type: the program's splash, closing meanwhile, would never answer the question asked of a form.
@@ -692,6 +701,7 @@ namespace Installer.Tests
                 Console.WriteLine("tabs: " + On(dialog, () => string.Join(",", tabs.TabPages.Cast<TabPage>().Select(t => { tabs.SelectedTab = t; return tabs.SelectedTab.Name; }))));
                 On(dialog, () => ((CheckBox)dialog.Controls.Find(check, true)[0]).Checked = true);
             }
+            if (action != null) action(dialog);
             Click(dialog, button);
             Wait(() => On(wizard, () => dialog.IsDisposed || !dialog.Visible) && !MoreBusy(wizard), "the advanced dialog to close");
         }
