@@ -2,7 +2,8 @@
 // (its id the file name without .zip): those under the CD's distribution that are not signed installation packages,
 // and those a loaded updates.zip holds. A session selects updates and servers (this GUI server's host, its FocalPoints
 // and the servers added to it); prepare checks each server and update; install hands the updates to each server's
-// agent, or unpacks them in this server's own folder; the progress rows tell how each server fares.
+// agent, or unpacks them in this server's own folder, and this server, when updated, restarts; the progress rows tell how
+// each server fares.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -199,6 +200,17 @@ namespace GuiServer
                     state.Rows[i] = new[] { name, state.Rows[i][1], "100", error == null ? "green" : "red", error == null ? "COMPLETED" : "FAILED", error ?? "" };
                 }
                 yield return Program.Progress(i + 1, state.Servers.Count + 1, install ? "install-update" : "prepare-update", "server", name);
+            }
+            if (install && state.Servers.Contains(Host) && !failed.Contains(Host) && servers[Host].GuiPort == Port)
+            {
+                // This GUI server was updated: it restarts to run its new files (the installer's restart dialog waits
+                // for it), then the job goes on.
+                yield return UserAction("<restart><timeout>60000</timeout></restart>");
+                if (s.Reply.SelectSingleNode("restart") != null)
+                {
+                    Restart();
+                    yield return null;
+                }
             }
             yield return failed.Count > 0 ? Program.Error("update-failed", "servers", string.Join(",", failed)) : Program.Response("");
         }

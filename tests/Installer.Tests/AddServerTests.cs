@@ -111,17 +111,13 @@ namespace Installer.Tests
         }
 
         /// <summary>
-        /// From the summary: install, action items (handled by the child action when one is given), finish; the apptier's
-        /// server combo then offers the server added.
+        /// From the summary: install and action items (handled by the child action when one is given, from the install
+        /// step on), finish; the apptier's server combo then offers the server added.
         /// </summary>
-        internal static void Install(Servers servers, APM_BaseWizard os, APM_BaseWizard wizard, string host, Action actionItems = null)
+        internal static void Install(Servers servers, APM_BaseWizard os, APM_BaseWizard wizard, string host, Action installing = null)
         {
             Next(wizard, "StepInstall");
-            if (actionItems != null)
-            {
-                WaitStep(wizard, "StepActionItems");
-                actionItems();
-            }
+            if (installing != null) installing();
             WaitStep(wizard, "StepActionItems", "StepFinish");
             if (CurrentStep(wizard) == "StepActionItems") Next(wizard, "StepFinish");
             Assert.True(servers.Received("setup"));
@@ -129,6 +125,27 @@ namespace Installer.Tests
             PreciseCombo offered = Find<PreciseCombo>(os, "cmbServers");
             Wait(() => Installer.On(os, () => IndexOf(offered, host) >= 0) ? os : null);
             Installer.On(os, () => { os.setIsMainWizard(false); os.Close(); return true; });
+        }
+
+        /// <summary>The automatic Unix method for this machine's agent, as apmtest with a password the host refuses, to the summary.</summary>
+        internal static APM_BaseWizard ToUnixSummary(Servers servers, string host, int agentPort, out APM_BaseWizard os)
+        {
+            APM_BaseWizard wizard = OpenAddServer(servers, "UNIX", out os);
+            ToMethodStep(wizard, host, "dlgAdvancedUnix", agentPort, "StepServerUnix");
+            Installer.On(wizard, () => Find<Control>(wizard, "I3EditDir").Text = "/home/apmtest/precise");
+            Installer.On(wizard, () => Find<Control>(wizard, "I3EditUser").Text = "apmtest");
+            Installer.On(wizard, () => Find<Control>(wizard, "I3EditPass").Text = "wrong-password");
+            Next(wizard, "StepSummary");
+            return wizard;
+        }
+
+        /// <summary>The install asks for the Unix user and password (ba-user-password dialog): typed in, then OK or Cancel.</summary>
+        internal static void AnswerPassword(APM_BaseWizard wizard, string user, string password, string button)
+        {
+            Form dialog = Wait(() => OpenForm("dlgBAUserPassword"));
+            Installer.On(dialog, () => Find<Control>(dialog, "txtUsername").Text = user);
+            Installer.On(dialog, () => Find<Control>(dialog, "txtPassword").Text = password);
+            Close(wizard, dialog, button);
         }
 
         /// <summary>Ends the agent the wizard started in the folder (its command line names the folder).</summary>
@@ -319,16 +336,15 @@ namespace Installer.Tests
             using (Servers servers = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort, "-env", "Env1"))
             {
                 APM_BaseWizard os;
-                APM_BaseWizard wizard = AddServerTests.OpenAddServer(servers, "UNIX", out os);
-                AddServerTests.ToMethodStep(wizard, host, "dlgAdvancedUnix", agentPort, "StepServerUnix");
-                Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditDir").Text = "/home/apmtest/precise");
-                Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditUser").Text = "apmtest");
-                Installer.On(wizard, () => AddServerTests.Find<Control>(wizard, "I3EditPass").Text = "apmtest1");
-                AddServerTests.Next(wizard, "StepSummary");
-                // Installed as apmtest, not root: two action items, the runnable one checked. The copy holds both; Run
-                // has the server run the first (it checks the agent), Mark as performed the other; then none is left.
+                APM_BaseWizard wizard = AddServerTests.ToUnixSummary(servers, host, agentPort, out os);
+                // The host refuses the login the install needs: the user and password are asked for; OK sends those typed
+                // and the install goes on. Installed as apmtest, not root: two action items, the runnable one checked. The
+                // copy holds both; Run has the server run the first (it checks the agent), Mark as performed the other;
+                // then none is left.
                 AddServerTests.Install(servers, os, wizard, host, () =>
                 {
+                    AddServerTests.AnswerPassword(wizard, "apmtest", "apmtest1", "btnOk");
+                    AddServerTests.WaitStep(wizard, "StepActionItems");
                     Func<int, CheckBox[]> items = count => Installer.On(wizard, () =>
                     {
                         CheckBox[] boxes = wizard.Controls.Find("ucChkBox", true).OfType<CheckBox>().ToArray();
@@ -359,6 +375,28 @@ namespace Installer.Tests
             Button button = AddServerTests.Find<Button>(wizard, name);
             AddServerTests.Wait(() => Installer.On(wizard, () => button.Visible && button.Enabled) ? button : null);
             AddServerTests.Post(wizard, () => button.PerformClick());
+        }
+    }
+
+    /// <summary>The Add-Server wizard's automatic Unix path, its password asked for and cancelled, in a class of its own (one installer Main per test host).</summary>
+    public class AddServerUnixPasswordCancelTests
+    {
+        [Fact]
+        public void CancelledUnixPasswordStopsTheInstall()
+        {
+            Installer installer = new Installer();
+            string host = Dns.GetHostName().ToLowerInvariant();
+            int agentPort = Servers.FreePort();
+            using (Servers servers = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort, "-env", "Env1"))
+            {
+                APM_BaseWizard os;
+                APM_BaseWizard wizard = AddServerTests.ToUnixSummary(servers, host, agentPort, out os);
+                AddServerTests.Next(wizard, "StepInstall");
+                // Cancel (the right password typed): the install stops with its error told and the step stays.
+                AddServerTests.AnswerPassword(wizard, "apmtest", "apmtest1", "btnCancel");
+                AddServerTests.AnswerBox(wizard);
+                Assert.Equal("StepInstall", AddServerTests.CurrentStep(wizard));
+            }
         }
     }
 }

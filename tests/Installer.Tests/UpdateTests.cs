@@ -12,8 +12,8 @@ namespace Installer.Tests
 {
     /// <summary>
     /// The patch update wizard (update mode) against the GUI server stand-in: updates of the CD and a loaded
-    /// updates.zip, chosen, the servers picked, prepared, installed and finished; a failed server's details. Each
-    /// run is a child process (FormRun) that the wizard's close ends.
+    /// updates.zip, chosen, the servers picked, prepared, installed (the GUI server restarts) and finished; a failed
+    /// server's details. Each run is a child process (FormRun) that the wizard's close ends.
     /// </summary>
     public class UpdateTests
     {
@@ -29,9 +29,11 @@ namespace Installer.Tests
             Zip(installer, "updates", null, Path.Combine(media, "updates.zip"));
             using (Servers servers = new Servers(installer.CdRoot, false))
             {
-                Assert.Equal("False p1 | p2 p1,p2 | localhost | StepFinish",
+                Assert.Equal("False p1 | p2 p1,p2 | localhost | RestartI3fp | StepFinish",
                     FormRun.Run(installer, "UpdateInstall", "debug", "update", "localhost", servers.GuiPort.ToString(), "en", "false", Path.Combine(media, "updates.zip")));
                 Assert.True(servers.Received("in-update-progress install-update"));
+                Assert.True(servers.Received("in-update-simple restart-complete"));
+                Assert.True(servers.Received("in-update-progress __restart_recover"));
                 Assert.True(servers.Received("in-setup-simple parallel-end"));
             }
         }
@@ -112,9 +114,11 @@ namespace Installer.Tests
             Wait(() => On(form, () => available.RowCount == 2), "the loaded update");
             report += " | " + On(form, () => string.Join(",", available.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Cells[available.IndexOf("update-id")].Value)));
             report += " " + ChooseAll(form, updates);
-            // Prepare, the action items (none: told so), install and the last step, whose close ends the wizard.
+            // Prepare, the action items (none: told so), install; the GUI server, updated, restarts (its dialog waits for it
+            // and closes); the last step, whose close ends the wizard.
             Form message = Find<Form>(f => f.GetType().Name == "frmMessage");
             Click(message, c => c is Button && c.Tag != null);
+            report += " | " + Find<RestartI3fp>(f => true).GetType().Name;
             Console.WriteLine(report + " | " + Step<StepFinish>(form, s => true).GetType().Name);
             Click(form, "btnCancel");
         }

@@ -140,12 +140,16 @@ public class RestartI3fp : PreciseBaseDialog
 
     void m_timer_Tick(object sender, EventArgs e)
     {
-        // Stops the timer once polling ends, but still runs this last update.
+        // Stops the timer once polling ends, but still runs this last update while the dialog is open: once it has
+        // closed, its window is gone (under Mono, invoking the update on the dialog's thread would then fail).
         if (!m_progressLoop)
         {
             m_timer.Stop();
         }
-        UpdateProgress();
+        if (IsHandleCreated)
+        {
+            UpdateProgress();
+        }
     }
 
     private void UpdateProgress()
