@@ -123,10 +123,11 @@ namespace Installer.Tests
             Thread thread = new Thread(() => main.Invoke(null, new object[] { args }));
             if (action.EndsWith("Application"))
             {
-                // Main's steps without its idle message loop (and splash): under Mono that loop also
-                // handles the X events of the applications form's windows, on its own thread.
+                // Main's steps (its synchronization context off too) without its idle message loop (and splash): under
+                // Mono that loop also handles the X events of the applications form's windows, on its own thread.
                 thread = new Thread(() =>
                 {
+                    WindowsFormsSynchronizationContext.AutoInstall = false;
                     Type installer = typeof(clsAppTierInstaller);
                     installer.GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new com.precise.shared.clsSplashScreen.Splash());
                     installer.GetMethod("splitCommandLineArray", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { args });
