@@ -1,14 +1,20 @@
 // Example host of Tracker.dll. It stands in for a program run under the CLR profiler (i4np.dll,
 // not in this repository), which injects Tracker.MethodBegin/MethodEnd calls around the methods
 // it instruments; here those calls are written out around real calls the program makes: an
-// ADO.NET command and an outgoing HTTP request to a listener of its own on 127.0.0.1.
+// ADO.NET command, an outgoing HTTP request to a listener of its own on 127.0.0.1 and a .NET
+// remoting call to an object it serves itself on 127.0.0.1, through a channel whose sink providers
+// call Tracker.SmartlinkTrace after their set_Next as the profiler makes them do.
 // Usage: TrackerHost.exe [seconds to run, default 80] [ADO.NET provider, default Mono.Data.Sqlite]
 using System;
+using System.Collections;
 using System.Data;
 using System.Data.Common;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
 using System.Text;
 using System.Threading;
 using Alvovio.APM.I4DotNet.Collector.Tracker;
@@ -34,6 +40,14 @@ namespace TrackerHost
 			listener.Start();
 			new Thread(() => Serve(listener)) { IsBackground = true }.Start();
 
+			Hashtable props = new Hashtable();
+			props["port"] = 0;
+			props["bindTo"] = props["machineName"] = "127.0.0.1";
+			TcpChannel channel = new TcpChannel(props, new TracedClientProvider(), new TracedServerProvider());
+			ChannelServices.RegisterChannel(channel, false);
+			RemotingServices.Marshal(new Stock(), "stock");
+			Stock stock = (Stock) Activator.GetObject(typeof(Stock), ((ChannelDataStore) channel.ChannelData).ChannelUris[0] + "/stock");
+
 			DbConnection connection = DbProviderFactories.GetFactory(provider).CreateConnection();
 			connection.ConnectionString = "Data Source=:memory:";
 			connection.Open();
@@ -47,6 +61,7 @@ namespace TrackerHost
 				Execute(connection, "INSERT INTO orders VALUES (" + requests + ", 'book')");
 				Execute(connection, "SELECT COUNT(*) FROM orders");
 				Fetch(url + requests);
+				stock.Reserve(requests);
 				Tracker.MethodEnd(null, "TrackerHost.Program", "HandleOrder(Int32)", WS);
 				requests++;
 				Thread.Sleep(500);
@@ -92,6 +107,43 @@ namespace TrackerHost
 			catch (Exception)
 			{
 				// the listener was stopped
+			}
+		}
+	}
+
+	// A remote object the host serves to itself
+	class Stock : MarshalByRefObject
+	{
+		public int Reserve(int order)
+		{
+			return order;
+		}
+	}
+
+	// The binary formatter sink providers the channel uses, with Tracker.SmartlinkTrace called after
+	// their set_Next as the profiler injects it
+	class TracedClientProvider : BinaryClientFormatterSinkProvider, IClientChannelSinkProvider
+	{
+		public new IClientChannelSinkProvider Next
+		{
+			get { return base.Next; }
+			set
+			{
+				base.Next = value;
+				Tracker.SmartlinkTrace(this, typeof(BinaryClientFormatterSinkProvider).FullName, "set_Next(IClientChannelSinkProvider)", 0);
+			}
+		}
+	}
+
+	class TracedServerProvider : BinaryServerFormatterSinkProvider, IServerChannelSinkProvider
+	{
+		public new IServerChannelSinkProvider Next
+		{
+			get { return base.Next; }
+			set
+			{
+				base.Next = value;
+				Tracker.SmartlinkTrace(this, typeof(BinaryServerFormatterSinkProvider).FullName, "set_Next(IServerChannelSinkProvider)", 0);
 			}
 		}
 	}

@@ -232,20 +232,16 @@ namespace Tracker.Tests
                 Assert.StartsWith("S-7:", colors[0]);
                 Assert.Contains("~", colors[0]);
                 Assert.Equal(colors[0], colors[1]);
+                // the server's transaction row has the caller's coloring as its incoming color
+                run.WaitForFile("products/dotnet/smartlink", "DN_7_*.dsa", "|" + colors[0] + "|");
             }
         }
 
         internal static string RemoteCall()
         {
-            BinaryServerFormatterSinkProvider server = new BinaryServerFormatterSinkProvider();
-            // SmartlinkTrace puts the server provider in front of the dispatch provider by the name .NET gives
-            // it; Mono's has another name, so the provider is put there directly.
-            server.Next = new MyServerChannelSinkProvider();
-            BinaryClientFormatterSinkProvider client = new BinaryClientFormatterSinkProvider();
-            TrackerAgent.SmartlinkTrace(client, client.GetType().FullName, "set_Next", TrackerRun.OTHER);
             IDictionary props = new Hashtable();
             props["port"] = 0;
-            TcpChannel channel = new TcpChannel(props, client, server);
+            TcpChannel channel = new TcpChannel(props, new TracedClientProvider(), new TracedServerProvider());
             ChannelServices.RegisterChannel(channel, false);
             RemotingServices.Marshal(new ColoringEcho(), "echo");
             ColoringEcho echo = (ColoringEcho)Activator.GetObject(typeof(ColoringEcho),
@@ -272,6 +268,26 @@ namespace Tracker.Tests
             for (i = threads.GetIterator(); i.HasCurrent(); i.Next())
                 seen.Add(i.Current());
             Assert.Equal(new object[] { "a", "c" }, seen.ToArray());
+        }
+    }
+
+    /// <summary>The binary formatter sink providers with Tracker.SmartlinkTrace called after their set_Next, where the
+    /// profiler injects it.</summary>
+    internal class TracedClientProvider : BinaryClientFormatterSinkProvider, IClientChannelSinkProvider
+    {
+        public new IClientChannelSinkProvider Next
+        {
+            get { return base.Next; }
+            set { base.Next = value; TrackerAgent.SmartlinkTrace(this, "BinaryClientFormatterSinkProvider", "set_Next", TrackerRun.OTHER); }
+        }
+    }
+
+    internal class TracedServerProvider : BinaryServerFormatterSinkProvider, IServerChannelSinkProvider
+    {
+        public new IServerChannelSinkProvider Next
+        {
+            get { return base.Next; }
+            set { base.Next = value; TrackerAgent.SmartlinkTrace(this, "BinaryServerFormatterSinkProvider", "set_Next", TrackerRun.OTHER); }
         }
     }
 

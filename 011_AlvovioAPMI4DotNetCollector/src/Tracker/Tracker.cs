@@ -1716,8 +1716,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker {
                   System.Runtime.Remoting.Channels.IServerChannelSinkProvider systemObj = (System.Runtime.Remoting.Channels.IServerChannelSinkProvider)getNextMethod.Invoke(obj, null);
                   if (systemObj != null) {
                     // On the server side the provider is put in only in front of the dispatch sink
-                    // provider.
-                    if (systemObj.ToString() == "System.Runtime.Remoting.Channels.DispatchChannelSinkProvider") {
+                    // provider (.NET's or Mono's).
+                    if (systemObj.ToString() == "System.Runtime.Remoting.Channels.DispatchChannelSinkProvider"
+                        || systemObj.ToString() == "System.Runtime.Remoting.Channels.ServerDispatchSinkProvider") {
                       threadInfo.remotingStopRecursive = true;
                       threadInfo.stopRecursive = false;
                       System.Runtime.Remoting.Channels.IServerChannelSinkProvider myObjTmp = ((System.Runtime.Remoting.Channels.IServerChannelSinkProvider)obj).Next;
