@@ -4,7 +4,8 @@
 // means: a process token is the process's real uid (/proc/<pid>/status), an account is a user or group
 // of /etc/passwd and /etc/group ("Everyone" is the "other" class), and a file's DACL is its POSIX ACL
 // (system.posix_acl_access, and for inheritable ACEs system.posix_acl_default) or, without one, its
-// owner/group/other mode bits. Full control (0x1F01FF) is rwx.
+// owner/group/other mode bits. Full control (0x1F01FF) is rwx. An inheritable ACE added to a folder applies
+// to the folder itself and to what is created in it; a default entry read back is inherit-only.
 using System;
 using System.Collections;
 using System.Diagnostics;
@@ -133,6 +134,7 @@ namespace Microsoft.Win32.Security
 		private const ushort USER_OBJ = 0x01, USER = 0x02, GROUP_OBJ = 0x04, GROUP = 0x08, MASK = 0x10, OTHER = 0x20;
 		private const uint UNDEFINED_ID = 0xFFFFFFFF;
 		private const AceFlags Inherit = AceFlags.OBJECT_INHERIT_ACE | AceFlags.CONTAINER_INHERIT_ACE;
+		private const AceFlags InheritOnly = (AceFlags)0x8;
 
 		[DllImport("libc", SetLastError=true)]
 		private static extern long getxattr(string path, string name, byte[] value, ulong size);
@@ -168,7 +170,7 @@ namespace Microsoft.Win32.Security
 			}
 			sd.AddAces(access, 0);
 			ArrayList inherited = ReadAcl(path, DefaultAttr);
-			if (inherited != null) sd.AddAces(inherited, Inherit);
+			if (inherited != null) sd.AddAces(inherited, Inherit | InheritOnly);
 			return sd;
 		}
 
@@ -180,8 +182,8 @@ namespace Microsoft.Win32.Security
 		public void SetNamedSecurityInfo(string objectName, SE_OBJECT_TYPE type, SECURITY_INFORMATION info)
 		{
 			string path = Native(objectName);
-			WriteAcl(path, AccessAttr, 0);
-			if (Directory.Exists(path)) WriteAcl(path, DefaultAttr, Inherit);
+			SortedList own = WriteAcl(path, AccessAttr, 0, null);
+			if (Directory.Exists(path)) WriteAcl(path, DefaultAttr, Inherit, own);
 		}
 
 		private void AddAces(ArrayList entries, AceFlags flags)
@@ -195,14 +197,15 @@ namespace Microsoft.Win32.Security
 			}
 		}
 
-		private void WriteAcl(string path, string attr, AceFlags flags)
+		private SortedList WriteAcl(string path, string attr, AceFlags flags, SortedList own)
 		{
-			// One entry per tag and id; the entries of the ACEs with these flags, with the base
-			// entries kept from the ACEs read and the mask covering the group class.
+			// One entry per tag and id; the entries of the ACEs that apply to the object itself (flags 0)
+			// or that are inherited (Inherit), with the base entries kept from the ACEs read (a new
+			// default ACL takes them from the object's own) and the mask covering the group class.
 			SortedList entries = new SortedList();
 			foreach (Ace ace in dacl.Aces)
 			{
-				if ((ace.Flags & Inherit) != flags) continue;
+				if (flags == 0 ? (ace.Flags & InheritOnly) != 0 : (ace.Flags & Inherit) == 0) continue;
 				Sid sid = ace.Sid;
 				ushort tag = sid.IsEveryone ? OTHER : sid.IsGroup ? (sid.Id == group ? GROUP_OBJ : GROUP) : (sid.Id == owner ? USER_OBJ : USER);
 				uint id = (tag == USER || tag == GROUP) ? sid.Id : UNDEFINED_ID;
@@ -210,12 +213,12 @@ namespace Microsoft.Win32.Security
 				uint perm = ToPerm(ace.AccessType) | (entries.ContainsKey(key) ? ((uint[])entries[key])[1] : 0);
 				entries[key] = new uint[] { tag, perm, id };
 			}
-			if (entries.Count == 0) return;
+			if (entries.Count == 0) return null;
 			uint mask = 0;
 			foreach (ushort tag in new ushort[] { USER_OBJ, GROUP_OBJ, OTHER })
 			{
 				ulong key = ((ulong)tag << 32) | UNDEFINED_ID;
-				if (!entries.ContainsKey(key)) entries[key] = new uint[] { tag, 0, UNDEFINED_ID };
+				if (!entries.ContainsKey(key)) entries[key] = own != null ? own[key] : new uint[] { tag, 0, UNDEFINED_ID };
 			}
 			foreach (uint[] e in entries.Values)
 				if (e[0] == USER || e[0] == GROUP || e[0] == GROUP_OBJ) mask |= e[1];
@@ -232,6 +235,7 @@ namespace Microsoft.Win32.Security
 			byte[] data = ms.ToArray();
 			if (setxattr(path, attr, data, (ulong)data.Length, 0) != 0)
 				throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error(), "Cannot set the ACL of " + path);
+			return entries;
 		}
 
 		private static ArrayList ReadAcl(string path, string attr)
