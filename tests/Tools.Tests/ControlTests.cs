@@ -71,14 +71,14 @@ namespace Tools.Tests
             {
                 InstallService(run);
                 Op(run, "start");
-                // the profiler i4np.dll, registered in HKCR as Mono's registry keeps it, the same as the product's copy
-                Directory.CreateDirectory(run.Path2("profiler"));
-                File.WriteAllText(run.Path2("profiler/i4np.dll"), "profiler");
+                // the profiler i4np.dll, registered in HKCR as Mono's registry keeps it (a path with capitals), the same as the product's copy
+                Directory.CreateDirectory(run.Path2("Profiler"));
+                File.WriteAllText(run.Path2("Profiler/i4np.dll"), "profiler");
                 File.WriteAllText(run.Path2("products/dotnet/bin/i4np.dll"), "profiler");
                 string key = run.Path2("registry/ClassesRoot/clsid/{9ab84088-18e8-42f0-8f8d-e022ae3c4517}/inprocserver32");
                 Directory.CreateDirectory(key);
                 File.WriteAllText(Path.Combine(key, "values.xml"), "<values><value name=\"\" type=\"string\">"
-                    + run.Path2("profiler/i4np.dll") + "</value></values>");
+                    + run.Path2("Profiler/i4np.dll") + "</value></values>");
                 string output = Op(run, "ivp");
                 Assert.Contains("+SUCCESS\n", output);
                 Assert.DoesNotContain("+FAIL", output);

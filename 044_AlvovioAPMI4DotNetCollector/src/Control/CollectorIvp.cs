@@ -125,10 +125,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
 				if (key!=null) key = key.OpenSubKey("InprocServer32");
 				if (key!=null) 
 				{
-					// The path is normalised to backslashes and lower case with a fixed culture so
-					// that the substring test does not depend on the user's locale.
-					string text = key.GetValue("").ToString().Trim().Replace("/","\\").ToLower(new System.Globalization.CultureInfo("en-US",false));
-					if(text.IndexOf("i4np.dll") < 0 )
+					// The path is normalised to backslashes and opened as registered; the substring test
+					// is on a lower-case copy made with a fixed culture, so it does not depend on the locale.
+					string text = key.GetValue("").ToString().Trim().Replace("/","\\");
+					if(text.ToLower(new System.Globalization.CultureInfo("en-US",false)).IndexOf("i4np.dll") < 0 )
 					{
 						fail = true;
 						result = result + "+24406: Could not find i4np.dll at " + i4npRegKey + "\n";
@@ -154,8 +154,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
 					
 					if(CollectorLib.GetI4np64PathNativelyFromRegistry(out i4np64Path) && (!i4np64Path.Equals("")) )
 					{							
-						i4np64Path = i4np64Path.Trim().Replace("/","\\").ToLower(new System.Globalization.CultureInfo("en-US",false));
-						if(i4np64Path.IndexOf("i4np_x64.dll") < 0 )
+						i4np64Path = i4np64Path.Trim().Replace("/","\\");
+						if(i4np64Path.ToLower(new System.Globalization.CultureInfo("en-US",false)).IndexOf("i4np_x64.dll") < 0 )
 						{
 							fail = true;
 							result = result + "+24406: Could not find i4np_x64.dll at " + i4npRegKey + "\n";
