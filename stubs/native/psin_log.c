@@ -97,7 +97,7 @@ void psin_log_reset_record(psin_log_record_type *r)
 
 void *psin_log_load_logger(psin_log_logger_conf_type *c)
 {
-    char key[1100], buf[64];
+    char key[1100], buf[64], global[64];
     logger_t *l = calloc(1, sizeof(*l));
     if (!l)
         return NULL;
@@ -105,7 +105,7 @@ void *psin_log_load_logger(psin_log_logger_conf_type *c)
     l->subFolders = c->iUseSubFolders;
     snprintf(key, sizeof(key), "I3_LOG_LEVEL.%s", l->name);
     l->level = parse_level(i3_setting(root, key, buf, sizeof(buf)),
-                           parse_level(i3_setting(root, "I3_LOG_LEVEL", buf, sizeof(buf)), 50));
+                           parse_level(i3_setting(root, "I3_LOG_LEVEL", global, sizeof(global)), 50));
     return l;
 }
 
