@@ -2,7 +2,8 @@
    Utils.ConsistentHash. The product's own hash function is not in the repo, so this one is
    64-bit FNV-1a over the UTF-16 text (up to its NUL), masked to a non-negative value; the
    collapsed variant first turns each run of white space into one blank and drops it at both
-   ends, so statements that differ only in layout get one hash. */
+   ends, and folds the letters A-Z to lower case, so statements that differ only in layout or
+   letter case get one hash. */
 #include <stdint.h>
 #include <stdlib.h>
 
@@ -27,7 +28,7 @@ static int64_t hash(const uint16_t *text, int collapse)
         }
         if (pending)
             h = add(h, ' ');
-        h = add(h, *text);
+        h = add(h, collapse && *text >= 'A' && *text <= 'Z' ? *text + 32 : *text);
         pending = 0;
         started = 1;
     }
