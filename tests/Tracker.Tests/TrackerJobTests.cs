@@ -132,6 +132,17 @@ namespace Tracker.Tests
         }
 
         [Fact]
+        public void ALogger_WritesEachEventToItsFile()
+        {
+            using (TrackerRun run = new TrackerRun("", "<tracker><threshold>0</threshold></tracker>", "<port>1</port><port32>1</port32><args>-l</args>"))
+            {
+                run.Run(typeof(TrackerRuleTests), "Batch");
+                string log = run.WaitForFile("products/dotnet/logs", "a_logger_TrackerHost-*.log", "MethodName:Slow()");
+                Assert.Contains("ClassName:Shop.Orders eventType:PUSH MethodName:Batch()", log);
+            }
+        }
+
+        [Fact]
         public void SocketMode_SendsTheSampleToTheJCollector()
         {
             TcpListener jc = new TcpListener(IPAddress.Loopback, 0);

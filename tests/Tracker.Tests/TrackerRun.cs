@@ -36,7 +36,7 @@ namespace Tracker.Tests
             Copy(Path.Combine(RepoI3Root, "products", "dotnet", "config"), config);
             Directory.CreateDirectory(Path.Combine(config, "TrackerHost"));
             foreach (string dir in new[] { "logs", "products/dotnet/data/activity/clr", "products/dotnet/support/dncol/clr",
-                "products/dotnet/smartlink/hash" })
+                "products/dotnet/smartlink/hash", "products/dotnet/logs" })
                 Directory.CreateDirectory(Path.Combine(Root, dir));
             File.WriteAllText(Path.Combine(config, "instances.xml"), "<instances><instance name=\"TrackerHost\" id=\"7\" "
                 + "process=\"TrackerHost.exe\" path=\"\" type=\"general\"/></instances>");
