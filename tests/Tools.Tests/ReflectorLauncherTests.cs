@@ -27,6 +27,7 @@ namespace Tools.Tests
                 Assert.True(launcher.WaitForExit(60000));
                 Assert.True(KillReflector(tools), "Reflector.exe was not started");
                 Assert.Equal(0, launcher.ExitCode);
+                Assert.DoesNotContain("Exception", run.Output(launcher));
 
                 string[] cfg = File.ReadAllLines(Path.Combine(tools, "Reflector.cfg"));
                 Assert.Equal("[AssemblyLoader]", cfg[3]);
