@@ -16,7 +16,6 @@ namespace Installer.Tests
             Installer installer = new Installer();
             string host = Dns.GetHostName().ToLowerInvariant();
             int agentPort = Servers.FreePort();
-            File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_Linux"), "agent");
             using (Servers servers = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort, "-env", "Env1"))
             {
                 APM_BaseWizard os;
@@ -32,7 +31,7 @@ namespace Installer.Tests
                 AddServerTests.Post(wizard, () => AddServerTests.Find<Button>(wizard, "I3BtnSaveFiles").PerformClick());
                 AddServerTests.AnswerBox(wizard);
                 Assert.Contains("<port>" + agentPort + "</port>", File.ReadAllText(Path.Combine(folder, "setup.xml")));
-                Assert.Equal("agent", File.ReadAllText(Path.Combine(folder, "psin_ba_Linux")));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_Linux")), File.ReadAllBytes(Path.Combine(folder, "psin_ba_Linux")));
                 AddServerTests.Next(wizard, "StepSummary");
                 AddServerTests.Install(servers, os, wizard, host);
             }

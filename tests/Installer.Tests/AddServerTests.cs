@@ -28,7 +28,6 @@ namespace Installer.Tests
             Installer installer = new Installer();
             string host = Dns.GetHostName().ToLowerInvariant();
             int agentPort = Servers.FreePort();
-            File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_WIN.exe"), "agent");
             using (Servers servers = new Servers(installer.CdRoot, false, "-agent", host + ":" + agentPort, "-env", "Env1"))
             {
                 APM_BaseWizard os;
@@ -65,7 +64,7 @@ namespace Installer.Tests
                 string setup = File.ReadAllText(Path.Combine(folder, "setup.xml"));
                 Assert.Contains("<port>" + agentPort + "</port>", setup);
                 Assert.Contains("<mode>user</mode><user>apmwin</user>", setup);
-                Assert.Equal("agent", File.ReadAllText(Path.Combine(folder, "psin_ba_WIN.exe")));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_WIN.exe")), File.ReadAllBytes(Path.Combine(folder, "psin_ba_WIN.exe")));
                 Next(wizard, "StepSummary");
                 Install(servers, os, wizard, host);
             }
@@ -287,8 +286,6 @@ namespace Installer.Tests
             Installer installer = new Installer();
             string host = Dns.GetHostName().ToLowerInvariant(), folder = Path.Combine(installer.Temp, "precise");
             int agentPort = Servers.FreePort();
-            // The agent the GUI server hands out: the stand-in, which run as "psin_ba_WIN.exe /c" starts the agent its setup.xml names.
-            File.Copy(Path.Combine(Installer.ProgramFolder, "GuiServer.exe"), Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_WIN.exe"));
             // The installer's tools (cppi.exe, cmd.exe) as TargetStepsTests sets them: the credentials are checked on this machine.
             using (new TargetStepsTests())
             using (Servers servers = new Servers(installer.CdRoot, false, "-env", "Env1"))

@@ -40,7 +40,7 @@ namespace Installer.Tests
             Assert.Equal(input[2], setup.SelectSingleNode("//tomcat-port").InnerText);
             Assert.Equal(input[3], setup.SelectSingleNode("//tomcat-shutdown-port").InnerText);
             Assert.Equal(input[0], setup.SelectSingleNode("//host-name").InnerText);
-            Assert.Equal("agent", File.ReadAllText(Path.Combine(input[4], "psin_ba_WIN.exe")));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_WIN.exe")), File.ReadAllBytes(Path.Combine(input[4], "psin_ba_WIN.exe")));
             // The agent became the FocalPoint, which set up the framework on the PMDB typed in.
             foreach (string value in new[] { "dbms-type=mssql", "dbms-instance=SQL1", "dbms-database=pmdb", "dbms-dba-user=sa", @"dbms-data-path=C:\data", @"dbms-log-path=C:\log" })
                 Assert.Contains(value, framework);
@@ -57,7 +57,7 @@ namespace Installer.Tests
             setup.Load(Path.Combine(input[4], "setup.xml"));
             Assert.Equal(input[1], setup.SelectSingleNode("//IN/port").InnerText);
             Assert.Equal(input[2], setup.SelectSingleNode("//tomcat-port").InnerText);
-            Assert.Equal("agent", File.ReadAllText(Path.Combine(input[4], "psin_ba_Linux")));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_Linux")), File.ReadAllBytes(Path.Combine(input[4], "psin_ba_Linux")));
             foreach (string value in new[] { "dbms-type=oracle", "dbms-tablespaces-folder=/u01/oradata" })
                 Assert.Contains(value, framework);
         }
@@ -69,7 +69,6 @@ namespace Installer.Tests
         /// </summary>
         private static string RunManual(Installer installer, string action, string agentFile, out string[] input)
         {
-            File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", agentFile), "agent");
             string host = Dns.GetHostName(), folder = Path.Combine(installer.Temp, "agent");
             string[] typed = input = new[] { host, Servers.FreePort().ToString(), Servers.FreePort().ToString(), Servers.FreePort().ToString(), folder };
             File.WriteAllLines(Path.Combine(installer.Temp, "input.txt"), typed);
@@ -123,8 +122,6 @@ namespace Installer.Tests
             Installer installer = new Installer();
             int agentPort = Servers.FreePort(), guiPort = Servers.FreePort(), shutdownPort = Servers.FreePort();
             string name = "t" + Guid.NewGuid().ToString("N").Substring(0, 8), folder = "/Temp/" + name;
-            // The CD's agent: the stand-in, which run in its folder starts the agent its setup.xml names.
-            File.Copy(Path.Combine(Installer.ProgramFolder, "GuiServer.exe"), Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_WIN.exe"));
             // The SQL Server instance the Windows account logs on to ("~" is how the detectors are told to use it).
             File.WriteAllText(Path.Combine(installer.Temp, "apm-databases.xml"), "<databases><sql-server instance='SQL1' user='~' password='~' edition='Enterprise Edition'"
                 + " collation='Latin1_General_CS_AS' data-path='C:\\data' version='Microsoft SQL Server 2008 R2 (RTM) - 10.50.1600.1 (X64)'><database name='master' case-sensitive='true'/></sql-server></databases>");
@@ -151,9 +148,6 @@ namespace Installer.Tests
             Installer installer = new Installer();
             int agentPort = Servers.FreePort(), guiPort = Servers.FreePort(), shutdownPort = Servers.FreePort();
             string folder = "/home/apmtest/t" + Guid.NewGuid().ToString("N").Substring(0, 8) + "/precise";
-            // The CD's agent for the target's OS: run in the folder it is copied to, it starts the basic agent stand-in there.
-            File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_Linux"), "#!/bin/sh\nnohup mono '" + Path.Combine(Installer.ProgramFolder, "GuiServer.exe")
-                + "' -cd '" + installer.CdRoot + "' -data \"$PWD/data\" -agent 127.0.0.1:" + agentPort + " >agent.log 2>&1 &\n");
             File.WriteAllLines(Path.Combine(installer.Temp, "input.txt"), new[] { folder, agentPort.ToString(), guiPort.ToString(), shutdownPort.ToString(), installer.Temp });
             try
             {
@@ -174,7 +168,7 @@ namespace Installer.Tests
         }
 
         /// <summary>Ends the agent started in the folder and removes the folder.</summary>
-        private static void CdEndAgent(string folder)
+        internal static void CdEndAgent(string folder)
         {
             foreach (string process in Directory.GetDirectories("/proc"))
             {

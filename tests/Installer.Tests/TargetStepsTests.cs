@@ -210,11 +210,6 @@ namespace Installer.Tests
         {
             string folder = "/home/apmtest/t" + Guid.NewGuid().ToString("N").Substring(0, 8) + "/precise";
             int port = Servers.FreePort();
-            // The agent for the target's OS in the CD's distribution folder: run in the folder it is copied to, it starts
-            // its listener there (the basic agent stand-in).
-            File.WriteAllText(Path.Combine(installer.CdRoot, "I3", "distribution", "psin_ba_Linux"), "#!/bin/sh\nnohup mono '"
-                + Path.Combine(Installer.ProgramFolder, "GuiServer.exe") + "' -cd '" + installer.CdRoot + "' -data \"$PWD/data\" -agent "
-                + Host + ":" + port + " >agent.log 2>&1 &\necho $! >agent.pid\n");
             try
             {
                 ToTargetStep("UNIX", "StepFrameworkUnixTemplate");
@@ -235,10 +230,8 @@ namespace Installer.Tests
             }
             finally
             {
-                string pid = Path.Combine(folder, "agent.pid");
-                if (File.Exists(pid))
-                    System.Diagnostics.Process.GetProcessById(int.Parse(File.ReadAllText(pid).Trim())).Kill();
-                if (Directory.Exists(folder))
+                FrameworkCdTests.CdEndAgent(folder);
+                if (Directory.Exists(Path.GetDirectoryName(folder)))
                     Directory.Delete(Path.GetDirectoryName(folder), true);
             }
         }

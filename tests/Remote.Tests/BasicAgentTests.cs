@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -19,39 +20,42 @@ namespace Remote.Tests
             return port;
         }
 
-        [Fact]
-        public void UnixBasicAgentIsCopiedRunAndAnswers()
+        [Theory]
+        [InlineData(UnixTarget.Host)]
+        [InlineData(UnixTarget.TelnetOnlyHost)]
+        public void UnixBasicAgentIsCopiedRunAndAnswers(string host)
         {
-            // The distribution folder holds the agent for the target's OS (uname -s: Linux) and the setup file.
-            string distribution = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(distribution);
-            File.WriteAllText(Path.Combine(distribution, "psin_ba_Linux"), "#!/bin/sh\necho installed > agent-installed.txt\n");
-            File.WriteAllText(Path.Combine(distribution, "setup.xml"), "<setup/>");
-            string folder = UnixTarget.NewFolder() + "/i3";
-
-            // The listener the installed agent would start, of the installer CD's version (the CD is copied beside the tests).
+            // The CD's agent for the target's OS (uname -s: Linux), copied beside the tests, with the setup file naming
+            // the listener it starts; over SSH and SFTP, or over telnet and FTP where no sshd listens.
+            string distribution = Path.Combine(Path.GetDirectoryName(typeof(BasicAgentTests).Assembly.Location), "I3", "distribution");
+            string setup = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(setup);
             int port = FreePort();
-            string bin = Path.GetDirectoryName(typeof(BasicAgentTests).Assembly.Location);
-            ProcessStartInfo start = new ProcessStartInfo("mono", "GuiServer.exe -cd . -data " + distribution + " -agent 127.0.0.1:" + port);
-            start.WorkingDirectory = bin;
-            start.UseShellExecute = false;
-            start.RedirectStandardOutput = true;
-            using (Process listener = Process.Start(start))
+            File.WriteAllText(Path.Combine(setup, "setup.xml"), "<setup><host-name>" + host + "</host-name><IN><port>" + port + "</port></IN></setup>");
+            string folder = UnixTarget.NewFolder() + "/i3";
+            try
             {
-                try
-                {
-                    Assert.StartsWith("listening", listener.StandardOutput.ReadLine());
-                    clsI3BAInstallerUnix installer = new clsI3BAInstallerUnix(distribution, UnixTarget.Host, port, UnixTarget.User,
-                        UnixTarget.Password, folder, distribution, false, delegate { });
-                    Assert.True(installer.CreateBasicAgent());
-                }
-                finally
-                {
-                    listener.Kill();
-                }
+                clsI3BAInstallerUnix installer = new clsI3BAInstallerUnix(distribution, host, port, UnixTarget.User,
+                    UnixTarget.Password, folder, setup, false, delegate { });
+                Assert.True(installer.CreateBasicAgent());
+                Assert.StartsWith("listening", File.ReadAllText(Path.Combine(folder, "agent.log")));
             }
-            Assert.Equal("<setup/>", File.ReadAllText(Path.Combine(folder, "setup.xml")));
-            Assert.Equal("installed\n", File.ReadAllText(Path.Combine(folder, "agent-installed.txt")));
+            finally
+            {
+                // The agent the installer started in the folder.
+                foreach (string process in Directory.GetDirectories("/proc"))
+                {
+                    try
+                    {
+                        if (File.ReadAllText(Path.Combine(process, "cmdline")).Contains(folder + "/")) Process.GetProcessById(int.Parse(Path.GetFileName(process))).Kill();
+                    }
+                    catch (Exception)
+                    {
+                        // Not a process, or one that ended.
+                    }
+                }
+                Directory.Delete(Path.GetDirectoryName(folder), true);
+            }
         }
 
         [Fact]

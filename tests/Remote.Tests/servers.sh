@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the Unix target the remote-access tests reach on 127.0.0.1 (run as root, from .ci/run or by hand):
-# sshd (port 22: ssh shell and sftp), vsftpd (port 21) and telnetd under inetd (port 23, also on 127.0.0.2), with the
+# sshd (port 22: ssh shell and sftp), vsftpd (port 21) and telnetd under inetd (port 23), both also on 127.0.0.2, with the
 # test user apmtest / apmtest1 that tests/Remote.Tests logs in as. Needs Debian's openssh-server, vsftpd,
 # inetutils-telnetd, openbsd-inetd and ksh (the installer's Unix shell runs ksh).
 # The Windows-style target is the user apmwin / apmtest1 on the same sshd: its shell is the installer's cmd.exe
@@ -21,7 +21,6 @@ pgrep -x sshd >/dev/null || /usr/sbin/sshd -o ListenAddress=127.0.0.1 -o Passwor
 conf=$(mktemp -d)
 cat > "$conf/vsftpd.conf" <<CONF
 listen=YES
-listen_address=127.0.0.1
 background=YES
 anonymous_enable=NO
 local_enable=YES
@@ -29,7 +28,10 @@ write_enable=YES
 pam_service_name=vsftpd
 secure_chroot_dir=/var/run/vsftpd/empty
 CONF
-pgrep -x vsftpd >/dev/null || /usr/sbin/vsftpd "$conf/vsftpd.conf"
+# vsftpd listens at one address: one for each, 127.0.0.2 too (the FTP of the telnet target), each started where none answers.
+for address in 127.0.0.1 127.0.0.2; do
+  (exec 3<>"/dev/tcp/$address/21") 2>/dev/null || /usr/sbin/vsftpd "$conf/vsftpd.conf" -olisten_address=$address
+done
 # telnetd also on 127.0.0.2, where no sshd listens: the Unix shell's fallback from SSH to telnet. An inetd already
 # running gets the missing line in its own file and re-reads it (HUP keeps the sockets it has open).
 printf '%s:telnet stream tcp nowait root /usr/sbin/telnetd telnetd\n' 127.0.0.1 127.0.0.2 > "$conf/inetd.conf"
