@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.EnterpriseServices.Internal; 
 namespace Alvovio.APM.I4DotNet.Collector.Install {
 	public sealed class CollectorGacUtil {
@@ -11,7 +12,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install {
 		/// </summary>
 		/// <param name="args">String array containing the parameters supplied to the main function.<br/>
         /// "-i [file name] : This parameter is used to install the file [file name] in GAC
-        /// "-l : This parameter prints the header for a listing of GAC assemblies
+        /// "-l : This parameter lists the assemblies in the GAC
 		/// </param>
 		[STAThread]
 		public static int Main(String[] args) {
@@ -63,10 +64,13 @@ namespace Alvovio.APM.I4DotNet.Collector.Install {
 		}
 
 		/// <summary>
-		/// Prints only the header; no assemblies are enumerated.
+		/// Lists the assemblies in the GAC that -i installs into (%windir%\assembly), each with its version and token.
 		/// </summary>
 		private static void List() {
 			Console.Out.WriteLine("Listing Indepth/.NET assemblies from GAC");
+			foreach (String dllFileName in Directory.GetFiles(Environment.GetEnvironmentVariable("windir") + "\\assembly", "*.dll", SearchOption.AllDirectories)) {
+				Console.Out.WriteLine(AssemblyName.GetAssemblyName(dllFileName).FullName);
+			}
 		}
 
 		private sealed class UsageException : Exception {

@@ -54,7 +54,7 @@ namespace Install.Tests
         }
 
         [Fact]
-        public void GacUtilAndInstrValidate_InstallIntoTheGacAndValidateFromIt()
+        public void GacUtilAndInstrValidate_InstallIntoTheGacListAndValidateFromIt()
         {
             I3Root i3 = new I3Root();
             i3.Instances("<instance name=\"APP1\" id=\"1\" process=\"app1.exe\" type=\"general\"/>");
@@ -65,6 +65,8 @@ namespace Install.Tests
             Assert.Contains("Ended, returnCode=0", output);
             Assert.Equal(255, i3.Run(GacUtil, "", out output, "-i", i3.PathOf(VerifyAssembly))); // -1: no strong name
             Assert.Contains("has no strong name", output);
+            Assert.Equal(0, i3.Run(GacUtil, "", out output, "-l"));
+            Assert.Contains("\n" + System.Reflection.AssemblyName.GetAssemblyName(tracker).FullName + "\n", output);
 
             Assert.Equal(0, i3.Run(InstrValidate, "", out output, "-k", "APP1", "-dll", "Tracker.dll", "-gac", "-m"));
             Assert.Contains(i3.Windir + "\\assembly\\GAC_MSIL\\Tracker\\", output);
