@@ -20,6 +20,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("peltevo")]
 [assembly: InternalsVisibleTo("welsadex_security")]
 [assembly: InternalsVisibleTo("welsadex_fp_comm")]
+[assembly: InternalsVisibleTo("welsadex_fp_comm64")]
 [assembly: InternalsVisibleTo("welsadex_validate")]
 [assembly: InternalsVisibleTo("garrivel")]
 [assembly: InternalsVisibleTo("welsadex_instr_driver.template")]

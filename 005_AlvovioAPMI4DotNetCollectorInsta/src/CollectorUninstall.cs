@@ -136,9 +136,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
 				{
                     // The 32-bit communicator is renamed, not deleted; TickCount gives the new
                     // name a suffix, so repeated runs seldom collide with an earlier rename.
-                    if (File.Exists("products\\dotnet\\bin\\welsadex_fp_comm32.exe"))
+                    if (File.Exists(".\\products\\dotnet\\bin\\welsadex_fp_comm32.exe"))
                     {
-                        File.Move("products\\dotnet\\bin\\welsadex_fp_comm32.exe", "products\\dotnet\\bin\\welsadex_fp_comm32-" + Environment.TickCount + ".exe");
+                        File.Move(".\\products\\dotnet\\bin\\welsadex_fp_comm32.exe", ".\\products\\dotnet\\bin\\welsadex_fp_comm32-" + Environment.TickCount + ".exe");
                     }
 
 					Console.Out.WriteLine("+PARAM FILE3=products\\dotnet\\install\\welsadex_injector_x64.exe -remove");

@@ -71,6 +71,7 @@ namespace Install.Tests
         {
             I3Root i3 = new I3Root();
             i3.FocalPoint("", "");
+            i3.Environment["PROCESSOR_ARCHITECTURE"] = "AMD64";
             string output;
             i3.Run(InstallHandler, "home-dir " + i3.Root + "\ninstance-name APP1\nprocess-name app1.exe\ntype regular\ninstall-mode INSTALL\nagents-amount 0\nssl-mode 0\n", out output);
             Assert.Equal("+OK", output.Trim());
@@ -80,6 +81,9 @@ namespace Install.Tests
             Assert.Contains("path=\"" + i3.Root + "\\products\\dotnet\\bin\\instr.exe\"", i3.Read("products/dotnet/config/instrumenter.xml"));
             Assert.Contains("-Dprecise.root=" + i3.Root + "<", i3.Read("products/dotnet/bin/welsadex_sts_init.xml"));
             Assert.True(File.Exists(i3.PathOf("products/dotnet/config/APP1/ActivityCollector.xml")));
+            // 64-bit: the x64 welsadex_fp_comm takes the name, the other one is kept as welsadex_fp_comm32.exe.
+            Assert.Equal("welsadex_fp_comm64", System.Reflection.AssemblyName.GetAssemblyName(i3.PathOf("products/dotnet/bin/welsadex_fp_comm.exe")).Name);
+            Assert.Equal("welsadex_fp_comm", System.Reflection.AssemblyName.GetAssemblyName(i3.PathOf("products/dotnet/bin/welsadex_fp_comm32.exe")).Name);
 
             // The Focal Point must answer before anything is installed.
             File.Delete(i3.PathOf("infra/fp_store.xml"));

@@ -472,17 +472,17 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                                 // suffix. The order matters. The 32-bit exe must vacate
                                 // welsadex_fp_comm.exe before the 64-bit one is renamed onto that
                                 // name. After this, welsadex_fp_comm.exe is the 64-bit binary.
-                                if (System.IO.File.Exists("products\\dotnet\\bin\\welsadex_fp_comm32.exe"))
+                                if (System.IO.File.Exists(".\\products\\dotnet\\bin\\welsadex_fp_comm32.exe"))
                                 {
-                                    System.IO.File.Move("products\\dotnet\\bin\\welsadex_fp_comm32.exe"
-                                        , "products\\dotnet\\bin\\welsadex_fp_comm32-" + System.Environment.TickCount + ".exe");
+                                    System.IO.File.Move(".\\products\\dotnet\\bin\\welsadex_fp_comm32.exe"
+                                        , ".\\products\\dotnet\\bin\\welsadex_fp_comm32-" + System.Environment.TickCount + ".exe");
                                 }
 
-                                System.IO.File.Move("products\\dotnet\\bin\\welsadex_fp_comm.exe"
-                                    , "products\\dotnet\\bin\\welsadex_fp_comm32.exe");
+                                System.IO.File.Move(".\\products\\dotnet\\bin\\welsadex_fp_comm.exe"
+                                    , ".\\products\\dotnet\\bin\\welsadex_fp_comm32.exe");
 
-                                System.IO.File.Move("products\\dotnet\\bin\\welsadex_fp_comm64.exe"
-                                    , "products\\dotnet\\bin\\welsadex_fp_comm.exe");
+                                System.IO.File.Move(".\\products\\dotnet\\bin\\welsadex_fp_comm64.exe"
+                                    , ".\\products\\dotnet\\bin\\welsadex_fp_comm.exe");
                             }
                         }
                     }  // Done installing the general collector
