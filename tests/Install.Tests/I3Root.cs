@@ -7,7 +7,7 @@ namespace Install.Tests
 {
     /// <summary>
     /// A temporary copy of the repo's I3 root tree, with its own Windows folder (a copy of stubs/windir), Mono
-    /// registry store and event log store; its programs run as their README commands start them.
+    /// registry store, event log store and HOME; its programs run as their README commands start them.
     /// </summary>
     internal sealed class I3Root
     {
@@ -37,6 +37,7 @@ namespace Install.Tests
             Environment["I3_FP_PORT"] = "2000";
             Environment["I3_LOCAL_HOST_NAME"] = "myhost";
             Environment["windir"] = Windir;
+            Environment["HOME"] = Path.Combine(temp, "home"); // the collector service's file (~/.mono/services)
             Environment["PATH"] = Path.Combine(Windir, "system32") + ":" + System.Environment.GetEnvironmentVariable("PATH");
         }
 
