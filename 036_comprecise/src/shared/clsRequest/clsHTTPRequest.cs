@@ -121,8 +121,10 @@ namespace com.precise.shared.clsRequest
             }
             catch (Exception e) // unable to connect exception is here
             {
-                // Failures do not throw; they are reported as a response through errorHandler.
-                errorHandler(e); 
+                // Failures do not throw; they are reported as a response through errorHandler. A request whose
+                // thread is aborted (the process exiting) has no answer to report.
+                if ((System.Threading.Thread.CurrentThread.ThreadState & System.Threading.ThreadState.AbortRequested) == 0)
+                    errorHandler(e); 
             }
         }
 
