@@ -182,11 +182,13 @@ namespace Installer.Tests
             On(form, () => form.Close());
         }
 
-        /// <summary>A query on a table that is not there: the error's caption, then the result box (quoted).</summary>
+        /// <summary>After a query with rows, one on a table that is not there: the error's caption, then the result box (quoted).</summary>
         private static void RegistryQueryPmdbError()
         {
             RegistryEditorForm form = Editor();
-            QueryPmdb query = Query(form, "select * from missing", false);
+            QueryPmdb query = Query(form, "select 1 as one");
+            On(query, () => Field<RichTextBox>(query, "txtQuery").Text = "select * from missing");
+            Click(query, "btnRun");
             Form message = Find<Form>(f => f.GetType().Name == "frmMessage");
             string report = On(message, () => message.Text);
             Click(message, c => c is Button && "Ok".Equals(c.Tag));

@@ -47,6 +47,7 @@ namespace com.precise.registry.editor
         private void QueryCallback(string Response)
         {
             this.EnableFields(true);
+            txtResult.Text = "";
             if (clsProgressRequest.CheckResponse(Response) !=
                 clsProgressRequest.ResponseState.RESPONSE_OK)
                 return;
