@@ -29,7 +29,7 @@ namespace Installer.Tests
             Zip(installer, "updates", null, Path.Combine(media, "updates.zip"));
             using (Servers servers = new Servers(installer.CdRoot, false))
             {
-                Assert.Equal("False p1 | p2 p1,p2 | localhost | RestartI3fp | StepFinish",
+                Assert.Equal("False p1 IN/p1.txt | p2 p1,p2 | localhost | RestartI3fp | StepFinish",
                     FormRun.Run(installer, "UpdateInstall", "debug", "update", "localhost", servers.GuiPort.ToString(), "en", "false", Path.Combine(media, "updates.zip")));
                 Assert.True(servers.Received("in-update-progress install-update"));
                 Assert.True(servers.Received("in-update-simple restart-complete"));
@@ -104,8 +104,9 @@ namespace Installer.Tests
             UpdateMainForm form = Find<UpdateMainForm>(f => true);
             StepSelectUpdates updates = Step<StepSelectUpdates>(form, s => Field<PreciseTable>(s, "m_tableAvailable").RowCount == 1);
             PreciseTable available = Field<PreciseTable>(updates, "m_tableAvailable");
-            // Next stays off while no update is chosen.
-            string report = On(form, () => Field<Button>(updates, "btnNext").Enabled + " " + Ids(available));
+            // Next stays off while no update is chosen; the first update's files show as text (Mono has no browser engine).
+            Wait(() => On(form, () => Field<TextBox>(updates, "m_textDetails") != null), "the update's details");
+            string report = On(form, () => Field<Button>(updates, "btnNext").Enabled + " " + Ids(available) + " " + Field<TextBox>(updates, "m_textDetails").Text);
             // Load: the local updates.zip (the last argument) is uploaded; its updates are offered and marked.
             Press(form, "btnLoad");
             LoadUpdates load = Find<LoadUpdates>(f => true);

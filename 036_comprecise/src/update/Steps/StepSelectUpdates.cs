@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Drawing;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using com.precise.shared.logger;
 using com.precise.shared.BaseControls;
@@ -283,8 +284,30 @@ namespace com.precise.update.Steps
 
                 lblUpdateId.Text = message.getText();
                 browserDetails.DocumentText = description;
+                if (browserDetails.Document == null)
+                {
+                    // Without a browser engine (Mono) nothing shows: the details are shown as plain text in the
+                    // browser's place, in colours of their own (the panel's text colour is its background's).
+                    if (m_textDetails == null)
+                    {
+                        m_textDetails = new TextBox();
+                        m_textDetails.Name = "txtDetails";
+                        m_textDetails.Multiline = true;
+                        m_textDetails.ReadOnly = true;
+                        m_textDetails.ScrollBars = ScrollBars.Vertical;
+                        m_textDetails.BackColor = Color.White;
+                        m_textDetails.ForeColor = Color.Black;
+                        m_textDetails.Bounds = browserDetails.Bounds;
+                        panelSelectedUpdateDescription.Controls.Add(m_textDetails);
+                        m_textDetails.BringToFront();
+                    }
+                    string text = Regex.Replace(descriptionNode.InnerText, "<br\\s*/?>", "\r\n", RegexOptions.IgnoreCase);
+                    m_textDetails.Text = System.Net.WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", ""));
+                }
             }
         }
+
+        private TextBox m_textDetails;
 
         public override bool ActivateStep()
         {
