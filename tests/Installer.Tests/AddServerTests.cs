@@ -80,6 +80,8 @@ namespace Installer.Tests
             Post(apptier, () => Find<Button>(apptier, "btnAdd").PerformClick());
             APM_BaseWizard wizard = Wait(() => APM_BaseWizard.m_instance is com.precise.server.APM_Wizard ? APM_BaseWizard.m_instance : null);
             WaitStep(wizard, "StepServer");
+            // Next and Cancel lie in the wizard's own (narrower) window, where the mouse reaches them.
+            Assert.True(Installer.On(wizard, () => new[] { "btnNext", "btnCancel" }.All(b => wizard.ClientRectangle.Contains(Find<Button>(wizard, b).Bounds))));
             PreciseCombo flavors = Find<PreciseCombo>(wizard, "I3ComboServerType");
             Wait(() => Installer.On(wizard, () => flavors.Items.Count > 0) ? flavors : null);
             Installer.On(wizard, () => flavors.SelectedIndex = IndexOf(flavors, flavor));

@@ -82,6 +82,16 @@ namespace com.precise.shared.i3WizardFramework
 			FormClosed += new FormClosedEventHandler(RestoreInstance);
 		}
 
+		/// <summary>
+		/// Lays out the anchored controls at once: Mono's ResumeLayout(false) takes their places as they stand for their
+		/// anchors, so a subclass that sets its own ClientSize there would leave the Right anchored buttons where they were.
+		/// </summary>
+		protected override void OnClientSizeChanged(EventArgs e)
+		{
+			LayoutEngine.Layout(this, new LayoutEventArgs(this, "Bounds"));
+			base.OnClientSizeChanged(e);
+		}
+
 		#region Properties
 		public string FirstStepName
 		{
