@@ -207,6 +207,9 @@ namespace Installer.Tests
             Wait(() => On(form, () => form.Enabled && Current(form) is StepInstallApplication), "the first tier's step");
             StepInstallApplication tier = On(form, () => (StepInstallApplication)Current(form));
             Wait(() => On(form, () => form.Enabled && Field<PreciseButtonCombo>(tier, "m_btnAddAdopt").Visible), "the tier's buttons");
+            // The form shows whole (it does not shrink to its font under Mono): the steps' buttons lie inside it.
+            Assert.True(On(form, () => new Control[] { tier.Controls["btnNext"], Field<PreciseButtonCombo>(tier, "m_btnAddAdopt") }
+                .All(c => form.RectangleToScreen(form.ClientRectangle).Contains(c.RectangleToScreen(c.ClientRectangle)))));
             Console.Write(On(form, () => string.Join(",", ((System.Collections.ArrayList)Field<object>(form, "m_stepsDetails")).Cast<object>()
                 .Where(d => Field<object>(d, "Step") is StepInstallApplication).Select(d => ((StepInstallApplication)Field<object>(d, "Step")).getApptierName()))) + " " + tier.getApptierName());
             APM_BaseWizard before = APM_BaseWizard.m_instance;

@@ -22,6 +22,16 @@ namespace com.precise.shared.BaseControls
         {
         }
 
+        /// <summary>
+        /// Hides the inherited AutoScaleMode, as PrecisePanel does: the forms keep their designed pixel sizes, which
+        /// their steps are laid out for (Mono measures the substitute of Arial smaller and would shrink them).
+        /// </summary>
+        public new AutoScaleMode AutoScaleMode
+        {
+            get { return AutoScaleMode.None; }
+            set { }
+        }
+
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
             if (ProcessCmdKeyEvent != null)

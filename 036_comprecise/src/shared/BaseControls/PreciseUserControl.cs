@@ -8,5 +8,13 @@ namespace com.precise.shared.BaseControls
     /// </summary>
     public class PreciseUserControl : UserControl
     {
+        /// <summary>
+        /// Hides the inherited AutoScaleMode, as PreciseForm does: the steps keep the pixel layout of their forms.
+        /// </summary>
+        public new AutoScaleMode AutoScaleMode
+        {
+            get { return AutoScaleMode.None; }
+            set { }
+        }
     }
 }
