@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -158,6 +159,9 @@ namespace Installer.Tests
             Click(tea, "btnOk");
             MainClusterForm form = Find<MainClusterForm>(f => f.Enabled && Field<PreciseCombo>(f, "m_comboDatabase").Items.Count == 2);
             PreciseCombo databases = Field<PreciseCombo>(form, "m_comboDatabase");
+            // A click at the combo's right end hits its drop-down button.
+            Assert.True(On(form, () => Field<PreciseButton>(databases, "m_comboButton").RectangleToScreen(Field<PreciseButton>(databases, "m_comboButton").ClientRectangle)
+                .Contains(databases.PointToScreen(new Point(databases.Width - 4, databases.Height / 2)))));
             On(form, () => { Field<PreciseTextBox>(form, "m_txtName").Text = "C1"; databases.SelectedIndex = databases.Items.IndexOf("RAC1"); });
             Wait(() => On(form, () => form.Enabled && Field<PreciseTable>(form, "m_tableAll").Rows.Count == 2), "the instances of RAC1");
             On(form, () => { Field<PreciseTable>(form, "m_tableAll").SelectAll(); Field<PreciseButton>(form, "m_buttonRight").PerformClick(); });
