@@ -159,7 +159,8 @@ namespace Installer.Tests
             Click(tea, "btnOk");
             MainClusterForm form = Find<MainClusterForm>(f => f.Enabled && Field<PreciseCombo>(f, "m_comboDatabase").Items.Count == 2);
             PreciseCombo databases = Field<PreciseCombo>(form, "m_comboDatabase");
-            // A click at the combo's right end hits its drop-down button.
+            // The selected-instances table shows whole, and a click at the combo's right end hits its drop-down button.
+            Assert.True(On(form, () => form.RectangleToScreen(form.ClientRectangle).Contains(Field<PreciseTable>(form, "m_tableSelected").RectangleToScreen(Field<PreciseTable>(form, "m_tableSelected").ClientRectangle))));
             Assert.True(On(form, () => Field<PreciseButton>(databases, "m_comboButton").RectangleToScreen(Field<PreciseButton>(databases, "m_comboButton").ClientRectangle)
                 .Contains(databases.PointToScreen(new Point(databases.Width - 4, databases.Height / 2)))));
             On(form, () => { Field<PreciseTextBox>(form, "m_txtName").Text = "C1"; databases.SelectedIndex = databases.Items.IndexOf("RAC1"); });

@@ -9,7 +9,8 @@ namespace com.precise.shared.i3WizardFramework
 	/// <summary>
 	/// Frame of the installer's dialogs: a header with the title and the communication animation,
 	/// the content panel, a gray line and the OK, Cancel and Help buttons. Subclass designers fill
-	/// panelContainer and move the lower part when they change the height.
+	/// panelContainer and move the lower part when they change the height; a wider dialog widens
+	/// the header, the panel and the line, and OK and Cancel keep to its right.
 	/// </summary>
 	public class APM_BaseDialog : Form
 	{
@@ -107,6 +108,7 @@ namespace com.precise.shared.i3WizardFramework
 			this.panel1.BackgroundImage = BaseResource.DialogHeader;
 			this.panel1.Controls.Add(this.lblTitle);
 			this.panel1.Controls.Add(this.picBoxAnimation);
+			this.panel1.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			this.panel1.Location = new Point(0, 0);
 			this.panel1.Name = "panel1";
 			this.panel1.Size = new Size(480, 35);
@@ -132,6 +134,7 @@ namespace com.precise.shared.i3WizardFramework
 			// pictureBox3
 			// 
 			this.pictureBox3.Image = BaseResource.DialogHeader_blueStripe;
+			this.pictureBox3.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			this.pictureBox3.Location = new Point(0, 33);
 			this.pictureBox3.Name = "pictureBox3";
 			this.pictureBox3.Size = new Size(480, 10);
@@ -140,6 +143,7 @@ namespace com.precise.shared.i3WizardFramework
 			// panelContainer
 			// 
 			this.panelContainer.BackColor = Color.White;
+			this.panelContainer.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			this.panelContainer.Location = new Point(0, 43);
 			this.panelContainer.Name = "panelContainer";
 			this.panelContainer.Size = new Size(478, 406);
@@ -147,6 +151,7 @@ namespace com.precise.shared.i3WizardFramework
 			// pbxGrayLine
 			// 
 			this.pbxGrayLine.Image = BaseResource.DialoggrayLine_pxl;
+			this.pbxGrayLine.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			this.pbxGrayLine.Location = new Point(0, 457);
 			this.pbxGrayLine.Name = "pbxGrayLine";
 			this.pbxGrayLine.Size = new Size(480, 1);
@@ -155,6 +160,7 @@ namespace com.precise.shared.i3WizardFramework
 			// btnOk
 			// 
 			this.btnOk.DialogResult = DialogResult.OK;
+			this.btnOk.Anchor = AnchorStyles.Top | AnchorStyles.Right;
 			this.btnOk.Location = new Point(290, 477);
 			this.btnOk.Name = "btnOk";
 			this.btnOk.Text = "OK";
@@ -162,6 +168,7 @@ namespace com.precise.shared.i3WizardFramework
 			// btnCancel
 			// 
 			this.btnCancel.DialogResult = DialogResult.Cancel;
+			this.btnCancel.Anchor = AnchorStyles.Top | AnchorStyles.Right;
 			this.btnCancel.Location = new Point(384, 477);
 			this.btnCancel.Name = "btnCancel";
 			this.btnCancel.Text = "Cancel";
