@@ -120,11 +120,14 @@ namespace GuiServer
             }
         }
 
-        /// <summary>setup of an apptier instance: a new one gets its id (an instance of its technology, server and name is there once).</summary>
+        /// <summary>
+        /// setup of an apptier instance: a new one gets its id (an instance of its technology, server and name is there once;
+        /// a web or J2EE instance is named by its identifier).
+        /// </summary>
         private IEnumerable<string> ApptierSetup(Session s, string technology, Instance instance)
         {
             string server = s.Params.Where(p => p.Key.EndsWith("server-machine-name") && p.Key != "handle-server-machine-name" && p.Value != "").Select(p => p.Value).FirstOrDefault() ?? "";
-            string name = s.Params.Where(p => p.Key.EndsWith("instance-name") && p.Value != "").Select(p => p.Value).FirstOrDefault();
+            string name = s.Params.Where(p => p.Key.EndsWith("instance-name") && p.Value != "").Select(p => p.Value).FirstOrDefault() ?? s.P("instance-identifier");
             lock (m_instances)
             {
                 if (s.P("setup-mode") == "install")

@@ -1,7 +1,7 @@
 // Part of the GUI server stand-in (see GuiServer.cs): the apptier wizards of storage, db2, sql (SQL Server) and sybase.
 // What the server would detect on a monitored server (storage types, DB2 instances, databases, partitions, tablespaces,
-// the ASM instances of a storage) is not detected here: a list holds the values the instances of the technology set up
-// on that server (Applications.cs) gave the field, and the session's own; the field stays open for a value typed. The
+// the ASM instances of a storage) is what is found there (ApptierMore.cs: its apm-databases.xml and the instances of the
+// technology set up on it before), and the session's own; the field stays open for a value typed. The
 // verify and set requests check the server, the values the instance needs and the ports. A SQL Server instance reached
 // with Windows authentication ("nt", the code's value) needs an OS account: the OS fields come back enabled only then;
 // the listener's own account is the one its Add-Server setup gave.
@@ -146,17 +146,14 @@ namespace GuiServer
         }
 
         /// <summary>
-        /// The values the instances of the technology set up on the session's collector server (on any server without a
-        /// session) gave the field, among those whose values match the session's (name, or name=session's name).
+        /// The values found for the field (ApptierMore.cs: set up before or detected) on the session's collector server (on
+        /// any server without a session), among those whose values match the session's (name, or name=session's name).
         /// </summary>
-        private static List<string> Known(string technology, Session s, string name, params string[] match)
+        private List<string> Known(string technology, Session s, string name, params string[] match)
         {
-            lock (Program.Lock)
-            {
-                return SetupInstances.Where(i => i.Technology == technology && (s == null || i.Server == s.P("collector-server-machine-name"))
-                    && match.All(m => i.Params.ContainsKey(m.Split('=')[0]) && i.Params[m.Split('=')[0]] == s.P(m.Split('=').Last())))
-                    .Where(i => i.Params.ContainsKey(name) && i.Params[name] != "").Select(i => i.Params[name]).Distinct().OrderBy(v => v, StringComparer.Ordinal).ToList();
-            }
+            return Found(technology, s == null ? "" : s.P("collector-server-machine-name"))
+                .Where(p => match.All(m => p.ContainsKey(m.Split('=')[0]) && p[m.Split('=')[0]] == s.P(m.Split('=').Last())))
+                .Where(p => p.ContainsKey(name) && p[name] != "").Select(p => p[name]).Distinct().OrderBy(v => v, StringComparer.Ordinal).ToList();
         }
     }
 }

@@ -1,7 +1,8 @@
 // Part of the GUI server stand-in (see GuiServer.cs): the apptier wizards of siebel, sap, tuxedo, mq, sdk, oracle, oa, sybaseReplication and other.
-// What the server would detect on a monitored server (versions, domains, queue managers, form servers ...) is not
-// detected here: a detected list holds the values the instances of the technology set up on that server (Apptier.cs)
-// gave the field, and the session's own value; with none, the field comes back disabled. The database instances a
+// What the server would detect on a monitored server (versions, domains, queue managers, form servers ...) is read
+// from that server's apm-databases.xml (Found): a detected list holds the values found there and those the instances of
+// the technology set up on that server (Apptier.cs) gave the field, and the session's own value; with none, the field
+// comes back disabled. The database instances a
 // siebel or oa instance runs on are the database instances set up on this server (an oa instance's RAC instances: those
 // of its database); an "other" instance can take over the values of another one. The set and verify requests check the
 // server, the ports and the database chosen.
@@ -223,15 +224,21 @@ namespace GuiServer
                     return Program.Field(name, (!windows).ToString().ToLower());
                 case "sybase-replication-server-rssd-instance":
                 case "sybase-replication-server-rssd-database":
-                    // The RSSD is the ASE instance and database the earlier replication servers named (the ASE step asks for them).
+                    // The RSSD is the ASE instance and database the earlier replication servers named (the ASE step asks for them);
+                    // the one found for a replication server of this name is its own.
+                    string rssd = Found(technology, "").Where(p => p.ContainsKey(name) && p.ContainsKey("sybase-replication-server-instance-name")
+                        && p["sybase-replication-server-instance-name"] == s.P("sybase-replication-server-instance-name")).Select(p => p[name]).FirstOrDefault();
+                    if (s.P(name) == "" && rssd != null) s.Params[name] = rssd;
                     return DetectedField(s, technology, name, "");
                 case "oracle-schema-text":
                     // A new monitoring user is created from a schema the DBA runs (the schema step shows it).
                     return Program.Field(name, s.P("oracle-create-new-user") == "true" ? "CREATE USER " + s.P("oracle-i3-user") : "");
                 case "oracle-user-filter":
-                    // The users the setups of this Oracle instance (on this server) gave it that match the filter (% and * any text, _ one character).
+                    // The users that match the filter (% and * any text, _ one character): those of the instance's entry in the
+                    // server's apm-databases.xml (DetectedOn) and those the setups of this Oracle instance (on this server) gave it.
                     Regex filter = new Regex("^" + Regex.Escape(s.P(name)).Replace("%", ".*").Replace("\\*", ".*").Replace("_", ".") + "$", RegexOptions.IgnoreCase);
-                    SortedSet<string> users = new SortedSet<string>(StringComparer.Ordinal);
+                    SortedSet<string> users = new SortedSet<string>(DetectedOn(technology, server).Where(e => e.GetAttribute("sid") == s.P("instance-name"))
+                        .SelectMany(e => e.SelectNodes("user").Cast<XmlElement>()).Select(u => u.GetAttribute("name")).Where(u => filter.IsMatch(u)), StringComparer.Ordinal);
                     lock (Program.Lock)
                     {
                         foreach (AppInstance i in SetupInstances.Where(i => i.Technology == "OR" && i.Name == s.P("instance-name") && i.Server == server))
@@ -303,20 +310,17 @@ namespace GuiServer
         }
 
         /// <summary>
-        /// A field the server detects on the monitored server: the values the instances of the technology set up on the
-        /// server (any server when none is named) gave it, and the session's value; disabled when there is none. Each row
-        /// carries the other values (columns) the instance, or the session, holds with it.
+        /// A field the server detects on the monitored server: the values it finds there (Found) for the field, and the
+        /// session's value; disabled when there is none. Each row carries the other values (columns) found with it, or
+        /// the session's. A web or J2EE value is one of the session's web or J2EE type where both name one.
         /// </summary>
         private string DetectedField(Session s, string technology, string name, string server, params string[] columns)
         {
             SortedDictionary<string, Dictionary<string, string>> rows = new SortedDictionary<string, Dictionary<string, string>>(StringComparer.Ordinal);
-            lock (Program.Lock)
+            string type = technology == "JE" ? "j2ee-type" : "web-type", value;
+            foreach (Dictionary<string, string> found in Found(technology, server).Where(p => s.P(type) == "" || !p.ContainsKey(type) || p[type] == s.P(type)))
             {
-                foreach (AppInstance i in SetupInstances.Where(i => i.Technology == technology && (server == "" || i.Server == server)))
-                {
-                    string value;
-                    if (i.Params.TryGetValue(name, out value) && value != "" && !rows.ContainsKey(value)) rows[value] = i.Params;
-                }
+                if (found.TryGetValue(name, out value) && value != "" && !rows.ContainsKey(value)) rows[value] = found;
             }
             if (s.P(name) != "") rows[s.P(name)] = s.Params;
             StringBuilder field = new StringBuilder("<" + name + "><enabled>" + (rows.Count > 0).ToString().ToLower() + "</enabled>");
@@ -327,13 +331,58 @@ namespace GuiServer
                 field.Append("<row><" + name + ">" + Program.Esc(row.Key) + "</" + name + "><" + name + "-display>" + Program.Esc(row.Key) + "</" + name + "-display>");
                 foreach (string column in columns)
                 {
-                    string value;
                     row.Value.TryGetValue(column, out value);
                     field.Append("<" + column + ">" + Program.Esc(value) + "</" + column + ">");
                 }
                 field.Append("</row>");
             }
             return field.Append("</rowset></detected></" + name + ">").ToString();
+        }
+
+        /// <summary>The entry of each technology in apm-databases.xml (an SDK technology's: sdk).</summary>
+        private static readonly Dictionary<string, string> DetectedEntries = new Dictionary<string, string>
+        {
+            { "OR", "oracle" }, { "UD", "db2" }, { "ST", "storage" }, { "TU", "tuxedo" }, { "MQ", "mq" }, { "SP", "sap" }, { "OA", "oa" },
+            { "RS", "sybase-replication-server" }, { "OT", "other" }, { "WW", "web" }, { "JE", "j2ee" }
+        };
+
+        /// <summary>
+        /// What the server detects for the technology on a monitored server (on every added server when none is named),
+        /// each as the parameters of an instance: the instances of the technology set up there before, then its entries
+        /// (DetectedOn). An entry's attribute gives the field of its name, and of its name after the entry's (port of db2:
+        /// db2-port); an Oracle sid, the instance-name.
+        /// </summary>
+        private List<Dictionary<string, string>> Found(string technology, string server)
+        {
+            List<Dictionary<string, string>> found;
+            lock (Program.Lock) found = SetupInstances.Where(i => i.Technology == technology && (server == "" || i.Server == server)).Select(i => i.Params).ToList();
+            foreach (XmlElement e in DetectedOn(technology, server))
+            {
+                Dictionary<string, string> values = new Dictionary<string, string>();
+                foreach (XmlAttribute a in e.Attributes) values[a.Name == "sid" ? "instance-name" : a.Name] = values[e.Name + "-" + a.Name] = a.Value;
+                found.Add(values);
+            }
+            return found;
+        }
+
+        /// <summary>
+        /// The technology's entries in apm-databases.xml (format at the top of Detectors.cs) of the added servers (the one
+        /// named): the file in the home of the user the server's agent runs as (the install user the server was added
+        /// with, else this stand-in's user).
+        /// </summary>
+        private List<XmlElement> DetectedOn(string technology, string server)
+        {
+            List<XmlElement> entries = new List<XmlElement>();
+            string entry = DetectedEntries.TryGetValue(technology, out entry) ? entry : "sdk";
+            foreach (KeyValuePair<string, Dictionary<string, string>> added in m_servers.Where(a => server == "" || a.Key == server))
+            {
+                string user, home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+                if (added.Value.TryGetValue("server-machine-install-user-" + added.Key, out user) && user != "")
+                    home = System.IO.File.ReadLines("/etc/passwd").Select(l => l.Split(':')).Where(f => f[0] == user).Select(f => f[5]).FirstOrDefault() ?? "";
+                string file = System.IO.Path.Combine(home, "apm-databases.xml");
+                if (System.IO.File.Exists(file)) entries.AddRange(Program.Load(System.IO.File.ReadAllText(file)).SelectNodes("/databases/" + entry).Cast<XmlElement>());
+            }
+            return entries;
         }
 
         /// <summary>The RAC instances not chosen yet: the Oracle instances set up of the database (Cluster.cs) the oa instance runs on, each with its name and server.</summary>

@@ -1,7 +1,8 @@
 // Part of the GUI server stand-in (see GuiServer.cs): the apptier wizards of web and j2ee and the cluster modes.
 // A web instance's type names the properties step the wizard shows next (web-dialog-resource-id); the values the
-// server would detect on the monitored server (versions, applications, web sites) are those the instances set up on it
-// before hold, and the session's value: a field with nothing detected comes back disabled. After the setup of a cluster
+// server would detect on the monitored server (versions, applications, web sites) are those found there (ApptierMore.cs:
+// its apm-databases.xml and the instances set up on it before) of the session's web or J2EE type, and the session's
+// value: a field with nothing detected comes back disabled. After the setup of a cluster
 // session (is-cluster) a cluster (Cluster.cs) is made of the instance set up (Applications.cs), or an edited cluster's
 // instances take the new values; the cluster servers step adds or removes an instance on a server whose agent
 // answers; a cluster uninstall removes the cluster and its instances.
@@ -133,9 +134,10 @@ namespace GuiServer
                 }
                 else if (Detected.Contains(name))
                 {
-                    // A detected web site or instance row carries the values the steps take from it.
+                    // A detected web site, instance or J2EE application row carries the values the steps take from it.
                     fields.Append(DetectedField(s, web ? "WW" : "JE", name, s.P("collector-server-machine-name"), name == "web-real-name" || name == "web-detected-web-site"
-                        ? new[] { "instance-identifier", "web-iis-instance-number", "web-configuration-file", "web-apache-configuration-file", "web-server-version", "web-server-bits" } : new string[0]));
+                        ? new[] { "instance-identifier", "web-iis-instance-number", "web-configuration-file", "web-apache-configuration-file", "web-server-version", "web-server-bits" }
+                        : name == "j2ee-application-instance" ? new[] { "j2ee-type", "j2ee-version", "j2ee-java-home", "j2ee-weblogic-started-by-node-manager" } : new string[0]));
                 }
                 else if (name == "web-ports")
                 {

@@ -29,6 +29,18 @@
 //   </databases>
 // A missing file means no databases are installed. A login is accepted only with the user and password given there;
 // SYS logs on only AS SYSDBA or AS SYSOPER, and AS <role> only where the user holds that role.
+// The GUI server stand-in (stubs/GuiServer/ApptierMore.cs, Found) reads the file of a monitored server for what the
+// server detects there: an Oracle instance's sid, home, users and also port="1521" version="11g" connect-as="SYSDBA",
+// and an entry per instance of the other technologies, each attribute a field of its apptier wizard, the entry's name
+// before it left out (db2 port: db2-port), e.g.
+//     <db2 instance="db2inst1" database="SAMPLE" port="50000" partition="0" user="db2inst1" tablespace="USERSPACE1"/>
+//     <tuxedo domain="simpapp" directory="/opt/tuxedo" config-file="/opt/apps/simpapp/ubbconfig" version="12.1"/>
+//     <mq queue-manager-name="QM1" home-directory="/var/mqm" library="/opt/mqm/lib64"/>   <sap logon-group="PUBLIC"/>
+//     <oa real-instance-name="PROD"/>   <other apptier-type="tcp" protocol-type="http"/>   <sdk library-version="1.0"/>
+//     <sybase-replication-server instance-name="RS1" rssd-instance="ASE1" rssd-database="RS1_RSSD"/>
+//     <storage type="EMC Symmetrix"/>   <j2ee type="WebLogic" version="10" application-instance="AdminServer" java-home="/usr/java"/>
+//     <web type="IIS" server-version="IIS7" real-name="Default Web Site" iis-instance-number="1" instance-identifier="Default"/>
+//     <web type="Apache" server-version="2.2" detected-web-site="apache" configuration-file="/etc/apache2/apache2.conf"/>
 using System;
 using System.IO;
 using System.Linq;
