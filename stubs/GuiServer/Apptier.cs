@@ -73,7 +73,7 @@ namespace GuiServer
                 case "apptier-set-server-next":
                     string server = s.P("collector-server-machine-name");
                     if (!m_servers.ContainsKey(server)) return Program.Error("unknown-server", "server", server);
-                    // The ASP.NET instances a server runs: the web .NET instances set up on it (none: a general process).
+                    // The ASP.NET instances a server runs: the web .NET instances found there (none: a general process).
                     if (technology != "DN" || request.SelectSingleNode("required-response-elements/detected-web-instances") == null) break;
                     List<Dictionary<string, string>> web = WebInstances(server);
                     return Program.Response("<detected-web-instances><enabled>" + (web.Count > 0).ToString().ToLower() + "</enabled><detected><rowset>" + string.Concat(web.Select(p => "<row>"
@@ -109,15 +109,11 @@ namespace GuiServer
             return ApptierMore(s, type, request) ?? ApptierWeb(s, type, request) ?? ApptierDb(s, type, request);
         }
 
-        /// <summary>The parameters of the web .NET instances set up on the server, each with its application, process, name and pool.</summary>
+        /// <summary>The web .NET instances found on the server (ApptierMore.cs: detected, or set up there), each with its application, process, name and pool.</summary>
         private List<Dictionary<string, string>> WebInstances(string server)
         {
             string[] columns = { "application-name", "process-name", "instance-name", "application-pool" };
-            lock (m_instances)
-            {
-                return m_instances.Where(i => !i.Uninstalled && i.Technology == "DN" && i.Server == server && i.Params.ContainsKey("type") && i.Params["type"] == "web")
-                    .Select(i => columns.ToDictionary(c => c, c => i.Params.ContainsKey(c) ? i.Params[c] : "")).ToList();
-            }
+            return Found("DN", server).Where(p => p.ContainsKey("type") && p["type"] == "web").Select(p => columns.ToDictionary(c => c, c => p.ContainsKey(c) ? p[c] : "")).ToList();
         }
 
         /// <summary>

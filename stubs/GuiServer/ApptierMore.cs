@@ -343,7 +343,7 @@ namespace GuiServer
         private static readonly Dictionary<string, string> DetectedEntries = new Dictionary<string, string>
         {
             { "OR", "oracle" }, { "UD", "db2" }, { "ST", "storage" }, { "TU", "tuxedo" }, { "MQ", "mq" }, { "SP", "sap" }, { "OA", "oa" },
-            { "RS", "sybase-replication-server" }, { "OT", "other" }, { "WW", "web" }, { "JE", "j2ee" }
+            { "RS", "sybase-replication-server" }, { "OT", "other" }, { "WW", "web" }, { "JE", "j2ee" }, { "DN", "dotnet" }
         };
 
         /// <summary>

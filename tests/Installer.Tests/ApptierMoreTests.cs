@@ -91,8 +91,9 @@ namespace Installer.Tests
         [Fact]
         public void OracleInstallWithAnExistingUserAndTheAdvancedTabs()
         {
-            string summary = Install("MoreOracleInstall", "OR", new[] { "OR", "collector-server-machine-name", "localhost", "instance-name", "ORA1", "oracle-home", "/u01/ora",
-                "oracle-version", "11g", "oracle-port", "1521", "oracle-i3-user", "PRECISE", "oracle-dba-user", "SYSTEM" });
+            // The first Oracle instance: its SID, home, port, version and users are those the server detects (apm-databases.xml).
+            string summary = Run("MoreOracleInstall", "OR", null, null, null,
+                "<oracle sid='ORA1' home='/u01/ora' port='1521' version='11g'><user name='PRECISE'/><user name='SYSTEM'/></oracle>");
             Assert.Contains("home: /u01/ora", summary);
             Assert.Contains("users: PRECISE\n", summary);
             Assert.Contains(" apptier-set-user-filter", summary);
@@ -194,9 +195,11 @@ namespace Installer.Tests
             return Run(action, technology, before.FirstOrDefault(), null, before.Skip(1).ToArray());
         }
 
-        private static string Run(string action, string technology, string[] before, string[] nameValues, string[][] more)
+        /// <summary>As Edit or Install (no values: the install command line); databases, when given, is what the servers' apm-databases.xml holds.</summary>
+        private static string Run(string action, string technology, string[] before, string[] nameValues, string[][] more, string databases = null)
         {
             Installer installer = new Installer();
+            if (databases != null) File.WriteAllText(Path.Combine(installer.Temp, "apm-databases.xml"), "<databases>" + databases + "</databases>");
             int windows = Servers.FreePort();
             using (Servers servers = new Servers(installer.CdRoot, true, "-env", "App1", "-agent", "127.0.0.1:" + windows))
             {
@@ -210,6 +213,8 @@ namespace Installer.Tests
                     new Stand(servers).Setup(before[0], before.Skip(1).ToArray());
                 }
                 foreach (string[] instance in more ?? new string[0][]) new Stand(servers).Setup(instance[0], instance.Skip(1).ToArray());
+                // With nothing set up, Tier1 is made as a wizard's start makes a tier typed in the new-instance dialog.
+                if (databases != null) new Stand(servers).Ask("start-installer", "setup-process", "apptier-" + technology, "setup-mode", "install", "environment-name", "App1", "apptier-name", "Tier1");
                 string output = nameValues == null
                     ? FormRun.Run(installer, action, "debug", "install", "localhost", servers.GuiPort.ToString(), "x", "", "en", "false")
                     : FormRun.Run(installer, action, "debug", "edit", "localhost", servers.GuiPort.ToString(), technology, new Stand(servers).Setup(technology, nameValues), "en", "false");

@@ -11,7 +11,8 @@ namespace Installer.Tests
     /// <summary>
     /// The GUI server stand-in (stubs/GuiServer) started as its README command does, on free ports of this
     /// machine: a GUI server at localhost:GuiPort and, when asked, a basic agent at localhost:AgentPort. Requests
-    /// holds the lines it prints ("port target request-id" ...), so a test sees what the installer sent.
+    /// holds the lines it prints ("port target request-id" ...), so a test sees what the installer sent. Its home (where
+    /// it reads what it detects on a server added without an install user, apm-databases.xml) is the test's temporary folder.
     /// </summary>
     internal sealed class Servers : IDisposable
     {
@@ -34,6 +35,7 @@ namespace Installer.Tests
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["HOME"] = Path.GetDirectoryName(cdRoot);
             process = Process.Start(info);
             ManualResetEvent listening = new ManualResetEvent(false);
             process.OutputDataReceived += delegate(object sender, DataReceivedEventArgs e)

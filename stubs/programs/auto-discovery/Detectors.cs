@@ -41,6 +41,7 @@
 //     <storage type="EMC Symmetrix"/>   <j2ee type="WebLogic" version="10" application-instance="AdminServer" java-home="/usr/java"/>
 //     <web type="IIS" server-version="IIS7" real-name="Default Web Site" iis-instance-number="1" instance-identifier="Default"/>
 //     <web type="Apache" server-version="2.2" detected-web-site="apache" configuration-file="/etc/apache2/apache2.conf"/>
+//     <dotnet type="web" application-name="Shop" process-name="w3wp.exe" instance-name="Shop" application-pool="DefaultAppPool"/>
 using System;
 using System.IO;
 using System.Linq;
