@@ -126,12 +126,25 @@ namespace com.precise.shared.BaseControls
 
             m_textbox.GotFocus += new EventHandler(m_textbox_GotFocus);
             m_textbox.LostFocus += new EventHandler(m_textbox_LostFocus);
+            m_textbox.MouseDown += new MouseEventHandler(m_textbox_MouseDown);
 
             DrawBorder = true;
             SetColors();
         }
 
                                           
+
+        /// <summary>
+        /// Mono's X11 driver takes a click for a double click when the click before, on another box, was at the same
+        /// spot inside it; its text box focuses itself only on a single click, so the click focuses it here.
+        /// </summary>
+        void m_textbox_MouseDown(object sender, MouseEventArgs e)
+        {
+            if (!m_textbox.Focused)
+            {
+                m_textbox.Focus();
+            }
+        }
 
         void m_textbox_LostFocus(object sender, EventArgs e)
         {

@@ -473,7 +473,11 @@ namespace com.precise.shared.I3BaseApptierWizard
         {
             foreach (Control control in controls)
             {
-                control.Enabled = enabled;
+                // A text box's own Enabled keeps it focusable, read-only and grey; Control's left it white and deaf to clicks.
+                if (control is PreciseTextBox)
+                    ((PreciseTextBox)control).Enabled = enabled;
+                else
+                    control.Enabled = enabled;
             }
         }
 
