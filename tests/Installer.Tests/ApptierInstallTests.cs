@@ -132,10 +132,10 @@ namespace Installer.Tests
         private static void InsSiebel()
         {
             APM_BaseWizard wizard = InsTea("SB", "StepSiebelProperties");
-            bool before = On(wizard, () => InsControl(wizard, "txtPath").Enabled);
+            bool before = On(wizard, () => ((PreciseTextBox)InsControl(wizard, "txtPath")).Enabled);
             InsSelect(wizard, "cmbServer", "localhost");
             InsSelect(wizard, "cmbInstance", "ORA1");
-            Console.WriteLine("path before: " + before + ", after: " + On(wizard, () => InsControl(wizard, "txtPath").Enabled));
+            Console.WriteLine("path before: " + before + ", after: " + On(wizard, () => ((PreciseTextBox)InsControl(wizard, "txtPath")).Enabled));
             InsType(wizard, "txtPath", "/opt/siebel");
             InsType(wizard, "txtEnterprise", "ENT1");
             InsType(wizard, "txtGateway", "gw1");
