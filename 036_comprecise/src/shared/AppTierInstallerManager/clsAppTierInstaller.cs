@@ -168,8 +168,9 @@ namespace com.precise.shared.AppTierInstallerManager
                 m_splash = new Splash();
                 m_splash.ShowSplash();
                 // The forms run on threads of their own: once they close the splash, this thread's loop ends, so that
-                // one thread only takes the window messages (Mono's X11 driver fails when two threads do).
-                m_splash.FormClosed += delegate { System.Windows.Forms.Application.ExitThread(); };
+                // one thread only takes the window messages (Mono's X11 driver fails when two threads do). Its Dispose:
+                // Mono ignores the Close of a form a modal dialog has disabled, as the wizard's does the splash.
+                m_splash.Disposed += delegate { System.Windows.Forms.Application.ExitThread(); };
 
                 // This must run before launch(), which builds the server URL from the host, port
                 // and SSL values parsed here.
