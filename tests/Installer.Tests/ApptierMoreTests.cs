@@ -600,7 +600,7 @@ namespace Installer.Tests
         private static APM_BaseWizard MoreWizard(string step)
         {
             APM_BaseWizard wizard = Find<APM_BaseWizard>(w => MoreAt(w, step) && !MoreBusy(w));
-            Wait(() => !Application.OpenForms.Cast<Form>().ToList().Any(f => f is com.precise.shared.clsSplashScreen.Splash), "the splash to close");
+            Wait(() => !Forms().Any(f => f is com.precise.shared.clsSplashScreen.Splash), "the splash to close");
             Thread.Sleep(2000);
             MoreSettle(wizard);
             return wizard;
@@ -683,7 +683,7 @@ namespace Installer.Tests
             Wait(() =>
             {
                 // A message shown instead of the step tells why.
-                Form message = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != null && f.GetType().Name == "frmMessage" && f.Visible);
+                Form message = Forms().FirstOrDefault(f => f != null && f.GetType().Name == "frmMessage" && f.Visible);
                 if (message != null) throw new Exception(step + " not shown: " + message.Text);
                 return MoreAt(wizard, step) && !MoreBusy(wizard);
             }, step + On(wizard, () => string.Concat(MoreInner(wizard).Where(c => c.GetType().Name == "ErrorWindow" && c.Visible)

@@ -213,7 +213,7 @@ namespace Installer.Tests
             T found = null;
             Wait(() =>
             {
-                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                foreach (Form f in Forms())
                 {
                     if (!(f is T) || !f.IsHandleCreated || !f.Visible) continue;
                     // A form whose thread does not answer (the program's splash while it closes) is passed over.
@@ -229,6 +229,12 @@ namespace Installer.Tests
                 return found != null;
             }, typeof(T).Name);
             return found;
+        }
+
+        /// <summary>The open forms, taken under the lock Mono's WinForms holds while a thread adds or removes one.</summary>
+        internal static Form[] Forms()
+        {
+            lock (Application.OpenForms) return Application.OpenForms.Cast<Form>().ToArray();
         }
 
         internal static void Wait(Func<bool> condition, string what)
