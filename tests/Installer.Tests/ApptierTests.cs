@@ -352,7 +352,7 @@ namespace Installer.Tests
         /// Ends the message loop of the thread. Mono's Application.Exit posts its quit message to the queue of the
         /// process's first window thread only (an earlier test's), so the message goes to the thread's own queue.
         /// </summary>
-        private static void Quit(Thread thread)
+        internal static void Quit(Thread thread)
         {
             Assembly forms = typeof(Form).Assembly;
             Type x11 = forms.GetType("System.Windows.Forms.XplatUIX11"), hwndType = forms.GetType("System.Windows.Forms.Hwnd"), msg = forms.GetType("System.Windows.Forms.Msg");

@@ -225,7 +225,7 @@ namespace Installer.Tests
 
         private static void WebEdit()
         {
-            APM_BaseWizard wizard = WebWizard("StepWebProperties");
+            APM_BaseWizard wizard = MoreWizard("StepWebProperties");
             MoreNext(wizard, "StepWebInstancePropertiesIIS");
             MoreType(wizard, "txtInstanceName", "iis1b");
             MoreNext(wizard, "StepWebDomains");
@@ -236,12 +236,12 @@ namespace Installer.Tests
 
         private static void WebUninstall()
         {
-            WebFinish(WebWizard("StepUninstallProperties"));
+            WebFinish(MoreWizard("StepUninstallProperties"));
         }
 
         private static void ClusterEdit()
         {
-            APM_BaseWizard wizard = WebWizard("StepClusterServers");
+            APM_BaseWizard wizard = MoreWizard("StepClusterServers");
             Control step = WebStep(wizard);
             PreciseTable all = Field<PreciseTable>(step, "m_tableAll"), selected = Field<PreciseTable>(step, "m_tableSelected");
             Wait(() => On(wizard, () => all.Rows.Count == 1 && selected.Rows.Count == 1), "the cluster's servers");
@@ -254,7 +254,7 @@ namespace Installer.Tests
 
         private static void ClusterAdvancedEdit()
         {
-            APM_BaseWizard wizard = WebWizard("StepWebInstanceProperties");
+            APM_BaseWizard wizard = MoreWizard("StepWebInstanceProperties");
             MoreSelect(wizard, "cmbType", "WebLogic");
             MoreSelect(wizard, "cmbServers", "localhost");
             MoreType(wizard, "txtInstanceName", "cluster2");
@@ -320,21 +320,6 @@ namespace Installer.Tests
             if (!closed) Click(dialog, "btnCancel");
             Wait(() => On(wizard, () => !dialog.Visible), "the domain dialog to close");
             return "\"" + typed + "\" " + (closed ? "closed" : "open");
-        }
-
-        /// <summary>
-        /// MoreWizard, once Main's splash is closed: Main's idle loop takes the splash's messages until the program closes
-        /// it, 5 s after the wizard shows, and under Mono a second thread taking X messages then can crash; so the splash
-        /// closes as soon as it shows (its FormClosed ends that loop).
-        /// </summary>
-        private static APM_BaseWizard WebWizard(string step)
-        {
-            FieldInfo field = typeof(com.precise.shared.AppTierInstallerManager.clsAppTierInstaller).GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static);
-            com.precise.shared.clsSplashScreen.Splash splash = null;
-            Wait(() => (splash = (com.precise.shared.clsSplashScreen.Splash)field.GetValue(null)) != null && splash.IsHandleCreated, "the splash");
-            System.Threading.Thread.Sleep(1000);
-            splash.BeginInvoke(new Action(splash.CloseSplash));
-            return MoreWizard(step);
         }
 
         private static Control WebStep(APM_BaseWizard wizard)

@@ -68,12 +68,26 @@ namespace Installer.Tests
         {
             APM_BaseWizard before = APM_BaseWizard.m_instance;
             MethodInfo main = typeof(clsAppTierInstaller).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+            // Main's message loop ends when its splash is disposed, and the wizard waits for that; but the quit message of
+            // a run after the first in this process goes to the first run's thread, so the test ends the loop itself.
+            BindingFlags field = BindingFlags.NonPublic | BindingFlags.Static;
+            ((ManualResetEvent)typeof(clsAppTierInstaller).GetField("m_mainLoopEnded", field).GetValue(null)).Reset();
+            FieldInfo splash = typeof(clsAppTierInstaller).GetField("m_splash", field);
+            splash.SetValue(null, null);
+            Form first = null;
+            bool quit = false;
             thread = new Thread(() => main.Invoke(null, new object[] { args }));
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             DateTime end = DateTime.Now.AddSeconds(120);
             while (DateTime.Now < end)
             {
+                first = first ?? (Form)splash.GetValue(null);
+                if (!quit && first != null && first.IsDisposed)
+                {
+                    Apptier.Quit(thread);
+                    quit = true;
+                }
                 APM_BaseWizard wizard = APM_BaseWizard.m_instance;
                 // The step title is written last when a step is shown (window messages can be handled
                 // while the step's ShowingStep handlers run).

@@ -132,6 +132,7 @@ namespace com.precise.shared.AppTierInstallerManager
         private static int		        Port                        = 0;
 
         private static Splash           m_splash         = null;
+        private static readonly ManualResetEvent m_mainLoopEnded = new ManualResetEvent(false);
         private com.precise.shared.I3BaseApptierWizard.clsBaseApptierWizard m_wizard       = null;
 
         private static clsRequest.clsRequest m_requestorLogin  = null;
@@ -181,6 +182,7 @@ namespace com.precise.shared.AppTierInstallerManager
                 // Runs a message loop with no main form until the splash closes. The process ends only
                 // through closeApplication (Environment.Exit) or Application.Exit.
                 System.Windows.Forms.Application.Run();
+                m_mainLoopEnded.Set();
             }
             catch (Exception e)
             {
@@ -414,18 +416,22 @@ namespace com.precise.shared.AppTierInstallerManager
             openWizardInNewThread();
         }
         /// <summary>
-        /// Waits a fixed 5000 ms before closing the splash so the wizard has time to appear first.
+        /// Outside Mono, waits a fixed 5000 ms before closing the splash so the wizard has time to appear first.
         /// This delay blocks the calling thread.
         /// </summary>
         private void openWizardInNewThread()
         {
-            ThreadUtil.GuiThreadStart(new ThreadStart(startThread));
-            // Mono's X11 driver takes the window events of every thread from one queue: a DoEvents loop here, beside
-            // the wizard's and Main's loops, fails there.
+            // Mono's X11 driver takes the window events of every thread from one queue and fails when two threads' loops
+            // take them: there the splash closes, and Main's loop with it, before the wizard shows.
             if (Type.GetType("Mono.Runtime") != null)
-                Thread.Sleep(5000);
-            else
-                utils.clsUtils.Sleep(5000);
+            {
+                m_splash.CloseSplash();
+                m_mainLoopEnded.WaitOne();
+                ThreadUtil.GuiThreadStart(new ThreadStart(startThread));
+                return;
+            }
+            ThreadUtil.GuiThreadStart(new ThreadStart(startThread));
+            utils.clsUtils.Sleep(5000);
             m_splash.CloseSplash();
         }
         private void startThread()
