@@ -422,12 +422,14 @@ namespace com.precise.shared.AppTierInstallerManager
         private void openWizardInNewThread()
         {
             // Mono's X11 driver takes the window events of every thread from one queue and fails when two threads' loops
-            // take them: there the splash closes, and Main's loop with it, before the wizard shows.
+            // take them: there the splash closes, and Main's loop with it, before the wizard shows (its thread, started
+            // first, keeps the program running once Main returns).
             if (Type.GetType("Mono.Runtime") != null)
             {
+                ManualResetEvent splashClosed = new ManualResetEvent(false);
+                ThreadUtil.GuiThreadStart(delegate { splashClosed.WaitOne(); m_mainLoopEnded.WaitOne(); startThread(); });
                 m_splash.CloseSplash();
-                m_mainLoopEnded.WaitOne();
-                ThreadUtil.GuiThreadStart(new ThreadStart(startThread));
+                splashClosed.Set();
                 return;
             }
             ThreadUtil.GuiThreadStart(new ThreadStart(startThread));
