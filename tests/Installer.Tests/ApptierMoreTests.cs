@@ -594,14 +594,13 @@ namespace Installer.Tests
         // ---- the wizard's steps ----
 
         /// <summary>
-        /// The wizard, once it shows the step named and its answer has come, and the program's splash has closed: Main's own
-        /// message loop then runs a moment, and Mono's X11 driver fails when two threads take the window events at once.
+        /// The wizard, once it shows the step named and its answer has come, and the program's splash has closed (under
+        /// Mono the program shows the wizard only once Main's message loop, the splash's, has ended).
         /// </summary>
         private static APM_BaseWizard MoreWizard(string step)
         {
             APM_BaseWizard wizard = Find<APM_BaseWizard>(w => MoreAt(w, step) && !MoreBusy(w));
             Wait(() => !Forms().Any(f => f is com.precise.shared.clsSplashScreen.Splash), "the splash to close");
-            Thread.Sleep(2000);
             MoreSettle(wizard);
             return wizard;
         }
