@@ -287,7 +287,7 @@ namespace Installer.Tests
         /// <summary>The wizard, once it shows the step named with its answers.</summary>
         private static APM_BaseWizard InsWizard(string step)
         {
-            // The splash closes once the wizard shows (the thread that opened the wizard takes window messages until then).
+            // The splash closes, and Main's message loop with it, before the wizard shows.
             FieldInfo splash = typeof(com.precise.shared.AppTierInstallerManager.clsAppTierInstaller).GetField("m_splash", BindingFlags.NonPublic | BindingFlags.Static);
             Wait(() => splash.GetValue(null) is Form && ((Form)splash.GetValue(null)).IsDisposed, "the splash to close");
             // The recommend step passes on by itself when the tier has nothing to recommend.
