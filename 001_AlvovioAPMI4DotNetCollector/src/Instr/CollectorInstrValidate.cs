@@ -44,7 +44,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Instr{
 
 
         //Allow only 1 instance at a time to use this product
-        static Mutex myMutex = new Mutex(true, mutexName);
+        static Mutex myMutex = new Mutex(false, mutexName);
 
         [System.Runtime.InteropServices.DllImport("kernel32.dll", SetLastError=true, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
         static extern bool SetEnvironmentVariable(string lpName, string lpValue);
@@ -331,7 +331,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Instr{
             foreach (string moduleName in modulesArrayList){
                 logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.CONFIG, 0, "ManualInstrumnetation: Executing static instrumentation test on dll/exe " + moduleName);
                 string instrArgs = "-log " + I3RootFolder + "\\" + instrLogFileName +
-                    " -keeplog -profiler -copy  -cache -instance " + instanceName + " \"" + path + moduleName + "\"";
+                    " -keeplog -profiler -copy  -cache" + (instanceName != null ? " -instance " + instanceName : "") + " \"" + path + moduleName + "\"";
                 logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.CONFIG, 0, "ManualInstrumnetation: instr will run with the following arguments: " + instrArgs);
                 int rc = CollectorLib.RunProc("products\\dotnet\\bin\\instr.exe", instrArgs, false, true, true, null);
                 if (rc != 0){
@@ -380,7 +380,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Instr{
             System.Console.Out.WriteLine("Started...");
 
             // Allow only 1 instance at a time to use this product
-            myMutex.WaitOne(new System.TimeSpan(0, 0, 10), false);
+            if (!myMutex.WaitOne(new System.TimeSpan(0, 0, 10), false)){
+                System.Console.Out.WriteLine("Another run is in progress, exiting");
+                return -1;
+            }
             try{
                 // Created relative to the current directory; if the logs folder is missing this
                 // throws and Main returns -1.
@@ -434,6 +437,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Instr{
                 logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.CONFIG, 0, "Main: Got Unexpected Exception, ex=" + ex.Message);
                 System.Console.Out.WriteLine("Exiting with error");
                 return -1;
+            }
+            finally{
+                myMutex.ReleaseMutex();
             }
 
 			System.Console.Out.WriteLine("Ended...");

@@ -1,8 +1,8 @@
 // Stand-in for instr.exe, the static instrumenter of .NET modules:
-//   instr.exe -log <file> [-keeplog] [-profiler] [-copy] [-cache] -instance <instance> <module>
+//   instr.exe -log <file> [-keeplog] [-profiler] [-copy] [-cache] [-instance <instance>] <module>
 // The instrumenting engine is not here. The stand-in checks what the instrumenter needs before it starts: the
-// instance is defined in products\dotnet\config\instrumentation.xml (under the current folder, the I3 root) and the
-// module is a .NET assembly; it writes one line about the module to the -log file (appended with -keeplog).
+// instance, when given, is defined in products\dotnet\config\instrumentation.xml (under the current folder, the I3
+// root) and the module is a .NET assembly; it writes one line about the module to the -log file (appended with -keeplog).
 // Exit code 0 on success; otherwise the reason is written to stderr and the exit code is 1.
 using System;
 using System.IO;
@@ -40,11 +40,11 @@ namespace Infra.StandIns
             }
             string result;
             int rc = 1;
-            if (instance == null || module == null)
+            if (module == null)
             {
-                result = "Usage: instr.exe -log <file> [-keeplog] [-profiler] [-copy] [-cache] -instance <instance> <module>";
+                result = "Usage: instr.exe -log <file> [-keeplog] [-profiler] [-copy] [-cache] [-instance <instance>] <module>";
             }
-            else if (!InstanceDefined(instance))
+            else if (instance != null && !InstanceDefined(instance))
             {
                 result = "Instance " + instance + " is not defined in instrumentation.xml";
             }
@@ -52,7 +52,7 @@ namespace Infra.StandIns
             {
                 try
                 {
-                    result = "Instrumented " + AssemblyName.GetAssemblyName(module).FullName + " from " + module + " for instance " + instance;
+                    result = "Instrumented " + AssemblyName.GetAssemblyName(module).FullName + " from " + module + (instance != null ? " for instance " + instance : " for all instances");
                     rc = 0;
                 }
                 catch (Exception e)
