@@ -131,7 +131,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                     
 
                     // Get information about the calling method.
-                    System.Diagnostics.StackFrame frame = new System.Diagnostics.StackFrame(skipFrames, true);
+                    System.Diagnostics.StackFrame frame = new System.Diagnostics.StackFrame(skipFrames + 1, true);
                     String fileName = frame.GetFileName();
                     System.Reflection.MethodBase method = frame.GetMethod();
                     // GetMethod can return null when frame information is unavailable, so the
@@ -157,7 +157,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                             break;
                         }
                         case 4: {
-                            this.i3Logger.log(fileName, frame.GetFileLineNumber(), i3Level, resourceId, str, arg1, arg2, arg4);
+                            this.i3Logger.log(fileName, frame.GetFileLineNumber(), i3Level, resourceId, str, arg1, arg2, arg3, arg4);
                             break;
                         }
                         default: {
@@ -168,9 +168,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                     break;
                 }
                 case LOG_TYPE.LOG_SIMPLE: {
-                    // Asking for initial ownership only grants it if the named mutex is new; the
+                    // Initial ownership is not requested; the
                     // WaitOne below decides whether writing may proceed.
-                    Mutex logFileMutex = new Mutex(true, this.logFileMutexName);
+                    Mutex logFileMutex = new Mutex(false, this.logFileMutexName);
                     try{
                         StreamWriter logFile = null;
                         bool logMutexAquired = false;
@@ -189,7 +189,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                                 logFile.WriteLine("========================================");
                                 logFile.WriteLine("Time\t:{0}", DateTime.Now);
                                 logFile.WriteLine("Process\t:{0}", Process.GetCurrentProcess().MainModule.ModuleName);
-                                System.Diagnostics.StackFrame frame = new System.Diagnostics.StackFrame(skipFrames, true);
+                                System.Diagnostics.StackFrame frame = new System.Diagnostics.StackFrame(skipFrames + 1, true);
                                 System.Reflection.MethodBase method = frame.GetMethod();
                                 if (method != null){
                                     logFile.WriteLine("Class\t:{0}", method.DeclaringType.FullName);
