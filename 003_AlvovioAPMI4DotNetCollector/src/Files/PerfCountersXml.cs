@@ -11,8 +11,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 
 		private static readonly UTF8Encoding utf8 = new UTF8Encoding (false);
 		/// <summary>
-		/// Relative paths, so they resolve against the process working directory at the time of
-		/// Load and Validate, not against I3RootFolder.
+		/// Relative paths; Load and Validate resolve them against I3RootFolder.
 		/// </summary>
 		private static readonly string configFilePath = @"products\dotnet\config";
 		private static readonly string perfCountersXmlFileName = configFilePath + @"\PerfCounters.xml";
@@ -73,7 +72,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 			try 
 			{
 				perfCountersXmlDoc = new XmlDocument ();
-				perfCountersXmlDoc.Load (perfCountersXmlFileName);
+				perfCountersXmlDoc.Load (Path.Combine (I3RootFolder, perfCountersXmlFileName));
 				// Logged only after the file has loaded without error.
 				logWrapper.WriteToLog (LogWrapper.LOG_LEVEL.CONFIG, "Load: Reading " + perfCountersXmlFileName);
 				Parse ();
@@ -90,7 +89,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 		/// </summary>
 		internal static int Validate (ref string errorMsg)
 		{
-			int retCode = CollectorLib.Validate (perfCountersXmlFileName, perfCollectorSchemaFileName, ref errorMsg);
+			int retCode = CollectorLib.Validate (Path.Combine (I3RootFolder, perfCountersXmlFileName), Path.Combine (I3RootFolder, perfCollectorSchemaFileName), ref errorMsg);
 			return retCode;
 		}
 	}
