@@ -1,6 +1,6 @@
-/* Stand-in for the Win32 entry points of kernel32.dll (and of CoreDll.dll, where I3Clock imports
-   the performance counter) that the collector programs call, built into libwin32.so and bound
-   to those names by the <dllmap> in each assembly's .config (see Directory.Build.targets).
+/* Stand-in for the Win32 entry points of kernel32.dll that the collector programs call, built
+   into libwin32.so and bound to those names by the <dllmap> in each assembly's .config (see
+   Directory.Build.targets).
    SetEnvironmentVariable on "Path" (any case): the value is the Windows search list the caller
    built from PATH, ';'-separated with '\' folders. Its folders are turned into Linux ones and PATH
    is set from them, ':'-separated, keeping every folder PATH had; drive-letter folders (C:\...)

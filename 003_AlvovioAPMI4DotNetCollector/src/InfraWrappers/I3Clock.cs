@@ -24,14 +24,14 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         private static readonly string dateFormat = "yyyy_MM_dd_HH_mm_ss";
 
         // perf counter stuff for Win
-        [DllImport("CoreDll.dll")]
+        [DllImport("kernel32.dll")]
         public static extern int QueryPerformanceFrequency(ref long lpFrequency) ;
 
         /// <summary>
-        /// These entry points are bound to CoreDll.dll, so the counter calls load only where that
+        /// These entry points are bound to kernel32.dll, so the counter calls load only where that
         /// library is present.
         /// </summary>
-        [DllImport("CoreDll.dll")]
+        [DllImport("kernel32.dll")]
         public static extern int QueryPerformanceCounter(ref long lpPerformanceCount);
 
         /// <summary>
