@@ -116,11 +116,13 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
        // The handler config is passed by value here, unlike the logger config, which is passed by
        // reference.
        psin_log_add_handler_to_logger(m_loggerHandle, conf.getStruct());
+       GC.KeepAlive(this);
    }
 
    public void setLevel(Level level)
    {
        psin_log_set_logger_level(m_loggerHandle, level.getLevelId());
+       GC.KeepAlive(this);
    }
 
    /// <summary>
@@ -130,6 +132,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
    public Level getLevel()
    {
        int level = psin_log_get_logger_level(m_loggerHandle);
+       GC.KeepAlive(this);
        Level newLevel = new Level(level);
        return newLevel;
    }
@@ -165,6 +168,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
    {
        LogRecord.psin_log_record_type logRecordStruct = recordToLog.getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero);
+       GC.KeepAlive(this);
    }
 
    public void fine(String dbgMsg)
@@ -172,24 +176,28 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
        // No level check happens here; the native logger filters the record by its own level.
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(Level.FINE, dbgMsg).getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero);
+       GC.KeepAlive(this);
    }
 
    public void finer(String dbgMsg)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(Level.FINER, dbgMsg).getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero);
+       GC.KeepAlive(this);
    }
 
    public void finest(String dbgMsg)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(Level.FINEST, dbgMsg).getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero);
+       GC.KeepAlive(this);
    }
 
    public void log(Level level, int resourceId, String dbgMsg)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero);
+       GC.KeepAlive(this);
    }
 
    /// <summary>
@@ -201,6 +209,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
        logRecord.setSource(sourceFileName, lineNumber);
        LogRecord.psin_log_record_type logRecordStruct = logRecord.getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero);
+       GC.KeepAlive(this);
    }
 
    public void log(string sourceFileName, int lineNumber, Level level, int resourceId, String dbgMsg, string arg1)
@@ -209,6 +218,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
        logRecord.setSource(sourceFileName, lineNumber);
        LogRecord.psin_log_record_type logRecordStruct = logRecord.getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1);
+       GC.KeepAlive(this);
    }
 
    public void log(string sourceFileName, int lineNumber, Level level, int resourceId, String dbgMsg, string arg1, string arg2)
@@ -217,6 +227,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
        logRecord.setSource(sourceFileName, lineNumber);
        LogRecord.psin_log_record_type logRecordStruct = logRecord.getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2);
+       GC.KeepAlive(this);
    }
 
    public void log(string sourceFileName, int lineNumber, Level level, int resourceId, String dbgMsg, string arg1, string arg2, string arg3)
@@ -225,6 +236,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
        logRecord.setSource(sourceFileName, lineNumber);
        LogRecord.psin_log_record_type logRecordStruct = logRecord.getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2, arg3);
+       GC.KeepAlive(this);
    }
 
    public void log(string sourceFileName, int lineNumber, Level level, int resourceId, String dbgMsg, string arg1, string arg2, string arg3, string arg4)
@@ -233,30 +245,35 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
        logRecord.setSource(sourceFileName, lineNumber);
        LogRecord.psin_log_record_type logRecordStruct = logRecord.getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2, arg3, arg4);
+       GC.KeepAlive(this);
    }
 
    public void log(Level level, int resourceId, String dbgMsg , string arg1)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1);
+       GC.KeepAlive(this);
    }
 
    public void log(Level level, int resourceId, String dbgMsg, string arg1, string arg2)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2);
+       GC.KeepAlive(this);
    }
 
    public void log(Level level, int resourceId, String dbgMsg, string arg1, string arg2, string arg3)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2, arg3);
+       GC.KeepAlive(this);
    }
 
    public void log(Level level, int resourceId, String dbgMsg, string arg1, string arg2, string arg3, string arg4)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2, arg3, arg4);
+       GC.KeepAlive(this);
    }
 
    // int is treated like a psin_log_int_t
@@ -264,6 +281,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1);
+       GC.KeepAlive(this);
    }
 
    // int is treated like a psin_log_int_t
@@ -271,6 +289,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2);
+       GC.KeepAlive(this);
    }
 
    // int is treated like a psin_log_int_t
@@ -278,6 +297,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2);
+       GC.KeepAlive(this);
    }
 
    // int is treated like a psin_log_int_t
@@ -285,6 +305,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
        psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2);
+       GC.KeepAlive(this);
    }
 
 
