@@ -292,10 +292,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 							   Convert.ToString(child.Attributes["parameter"].Value).Trim();
 						}
 
-						// The type attribute is read without a null check, so an element without
-						// it throws and aborts the load.
+						// An element without a type attribute gets an empty type.
 						instance.type =
-						   Convert.ToString(child.Attributes["type"].Value).Trim();
+						   GetAttributeValue(child, "type").Trim();
 
 						if (child.Attributes["enabled"] != null)
 						{
@@ -435,8 +434,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 		internal static void AddInstance(string instanceName, string instanceId,
 		   string processName, string path, string instanceType, string parameter, bool enabled)
 		{
-			// Walks the node list read by Load. Removals from the document do not change this
-			// list, and a node already removed elsewhere makes RemoveChild throw.
+			// Walks the node list that Load, AddInstance and DeleteInstance read from the
+			// document. Removals from the document do not change this list.
 			foreach(XmlNode child in instancesXmlNodeList)
 			{
 				String aName= Convert.ToString(child.Attributes["name"].Value).Trim();
@@ -478,6 +477,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 				}
 				newInstance.SetAttribute("enabled", enabled ? "true" : "false");
 				instancesXmlDoc.DocumentElement.AppendChild(newInstance);
+				instancesXmlNodeList = instancesXmlDoc.DocumentElement.SelectNodes("child::*");
+				// Reading Count loads the whole list now, so removals during a later walk do not cut it short.
+				int nodeCount = instancesXmlNodeList.Count;
 			}
 		}
 
@@ -494,6 +496,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 					instancesXmlDoc.DocumentElement.RemoveChild(child);
 				}
 			}
+			instancesXmlNodeList = instancesXmlDoc.DocumentElement.SelectNodes("child::*");
 		}
 
 
