@@ -155,6 +155,11 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
                                         dbNamesNode.AppendChild(dbNameElem);
                                 }
 
+                                // Caches the children just written so a later Save removes them;
+                                // Count reads the whole list now, as the loop in Load does.
+                                dbNamesNodeList = dbNamesNode.SelectNodes("child::*");
+                                int dbNamesCount = dbNamesNodeList.Count;
+
                                 // The encoder is built without a byte order mark, so the saved
                                 // file starts directly with the XML text.
                                 XmlTextWriter textWriter = new XmlTextWriter(configFilePath + "\\" + instanceName + "\\" + sql2005FileName, utf8);
