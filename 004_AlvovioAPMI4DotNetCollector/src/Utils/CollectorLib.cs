@@ -187,6 +187,12 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils {
 
                         DateTime startTime = DateTime.Now;
                         proc.Start();
+                        string errText = "";
+                        Thread errThread = null;
+                        if (pipeStderr) {
+                                errThread = new Thread(delegate() { errText = proc.StandardError.ReadToEnd(); });
+                                errThread.Start();
+                        }
                         // Input is written and the stream closed before output is read, so a child
                         // that reads to end of input gets its end of file and can finish.
                         if (pipeStdIn != null) {
@@ -197,21 +203,24 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils {
                                 logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, "Sending input stream to " + procName + ":", pipeStdIn);
                         }
                         if (pipeStdout) {
-                                // Standard output is read to its end before standard error; a
-                                // child that fills the error pipe first can block while both are
-                                // redirected.
+                                // Standard output is read to its end while standard error is
+                                // drained on a separate thread, so neither pipe can fill up.
                                 stdoutResult = proc.StandardOutput.ReadToEnd();
                                 logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, "Output Stream returned from " + procName + ":", stdoutResult);
                         }
                         if (pipeStderr) {
-                                stderrResult = proc.StandardError.ReadToEnd();
+                                errThread.Join();
+                                stderrResult = errText;
                                 logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, "Error Stream returned from " + procName + ":", stderrResult);
                         }
                         // A timeout of zero or less waits forever. The timeout only starts after
-                        // the output has been read to end, and ExitCode throws if the process is
-                        // still running after the wait.
+                        // the output has been read to end; a process still running after the wait
+                        // is killed.
                         if (timeout > 0) {
-                                proc.WaitForExit(timeout);
+                                if (!proc.WaitForExit(timeout)) {
+                                        proc.Kill();
+                                        proc.WaitForExit();
+                                }
                         } else {
                                 proc.WaitForExit();
                         }
@@ -312,8 +321,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils {
                         if ((new FileInfo(filename1)).Length != (new FileInfo(filename2)).Length) {
                                 return 2;
                         }
-                        FileStream stream1 = new FileStream(filename1, FileMode.Open, FileAccess.Read);
-                        FileStream stream2 = new FileStream(filename2, FileMode.Open, FileAccess.Read);
+                        using (FileStream stream1 = new FileStream(filename1, FileMode.Open, FileAccess.Read))
+                        using (FileStream stream2 = new FileStream(filename2, FileMode.Open, FileAccess.Read)) {
                         const int BUFSIZE=32768;
                         byte[] buff1 = new byte[BUFSIZE];
                         byte[] buff2 = new byte[BUFSIZE];
@@ -345,6 +354,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils {
                                 }
                                 cnt1-=minCnt;
                                 cnt2-=minCnt;
+                        }
                         }
                 }
 
@@ -454,10 +464,15 @@ static internal int Validate(string xmlFileName, string schemaFileName, ref stri
                         // where the relative config paths are expected to point.
                         XmlTextReader xmlTextReader = new XmlTextReader(xmlFileName);
                         XmlValidatingReader xmlValidatingReader = new XmlValidatingReader(xmlTextReader);
+                        try {
                         xmlValidatingReader.XmlResolver = null;
                         xmlValidatingReader.Schemas.Add(schemaCollection);
                         xmlValidatingReader.ValidationType = ValidationType.Schema;
                         while (xmlValidatingReader.Read());
+                        } finally {
+                                xmlValidatingReader.Close();
+                                xmlTextReader.Close();
+                        }
                 }
                 catch(XmlSchemaException ex)
                 {errorMsg=ex.Message;returnCode=1;}
