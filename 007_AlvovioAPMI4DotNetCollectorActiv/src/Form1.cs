@@ -339,6 +339,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Activity.Control
 				}
 				catch (Exception ex)
 				{
+					colServer = null;
 					txtResults.Text += "OUTPUT> Failed connecting to the collector. ex:  " + ex.Message;
 					txtResults.Text += System.Environment.NewLine;
 				}
