@@ -666,9 +666,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 						{
 							Config.WriteToLog("===>>>Aggregator:Failed to send socket message to STS Engine", Level.FINE);
 						}
-						// Files are still written when socket delivery is off, or when the debug
-						// flag forces them, whether or not the socket send succeeded.
-						if (!socketCommunication || forceWriteFiles)
+						// Files are written when socket delivery is off, when the debug flag
+						// forces them, or when the socket send failed.
+						if (!socketCommunication || forceWriteFiles || !sentJc)
 						{
 							Config.WriteToLog("===>>>Aggregator:Either file communication is enabled of debug mode for xmlOutput is ON. Will write files.", Level.FINE);
 							writeFiles(xmlOutput);
@@ -891,11 +891,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 		public ArrayList getThreadIds()
 		{
 			ArrayList result = new ArrayList();
-			IEnumerator iterator = threadStacks.Keys.GetEnumerator();
-			while (iterator.MoveNext())
+			lock (threadStacks.SyncRoot)
 			{
-				int key = (int)iterator.Current;
-				result.Add(key);
+				IEnumerator iterator = threadStacks.Keys.GetEnumerator();
+				while (iterator.MoveNext())
+				{
+					int key = (int)iterator.Current;
+					result.Add(key);
+				}
 			}
 			return result;
 		}
