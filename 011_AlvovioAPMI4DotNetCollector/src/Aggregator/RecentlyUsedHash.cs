@@ -69,7 +69,13 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 		/// </summary>
 		public ICollection Values
 		{
-			get { return (Dictionary.Values); }
+			get
+			{
+				ArrayList values = new ArrayList(Dictionary.Count);
+				foreach (DoubleLinkedList.LinkItem li in Dictionary.Values)
+					values.Add(li.Item);
+				return (values);
+			}
 		}
 		
 		/// <summary>
