@@ -507,10 +507,15 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 					File.SetAttributes(I3RootFolder + @"\" + globalActivityCollectorXmlFileName, attributes);
 				}
 
+				// The Save call requires a loaded global document; if only an instance file was
+				// loaded, the global file is read before the writer opens it.
+				if (globalActivityCollectorXmlDoc == null)
+				{
+					globalActivityCollectorXmlDoc = new XmlDocument();
+					globalActivityCollectorXmlDoc.Load(I3RootFolder + @"\" + globalActivityCollectorXmlFileName);
+				}
 				XmlTextWriter tw = new XmlTextWriter(I3RootFolder + @"\" + globalActivityCollectorXmlFileName, utf8);
 				tw.Formatting = Formatting.Indented;
-				// The Save call requires a loaded global document; if only an instance file was
-				// loaded, this field may still be null.
 				globalActivityCollectorXmlDoc.CreateXmlDeclaration("1.0", null, null);
 				globalActivityCollectorXmlDoc.Save(tw);
 				tw.Close();
