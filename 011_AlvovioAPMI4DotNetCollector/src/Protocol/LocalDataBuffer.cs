@@ -35,11 +35,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Protocol
 
 		private string bufferId = "unknown";
 		/// <summary>
-		/// Static, so every instance shares one array and count; a new instance replaces the array
-		/// for all others.
+		/// Per instance, so each buffer owns its own array and count.
 		/// </summary>
-		private static Event[] bufferEvents;
-		private static int lastEvent;
+		private Event[] bufferEvents;
+		private int lastEvent;
 		private int bufferSize;
 
 
