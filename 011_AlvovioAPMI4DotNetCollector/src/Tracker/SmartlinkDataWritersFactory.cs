@@ -16,8 +16,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
         public SmartlinkDotnetRemoteDataWriter(String instanceName)
         {
             this.instanceName = instanceName;
-            // A failed init is only logged, so the writer is still built and later sends go
-            // through the sender as it stands.
+            // A failed init is only logged, so the writer is still built and the sender is built
+            // again on the next send.
             try {
                 remoteSenderToWebCollector = new JCollectorRemoteSender(RemoteClrConfigXml.WebCollectorHost, RemoteClrConfigXml.WebCollectorPort);
                 remoteSenderToWebCollector.init();
@@ -29,6 +29,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
                 Tracker.WriteToLog("JCollectorRemoteSender init failed for instance '" + instanceName + 
                                                 "' (web collector port = " + RemoteClrConfigXml.WebCollectorPort + ") ex:" + e.ToString(), 
                                    0, InfraWrappers.Level.CONFIG); 
+                remoteSenderToWebCollector = null;
             }
         }
 
@@ -51,6 +52,15 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
         }
         
         protected void WriteToWebCollector(String smartlinkNodeString) {
+            if (remoteSenderToWebCollector == null) {
+                lock(nodeMonitor) {
+                    if (remoteSenderToWebCollector == null) {
+                        JCollectorRemoteSender sender = new JCollectorRemoteSender(RemoteClrConfigXml.WebCollectorHost, RemoteClrConfigXml.WebCollectorPort);
+                        sender.init();
+                        remoteSenderToWebCollector = sender;
+                    }
+                }
+            }
             remoteSenderToWebCollector.Send(smartlinkNodeString);
             Tracker.WriteToLog("JCollectorRemoteSender.WriteToWebCollector for instance '" + instanceName + "', data: '" + smartlinkNodeString + "'", 
                                    0, InfraWrappers.Level.FINEST);
