@@ -150,7 +150,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
 		{
 			// Copy the incoming nodes under lock and enumerate the copy
 			Hashtable hashTable;
-			lock(smartlinkIncomingNodes)
+			lock(smartlinkIncomingNodes.SyncRoot)
 			{
 				// Enumerating a copy lets entries be removed from the live table without
 				// invalidating the enumerator.
