@@ -179,13 +179,17 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
 			{
 				// Stub mode is cleared inside the lock, before the writer is closed. The field is
 				// set to null only after the lock is released.
-				lock (Tracker.StubLog)
+				StreamWriter stubLog = Tracker.StubLog;
+				if (stubLog != null)
 				{
-					Tracker.StubMode = false;
-					Tracker.WriteToLog("STUB MODE Disabled", 0, Level.CONFIG);
-					Tracker.StubLog.Close();
+					lock (stubLog)
+					{
+						Tracker.StubMode = false;
+						Tracker.WriteToLog("STUB MODE Disabled", 0, Level.CONFIG);
+						stubLog.Close();
+					}
+					Tracker.StubLog = null;
 				}
-				Tracker.StubLog = null;
 			}
 		}
 		
