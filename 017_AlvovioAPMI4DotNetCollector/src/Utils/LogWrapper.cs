@@ -137,7 +137,7 @@ internal sealed class LogWrapper
 					}
 			
 					//find pkg and method name
-					StackFrame sf = new StackFrame(skipFrames, true);
+					StackFrame sf = new StackFrame(skipFrames + 1, true);
 					String pkgName = sf.GetFileName();
 					MethodBase mi = sf.GetMethod();
 					if (mi != null)
@@ -153,7 +153,7 @@ internal sealed class LogWrapper
 							break;
 						case 3: i3Logger.log(pkgName, sf.GetFileLineNumber(), i3Level, resourceId, str, arg1, arg2, arg3);
 							break;
-						case 4: i3Logger.log(pkgName, sf.GetFileLineNumber(), i3Level, resourceId, str, arg1, arg2, arg4);
+						case 4: i3Logger.log(pkgName, sf.GetFileLineNumber(), i3Level, resourceId, str, arg1, arg2, arg3, arg4);
 							break;
 						default: i3Logger.log(pkgName, sf.GetFileLineNumber(), i3Level,resourceId, str);
 							break;
@@ -162,7 +162,7 @@ internal sealed class LogWrapper
 
 				case LOG_TYPE.LOG_SIMPLE:
 					// create a global mutex to ensure only 1 process access this file at a time
-					Mutex LogFileLock = new Mutex(true, LogFileMutexName);
+					Mutex LogFileLock = new Mutex(false, LogFileMutexName);
 					try
 					{
 						StreamWriter logFile = null;
@@ -187,7 +187,7 @@ internal sealed class LogWrapper
 								logFile.WriteLine("Time\t:{0}", System.DateTime.Now);
 								logFile.WriteLine("Process\t:{0}", Process.GetCurrentProcess().MainModule.ModuleName);
 
-								StackFrame frame = new StackFrame(skipFrames, true);
+								StackFrame frame = new StackFrame(skipFrames + 1, true);
 								MethodBase method = frame.GetMethod();
 								if (method != null)
 								{
