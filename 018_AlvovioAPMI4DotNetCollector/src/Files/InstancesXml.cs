@@ -200,7 +200,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
                             instData.parameter = Convert.ToString(instance.Attributes["parameter"].Value).Trim();
                         }
 
-                        instData.type = Convert.ToString(instance.Attributes["type"].Value).Trim();
+                        instData.type = GetAttributeValue(instance, "type").Trim();
 
                         if (instance.Attributes["enabled"] != null)
                         {
@@ -344,6 +344,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
             //
             // check if instance with same name already exists - if so, delete it
             //
+            instancesXmlNodeList = instancesXmlDoc.DocumentElement.SelectNodes("child::*");
             foreach (XmlNode instanceTemp in instancesXmlNodeList)
             {
                 string tempInstanceName = Convert.ToString(instanceTemp.Attributes["name"].Value).Trim();
@@ -415,8 +416,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
         //
         internal static void DeleteInstance(string instanceName)
         {
-            foreach (XmlNode instance in instancesXmlNodeList)
+            instancesXmlNodeList = instancesXmlDoc.DocumentElement.SelectNodes("child::*");
+            for (int i = instancesXmlNodeList.Count - 1; i >= 0; i--)
             {
+                XmlNode instance = instancesXmlNodeList[i];
                 string tempInstanceName = Convert.ToString(instance.Attributes["name"].Value).Trim();
 
                 if (tempInstanceName.Equals(instanceName))
