@@ -322,9 +322,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
                             instance.parameter = Convert.ToString(applicationElement.Attributes["parameter"].Value).Trim();
                         }
 
-                        // Type is read without a presence check, so an element with name, id and
-                        // process but no type throws and aborts the whole load.
-                        instance.type = Convert.ToString(applicationElement.Attributes["type"].Value).Trim();
+                        // An element with name, id and process but no type gets an empty type.
+                        instance.type = GetAttributeValue(applicationElement, "type").Trim();
                         if (applicationElement.Attributes["enabled"] != null)
                         {
                             string eValue = Convert.ToString(applicationElement.Attributes["enabled"].Value).Trim();
@@ -448,6 +447,16 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
             return validParam;
         }//IsValidParameter
 
+        private static ArrayList CurrentInstanceNodes()
+        {
+            ArrayList nodes = new ArrayList();
+            foreach (XmlNode node in instancesXmlDoc.DocumentElement.SelectNodes("child::*"))
+            {
+                nodes.Add(node);
+            }
+            return nodes;
+        }//CurrentInstanceNodes
+
         internal static void AddInstance(string instanceName, string instanceId, string processName, string path,
                                          string instanceType, bool enabled)
         {
@@ -457,9 +466,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
         internal static void AddInstance(string instanceName, string instanceId, string processName, string path,
                                          string instanceType, string parameter, bool enabled)
         {
-            // Iterates the node list captured at load time; removing an element from the document
-            // does not disturb this loop.
-            foreach (XmlNode applicationElement in instancesXmlNodeList)
+            // Iterates a snapshot of the current document elements; removing an element from the
+            // document does not disturb this loop.
+            foreach (XmlNode applicationElement in CurrentInstanceNodes())
             {
                 // Every element is assumed to have a name attribute; one without it throws here.
                 string strName = Convert.ToString(applicationElement.Attributes["name"].Value).Trim();
@@ -513,7 +522,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
         /// </summary>
         internal static void DeleteInstance(string instanceName)
         {
-            foreach (XmlNode applicationElement in instancesXmlNodeList)
+            foreach (XmlNode applicationElement in CurrentInstanceNodes())
             {
                 string strName = Convert.ToString(applicationElement.Attributes["name"].Value).Trim();
                 if (strName.Equals(instanceName))
