@@ -598,9 +598,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 					}
 
 					// Files are written when socket mode is off, or when debug mode forces it. A
-					// failed socket send in socket mode does not fall back to files for that
+					// failed socket send in socket mode falls back to files for that
 					// interval.
-					if (!socketCommunication || forceWriteFiles) {
+					if (!socketCommunication || forceWriteFiles || !jcProcessed) {
 						Config.WriteToLog("===>>>Aggregator:Either file communication is enabled of debug mode for xmlOutput is ON. Will write files.", Level.FINE);
 						writeFiles(xmlOutput);
 					}
@@ -798,11 +798,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
       public ArrayList getThreadIds()
 	{
 		ArrayList result = new ArrayList();
-		IEnumerator threadIds = threadStacks.Keys.GetEnumerator();
-		while (threadIds.MoveNext())
+		lock (threadStacks.SyncRoot)
 		{
-			int id = (int)threadIds.Current;
-			result.Add(id);
+			IEnumerator threadIds = threadStacks.Keys.GetEnumerator();
+			while (threadIds.MoveNext())
+			{
+				int id = (int)threadIds.Current;
+				result.Add(id);
+			}
 		}
 		return result;
 	}
