@@ -74,15 +74,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
                         // take the desired part of the invocation
                         double firstIntervalDuration = (aggStartTime - eventStartTime) / 1000;
                         // calculate the ratio on how much duration, modify
-                        double firstIterval = firstIntervalDuration / duration;
+                        double firstIterval = invocations * (firstIntervalDuration / duration);
 
                         double firstSlaOk = slaOk * (firstIntervalDuration / duration);
                         double firstSlaBreach = slaBreach * (firstIntervalDuration / duration);
                         double firstSlaNearBreach = slaNearBreach * (firstIntervalDuration / duration);
 
                         double secondDuration = duration - firstIntervalDuration;
-                        // Subtracts the ratio itself from invocations, not invocations times the
-                        // ratio.
+                        // Subtracts the first interval's share of invocations from invocations.
                         double secondIntervalInvocations = invocations - firstIterval;
                         double secondSlaOk = slaOk - firstSlaOk;
                         double secondSlaBreach = slaBreach - firstSlaBreach;
@@ -203,12 +202,12 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
                         // note - why 1000. MS pass us milliseconds, but we don't
                         // need them - only seconds
                         // and the column has format INTEGER, so only ints are allowed
-                        activity.startTime = activity.startTime / 1000;
+                        long startTimeSeconds = activity.startTime / 1000;
 
                         buff.Append(instanceId).Append("\t");
 
                         // startTime 
-                        buff.Append(activity.startTime).Append("\t");
+                        buff.Append(startTimeSeconds).Append("\t");
                         buff.Append(activity.activityId.ToString()).Append("\t");
                         buff.Append(activity.activityType).Append("\t");
                         buff.Append(activity.duration.ToString("0.###")).Append("\t");
