@@ -370,9 +370,13 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
                     return null;
                 }
 
-                // Matching is case-insensitive, and only the first occurrence of "password" is
-                // masked.
+                // Matching is case-insensitive, and only the first occurrence of "password" (or,
+                // failing that, "pwd") is masked.
                 int wordIndex = connectionString.IndexOf("password", StringComparison.OrdinalIgnoreCase);
+                if (wordIndex < 0)
+                {
+                    wordIndex = connectionString.IndexOf("pwd", StringComparison.OrdinalIgnoreCase);
+                }
 
                 if (wordIndex >= 0)
                 {
@@ -393,8 +397,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
                     // so the substring starts at the beginning of the string.
                     int beginIndex = connectionString.IndexOf('=', wordIndex) + 1;
                     // Example: "Server=x;Password=abc;Db=y" gives "abc". If beginIndex is past
-                    // endPos, Substring throws, the catch logs it, and the string is returned
-                    // unmasked.
+                    // endPos, Substring throws, the catch logs it, and the whole string is
+                    // masked.
                     String pw = connectionString.Substring(beginIndex, (endPos) - (beginIndex));
 
                     if (pw.Length > 0)
@@ -409,6 +413,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
             catch (Exception e)
             {
                 Config.WriteToLog("Got exception in connection string :" + e.StackTrace, Level.CONFIG);
+                connectionString = "****";
             }
             return connectionString;
         }
