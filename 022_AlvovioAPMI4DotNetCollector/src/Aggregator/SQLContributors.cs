@@ -134,12 +134,12 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
             {
                 // merge the durations and the counters
                 tmp.addInvocations(invocations);
-                // Invocations passed in are only used when merging; a new entry keeps the count
-                // from its constructor.
+                // Invocations passed in are added when merging; a new entry takes them as its count.
                 tmp.addDuration(newContributor.Duration);
             }
             else   // create a new one
             {
+                newContributor.Invocations = invocations;
                 contributors.Add(newContributor.PwHashCode, newContributor);
             }
 
@@ -205,9 +205,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
                 dummyContributor.addDuration(virtualContributor.Duration);
                 dummyContributor.Invocations += virtualContributor.Invocations;
             }
-            // Add throws if a dummy with the same key exists, so a repeated call with too many
-            // entries fails.
-            contributors.Add(dummyContributor.getHashCode(), dummyContributor);
+            // A dummy kept in the top N from an earlier call is merged into the new one.
+            SQLContributor existingDummy = (SQLContributor)contributors[dummyContributor.getHashCode()];
+            if (existingDummy != null)
+            {
+                dummyContributor.addDuration(existingDummy.Duration);
+                dummyContributor.Invocations += existingDummy.Invocations;
+            }
+            contributors[dummyContributor.getHashCode()] = dummyContributor;
         }
 
         /// <summary>
@@ -271,7 +276,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
                 retVal.Append("</database_name>\n");
                 retVal.Append(' ', indent + 4);
                 retVal.Append("<text><![CDATA[");
-                retVal.Append("["+statementString+"]");
+                retVal.Append("["+statementString.Replace("]]>", "]]]]><![CDATA[>")+"]");
                 retVal.Append("]]></text>\n");
                 retVal.Append(' ', indent + 2);
                 retVal.Append("</sql_statement>");
