@@ -50,14 +50,18 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
             }
    
 
-            // The read-then-add pair is not atomic; two threads adding one new hash together may
-            // make Add throw.
-            SQLStatement existing = (SQLStatement)sqls[hashCode];
-
-            if (existing == null)
+            // The read-then-add pair runs under SyncRoot so two threads adding one new hash
+            // together share a single entry.
+            SQLStatement existing;
+            lock(sqls.SyncRoot)
             {
-                existing = new SQLStatement(statement,hashCode);
-                sqls.Add(hashCode, existing);
+                existing = (SQLStatement)sqls[hashCode];
+
+                if (existing == null)
+                {
+                    existing = new SQLStatement(statement,hashCode);
+                    sqls.Add(hashCode, existing);
+                }
             }
 
             return existing;
@@ -89,9 +93,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
                         builder.Append("  <sql>\n    <hashCode>").Append(statement.PwHashCode).Append("</hashCode>\n");
                         builder.Append("    <text><![CDATA[");
             
-						builder.Append(statement.Statement);
-						// Text is not escaped inside the CDATA section, so a statement containing
-						// "]]>" would end it early.
+						builder.Append(statement.Statement.Replace("]]>", "]]]]><![CDATA[>"));
+						// Any "]]>" in the text is split across two CDATA sections so it cannot
+						// end the section early.
 						builder.Append(" ");
 
 						
