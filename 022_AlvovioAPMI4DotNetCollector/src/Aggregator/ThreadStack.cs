@@ -390,8 +390,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 
 		/// <summary>
 		/// Returns one shared ClassMethod per distinct key, using a clone so the scratch instance
-		/// is never cached. Returns null if either lock isn't obtained within 50 ms, since
-		/// ReaderWriterLock then throws ApplicationException.
+		/// is never cached. Returns an uncached clone if either lock isn't obtained within 50 ms,
+		/// since ReaderWriterLock then throws ApplicationException.
 		/// </summary>
 		internal ClassMethod GetClassMethod(ClassMethod cm)
 		{
@@ -426,7 +426,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 			catch (ApplicationException)
 			{
 			}
-			return null;
+			return (ClassMethod) cm.Clone();
 		}
 	}
 }
