@@ -642,6 +642,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
             retVal.Append("\n instanceType=\"CLR\"");
             retVal.Append("\n clrID=\"").Append(this.clrId).Append("\"");
 
+            lock (this.nodeMonitor)
+            {
             if (forClrAggregation)
             {
                 // This replaces the unused min sentinel with 0 for the report. Note that it also
@@ -665,6 +667,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
             retVal.Append("\n data_version=\"").Append("9.0").Append("\"");
             retVal.Append(">");
             this.AppendString(retVal);
+            }
             // The caller's invocation XML goes after this tree's children and before the closing
             // tag.
             retVal.Append(includedXml);
