@@ -643,7 +643,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
                 if (perfSamplingNode != null)
                 {
                     XmlAttribute repeats = perfSamplingNode.Attributes["repeats"];
-                    statsSamplingRepeats = (repeats != null) ? Convert.ToInt32(repeats.Value) : 0;
+                    statsSamplingRepeats = (repeats != null) ? Convert.ToInt32(repeats.Value) : statsSamplingRepeats;
                 }
 
                 // Current and availability
@@ -656,10 +656,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
                 }
          
                 XmlNode maxMemoryNode = statsNode.SelectSingleNode("child::max-memory-usage-threshold");
-                statsMaxMemoryUsage = (maxMemoryNode != null) ? Convert.ToInt32(maxMemoryNode.InnerText) : 0;
+                statsMaxMemoryUsage = (maxMemoryNode != null) ? Convert.ToInt32(maxMemoryNode.InnerText) : statsMaxMemoryUsage;
 
                 XmlNode maxCpuNode = statsNode.SelectSingleNode("child::max-cpu-usage");
-                statsMaxCPU_Usage = (maxCpuNode != null) ? Convert.ToInt32(maxCpuNode.InnerText) : 0;
+                statsMaxCPU_Usage = (maxCpuNode != null) ? Convert.ToInt32(maxCpuNode.InnerText) : statsMaxCPU_Usage;
 
                 XmlNode disablePerfNode = statsNode.SelectSingleNode("disable-perf");
                 if (disablePerfNode != null)
