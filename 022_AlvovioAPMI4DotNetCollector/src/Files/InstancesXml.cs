@@ -252,6 +252,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 			return I3Root + Path.DirectorySeparatorChar + InstancesFileName;
 		}
 
+		///<summary>Re-reads the instance nodes from the document into the cached list</summary>
+		private static void RefreshInstancesNodeList()
+		{
+			instancesXmlNodeList = instancesXmlRootElement.SelectNodes("child::*");
+			// Reading Count evaluates the whole list now, so removals while iterating do not change it.
+			int evaluated = instancesXmlNodeList.Count;
+		}
+
 		///<summary>Loads the file instances.xml to memory</summary>
 		internal static void Load()
 		{
@@ -334,7 +342,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 							newInstance.parameter = Convert.ToString(node.Attributes["parameter"].Value).Trim();
 						}
 
-						newInstance.type = Convert.ToString(node.Attributes["type"].Value).Trim();
+						if (node.Attributes["type"] != null)
+						{
+							newInstance.type = Convert.ToString(node.Attributes["type"].Value).Trim();
+						}
 
 						if (node.Attributes["enabled"] != null)
 						{
@@ -455,6 +466,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 		internal static void AddInstance(String instanceName, String instanceId,
 			String processName, String path, String instanceType, String parameter, bool enabled)
 		{
+			RefreshInstancesNodeList();
 			// first validate you are not overlaping with other IIS Instances
 			foreach (XmlNode node in instancesXmlNodeList)
 			{
@@ -499,6 +511,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 		///<summary>Deletes an instance </summary>
 		internal static void DeleteInstance(String instanceName)
 		{
+			RefreshInstancesNodeList();
 			foreach(XmlNode node in instancesXmlNodeList)	// remove all 
 			{
 				String inst_name = Convert.ToString(node.Attributes["name"].Value).Trim();
