@@ -296,22 +296,34 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                     logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, "Sending input stream to " + procName + ":", pipeStdIn);
                 }
 
+                string errText = null;
+                Thread errThread = null;
+                if (pipeStderr)
+                {
+                    errThread = new Thread(() => { errText = proc.StandardError.ReadToEnd(); });
+                    errThread.Start();
+                }
                 if (pipeStdout)
                 {
-                    // Stdout is read to end before stderr, so a child that fills the stderr pipe
-                    // while stdout stays open can block both sides.
+                    // Stderr is read on its own thread, so both pipes are drained together.
                     stdoutResult = proc.StandardOutput.ReadToEnd();
                     logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, "Output Stream returned from " + procName + ":", stdoutResult);
                 }
                 if (pipeStderr)
                 {
-                    stderrResult = proc.StandardError.ReadToEnd();
+                    errThread.Join();
+                    stderrResult = errText;
                     logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, "Error Stream returned from " + procName + ":", stderrResult);
                 }
-                // A positive timeout bounds the wait; zero or negative waits without limit.
+                // A positive timeout bounds the wait; zero or negative waits without limit. A child
+                // still running when the timeout elapses is killed.
                 if (timeout > 0)
                 {
-                    proc.WaitForExit(timeout);
+                    if (!proc.WaitForExit(timeout))
+                    {
+                        proc.Kill();
+                        proc.WaitForExit();
+                    }
                 }
                 else
                 {
@@ -320,7 +332,6 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                 DateTime endTime = DateTime.Now;
                 processDuration = endTime - startTime;
                 logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, procName + " exit code=" + proc.ExitCode);
-                // ExitCode throws if the child is still running after the timeout.
                 return proc.ExitCode;
             }
         }
@@ -428,8 +439,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
             {
                 return 2;
             }
-            FileStream file1 = new FileStream(filename1, FileMode.Open, FileAccess.Read);
-            FileStream file2 = new FileStream(filename2, FileMode.Open, FileAccess.Read);
+            using (FileStream file1 = new FileStream(filename1, FileMode.Open, FileAccess.Read))
+            using (FileStream file2 = new FileStream(filename2, FileMode.Open, FileAccess.Read))
+            {
 
             byte[] buffer1 = new byte[32768];
             byte[] buffer2 = new byte[32768];
@@ -476,6 +488,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                 // The loop consumed min bytes from both buffers; leftovers stay for the next pass.
                 bytesInBuffer1 -= min;
                 bytesInBuffer2 -= min;
+            }
             }
         }
 
@@ -600,11 +613,12 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
         {
             int retVal = 0;
             errorMsg = "";
+            XmlTextReader reader = null;
             try
             {
                 XmlSchemaCollection myschema = new XmlSchemaCollection();
                 myschema.Add(null, schemaFileName);
-                XmlTextReader reader = new XmlTextReader(xmlFileName);
+                reader = new XmlTextReader(xmlFileName);
                 // No resolver, so external entities and DTDs in the document are not fetched.
                 reader.XmlResolver = null;
                 XmlValidatingReader rvalidate = new XmlValidatingReader(reader);
@@ -629,6 +643,13 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
             {
                 errorMsg = e.Message;
                 retVal = 3;
+            }
+            finally
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
             }
             return retVal;
         }
