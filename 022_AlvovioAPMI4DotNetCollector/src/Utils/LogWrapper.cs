@@ -96,8 +96,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
 	    /// </summary>
 	    private void WriteToLog(int skipFrames, LOG_LEVEL logLevel, int resourceId, String str, int argc, String arg1, String arg2, String arg3, String arg4)
 		{
-			// skipFrames goes straight to StackFrame and counts from this method's own frame; it
-			// picks the frame whose file, line and method are reported.
+			// skipFrames counts from the public overload that called this method; it picks the
+			// frame whose file, line and method are reported.
 			if (!enabled)
 				return ;
 			
@@ -147,7 +147,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                     }
                     // File name and line are only available when debug symbols are present;
                     // otherwise the name is null and the line is 0.
-                    StackFrame methodInfo = new StackFrame(skipFrames, true);
+                    StackFrame methodInfo = new StackFrame(skipFrames + 1, true);
                     String fileName = methodInfo.GetFileName();
                     MethodBase mb = methodInfo.GetMethod();
                     if (mb != null)
@@ -172,7 +172,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                             break;
 
                         case 4:
-                            i3Logger.log(fileName, methodInfo.GetFileLineNumber(), i3Level, resourceId, str, arg1, arg2, arg4);
+                            i3Logger.log(fileName, methodInfo.GetFileLineNumber(), i3Level, resourceId, str, arg1, arg2, arg3, arg4);
                             break;
 
                         default:
@@ -184,7 +184,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                 case LOG_TYPE.LOG_SIMPLE:
 		            // A named mutex is shared by every process that uses the same name, so writers
 		            // in separate processes append to the file one at a time.
-		            using (Mutex writeEvent = new Mutex(true, logFileMutexName))
+		            using (Mutex writeEvent = new Mutex(false, logFileMutexName))
 		            {
 			            StreamWriter logFile = null;
 			            bool writeEventHandle = false;
@@ -208,7 +208,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
 
                             // Reuses the variables declared in the I3 case, because all switch
                             // sections share one scope.
-                            methodInfo = new StackFrame(skipFrames, true);
+                            methodInfo = new StackFrame(skipFrames + 1, true);
                             mb = methodInfo.GetMethod();
 				            if (mb != null)
                             {
