@@ -56,11 +56,13 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         public struct psin_log_logger_conf_type
         {
             /// <summary>
-            /// Declared as int here, but the matching struct in LoggerConfig declares these two as
-            /// long, so the two layouts differ in size.
+            /// Declared as int here, each followed by a private int so the pair fills the 64-bit
+            /// native pointer; the matching struct in LoggerConfig declares these two as long.
             /// </summary>
             public int pFilterFunction;
+            private int pFilterFunctionHigh;
             public int pFilterReleaseFunction;
+            private int pFilterReleaseFunctionHigh;
             public int iUseSubFolders;
             public int iNoServerSubFolder;
             public int iUseLocalServerName;
@@ -122,7 +124,9 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
                 public string pszReportedServerName;
                 public string pszTraceData;
                 public int ppResourceParameters;
+                private int ppResourceParametersHigh;
                 public int phResourceParameters;
+                private int phResourceParametersHigh;
                 public int iTimeGMTSeconds;
                 public int iTimeGMTMilliseconds;
                 public int iTimeI3CommonSeconds;
