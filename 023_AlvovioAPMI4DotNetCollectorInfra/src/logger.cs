@@ -170,12 +170,14 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             // The handler config is passed by value, not by ref, so the native side sees it as a
             // struct copy.
             psin_log_add_handler_to_logger(m_loggerHandle, conf.getStruct());
+            GC.KeepAlive(this);
         }
 
         //set level
         public void setLevel(Level level)
         {
             psin_log_set_logger_level(m_loggerHandle, level.getLevelId());
+            GC.KeepAlive(this);
         }
 
         //get level
@@ -184,6 +186,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             // A new Level is built on each call; its id is whatever the library returns, so it
             // need not equal one of the named levels.
             int iLevelId = psin_log_get_logger_level(m_loggerHandle);
+            GC.KeepAlive(this);
             Level level = new Level(iLevelId);
             return level;
         }
@@ -219,6 +222,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             LogRecord.psin_log_record_type rec = recordToLog.getStruct();
             // IntPtr.Zero fills the va_list slot because no arguments follow.
             psin_log_write_record(m_loggerHandle, ref rec, IntPtr.Zero);
+            GC.KeepAlive(this);
         }
 
         public void fine(
@@ -228,6 +232,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             // Builds a record with only level and text; no resource id or source position is set.
             LogRecord.psin_log_record_type record = new LogRecord(Level.FINE, dbgMsg).getStruct();
             psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero);
+            GC.KeepAlive(this);
         }
 
         public void finer(
@@ -236,6 +241,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         {
             LogRecord.psin_log_record_type record = new LogRecord(Level.FINER, dbgMsg).getStruct();
             psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero);
+            GC.KeepAlive(this);
         }
 
         public void finest(
@@ -244,6 +250,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         {
             LogRecord.psin_log_record_type record = new LogRecord(Level.FINEST, dbgMsg).getStruct();
             psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero);
+            GC.KeepAlive(this);
         }
 
         public void log(
@@ -254,6 +261,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
             psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero);
+            GC.KeepAlive(this);
         }
 
         //log - text
@@ -271,6 +279,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             record.setSource(sourceFileName, lineNumber);
             LogRecord.psin_log_record_type rec = record.getStruct();    
             psin_log_write_record(m_loggerHandle, ref rec, IntPtr.Zero);
+            GC.KeepAlive(this);
         }
 
         //log - 1 string
@@ -290,6 +299,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             // The string argument is passed after the va_list slot for the native formatter to
             // consume.
             psin_log_write_record(m_loggerHandle, ref rec, IntPtr.Zero, arg1);
+            GC.KeepAlive(this);
         }
 
         //log - 2 strings
@@ -308,6 +318,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             record.setSource(sourceFileName, lineNumber);
             LogRecord.psin_log_record_type rec = record.getStruct();    
             psin_log_write_record(m_loggerHandle, ref rec, IntPtr.Zero, arg1, arg2);
+            GC.KeepAlive(this);
         }
 
         //log - 3 strings
@@ -327,6 +338,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             record.setSource(sourceFileName, lineNumber);
             LogRecord.psin_log_record_type rec = record.getStruct();
             psin_log_write_record(m_loggerHandle, ref rec, IntPtr.Zero, arg1, arg2, arg3);
+            GC.KeepAlive(this);
         }
 
         //log - 4 strings
@@ -347,6 +359,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             record.setSource(sourceFileName, lineNumber);
             LogRecord.psin_log_record_type rec = record.getStruct();
             psin_log_write_record(m_loggerHandle, ref rec, IntPtr.Zero, arg1, arg2, arg3, arg4);
+            GC.KeepAlive(this);
         }
 
         //log - 1 string
@@ -360,6 +373,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
             psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1);
+            GC.KeepAlive(this);
         }
         //log - 2 strings
         public void log
@@ -373,6 +387,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
             psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1, arg2);
+            GC.KeepAlive(this);
         }
 
         //log - 3 strings
@@ -388,6 +403,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
             psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1, arg2, arg3);
+            GC.KeepAlive(this);
         }
 
         //log - 4 strings
@@ -404,6 +420,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
             psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1, arg2, arg3, arg4);
+            GC.KeepAlive(this);
         }
 
         //log - 1 int
@@ -418,6 +435,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
             // Numbers pass as 32-bit ints, so the message format must expect int-sized values.
             psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1);
+            GC.KeepAlive(this);
         }
         //log - 2 ints
         public void log
@@ -431,6 +449,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
             psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1, arg2);
+            GC.KeepAlive(this);
         }
 
         //log - text and number
@@ -446,6 +465,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
             // Argument order must match the order of placeholders in the message text.
             psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1, arg2);
+            GC.KeepAlive(this);
         }
         //log - number and text
         public void log
@@ -459,6 +479,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
             psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1, arg2);
+            GC.KeepAlive(this);
         }
     }
 }
