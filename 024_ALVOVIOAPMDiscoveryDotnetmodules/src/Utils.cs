@@ -96,7 +96,7 @@ namespace ALVOVIO.APM.Discovery.Dotnetmodules
 			string[] regExPatterns=new string[modulesToExclude.Count];
 			Array.Copy(modulesToExclude.ToArray(),regExPatterns,regExPatterns.Length);
 
-			return new Regex(String.Join("|",regExPatterns));
+			return new Regex(regExPatterns.Length==0 ? @"(?!)" : String.Join("|",regExPatterns));
 		}
 
 		public static TextReader executeCommand(string commandLine, string[] commandArgs)
@@ -116,7 +116,7 @@ namespace ALVOVIO.APM.Discovery.Dotnetmodules
 				ProcessStartInfo processStartInfo = new ProcessStartInfo(commandLine.Trim(), cmdArgs);
 				processStartInfo.UseShellExecute = false;
 				processStartInfo.RedirectStandardOutput = true;
-				processStartInfo.RedirectStandardError = true;
+				processStartInfo.RedirectStandardError = false;
 				processStartInfo.CreateNoWindow = true;
 				
 				myProcess.StartInfo = processStartInfo;
