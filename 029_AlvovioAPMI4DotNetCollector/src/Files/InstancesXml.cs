@@ -194,7 +194,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
             {
               instData.parameter = Convert.ToString(node.Attributes["parameter"].Value).Trim();
             }
-            instData.type = Convert.ToString(node.Attributes["type"].Value).Trim();
+            instData.type = GetAttributeValue(node, "type").Trim();
             if (node.Attributes["enabled"] != null)
             {
               String tmp = Convert.ToString(node.Attributes["enabled"].Value).Trim();
@@ -320,6 +320,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
     internal static void AddInstance(String instanceName, String instanceId,
       String processName, String path, String instanceType, string parameter, bool enabled)
     {
+      RefreshNodeList();
       //remove old ones
       foreach (XmlNode node in instancesXmlNodeList)
       {
@@ -365,12 +366,20 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
       instancesXmlDoc.DocumentElement.AppendChild(instance);
     }
 
+    private static void RefreshNodeList()
+    {
+      instancesXmlNodeList = instancesXmlDoc.DocumentElement.SelectNodes("child::*");
+      // Reading Count loads every node now, so removals during the loop do not cut it short.
+      int count = instancesXmlNodeList.Count;
+    }
+
     /// <summary>
     /// Removes every entry whose trimmed name equals instanceName exactly, with case sensitivity.
     /// It changes only the in-memory document.
     /// </summary>
     internal static void DeleteInstance(String instanceName)
     {
+      RefreshNodeList();
       foreach (XmlNode node in instancesXmlNodeList)
       {
         String instName = Convert.ToString(node.Attributes["name"].Value).Trim();
