@@ -204,10 +204,19 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                         //Delete
                         if (deleteNode)
                         {
-                            // Detaches the selected node from its parent. The printed output below
-                            // still shows the removed node.
+                            // Detaches the selected node from its parent, or an attribute from its
+                            // element. The printed output below still shows the removed node.
                             XmlNode parent = xmlNode.ParentNode;
-                            parent.RemoveChild(xmlNode);
+                            if (xmlNode.NodeType.Equals(XmlNodeType.Attribute))
+                            {
+                                XmlElement owner = ((XmlAttribute)xmlNode).OwnerElement;
+                                if (owner != null)
+                                    owner.RemoveAttributeNode((XmlAttribute)xmlNode);
+                            }
+                            else if (parent != null)
+                            {
+                                parent.RemoveChild(xmlNode);
+                            }
                         }
                         // add new element
                         if (!addElementValue.Equals("") && xmlNode.NodeType.Equals(XmlNodeType.Element))
