@@ -136,9 +136,10 @@ namespace APMControls
 
 		public void ClearRows()
 		{
-			// Only detaches the data source; the rows stay in DataTable and reappear on the next
-			// Bind.
+			// Detaches the data source and removes the rows from DataTable, so the next Bind
+			// shows only rows added afterwards.
 			UnBind();
+			this.DataTable.Rows.Clear();
 		}
 
 		public void UnBind()
