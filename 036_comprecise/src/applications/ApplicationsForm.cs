@@ -535,15 +535,19 @@ namespace com.precise.applications
 
         /// <summary>
         /// Moves by direction from the current entry and skips header entries, which have no Step,
-        /// continuing the same way. Direction 0 scans forward from the current index. Only the
-        /// first target index is bounds-checked: a move past either end returns the current entry
-        /// and does not call LeaveStep.
+        /// continuing the same way. Direction 0 scans forward from the current index. The target
+        /// index after skipping headers is bounds-checked: a move past either end returns the
+        /// current entry and does not call LeaveStep.
         /// </summary>
         public StepDetails MoveStep(int direction)
         {
             StepDetails stepDetailsCurrent = (StepDetails) m_stepsDetails[m_currentStepIndex];
 
             int i = m_currentStepIndex + direction;
+            while (i >= 0 && i < m_stepsDetails.Count && ((StepDetails) m_stepsDetails[i]).Step == null)
+            {
+                i += (direction == 0) ? 1 : direction;
+            }
             if (i < 0)
             {
                 return stepDetailsCurrent;
