@@ -128,6 +128,7 @@ namespace com.precise.applications.applicationTypes
 
         private void m_combo_OnDropDownOpen()
         {
+            m_currentHoverType = null;
             BringToFront();
             SetShadowLocation( true);
             m_mapPanel.BringToFront();
@@ -170,7 +171,10 @@ namespace com.precise.applications.applicationTypes
             {
                 if (e.KeyCode == Keys.Return)
                 {
-                    SetComboText(m_currentHoverType);
+                    if (m_currentHoverType != null)
+                    {
+                        SetComboText(m_currentHoverType);
+                    }
                     CloseMe();
                 }
             }
