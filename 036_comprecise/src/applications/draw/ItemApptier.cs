@@ -112,8 +112,8 @@ namespace com.precise.applications.draw
         }
 
         /// <summary>
-        /// The rename-enabled and delete-enabled flags are not written, even though the XML
-        /// constructor requires them.
+        /// Writes all elements that the XML constructor requires, including the rename-enabled and
+        /// delete-enabled flags.
         /// </summary>
         override public XmlNode toXml(XmlDocument document)
         {
@@ -140,6 +140,14 @@ namespace com.precise.applications.draw
             XmlNode node_name = document.CreateElement("apptier-name");
             node_name.InnerText = m_name;
             node_apptier.AppendChild(node_name);
+
+            XmlNode node_renameEnabled = document.CreateElement(ELEMENT_RENAME_ENABLED);
+            node_renameEnabled.InnerText = m_isRenameEnabled ? "true" : "false";
+            node_apptier.AppendChild(node_renameEnabled);
+
+            XmlNode node_deleteEnabled = document.CreateElement(ELEMENT_DELETE_ENABLED);
+            node_deleteEnabled.InnerText = m_isDeleteEnabled ? "true" : "false";
+            node_apptier.AppendChild(node_deleteEnabled);
 
             return node_apptier;
         }
@@ -238,7 +246,10 @@ namespace com.precise.applications.draw
             if (isSelected)
             { 
                 //selected
-                m_apptierImage = IMAGE_APPTIER_EMPTY_SELECTED;
+                if (m_apptierImage == IMAGE_APPTIER_EMPTY)
+                {
+                    m_apptierImage = IMAGE_APPTIER_EMPTY_SELECTED;
+                }
                 Redraw();
                 if (m_pictureX != null)
                 {
