@@ -165,8 +165,11 @@ public class ItemArrow : Item
 	public override XmlNode toXml(XmlDocument document)
 	{
 		XmlNode itemsNode = document.CreateElement(ELEMENT_CONNECTION);
+		XmlNode deleteEnabledNode = document.CreateElement(ELEMENT_DELETE_ENABLED);
+		// Delete-enabled is written because the XML constructor reads it as mandatory.
+		deleteEnabledNode.InnerText = XmlConvert.ToString(m_isDeleteEnabled);
+		itemsNode.AppendChild(deleteEnabledNode);
 		XmlNode consumerNode = document.CreateElement(ELEMENT_CONSUMER);
-		// Delete-enabled is not written, yet the XML constructor reads it as mandatory.
 		consumerNode.InnerText = m_consumer.GetName();
 		itemsNode.AppendChild(consumerNode);
 		XmlNode producerNode = document.CreateElement(ELEMENT_PRODUCER);
