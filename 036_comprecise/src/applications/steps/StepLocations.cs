@@ -167,8 +167,9 @@ namespace com.precise.applications.steps
 		{
 			base.ActivateStep();
 			loadTable();
-			// A handler is added on every activation, so revisiting this step makes one double
-			// click open the dialog once per visit.
+			// The handler is removed before it is added, so revisiting this step keeps a single
+			// subscription.
+			m_table.CellDoubleClick -= new DataGridViewCellEventHandler(m_table_CellDoubleClick);
 			m_table.CellDoubleClick += new DataGridViewCellEventHandler(m_table_CellDoubleClick);
 			// Returning false here differs from StepFinish, which returns true; the base class
 			// decides what the value means.
