@@ -152,9 +152,27 @@ namespace com.precise.apptiers.db2
 			request.AddRequiredField(cmbPartitionNum);
 			request.AddRequiredField(txtPort);
 			request.AddRequiredField(txtUser);
-			// FillServer fills only the server combo and the add button, so the other fields asked
-			// for here depend on Fill handling them elsewhere.
-			progReq.SendProgressRequest(request.GetData(), true, new com.precise.shared.clsRequest.clsRequest.RequestCallback(FillServer), Wizard.SessionID, "", Wizard);
+			// FillEdit fills the server combo, the add button and every other field asked for here.
+			progReq.SendProgressRequest(request.GetData(), true, new com.precise.shared.clsRequest.clsRequest.RequestCallback(FillEdit), Wizard.SessionID, "", Wizard);
+		}
+
+		/// <summary>
+		/// Fill all the controls from the edit response
+		/// </summary>
+		private void FillEdit(string strResponse)
+		{
+			DisplayCommunicationInProgress(false);
+			if (clsProgressRequest.CheckResponse(strResponse) != clsProgressRequest.ResponseState.RESPONSE_OK)
+				return;
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml(strResponse);
+			clsBaseApptierWizard.Fill(doc, cmbServer);
+			clsBaseApptierWizard.Fill(doc, btnAdd, SERVER);
+			clsBaseApptierWizard.Fill(doc, cmbInstance);
+			clsBaseApptierWizard.Fill(doc, cmbDatabase);
+			clsBaseApptierWizard.Fill(doc, cmbPartitionNum);
+			clsBaseApptierWizard.Fill(doc, txtPort);
+			clsBaseApptierWizard.Fill(doc, txtUser);
 		}
 
 
@@ -436,12 +454,12 @@ namespace com.precise.apptiers.db2
 		
 		private void cmbServer_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			// Choosing a server opens the user, password and Advanced fields, while instance,
-			// database, partition and port stay disabled as set on showing.
+			// Choosing a server opens the instance, database, partition, port, user, password and
+			// Advanced fields.
 			if (!cmbServer.Text.Equals(""))
 			{
-				Wizard.EnableControls(true, txtPassword, txtUser,
-				                      btnAdvance);
+				Wizard.EnableControls(true, cmbDatabase, cmbInstance, cmbPartitionNum, txtPassword, txtUser,
+				                      txtPort, btnAdvance);
 
 				// refresh the server database list
 				SendInstancesRequest();
