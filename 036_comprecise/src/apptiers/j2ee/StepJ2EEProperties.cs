@@ -503,6 +503,7 @@ namespace com.precise.apptiers.j2ee
             // If there is detected application - populate the java home, version and type
             // by it.
             clsListItem appItem = (clsListItem)cmbApplications.SelectedItem;
+            if (appItem == null) return;
             // Only entries carrying a detected application node fill type, version, home and the
             // node manager flag.
             XmlNode appNode = appItem.XmlItem;
