@@ -943,9 +943,11 @@ namespace com.precise.apptiers.oa
         private void cmbSID_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Each SID list item carries its source XML node; its "rac" child decides whether the
-            // advanced dialog is opened with the RAC option. A null selected item or an item
-            // without a "rac" node throws here.
-            string sRac = ((shared.I3BaseApptierWizard.clsListItem)this.cmbSID.SelectedItem).XmlItem.SelectSingleNode("rac").InnerText;
+            // advanced dialog is opened with the RAC option. No selected item or an item
+            // without a "rac" node leaves the option off.
+            shared.I3BaseApptierWizard.clsListItem sidItem = this.cmbSID.SelectedItem as shared.I3BaseApptierWizard.clsListItem;
+            XmlNode racNode = (sidItem == null || sidItem.XmlItem == null) ? null : sidItem.XmlItem.SelectSingleNode("rac");
+            string sRac = (racNode == null) ? null : racNode.InnerText;
             // Only the exact lowercase text "true" turns the option on; any other value turns it
             // off.
             m_includeRac = (sRac == "true" ? true : false);
