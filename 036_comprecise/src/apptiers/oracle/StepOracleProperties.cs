@@ -258,6 +258,7 @@ namespace com.precise.apptiers.oracle
             clsBaseApptierWizard.Fill(ddFile, txtUser);
             clsBaseApptierWizard.Fill(ddFile, txtPassword);
             clsBaseApptierWizard.Fill(ddFile, txtHomeDir);
+            clsBaseApptierWizard.Fill(ddFile, cmbPort);
             // The browse button follows the home folder field, so it cannot be used when the
             // folder cannot be edited.
             btnBrowseOracleHome.Enabled = txtHomeDir.Enabled;
