@@ -276,9 +276,13 @@ namespace com.precise.apptiers.oracle
             if (selectedValue != null &&  selectedValue != "")
             {
                 // A non-empty schema sends the wizard to schema selection; otherwise NextStep
-                // keeps the value it already has, which the designer sets to StepSummary.
+                // is set to StepSummary.
                 strSchema = selectedValue;
                 NextStep = "StepOracleSchema";
+            }
+            else
+            {
+                NextStep = "StepSummary";
             }
 
             // The wizard advances only after the server accepts the user; on a failed response the
