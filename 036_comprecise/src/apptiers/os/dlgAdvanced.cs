@@ -39,6 +39,7 @@ namespace com.precise.apptiers.os
             // btnOk
             // 
             this.btnOk.Click += new System.EventHandler(this.btnOk_Click);
+            this.AdvancedTab.Deselecting += new System.Windows.Forms.TabControlCancelEventHandler(this.AdvancedTab_Deselecting);
             // 
             // dlgAdvanced
             // 
