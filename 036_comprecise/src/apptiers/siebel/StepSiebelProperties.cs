@@ -238,6 +238,7 @@ namespace com.precise.apptiers.siebel
             xmlReq.AddRequiredField(this.txtPassword);
             xmlReq.AddRequiredField(this.txtPath);
             xmlReq.AddRequiredField(this.txtGateway);
+            xmlReq.AddRequiredField(this.txtEnterprise);
             progReq.SendProgressRequest(xmlReq.GetData(), true, new clsRequest.RequestCallback(GetEditInstanceData_CBF), Wizard.SessionID, string.Empty, Wizard);
         }
 
