@@ -553,6 +553,8 @@ namespace com.precise.apptiers.sql
             {
                 if (!IsScreenValid(false))
                 {
+                    m_isNext = false;
+                    m_isAdvanced = false;
                     return;
                 }
 
@@ -562,6 +564,8 @@ namespace com.precise.apptiers.sql
             {
                 if (!IsScreenValid(true))
                 {
+                    m_isNext = false;
+                    m_isAdvanced = false;
                     return;
                 }
             }
