@@ -104,7 +104,10 @@ namespace com.precise.apptiers.sybaseReplication
             // Parsing server XML without a resolver means no external DTDs or entities are
             // fetched.
             ddResponse.XmlResolver = null;
-            ddResponse.LoadXml(strResponse);
+            if (!string.IsNullOrEmpty(strResponse))
+            {
+                ddResponse.LoadXml(strResponse);
+            }
 
             fillElements(ddResponse);
            
