@@ -910,8 +910,11 @@ namespace com.precise.apptiers.web
                 StepDescription = clsResource.GetRes("WWPropCluster");
                 // The designer does not wire these three handlers. They are attached only here
                 // because the server and type panel is hidden and disabled for single instances.
+                cmbType.SelectedIndexChanged -= cmbType_SelectedIndexChanged;
                 cmbType.SelectedIndexChanged += cmbType_SelectedIndexChanged;
+                cmbServers.SelectedIndexChanged -= cmbServers_SelectedIndexChanged;
                 cmbServers.SelectedIndexChanged += cmbServers_SelectedIndexChanged;
+                btnAdd.Click -= btnAdd_Click;
                 btnAdd.Click += btnAdd_Click;
                 // An empty PreviousStep gives the cluster page no back target.
                 PreviousStep = "";
