@@ -97,7 +97,7 @@ namespace com.precise.apptiers.web
 		private void btnOk_Click(object sender, System.EventArgs e)
 		{
 			//Validation is wrong so quit event
-			if (!(IsScreenValid()) && !(txtSpecificPort.Text.ToString() == "0"))
+			if (!(IsScreenValid()))
 			{
 				return;
 			}
