@@ -75,12 +75,19 @@ namespace com.precise.framework
 
 			if(validate)
 			{
+				// validateData only compares the three strings and does not check that they are
+				// numbers, so they are parsed here before anything is set.
+				int portListener, portGui, portGuiControl;
+				if(!int.TryParse(I3EditListenerPort.Text, out portListener) ||
+					!int.TryParse(I3EditGuiPort.Text, out portGui) ||
+					!int.TryParse(I3EditShutDownPort.Text, out portGuiControl))
+				{
+					return;
+				}
 				DialogResult = DialogResult.OK;
-				// Convert.ToInt32 throws on non-numeric text; validateData only compares the three
-				// strings and does not check that they are numbers.
-				InstallParameters.PortListener = Convert.ToInt32(I3EditListenerPort.Text);
-				InstallParameters.PortGui = Convert.ToInt32(I3EditGuiPort.Text);
-				InstallParameters.PortGuiControl = Convert.ToInt32(I3EditShutDownPort.Text);
+				InstallParameters.PortListener = portListener;
+				InstallParameters.PortGui = portGui;
+				InstallParameters.PortGuiControl = portGuiControl;
 				InstallParameters.BindAddress = this.chkBindAddress.Checked;
 
 				// Accepting the dialog rewires the step order so the template step leads to
