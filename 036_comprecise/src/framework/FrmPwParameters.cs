@@ -989,6 +989,23 @@ namespace com.precise.framework
 			return OSType.Windows;			
 		}
 
+		internal static string toXPathLiteral(string value)
+		{
+			if (value == null)
+			{
+				value = "";
+			}
+			if (value.IndexOf('\'') < 0)
+			{
+				return "'" + value + "'";
+			}
+			if (value.IndexOf('"') < 0)
+			{
+				return "\"" + value + "\"";
+			}
+			return "concat('" + value.Replace("'", "',\"'\",'") + "')";
+		}
+
 		private void fillScreenByDatabase()
 		{
 			string strElement = "";
@@ -996,9 +1013,9 @@ namespace com.precise.framework
 			XmlNode curNodeElement;			
 			XmlNode curNodePath;	
 			
-			// The selected database name is spliced into the XPath unquoted, so a name containing
-			// an apostrophe yields an invalid expression.
-			strXpath = ELEMENTPREFIX + NODE_DATABASE + ELEMENTSUFFIX + "[" + "database='" + I3ComboDatabase.Text + "']";
+			// The selected database name is written into the XPath as a string literal, so names
+			// containing quotes still form a valid expression.
+			strXpath = ELEMENTPREFIX + NODE_DATABASE + ELEMENTSUFFIX + "[" + "database=" + toXPathLiteral(I3ComboDatabase.Text) + "]";
 			if (ResponseDiscoverDatabase == null)
 			{
 				return;
