@@ -68,7 +68,7 @@ namespace com.precise.framework
                 bool loginDone = myWiz.Login();
 
                 // On a failed login no radio becomes visible, so no branch in validation matches
-                // and NextStep keeps its last value.
+                // and Next is cancelled.
                 if (!loginDone)
                     return;
 
@@ -157,6 +157,10 @@ namespace com.precise.framework
                 string msgCode = "in-main-progress-handler";
                 prepareForSummary(e, msgCode, "StepProgressDisconnect", "~DescriptionDisconnectingNode");
                 NextStep = "StepUninstallSummary";
+            }
+            else
+            {
+                e.Cancel = true;
             }
         }
 
