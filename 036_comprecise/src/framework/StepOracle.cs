@@ -566,7 +566,8 @@ namespace com.precise.framework
                         // The instance row is matched by the text in the instance list, and its
                         // homeDir child becomes the Oracle user for the details query.
                         string xPathsid = "//responses/response/sid/detected/rowset/row[sid='" + this.I3ComboSid.Text + "']";
-                        XmlNode nodesid = this.ResponseDiscoverInstances.SelectSingleNode( xPathsid );
+                        XmlNode nodesid = ( this.ResponseDiscoverInstances != null ) ?
+                            this.ResponseDiscoverInstances.SelectSingleNode( xPathsid ) : null;
                         pw_Oracle_user = "";
 
                         if ( nodesid != null )
