@@ -790,12 +790,12 @@ namespace com.precise.framework
             // The temp tablespace name and file are checked against the same defaults
             // updateTablespacesValues writes, for example user PW gives PW_TMP and PW_TMP.dbf; any
             // other value counts as a user change.
-            if (InstallParameters.PwOracleTempTablespaceName != (I3ComboUser.Text + "_TMP"))
+            if (InstallParameters.PwOracleTempTablespaceName != defaultTempTablespaceName())
             {
                 m_tablespacesChanged = true;
             }
 
-            if (InstallParameters.PwOracleTempTablespaceFile != (I3ComboUser.Text + "_TMP.dbf"))
+            if (InstallParameters.PwOracleTempTablespaceFile != (defaultTempTablespaceName() + ".dbf"))
             {
                 m_tablespacesChanged = true;
             }
@@ -825,8 +825,23 @@ namespace com.precise.framework
 
             // The temp file name is derived from the temp name, so user PW yields PW_TMP then
             // PW_TMP.dbf.
-            InstallParameters.PwOracleTempTablespaceName = I3ComboUser.Text + "_TMP";
+            InstallParameters.PwOracleTempTablespaceName = defaultTempTablespaceName();
             InstallParameters.PwOracleTempTablespaceFile = InstallParameters.PwOracleTempTablespaceName + ".dbf";
+        }
+
+        /// <summary>
+        /// A detected user keeps its existing default temporary tablespace; any other user gets
+        /// its name + "_TMP".
+        /// </summary>
+        private string defaultTempTablespaceName()
+        {
+            string xpath = "//responses/response/" + NODE_USER + "/" + "detected/rowset/row" + "[" + NODE_USER + "='" + I3ComboUser.Text + "']";
+            XmlNode oracleUserNode = (responseDiscoverInstanceDetails == null) ? null : responseDiscoverInstanceDetails.SelectSingleNode(xpath);
+            if (oracleUserNode == null || oracleUserNode.SelectSingleNode(NODE_DEFAULT_TEMP_TABLESPACE) == null)
+            {
+                return I3ComboUser.Text + "_TMP";
+            }
+            return oracleUserNode.SelectSingleNode(NODE_DEFAULT_TEMP_TABLESPACE).InnerText;
         }
 
 
