@@ -187,6 +187,7 @@ namespace com.precise.framework
 				// Clears the busy display so the step does not stay stuck showing communication.
 				this.DisplayCommunicationInProgress(false);
 				clsLogger.log("AttachI3ToMI3 failed (" + MI3ServerName + "," + MI3GuiPort + "," + ex.Message + ")", clsLogger.LogLevels.Severe, ex);
+				throw;
 			}
 		} //AttachI3ToMI3
         //-----------------------------------------------------------------------------------------------------
