@@ -124,12 +124,11 @@ namespace com.precise.framework
 
            
 
-            // Builds an XPath that matches a discovered row by its database name, so the combo
-            // text goes straight into the query. The constructor mask limits typed names to
-            // letters, digits, underscore, dash and dot.
+            // Builds an XPath that matches a discovered row by its database name, written as a
+            // string literal, so a discovered name holding a quote still forms a valid expression.
             string queryString = "//responses/response/database/detected/rowset/row" + "["
-                        + "database='" + I3ComboDatabase.Text
-                        + "']";
+                        + "database=" + FrmPwParameters.toXPathLiteral(I3ComboDatabase.Text)
+                        + "]";
 
             // ResponseDiscoverDatabase stays an empty document until FillComboDatabase runs, so
             // before the first discovery every lookup here returns null and the name is treated as
@@ -434,6 +433,8 @@ namespace com.precise.framework
                     }
 
                 }
+                else
+                    ResponseDiscoverDatabase = new XmlDocument();
 
             }
             catch (Exception ex)
