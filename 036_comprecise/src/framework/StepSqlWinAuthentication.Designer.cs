@@ -277,7 +277,7 @@ namespace com.precise.framework
             this.I3EditPass.Margin = new System.Windows.Forms.Padding(0, 0, 0, 7);
             this.I3EditPass.MaxLength = 256;
             this.I3EditPass.Name = "I3EditPass";
-            this.I3EditPass.PasswordChar = '\0';
+            this.I3EditPass.PasswordChar = '*';
             this.I3EditPass.SelectionLength = 0;
             this.I3EditPass.SelectionStart = 0;
             this.I3EditPass.Size = new System.Drawing.Size(325, 18);
