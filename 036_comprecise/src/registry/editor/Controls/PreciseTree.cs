@@ -38,9 +38,11 @@ namespace com.precise.registry.editor.Controls
             base.WndProc(ref m);
             if (m.Msg == WM_PAINT)
             {
-                Graphics g = Graphics.FromHwnd(this.Handle);
-                PaintEventArgs e = new PaintEventArgs(g, new Rectangle(0, 0, this.Width, this.Height));
-                OnPaint(e);
+                using (Graphics g = Graphics.FromHwnd(this.Handle))
+                {
+                    PaintEventArgs e = new PaintEventArgs(g, new Rectangle(0, 0, this.Width, this.Height));
+                    OnPaint(e);
+                }
             }
         }
 
