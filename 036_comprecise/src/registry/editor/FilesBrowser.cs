@@ -587,7 +587,10 @@ namespace com.precise.registry.editor
             //
             // Select first node in table
             //
-            m_table.Rows[0].Selected = true;
+            if (m_table.Rows.Count > 0)
+            {
+                m_table.Rows[0].Selected = true;
+            }
         }
 
         private TreeNodeCollection GetCurrentNodes()
