@@ -760,7 +760,17 @@ namespace com.precise.registry.editor
 				if (m_contentOrigValue == "") {
 					return false;
 				}
-				if (m_contentOrigValue.Equals(createContent()))
+				string currentContent = null;
+				try
+				{
+					currentContent = createContent();
+				}
+				catch (Exception)
+				{
+					// An invalid name leaves currentContent null, so the entry counts as changed
+					// and saveContent shows the invalid-xml message.
+				}
+				if (m_contentOrigValue.Equals(currentContent))
 				{
 					return false;
 				}
@@ -958,7 +968,7 @@ namespace com.precise.registry.editor
 			}
 			// fillValueEditor parses txtEditor.Text, not its contentText argument, so
 			// fillXmlEditor must run first or the tables show the previous entry.
-			XmlNode root = doc.FirstChild;
+			XmlNode root = doc.DocumentElement;
 			m_element = (XmlNode)(root.CloneNode(true));
 
 			// First child is a text child or no children - Add text editor
