@@ -22,9 +22,9 @@ namespace com.precise.registry.editor
 			WebBrowser viewer = new WebBrowser();
 			viewer.Font = new System.Drawing.Font("Courier New", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
 			
-			// The xmp element makes the browser show the text literally, without interpreting
-			// markup in it.
-			viewer.DocumentText = "<xmp>" + text + "</xmp>";			
+			// The text is HTML-encoded inside a pre element so the browser shows it literally,
+			// without interpreting markup in it.
+			viewer.DocumentText = "<pre>" + System.Net.WebUtility.HtmlEncode(text) + "</pre>";			
 			viewer.Dock = DockStyle.Fill;
 			this.Controls.Add( viewer);
 			
