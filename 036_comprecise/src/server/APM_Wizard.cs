@@ -238,6 +238,8 @@ namespace com.precise.server
                 string baPath = saveFileFolder;
                 if (clsProgressRequest.CheckResponse(strResponse) != clsProgressRequest.ResponseState.RESPONSE_OK)
                 {
+                    errorOccur = true;
+                    responseArrived = true;
                     return;
                 }
 
@@ -452,6 +454,7 @@ namespace com.precise.server
             {
                 this.ProgressRequest = progReqBackup;
                 errorOccur = true;
+                bCopyRequestArrived = true;
                 clsLogger.log(ex.Message, clsLogger.LogLevels.Severe, ex);
             }
         }
