@@ -168,11 +168,12 @@ namespace com.precise.server
 			clsProgressRequest.ResponseState retVal =
 				clsProgressRequest.CheckResponse(strResponse);
 
-			// On a failed response the step stays put with Back still disabled, and only
-			// PreviousStep is set. The wizard advances only on RESPONSE_OK.
+			// On a failed response the step stays put, PreviousStep is set and Back is
+			// re-enabled. The wizard advances only on RESPONSE_OK.
 			if (retVal != clsProgressRequest.ResponseState.RESPONSE_OK)
 			{
 				PreviousStep = "StepSummary";
+				Wizard.BackEnabled = true;
 			}
 			else
 			{
