@@ -25,7 +25,7 @@ namespace com.precise.server
 
         /// <summary>
         /// The caller sets this to the previous response before showing the dialog; null or empty
-        /// leaves the controls at their designer defaults.
+        /// leaves the control values at their designer defaults.
         /// </summary>
         public string strAdvancedResponse;
 
@@ -73,6 +73,7 @@ namespace com.precise.server
         {
             if (strAdvancedResponse == null || strAdvancedResponse == "")
             {
+                PortRelatedEnabledLogic();
                 return;
             }
 
