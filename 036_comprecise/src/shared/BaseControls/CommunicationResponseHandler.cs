@@ -150,6 +150,7 @@ namespace com.precise.shared.BaseControls{
 				clsMessage.ShowError("Updater Internal Error",e.Message,m_owner);
 				if (m_exitOnError)
 					m_owner.NiceClose();
+				m_owner.ResponseArrived(this.m_disableRequired);
 			}
 		}
 
