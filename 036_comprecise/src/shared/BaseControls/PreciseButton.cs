@@ -215,8 +215,10 @@ namespace com.precise.shared.BaseControls
 			Image image = getImage(graphics);
 			if (image != null)
 			{
-				graphics.FillRectangle(new SolidBrush(Color.White), 0, 0, image.Width, image.Height);
+				graphics.FillRectangle(Brushes.White, 0, 0, image.Width, image.Height);
 				graphics.DrawImage(image, 0, 0, image.Width, image.Height);
+				if (image != this.BackgroundImage)
+					image.Dispose();
 			}
 			
 			// apply text to button
@@ -239,9 +241,11 @@ namespace com.precise.shared.BaseControls
 			if (Focused && TabStop)
 			{
 				Rectangle inflatedRectangle = new Rectangle(1,1,this.Width-3,this.Height - 3);
-				Pen pen = new Pen(Color.FromArgb(27, 49, 84),1);//#1B3154  dark blue
-				pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
-				graphics.DrawRectangle(pen, inflatedRectangle);
+				using (Pen pen = new Pen(Color.FromArgb(27, 49, 84),1))//#1B3154  dark blue
+				{
+					pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
+					graphics.DrawRectangle(pen, inflatedRectangle);
+				}
 			}
 		}
 		
@@ -286,6 +290,7 @@ namespace com.precise.shared.BaseControls
 			aggregatedImageRectangle = new Rectangle(this.Width - rightImage.Width, 0, rightImage.Width, rightImage.Height);
 			aggregatedImageGraphics.DrawImage(rightImage, aggregatedImageRectangle, rightImageSourceRectangle, GraphicsUnit.Pixel);
 			
+			aggregatedImageGraphics.Dispose();
 			return aggregatedImage;
 		}
     }
