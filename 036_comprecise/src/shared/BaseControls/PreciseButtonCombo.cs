@@ -181,6 +181,7 @@ namespace com.precise.shared.BaseControls
             }
 
             m_value = (string) listBox.SelectedItem;
+            m_button.Text = m_value;
 
             m_list.Visible = false;
             OnChanged(e);
