@@ -812,8 +812,9 @@ namespace com.precise.shared.BaseControls
 
         public void FillFromXml(XmlDocument xml, string DisplayColumn)
         {
-            // Clear empties only the list box and the text; Items and Count keep their earlier
-            // contents, so values from this XML are appended to them.
+            // Items is emptied here as well as the list box and the text, so the items match
+            // the rows read from this XML.
+            this.Items.Clear();
             this.Clear();
             m_rows = new Rows(xml);
             foreach (Row row in m_rows.getRows())
@@ -899,15 +900,18 @@ namespace com.precise.shared.BaseControls
             {
                 // The first item whose value equals the given value wins. With no match, nothing
                 // changes.
+                int index = 0;
                 foreach (Object obj in Items)
                 {
                     string currentValue = getItemValue(obj);
                     if (currentValue.Equals(value))
                     {
+                        this.SelectedIndex = index;
                         this.SelectedItem = obj;
                         this.Text = currentValue;
                         break;
                     }
+                    index++;
                 }
             }
         }
