@@ -207,9 +207,11 @@ namespace com.precise.shared.BaseControls
             if (this.Focused && m_drawFocus)
             {
                 
-                Pen borderDash = new Pen(Color.FromArgb(27, 49, 84), 1);
-                borderDash.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
-                e.Graphics.DrawRectangle(borderDash, 0, 0, this.Width - 1, this.Height - 1);
+                using (Pen borderDash = new Pen(Color.FromArgb(27, 49, 84), 1))
+                {
+                    borderDash.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
+                    e.Graphics.DrawRectangle(borderDash, 0, 0, this.Width - 1, this.Height - 1);
+                }
             }
 
             Color useColor = m_color;
@@ -233,7 +235,7 @@ namespace com.precise.shared.BaseControls
         /// </summary>
         protected virtual void DrawLabelText(Graphics graphics, String text, Font font, Color useColor, Rectangle rectangle)
         {
-            graphics.DrawString(text, font,  new SolidBrush(useColor), rectangle);
+            using (SolidBrush brush = new SolidBrush(useColor)) graphics.DrawString(text, font, brush, rectangle);
         }
 
         private void UpdateFontByType()
