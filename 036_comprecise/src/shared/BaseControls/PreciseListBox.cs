@@ -59,7 +59,8 @@ namespace com.precise.shared.BaseControls
             // With no items there is nothing to index, so default drawing is used instead.
             if (Items.Count == 0)
             {
-                OnDrawItem(e);
+                e.DrawBackground();
+                e.DrawFocusRectangle();
                 return;
             }
 
