@@ -85,9 +85,9 @@ namespace com.precise.shared.BaseControls
             if (m_drawBorder)
             {
                 Pen penGray = new Pen(m_borderColor);
-                // The rectangle follows the clip rectangle, not the client area, so a partial
-                // repaint draws the border around just the invalidated region.
-                e.Graphics.DrawRectangle(penGray, e.ClipRectangle.Left, e.ClipRectangle.Top, e.ClipRectangle.Width - 1, e.ClipRectangle.Height - 1);                
+                // The rectangle follows the client area, not the clip rectangle, so a partial
+                // repaint still draws one border around the whole control.
+                e.Graphics.DrawRectangle(penGray, this.ClientRectangle.Left, this.ClientRectangle.Top, this.ClientRectangle.Width - 1, this.ClientRectangle.Height - 1);                
             }
         }
     }
