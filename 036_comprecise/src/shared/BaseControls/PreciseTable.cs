@@ -182,6 +182,18 @@ namespace com.precise.shared.BaseControls
 			}
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if(disposing)
+			{
+				if(m_timerScroll != null)
+					m_timerScroll.Dispose();
+				if(m_timerAutoRefresh != null)
+					m_timerAutoRefresh.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
 		public void SetComplexColumn(string columnName)
 		{
 			PreciseTableColumnInfo ci = GetColumnInfo(columnName);
@@ -501,13 +513,19 @@ namespace com.precise.shared.BaseControls
 			Bitmap bitmapEmptyRow = new Bitmap(width, rowHeight);
 			Graphics graphicsEmptyRow = Graphics.FromImage(bitmapEmptyRow);
 
-			graphicsEmptyRow.FillRectangle(new SolidBrush(COLOR_ODD), rec);
+			using(SolidBrush brushOdd = new SolidBrush(COLOR_ODD))
+			{
+				graphicsEmptyRow.FillRectangle(brushOdd, rec);
+			}
 
 			// draw odd
 			Bitmap bitmapEmptyRowAlt = bitmapEmptyRow.Clone() as Bitmap;
 			Graphics graphicsEmptyRowAlt = Graphics.FromImage(bitmapEmptyRowAlt);
 
-			graphicsEmptyRowAlt.FillRectangle(new SolidBrush(COLOR_EVEN), rec);
+			using(SolidBrush brushEven = new SolidBrush(COLOR_EVEN))
+			{
+				graphicsEmptyRowAlt.FillRectangle(brushEven, rec);
+			}
 
 			bool isFirstCell = true;
 			int startX = 0;
@@ -559,6 +577,13 @@ namespace com.precise.shared.BaseControls
 				e.Graphics.DrawLine(penLower, new Point(0, bottomLocation), new Point(X - 1, bottomLocation));
 			}
 			e.Graphics.DrawLine(penLower, new Point(0, 0), new Point(0, Height - 1));
+
+			penLower.Dispose();
+			pen.Dispose();
+			graphicsEmptyRow.Dispose();
+			graphicsEmptyRowAlt.Dispose();
+			bitmapEmptyRow.Dispose();
+			bitmapEmptyRowAlt.Dispose();
 		}
 
 		private void DrawLineInEmptyRow(Graphics graphics, Pen pen, int positionInRow, int rowHeight) 
@@ -810,9 +835,8 @@ namespace com.precise.shared.BaseControls
 			PreciseTableColumnInfo ci = GetColumnInfo(ColumnName);
 			
 			// Automatic columns toggle the stored value before the handler runs and even if no
-			// handler is set, so the handler sees the new state; disabled rows are not checked for
-			// this toggle.
-			if(isAutomaticCheckbox(ColumnName))
+			// handler is set, so the handler sees the new state; disabled rows are not toggled.
+			if(isAutomaticCheckbox(ColumnName) && !IsDisabled(RowIndex, ColumnName))
 			{
 				AutomaticCheckboxRowClickHandle(ColumnName, RowIndex);
 			}
@@ -1489,6 +1513,8 @@ namespace com.precise.shared.BaseControls
 
 		private string GetFormatedDateTime(string value)
 		{
+			if(value == "")
+				return "";
 			double millis = Convert.ToDouble(value);
 			DateTime date = BASE_TIME.AddMilliseconds(millis); 
 			string result = date.ToString("MMM dd,yyyy HH:mm");
