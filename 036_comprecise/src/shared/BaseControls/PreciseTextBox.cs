@@ -65,10 +65,10 @@ namespace com.precise.shared.BaseControls
         public const string REGEX_NUMBER_3_DIGITS = @"^[0-9]{0,3}$";
         public const string REGEX_NUMBER = @"^[0-9]+$";
         /// <summary>
-        /// Anchors bind only to each alternative, so a single digit 3-9 at the start or any
-        /// multi-digit number without a leading zero both match.
+        /// Anchors apply to the whole group, so only a single digit 3-9 or a multi-digit number
+        /// without a leading zero matches.
         /// </summary>
-        public const string REGEX_NUMBER_3_OR_BIG = @"^[3-9]|[1-9][0-9]+$";
+        public const string REGEX_NUMBER_3_OR_BIG = @"^([3-9]|[1-9][0-9]+)$";
         /// <summary>
         /// Accepts 1 to 65535 with no leading zeros; 0 is rejected.
         /// </summary>
