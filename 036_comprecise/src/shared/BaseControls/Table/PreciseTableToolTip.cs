@@ -48,6 +48,7 @@ namespace com.precise.shared.BaseControls.Table
             m_timer.Interval	= 200;
             m_timer.Tick		+= new EventHandler(m_timer_Tick);
             m_timer.Start();
+            m_table.Disposed += new EventHandler(m_table_Disposed);
 
             // The grid's built-in cell tooltips are turned off so they do not show alongside this
             // HTML tooltip.
@@ -62,6 +63,13 @@ namespace com.precise.shared.BaseControls.Table
         private void m_table_RowsSelectionChanged(int[] RowsIndex)
         {
             HideTooltip();
+        }
+
+        private void m_table_Disposed(object sender, EventArgs e)
+        {
+            m_timer.Stop();
+            m_timer.Dispose();
+            m_tooltip.Dispose();
         }
 
         /// <summary>
@@ -246,7 +254,9 @@ namespace com.precise.shared.BaseControls.Table
             m_tooltip.Visible		= false;
             // The browser control is removed from the owner form on each hide and added back on
             // each show.
-            m_table.GetOwner().Controls.Remove(m_tooltip);
+            Form owner = m_table.GetOwner();
+            if (owner != null)
+                owner.Controls.Remove(m_tooltip);
             HideCopyList();
         }
 
@@ -318,6 +328,7 @@ namespace com.precise.shared.BaseControls.Table
             
             m_tooltip.DocumentText = text;
 
+            m_tooltip.DocumentCompleted -= new WebBrowserDocumentCompletedEventHandler(m_tooltip_DocumentCompleted);
             m_tooltip.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(m_tooltip_DocumentCompleted);
 
             // The tooltip is sized and placed in DocumentCompleted. Here it is only positioned
