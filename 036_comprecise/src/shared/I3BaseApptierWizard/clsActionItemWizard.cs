@@ -192,6 +192,7 @@ namespace com.precise.shared.I3BaseApptierWizard
             // Items are stacked from this origin, and it must be reset on every show or a revisit
             // would place new items below the old ones.
             itemPos = new Point(5, 5);
+            cleanitemsPanel();
             // Layout is recomputed on each show because the step width is only known once the
             // wizard has sized it.
             setActionButtonsLocation();
@@ -402,10 +403,15 @@ namespace com.precise.shared.I3BaseApptierWizard
                 Thread.Sleep(10);
             }
             if (brws.Document == null)
+            {
+                brws.Dispose();
                 return System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(actionItemText, "<[^>]*>", ""));
+            }
             HtmlElement element = brws.Document.CreateElement("BODY");
             element.InnerHtml = actionItemText;
-            return element.InnerText;
+            string text = element.InnerText;
+            brws.Dispose();
+            return text;
         }
 
         /// <summary>
@@ -567,6 +573,13 @@ namespace com.precise.shared.I3BaseApptierWizard
         /// </summary>
         private void cleanitemsPanel()
         {
+            for (int i = itemsPanel.Controls.Count - 1; i >= 0; i--)
+            {
+                I3ActionItem item = (I3ActionItem)itemsPanel.Controls[i];
+                item.OnReady -= new I3ActionItem.ActionItemReady(item_OnReady);
+                item.OnActionChecked -= new I3ActionItem.ActionItemChecked(item_OnActionChecked);
+                item.Dispose();
+            }
             itemsPanel.Controls.Clear();
             itemPos = new Point(5, 5);
         }
