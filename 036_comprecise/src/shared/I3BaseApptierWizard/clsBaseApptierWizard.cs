@@ -301,7 +301,7 @@ namespace com.precise.shared.I3BaseApptierWizard
         {
             StopPings();
             // The flag is set before End so a reentrant close does not send the end request again.
-            if (!bCloseWithoutSendEndRequest)
+            if (!bCloseWithoutSendEndRequest && m_ping != null)
             {
                 bCloseWithoutSendEndRequest = true;
                 m_ping.End(new ParallelPing.ParallelEndCallback(callbackParallelEnd));
@@ -484,7 +484,10 @@ namespace com.precise.shared.I3BaseApptierWizard
         public void StopPings()
         {
             // End with a null callback stops pinging without the process exit done on form close.
-            m_ping.End(null);
+            if (m_ping != null)
+            {
+                m_ping.End(null);
+            }
         }
     }
 }
