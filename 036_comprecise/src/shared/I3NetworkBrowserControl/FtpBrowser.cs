@@ -144,11 +144,14 @@ namespace com.precise.shared.I3NetworkBrowserControl
 
 
                 // A listing line starting with 'l' is a symbolic link. The path uses the text
-                // after " -> ", so an entry "x -> /data" under "/" gives "//data".
+                // after " -> ", as is when absolute, else relative to the current folder.
                 if (strDirEntry.IndexOf('l') == 0)
                 {
                     strLinkOf = strDirEntry.Substring((strDirEntry.IndexOf(" -> ") + 4));
-                    strPath += strLinkOf;
+                    if (strLinkOf.StartsWith("/"))
+                        strPath = strLinkOf;
+                    else
+                        strPath += strLinkOf;
 
 
                     strFileName = strFileName.Substring(strFileName.LastIndexOf('/') + 1);
