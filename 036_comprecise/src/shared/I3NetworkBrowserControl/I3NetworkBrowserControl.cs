@@ -275,8 +275,7 @@ namespace com.precise.shared.I3NetworkBrowserControl
             this.Nodes.Add(rootNode);
 
             Cursor.Current = clsUtils.getWaitCursor();
-            if (FtpBrowser1 == null)
-                FtpBrowser1 = new FtpBrowser(servername, username, password);           
+            FtpBrowser1 = new FtpBrowser(servername, username, password);
             // As with the agent browser, null means the root could not be listed, and false is
             // returned.
             ArrayList childArray = FtpBrowser1.getChildItemsFromNodeSorted(rootNode, m_bShowFiles, m_filter);
@@ -444,6 +443,11 @@ namespace com.precise.shared.I3NetworkBrowserControl
                         if (clsUtils.equalsIgnoreCase(fileItem1.DisplayName, sPath[i]))
                         {
                             selectedNode = selectedNode.Nodes[j];
+                            if (fileItem1.fileType == "File")
+                            {
+                                //the folder isn't existant
+                                break;
+                            }
                             childArray = RemoteAccessBrowser1.getChildItemsFromNodeSorted(selectedNode, m_bShowFiles, m_filter);
                             this.AddTreeFileItemsArray(selectedNode, childArray);
                             selectedNode.FirstNode.Remove();
@@ -614,7 +618,6 @@ namespace com.precise.shared.I3NetworkBrowserControl
                         Cursor.Current = clsUtils.getWaitCursor();
                         // Repainting is suspended while the children are added.
                         this.BeginUpdate();
-                        e.Node.FirstNode.Remove();
                         FileItem objItem = (FileItem)e.Node.Tag;
                         clsLogger.log("I3NetworkBrowserControl:treeView_AfterExpand() item name: " + objItem.DisplayName + ", item path: " + objItem.Path, clsLogger.LogLevels.Info);
                         ArrayList arrayList = null;
@@ -635,6 +638,7 @@ namespace com.precise.shared.I3NetworkBrowserControl
                                 arrayList = I3AgentBrowser1.getChildItemsFromNodeSorted(e.Node, m_bShowFiles, m_filter);
                                 break;
                         }
+                        e.Node.FirstNode.Remove();
                         if (arrayList != null)
                             AddTreeFileItemsArray(e.Node, arrayList);
                         this.EndUpdate();
@@ -647,6 +651,8 @@ namespace com.precise.shared.I3NetworkBrowserControl
             catch (Exception ex)
             {
                 clsLogger.log("I3NetworkBrowserControl:treeView_AfterExpand() failed in catch block", clsLogger.LogLevels.Severe, ex);
+                this.EndUpdate();
+                Cursor.Current = Cursors.Default;
                 return;
             }
         }// end treeView_AfterExpand
