@@ -54,6 +54,10 @@ namespace com.precise.shared.ad_installer_toolkit
 		/// </summary>
 		private static String escapePassword(String password, OSType osType)
 		{
+			if (password == null)
+			{
+				return escapedoubleQuote("", osType);
+			}
 			return escapedoubleQuote(password.Replace("%", "%%"), osType);
 		}
 		
@@ -248,8 +252,7 @@ namespace com.precise.shared.ad_installer_toolkit
 				, clsLogger.LogLevels.Info);
 
 
-			// escapePassword calls Replace on the password, so a null dbPassword throws before the
-			// command runs.
+			// escapePassword sends a null dbPassword as an empty quoted argument.
 			AbstractCmd cmd = CommandFactory.createSqlInstanceDetailsCmd(pwHostname, osType, pwUser, pwPassword);
 			cmd.addParam("INSTANCE NAME", escapedoubleQuote(instanceName, osType));
 			cmd.addParam("DB USER", dbUser);
