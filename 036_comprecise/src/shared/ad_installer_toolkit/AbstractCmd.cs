@@ -78,7 +78,7 @@ namespace com.precise.shared.ad_installer_toolkit
             String result = args;
             foreach (DictionaryEntry entry in m_params)
             {
-                result = result.Replace("${" + entry.Key.ToString() + "}", entry.Value.ToString());
+                result = result.Replace("${" + entry.Key.ToString() + "}", Convert.ToString(entry.Value));
             }
             return result;
         }
