@@ -17,7 +17,7 @@ namespace com.precise.shared.ad_installer_toolkit
         private static int s_count = 0;
         public cppiWrapper _cppiCtrl;
         private int _myCount;
-        private static bool s_answerSynch = false;
+        private bool s_answerSynch = false;
 
         public CPPISession(string hostname, string user, string password) :
             base(hostname, OSType.Windows, user, password)
