@@ -12,16 +12,19 @@ namespace com.precise.shared.ad_installer_toolkit {
 		private const int SESSION_TIMEOUT = 300000;
 		private static bool timer_ran = false;
 		private static Hashtable m_sessions;
+		private static System.Timers.Timer m_timer;
 
 		// Prepares the session closing timer, the static CTOR is called
 		// only once the first time the class is used.
 		static SessionPool() {
 			m_sessions = new Hashtable();
 
-			// The timer's Enabled is never set here, so the shown code does not start it.
+			// The timer is kept in a static field and enabled here.
 			var timer = new System.Timers.Timer();
 			timer.Elapsed += new System.Timers.ElapsedEventHandler(CloseOldSessionsTimer);
 			timer.Interval = TIMER_WAIT;
+			m_timer = timer;
+			timer.Enabled = true;
 		}
 
 		/// <summary>
@@ -98,8 +101,12 @@ namespace com.precise.shared.ad_installer_toolkit {
 		/// </summary>
 		public static void returnSession(AbstractSession session) {
 			Pair<String, String> key = _getSessionKey(session);
-			// Hashtable.Add throws if the key is already present, so returning a session whose key
-			// is still in the pool fails.
+			// If a session with the same key is already pooled, the returned one is closed instead.
+			if (m_sessions.ContainsKey(key)) {
+				if (session.IsOpen)
+					session.physicalCloseSession();
+				return;
+			}
 			m_sessions.Add(key, session);
 		}
 
@@ -108,8 +115,7 @@ namespace com.precise.shared.ad_installer_toolkit {
 		/// pool, all the sessions whose timeout has elapsed.
 		/// </summary>
 		public static void CloseOldSessionsTimer(object source, System.Timers.ElapsedEventArgs e) {
-			// Only the first timer tick runs the cleaner; every later tick returns at once because
-			// timer_ran stays true.
+			// A tick that arrives while the cleaner is still running returns at once.
 			if (!timer_ran) {
 				timer_ran = true;
 			} else return;
@@ -119,6 +125,8 @@ namespace com.precise.shared.ad_installer_toolkit {
 				_closeSessions(true);
 			} catch (Exception ex) {
 				clsLogger.log("Session Timer: Couldn't close old session.", clsLogger.LogLevels.Severe, ex);
+			} finally {
+				timer_ran = false;
 			}
 		}
 
