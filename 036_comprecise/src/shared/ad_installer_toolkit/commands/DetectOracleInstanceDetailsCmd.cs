@@ -96,7 +96,8 @@ namespace com.precise.shared.ad_installer_toolkit.commands
                 placeHolder = "./";
             }
             result = m_session.execute(placeHolder +  "or_details_verify_sysdba." + ext, parseParams(DETECT_COMMAND_ARGUMENT));
-            result = result.Replace(getParamValue("DB PASSWORD"), "*****");
+            if (!String.IsNullOrEmpty(getParamValue("DB PASSWORD")))
+                result = result.Replace(getParamValue("DB PASSWORD"), "*****");
             if (result.IndexOf("ORA-01017") > -1)
             {
                 return "ERROR Invalid username/password, logon denied";
