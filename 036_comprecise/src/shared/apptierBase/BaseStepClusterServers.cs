@@ -305,8 +305,12 @@ namespace com.precise.shared.apptierBase
         /// </summary>
         private void MoveServer(PreciseTable table, bool MoveRight)
         {
-            // Assumes a row is selected; HandleButtons enables the button only when the table has
-            // rows, not when one is selected.
+            // HandleButtons enables the button only when the table has rows, not when one is
+            // selected, so a click with no selected row does nothing.
+            if (table.SelectedRows.Count == 0)
+            {
+                return;
+            }
             int rowSelected = table.SelectedRows[0].Index;
 
             string serverId = table.GetCellValue(rowSelected, SERVER_ID);
