@@ -239,7 +239,8 @@ namespace com.precise.shared.apptierBase
 
             if (recommend == null)
             {
-                SkeepCurrentStep();
+                if (!m_isCluster)
+                    SkeepCurrentStep();
             }
             else
             {
