@@ -10,6 +10,7 @@ using com.precise.shared.progressRequest;
 using com.precise.shared.resource;
 using com.precise.shared.utils;
 using System.Text;
+using System.Security;
 
 namespace com.precise.shared.apptierBase
 {
@@ -228,7 +229,7 @@ namespace com.precise.shared.apptierBase
 		}
 
 		/// <summary>
-		/// The value is added without escaping, so quotes or angle brackets in it change the XML;
+		/// The value is escaped for use in an XML attribute;
 		/// only the name is checked for empty.
 		/// </summary>
 		public void AddParameter(string name, string value)
@@ -237,7 +238,7 @@ namespace com.precise.shared.apptierBase
 			{
 				throw new Exception("name cannot be empty");
 			}
-            this.m_parameters+="<parameter name=\"" + name + "\" value =\"" + value + "\" />\n";
+            this.m_parameters+="<parameter name=\"" + name + "\" value =\"" + SecurityElement.Escape(value) + "\" />\n";
 		}
 
 		//adds a complex parameter which contains a sequence of smaller parameters, one per list item
@@ -263,7 +264,7 @@ namespace com.precise.shared.apptierBase
 			{
 				// Only the first column of each row is sent; the other columns are dropped.
 				string subElementValue = list.Items[i].Text.ToString();	//the content uses the first column only
-				content.Append("<parameter " + subElementName + "=\"" + subElementValue + "\" />\n");
+				content.Append("<parameter " + subElementName + "=\"" + SecurityElement.Escape(subElementValue) + "\" />\n");
 			}
 
 			//calls the extended method
@@ -290,7 +291,7 @@ namespace com.precise.shared.apptierBase
 				string subElementValue = list.Items[i].Text;
 				// Each row must have at least two columns, or SubItems[1] throws.
 				string subItemValue	   = list.Items[i].SubItems[1].Text;
-				content.Append("<parameter " + subElementName + "=\"" + subElementValue + "\" " + subItemName + "=\"" + subItemValue + "\" />\n");
+				content.Append("<parameter " + subElementName + "=\"" + SecurityElement.Escape(subElementValue) + "\" " + subItemName + "=\"" + SecurityElement.Escape(subItemValue) + "\" />\n");
 			}
 
 			//calls the extended method
