@@ -332,6 +332,11 @@ namespace com.precise.shared.clsAPMTelnetHandler
 
                 PssTelnetCtrl.RemoteHost = strServerName;
                 PssTelnetCtrl.Timeout = timeOut;
+                bTelnetLogin = false;
+                bTelnetLoginFailed = false;
+                m_readyForNextStep = false;
+                m_isPasswordSent = false;
+                m_lastDataInWithoutEcho = "";
                 PssTelnetCtrl.Connected = true;
                 int i = 1;
                 bool blnTimeout = false;
