@@ -302,6 +302,11 @@ namespace com.precise.shared.clsI3BAInstallerUnix
             {
                 return "OSF1";
             }
+            // Checked last: a telnet shell's echo of the uname command line holds "s390" on any system.
+            if (strOS.IndexOf("S390") != -1)
+            {
+                return "s390";
+            }
             return "";
         }
         #endregion OS details
