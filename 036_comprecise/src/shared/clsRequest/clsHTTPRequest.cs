@@ -206,19 +206,18 @@ namespace com.precise.shared.clsRequest
         #endregion
         private void errorHandler(Exception ex)
         {
-            // Error code 99 is used. The exception message is inserted unescaped into both the
+            // Error code 99 is used. The exception message is inserted XML-escaped into both the
             // description and the attribute value.
             if (IgnoreError == true) m_response = "";
             else
-                m_response = "<response><error><code>" + SEND_ERROR + "</code><description>" + ex.Message + 
-                    "</description><parameters><parameter name='details' value='" + ex.Message + "'/></parameters></error></response>";
+                m_response = "<response><error><code>" + SEND_ERROR + "</code><description>" + System.Security.SecurityElement.Escape(ex.Message) + 
+                    "</description><parameters><parameter name='details' value='" + System.Security.SecurityElement.Escape(ex.Message) + "'/></parameters></error></response>";
 
             clsLogger.log("Exception occur in clsHTTPRequest", clsLogger.LogLevels.Warning, ex);
-            // Listeners receive an empty string and an empty service id, not m_response, so they
-            // must read Response to see the error. m_header still holds the previous response's
-            // headers.
+            // Listeners receive m_response and an empty service id. m_header still holds the
+            // previous response's headers.
             if (this.OnReadyStatusChange != null)
-                this.OnReadyStatusChange(string.Format(@""), "", m_header);
+                this.OnReadyStatusChange(m_response, "", m_header);
         }
 
         #endregion
