@@ -20,6 +20,7 @@ namespace com.precise.shared.ftphandler
         public delegate void DirListCallback(string strDirEntry, string strFileName, bool blnIsDir, long lFileSize, string strFileTime);
         IclsFTPHandler ftpHandler;
         bool bSwitchFTPReference = false;
+        bool bFallbackOpened = false;
 
         UpdateProgressCallback ProgressCallback = null;
         DirListCallback dirListCallback = null;
@@ -96,7 +97,7 @@ namespace com.precise.shared.ftphandler
                     throw;
                 }
             }
-            return true;
+            return bFallbackOpened;
         }
         public void TransferFiles(String FileNameToCopy, String localPath, String remotePath)
         {
@@ -154,7 +155,7 @@ namespace com.precise.shared.ftphandler
             {
                 ftpHandler = new clsAPMFTPHandler(strServerName, strUserName, strPassword, responseCallback);
             }
-            OpenConnection();
+            bFallbackOpened = OpenConnection();
         }
     }
 }
