@@ -127,7 +127,14 @@ namespace com.precise.shared.httpfiletransfer
 
             ftc.SendFromFile(LocalFilePath, "");
 
-            return (clsMessage.ShowErrorIfRequired(ftc.ResponseText, caller));
+            bool result = clsMessage.ShowErrorIfRequired(ftc.ResponseText, caller);
+            if (completeCallback != null)
+            {
+                // The callback runs on the worker thread, not the UI thread; result is true when an
+                // error was shown.
+                completeCallback(!result);
+            }
+            return result;
         }
 
         
@@ -359,12 +366,8 @@ namespace com.precise.shared.httpfiletransfer
                 response.Close();
                 m_responseText = responseText;
                 clsLogger.log("file transfer response: " + responseText, clsLogger.LogLevels.Fine);
-                //if tiggered - send transfer finished to the form
-                if (m_completeCallback != null)
-                {
-                    // The callback runs on the worker thread, not the UI thread.
-                    m_completeCallback(true);
-                }
+                // On success the callback is given the outcome by the caller once the
+                // response text has been checked.
 
             }
             catch (Exception ex)
