@@ -281,10 +281,17 @@ namespace com.precise.shared.message
 		///    <returns></returns>
 		private String Show(Form owner)
 		{
+			if (owner != null && owner.InvokeRequired)
+			{
+				// Move to the owner's UI thread before taking the lock, so no thread holds the
+				// lock while it waits for the UI thread.
+				ShowCallback tmpShow = new ShowCallback(Show);
+				object res = owner.Invoke(tmpShow, new object[] { owner });
+				return res == null ? null : res.ToString();
+			}
 			lock (m_locker) 
 			{
-				// If the owner's UI thread is itself waiting on this lock, the Invoke in
-				// ShowLocked deadlocks.
+				// Callers reach this point on the owner's UI thread, or with no owner.
 				return ShowLocked(owner);
 			}
 		}
