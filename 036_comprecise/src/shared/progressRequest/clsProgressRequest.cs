@@ -180,10 +180,10 @@ namespace com.precise.shared.progressRequest
                 clsMessage.ShowError("12", new string[] { }, m_owner);
                 if (CallbackFunction != null)
                 {
-                    // ex.Message is inserted without escaping, so a message containing quotes or
-                    // angle brackets gives the callback malformed XML.
-                    string error = "<response><error><code>12</code><description>" + ex.Message + "</description><parameters>"
-                        + "<parameter name='details' value='" + ex.Message + "'/></parameters></error></response>";
+                    // ex.Message is escaped so that quotes or angle brackets in it keep the
+                    // callback's XML well formed.
+                    string error = "<response><error><code>12</code><description>" + System.Security.SecurityElement.Escape(ex.Message) + "</description><parameters>"
+                        + "<parameter name='details' value='" + System.Security.SecurityElement.Escape(ex.Message) + "'/></parameters></error></response>";
                     CallbackFunction.Invoke(error);
                 }
             }
