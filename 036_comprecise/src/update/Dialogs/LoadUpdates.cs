@@ -125,7 +125,7 @@ namespace com.precise.update.Dialogs
             
             // The directory check comes first because File.Exists is false for a directory, which
             // would otherwise show the wrong message.
-            if (new DirectoryInfo(txtPath.Text).Exists)
+            if (Directory.Exists(txtPath.Text))
             {
                 
                 // message - trying to upload a directory
