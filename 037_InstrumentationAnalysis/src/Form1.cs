@@ -37,6 +37,11 @@ namespace InstrumentationAnalysis
 		/// </summary>
 		private Hashtable objects = new Hashtable();
 
+		/// <summary>
+		/// keys here are class and method name pairs that had an end event over the limit
+		/// </summary>
+		private Hashtable slowMethods = new Hashtable();
+
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Button fileOpen;
 		private System.Windows.Forms.Label label2;
@@ -179,6 +184,9 @@ namespace InstrumentationAnalysis
 					return;
 				}
 			
+				objects.Clear();
+				slowMethods.Clear();
+
 				// Only end events count, using column 2 as the elapsed time, column 3 as category,
 				// column 5 as class, column 6 as event type and column 7 as method.
 				while ((line = reader.ReadLine()) != null)
@@ -211,6 +219,7 @@ namespace InstrumentationAnalysis
 
 						if (EventCategroy.Equals("Custom") && !targetClass.StartsWith("System"))
 						{
+							String slowKey = targetClass + "\t" + targetMethod;
 
 							// A class only enters the table once one of its methods is seen within
 							// the limit, and an existing method is removed on its first slow call.
@@ -225,10 +234,10 @@ namespace InstrumentationAnalysis
 									// we only want to collect the unimportant methods
 									if (EventTime > Form1.millisToCheck)
 									{
-										// After removal, a later fast call re-adds the method with
-										// count 1, since the table no longer remembers it was
-										// slow.
+										// The method is remembered as slow, so a later fast call
+										// does not add it again.
 										methods.Remove(targetMethod);
+										slowMethods[slowKey] = true;
 									}
 									else
 									{
@@ -241,18 +250,29 @@ namespace InstrumentationAnalysis
 								else
 								{
 									// A method first seen in a known class is added with count 1
-									// without checking its time.
-									methods.Add(targetMethod, 1);
+									// only if it was never over the limit.
+									if (EventTime <= Form1.millisToCheck && !slowMethods.ContainsKey(slowKey))
+									{
+										methods.Add(targetMethod, 1);
+									}
+									else
+									{
+										slowMethods[slowKey] = true;
+									}
 								}
 							}
 
 							else
 							{
-								if (EventTime <= Form1.millisToCheck)
+								if (EventTime <= Form1.millisToCheck && !slowMethods.ContainsKey(slowKey))
 								{
 									Hashtable methods = new Hashtable();
 									methods.Add(targetMethod, 1);
 									objects.Add(targetClass, methods);
+								}
+								else
+								{
+									slowMethods[slowKey] = true;
 								}
 							}
 						}
