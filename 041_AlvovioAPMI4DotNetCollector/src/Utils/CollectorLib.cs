@@ -303,10 +303,17 @@ internal sealed class CollectorLib
 				pipeStdIn);
 		}
 		// get the outputs and errors, if any
+		string errText = null;
+		System.Threading.Thread errThread = null;
+		if (pipeStderr)
+		{
+			errThread = new System.Threading.Thread(delegate() { errText = execCommand.StandardError.ReadToEnd(); });
+			errThread.Start();
+		}
 		if (pipeStdout)
 		{
-			// Stdout is read to its end before stderr, so a child that fills the stderr pipe while
-			// stdout is still open can block both processes.
+			// Stderr is drained on its own thread while stdout is read to its end, so neither pipe
+			// can fill up and block the child.
 			stdoutResult = execCommand.StandardOutput.ReadToEnd();
 			logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE,	
 				"Output Stream returned from "+procName+":",
@@ -315,15 +322,23 @@ internal sealed class CollectorLib
 
 		if (pipeStderr)
 		{
-			stderrResult = execCommand.StandardError.ReadToEnd();
+			errThread.Join();
+			stderrResult = errText;
 			logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE,
 				"Error Stream returned from "+procName+":",
 				stderrResult);
 		}
 
-		// The timeout is applied only after the output streams are fully read, and its result is
-		// ignored; if the child is still running, reading ExitCode throws.
-		if (timeout > 0)	execCommand.WaitForExit(timeout);
+		// The timeout is applied only after the output streams are fully read; a child still
+		// running when it elapses is killed.
+		if (timeout > 0)
+		{
+			if (!execCommand.WaitForExit(timeout))
+			{
+				execCommand.Kill();
+				execCommand.WaitForExit();
+			}
+		}
 			else execCommand.WaitForExit();
 
 		DateTime procTimeEnd =DateTime.Now;
@@ -455,8 +470,9 @@ internal sealed class CollectorLib
 		}
 
 		//Content compare
-		FileStream fs1 = new FileStream(filename1,FileMode.Open,FileAccess.Read);
-		FileStream fs2 = new FileStream(filename2,FileMode.Open,FileAccess.Read);
+		using (FileStream fs1 = new FileStream(filename1,FileMode.Open,FileAccess.Read))
+		using (FileStream fs2 = new FileStream(filename2,FileMode.Open,FileAccess.Read))
+		{
 
 		//Alloc buffers
 		Byte [] buff1 = new Byte[32768];
@@ -508,6 +524,7 @@ internal sealed class CollectorLib
 			//Preapre for next buffers read
 			buffFill1=buffFill1-minFill;
 			buffFill2=buffFill2-minFill;
+		}
 		}
 
 	}
@@ -660,11 +677,12 @@ internal sealed class CollectorLib
 		// Exceptions other than the three listed propagate to the caller.
 		int retCode = 0;
 		errorMsg="";
+		XmlTextReader r = null;
 		try
 		{
 			XmlSchemaCollection xscols = new XmlSchemaCollection();
 			xscols.Add(null,schemaFileName);
-			XmlTextReader r = new XmlTextReader(xmlFileName);
+			r = new XmlTextReader(xmlFileName);
 			// External resolution is turned off on both readers, so references in the XML are not
 			// fetched.
 			r.XmlResolver = null;
@@ -688,6 +706,10 @@ internal sealed class CollectorLib
 		{
 			errorMsg = found.Message;
 			retCode = 3;
+		}
+		finally
+		{
+			if (r != null) r.Close();
 		}
 		return retCode;
 	}
