@@ -154,9 +154,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
 			break;
 		    }
 
-		    // Frames are counted from this private method. The public overloads pass 1, which
-		    // selects the overload that called it.
-		    StackFrame stFrame = new StackFrame(skipFrames, true);
+		    // Frames are counted from the public overload that called this private method. The
+		    // public overloads pass 1, which selects the code that called the overload.
+		    StackFrame stFrame = new StackFrame(skipFrames + 1, true);
 		    // GetFileName returns null without debug symbols; concatenation then starts from an
 		    // empty string.
 		    string sourceFile = stFrame.GetFileName();
@@ -180,7 +180,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
 			i3Logger.log(sourceFile, stFrame.GetFileLineNumber(), i3LogLevel, resourceId, str, arg1, arg2, arg3);
 			break;
 		    case 4:
-			i3Logger.log(sourceFile, stFrame.GetFileLineNumber(), i3LogLevel, resourceId, str, arg1, arg2, arg4);
+			i3Logger.log(sourceFile, stFrame.GetFileLineNumber(), i3LogLevel, resourceId, str, arg1, arg2, arg3, arg4);
 			break;
 		    default:
 			i3Logger.log(sourceFile, stFrame.GetFileLineNumber(), i3LogLevel, resourceId, str);
@@ -191,7 +191,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
 		case LOG_TYPE.LOG_SIMPLE:
 		    // The mutex is named, so processes writing the same log file share it when they use
 		    // the same mutex name.
-		    using (Mutex mutex_obj = new Mutex(true, logFileMutexName))
+		    using (Mutex mutex_obj = new Mutex(false, logFileMutexName))
 		    {
 		    StreamWriter writer = null;
 		    bool bLocked = false;
@@ -214,7 +214,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
 			    writer.WriteLine("========================================");
 			    writer.WriteLine("Time\t:{0}", DateTime.Now);
 			    writer.WriteLine("Process\t:{0}", Process.GetCurrentProcess().MainModule.ModuleName);
-			    StackFrame stFrameLoc = new StackFrame(skipFrames, true);
+			    StackFrame stFrameLoc = new StackFrame(skipFrames + 1, true);
 			    System.Reflection.MethodBase methodLoc = stFrameLoc.GetMethod();
 			    if (methodLoc != null)
 			    {
