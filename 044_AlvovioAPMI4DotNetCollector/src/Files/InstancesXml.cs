@@ -255,9 +255,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 							instanceData.parameter = Convert.ToString(instanceNode.Attributes["parameter"].Value).Trim();
 						}
 
-						// type is read without a null check, so an instance element that lacks a
-						// type attribute throws and aborts the load.
-						instanceData.type = Convert.ToString(instanceNode.Attributes["type"].Value).Trim();
+						// An instance element that lacks a type attribute gets an empty type.
+						instanceData.type = GetAttributeValue(instanceNode, "type").Trim();
 						
 						if (instanceNode.Attributes["enabled"]!=null) 
 						{
@@ -390,13 +389,18 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 		}
 
 		/// <summary>
-		/// The removal loops below remove nodes while iterating the node list taken at load time.
-		/// Entries added since the last Load are not checked against.
+		/// AddInstance checks a copy of the current child elements, including entries added since
+		/// the last Load; DeleteInstance reads the node list again before it iterates it.
 		/// </summary>
 		internal static void AddInstance(string instanceName, string instanceId, string processName, string path, string instanceType, string parameter,  bool enabled)
 		{	
 			// delete existing instance
-			foreach (XmlNode instance in instancesXmlNodeList)
+			ArrayList currentInstances = new ArrayList();
+			foreach (XmlNode node in instancesXmlDoc.DocumentElement.SelectNodes("child::*"))
+			{
+				currentInstances.Add(node);
+			}
+			foreach (XmlNode instance in currentInstances)
 			{
 				// An element without a name attribute throws a NullReferenceException here.
 				string name = Convert.ToString(instance.Attributes["name"].Value).Trim();
@@ -459,6 +463,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 		{
 			// Every element with a matching name is removed, including duplicates. Nothing is
 			// removed from the hashes until the next Load.
+			instancesXmlNodeList = instancesXmlDoc.DocumentElement.SelectNodes("child::*");
 			foreach (XmlNode instance in instancesXmlNodeList)
 			{
 				string name = Convert.ToString(instance.Attributes["name"].Value).Trim();
