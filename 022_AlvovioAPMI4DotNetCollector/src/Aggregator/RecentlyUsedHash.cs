@@ -67,7 +67,13 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 
 		public ICollection Values
 		{
-			get {return Dictionary.Values;}
+			get
+			{
+				ArrayList values = new ArrayList(Dictionary.Count);
+				foreach (DoubleLinkedList.LinkItem linkitem in Dictionary.Values)
+					values.Add(linkitem.Item);
+				return values;
+			}
 		}
 
 		public void Add(object key, object value)
