@@ -822,10 +822,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Protocol
 		private int eventsCount;
 		private int afterHeaderOffset;
 		/// <summary>
-		/// This field is static, so every DataBuffer instance shares one array. Each constructor
-		/// replaces it, and the locks below all use the same SyncRoot.
+		/// Per instance, so each buffer owns its own array.
 		/// </summary>
-		private static byte[] bufferBytes;
+		private byte[] bufferBytes;
 		private int bufferSize;
 
 		public byte[] Buffer
