@@ -866,16 +866,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 
                 // <attributes max-memory-usage-threshold> optional
                 XmlNode statsMaxMemoryUsageNode = statsCollectorNode.SelectSingleNode("child::max-memory-usage-threshold");
-                // A missing <max-memory-usage-threshold> inside <stats-collector> sets the value
-                // to 0, not the default of 100; the default survives only when <stats-collector>
-                // itself is absent.
-                statsMaxMemoryUsage = statsMaxMemoryUsageNode != null ? System.Convert.ToInt32(statsMaxMemoryUsageNode.InnerText) : 0;
+                // A missing <max-memory-usage-threshold> leaves the value unchanged (100 by default).
+                statsMaxMemoryUsage = statsMaxMemoryUsageNode != null ? System.Convert.ToInt32(statsMaxMemoryUsageNode.InnerText) : statsMaxMemoryUsage;
                 
                 // <attributes max-cpu-usage> optional
                 XmlNode statsMaxCpuUsageNode = statsCollectorNode.SelectSingleNode("child::max-cpu-usage");
-                // Same rule as the memory threshold: with <stats-collector> present but no
-                // <max-cpu-usage>, the value becomes 0 rather than 50.
-                statsMaxCPU_Usage = statsMaxCpuUsageNode != null ? System.Convert.ToInt32(statsMaxCpuUsageNode.InnerText) : 0;
+                // Same rule as the memory threshold: a missing <max-cpu-usage> leaves the value
+                // unchanged (50 by default).
+                statsMaxCPU_Usage = statsMaxCpuUsageNode != null ? System.Convert.ToInt32(statsMaxCpuUsageNode.InnerText) : statsMaxCPU_Usage;
 
                 // <disable-perf> optional
                 XmlNode statsDisablePerfNode = statsCollectorNode.SelectSingleNode("disable-perf");
