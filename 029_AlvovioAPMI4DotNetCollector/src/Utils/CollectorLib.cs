@@ -346,10 +346,17 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils {
                 		"Sending input stream to "+procName+":",pipeStdIn);  
             }
             
+            string errText=null;
+            Thread errThread=null;
+            if (pipeStderr==true)
+            {
+            	errThread=new Thread(delegate() { errText=p.StandardError.ReadToEnd(); });
+            	errThread.Start();
+            }
             if (pipeStdout==true)
             {
-            	// Stdout is read fully before stderr, so a child that fills the stderr pipe while
-            	// stdout is still open blocks both sides when both are piped.
+            	// Stderr is drained on its own thread while stdout is read fully, so neither pipe
+            	// can fill up and block the child.
             	stdoutResult=p.StandardOutput.ReadToEnd();   	    
             	logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE,
                 		"Output Stream returned from "+procName+":",stdoutResult);  
@@ -357,16 +364,21 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils {
             
             if (pipeStderr==true)
             {
-            	stderrResult=p.StandardError.ReadToEnd();
+            	errThread.Join();
+            	stderrResult=errText;
             	logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE,
                 		"Error Stream returned from "+procName+":",stderrResult);  
             }
 
             // The timeout only bounds the final wait. The ReadToEnd calls above already block
-            // until the child closes its output.
+            // until the child closes its output. A child still running when it elapses is killed.
             if (timeout>0)
             {
-                p.WaitForExit(timeout);
+                if (!p.WaitForExit(timeout))
+                {
+                    p.Kill();
+                    p.WaitForExit();
+                }
             }
             else
             {
@@ -376,7 +388,6 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils {
             processDuration=timeStampEnd-timeStampStart;
             logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE,procName + 
                 	" exit code="+p.ExitCode);  
-            // ExitCode throws if the child is still running after a timed-out wait.
             return(p.ExitCode);
         }
 
@@ -722,13 +733,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils {
             // missing file. Other exceptions reach the caller.
             int retVal=0;
             errorMsg="";
+            XmlTextReader reader=null;
             try
             {
                 XmlSchemaCollection xmlSchemas=new XmlSchemaCollection();
 
                 xmlSchemas.Add(null,schemaFileName);
 
-                XmlTextReader reader=new XmlTextReader(xmlFileName);
+                reader=new XmlTextReader(xmlFileName);
                 // A null resolver stops external entities and DTDs from being fetched while the
                 // instance file is read.
                 reader.XmlResolver=null;
@@ -760,6 +772,13 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils {
             {
             	errorMsg=ex.Message;
              	retVal=3;
+            }
+            finally
+            {
+                if (reader!=null)
+                {
+                    reader.Close();
+                }
             }
             return retVal;
         }
