@@ -272,9 +272,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                     		}          		
                     	}
                 										
-                        // skipFrames 1 points to the public overload. That overload is what the
-                        // file and line show, not the code that called it.
-                        StackFrame frame = new StackFrame(skipFrames, true);
+                        // skipFrames 1 points past the public overload, so the file and line
+                        // show the code that called it.
+                        StackFrame frame = new StackFrame(skipFrames + 1, true);
                         string sourceFullName = frame.GetFileName();
                         MethodBase method = frame.GetMethod();  
                         if (method != null)
@@ -307,12 +307,11 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                                 		str, arg1, arg2, arg3);                           
                                 break;
                             }
-                            // arg3 is not passed on in the four-argument case.
                             case 4:
                             {
                             	i3Logger.log(sourceFullName, frame.GetFileLineNumber(), 
                                 		logger_level, resourceId, 
-                                		str, arg1, arg2, arg4);   
+                                		str, arg1, arg2, arg3, arg4);   
                                       
                                 break;
                             }
@@ -330,9 +329,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                     
                     case LOG_TYPE.LOG_SIMPLE:
                     {
-                        // Asks for initial ownership and then waits again. The wait count may then
-                        // not match the single ReleaseMutex below.
-                        Mutex fileMutex= new Mutex(true, logFileMutexName);
+                        // No initial ownership is asked for; the WaitOne below takes the mutex.
+                        Mutex fileMutex= new Mutex(false, logFileMutexName);
 
                     	// use the mutex to lock the file
                         try
@@ -364,7 +362,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
         	                        fp.WriteLine("========================================");
                 	                fp.WriteLine("Time\t:{0}", DateTime.Now);
                         	        fp.WriteLine("Process\t:{0}", Process.GetCurrentProcess().MainModule.ModuleName);
-                            	    StackFrame frame = new StackFrame(skipFrames, true);
+                            	    StackFrame frame = new StackFrame(skipFrames + 1, true);
                                 	MethodBase method = frame.GetMethod();  
                                 	if (method != null)
                                 	{
@@ -399,8 +397,6 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                         {
                         	if (fileMutex!=null)
                         	{
-                        		// Closing the handle does not release ownership, so initial
-                        		// ownership that was not released stays with this thread.
                         		fileMutex.Close();
                         	}
                         }
