@@ -354,9 +354,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 							instData.parameter = Convert.ToString(singleInstanceXmlNode.Attributes["parameter"].Value).Trim();
 						}
 
-						// type is read without a null check, so an entry that lacks it throws
-						// NullReferenceException and ends the load.
-						instData.type = Convert.ToString(singleInstanceXmlNode.Attributes["type"].Value).Trim();
+						// An entry that lacks a type attribute gets an empty type.
+						instData.type = GetAttributeValue(singleInstanceXmlNode, "type").Trim();
 			
 						if (singleInstanceXmlNode.Attributes["enabled"] != null)
 						{
@@ -506,8 +505,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 			string node_path;
 			string node_param;
 
-			// Iterates the node list built by Load, so nodes added here later are not checked
-			// again until the next Load. The name attribute is read without a null check.
+			// Iterates the current instance nodes, read again here so that nodes added or removed
+			// since Load are seen. The name attribute is read without a null check.
+			instancesXmlNodeList = instancesXmlDoc.DocumentElement.SelectNodes("child::*");
 			foreach (XmlNode singleInstanceXmlNode in instancesXmlNodeList)
 			{
 				fileName = Convert.ToString (singleInstanceXmlNode.Attributes["name"].Value).Trim();
@@ -559,6 +559,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 
 			// Removes every node whose trimmed name matches, not just the first. The in-memory
 			// hash tables are not updated.
+			instancesXmlNodeList = instancesXmlDoc.DocumentElement.SelectNodes("child::*");
 			foreach (XmlNode singleInstanceXmlNode in instancesXmlNodeList)
 			{
 				fileName = Convert.ToString (singleInstanceXmlNode.Attributes["name"].Value).Trim();
