@@ -340,6 +340,15 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                 inp.Close();
                 logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, "Sending input stream to " + procName + ":", pipeStdIn);
             }
+            string errText = null;
+            Thread errThread = null;
+            if (pipeStderr)
+            {
+                // Stderr is drained on its own thread while stdout is read, so neither pipe can
+                // fill up and block the child.
+                errThread = new Thread(delegate() { errText = newProc.StandardError.ReadToEnd(); });
+                errThread.Start();
+            }
             if (pipeStdout)
             {
                 // ReadToEnd blocks until the child closes the stream, so the timeout below only
@@ -350,13 +359,19 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
             }
             if (pipeStderr)
             {
-                stderrResult = newProc.StandardError.ReadToEnd();
+                errThread.Join();
+                stderrResult = errText;
                 logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.FINE, "Error Stream returned from " + procName + ":", stderrResult);
 
             }
             if (timeout > 0)
             {
-                newProc.WaitForExit(timeout);
+                // A child still running when the timeout elapses is killed.
+                if (!newProc.WaitForExit(timeout))
+                {
+                    newProc.Kill();
+                    newProc.WaitForExit();
+                }
             }
             else
             {
