@@ -93,7 +93,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
 
 		/// <summary>
 		/// argc tells how many of arg1..arg4 are meaningful; unused ones arrive as "". skipFrames
-		/// counts stack frames up from this method when locating the source of the message.
+		/// counts stack frames up from the public overload that called this method when locating
+		/// the source of the message, so 1 is the overload's caller.
 		/// </summary>
 		private void WriteToLog(int skipFrames, LOG_LEVEL logLevel, int resourceId, string str,int argc, string arg1, string arg2, string arg3, string arg4)
 		{
@@ -139,7 +140,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
 							break;
 					}
 					//Now, find out where the caller method is...
-					StackFrame sf = new StackFrame(skipFrames, true);
+					StackFrame sf = new StackFrame(skipFrames + 1, true);
 					string fileName = sf.GetFileName();
 					System.Reflection.MethodBase mb = sf.GetMethod();
 					// GetMethod can return null for the frame, so the class and method suffix is
@@ -205,7 +206,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
 							sw.WriteLine("========================================");
 							sw.WriteLine("Time\t:{0}", DateTime.Now);
 							sw.WriteLine("Process\t:{0}", Process.GetCurrentProcess().MainModule.ModuleName);
-							StackFrame sf = new StackFrame(skipFrames, true);
+							StackFrame sf = new StackFrame(skipFrames + 1, true);
 							System.Reflection.MethodBase mb = sf.GetMethod();
 							if(mb!=null)
 							{
