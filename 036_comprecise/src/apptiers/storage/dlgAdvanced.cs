@@ -53,6 +53,7 @@ namespace com.precise.apptiers.storage
             chkAsm.CheckedChanged += new EventHandler(chkAsm_CheckedChanged);
             chkGate.CheckedChanged += new EventHandler(chkGate_CheckedChanged);
             cmbAsmInstance.SelectedIndexChanged += new EventHandler(cmbAsmInstance_SelectedValueChanged);
+            AdvancedTab.Deselecting += new TabControlCancelEventHandler(AdvancedTab_Deselecting);
 
             // input validation
             this.cmbAsmPort.SetMaskRegularExpression("^(6553[0-5]|655[0-2]\\d|65[0-4]\\d\\d|6[0-4]\\d{3}|[1-5]\\d{4}|[1-9]\\d{0,3}|1)$");
