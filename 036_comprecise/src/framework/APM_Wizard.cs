@@ -798,6 +798,7 @@ namespace com.precise.framework
             catch (Exception exception)
             {
                 this.ProgressRequest = this.m_progressBackup;
+                this.m_copyRequestArrived = true;
                 clsLogger.log(exception.Message, clsLogger.LogLevels.Severe, exception);
             }
         }
