@@ -98,7 +98,7 @@ namespace com.precise.framework
 
             //Searching the data in the ResponseDiscoverDatabase row that matchs de selected database
             string xpath = "//responses/response/database/detected/rowset/row"
-                        + '[' + "database='" + I3ComboDatabase.Text + "']";
+                        + '[' + "database=" + FrmPwParameters.toXPathLiteral(I3ComboDatabase.Text) + "]";
 
             XmlNode row = ResponseDiscoverDatabase.SelectSingleNode(xpath);
 
