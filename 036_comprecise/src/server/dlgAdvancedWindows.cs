@@ -428,10 +428,13 @@ namespace com.precise.server
 
         private void FillElements()
         {
-            // With no saved response the method returns before PortRelatedEnabledLogic. The relay
-            // box then keeps its designer state of disabled.
+            // With no saved response the fields keep their designer defaults; only the relay and
+            // bind-address states are applied.
             if (strAdvancedResponse == null || strAdvancedResponse == "")
+            {
+                PortRelatedEnabledLogic();
                 return;
+            }
             //Parse XML
             XmlDocument response = new XmlDocument();
             response.LoadXml(strAdvancedResponse);
