@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Xml;
 using Alvovio.APM.I4DotNet.Collector.Aggregator;
 using Alvovio.APM.I4DotNet.Collector.Protocol;
 using Xunit;
@@ -34,6 +35,29 @@ namespace Collector.Tests
                 run.WaitForFile("products/dotnet/data/activity/sql", "sql_i3_*_Replay.xml", "<![CDATA[select * from items");
                 Assert.NotEmpty(Directory.GetFiles(run.Path2("products/dotnet/data/activity"), "activity_i3_*.xml_ok"));
                 Assert.True(File.Exists(run.Path2("products/dotnet/support/dncol/last_activity_i3_Replay-1_1_" + System.Net.Dns.GetHostName() + ".xml")));
+            }
+        }
+
+        [Fact]
+        public void ActivityCollector_KeepsAStatementHoldingACdataEndInItsText()
+        {
+            using (CollectorRun run = new CollectorRun("<instance name=\"Replay\" id=\"3\" process=\"replay.exe\" type=\"general\"/>",
+                "<aggregator><agginterval>2</agginterval><flush-wait-interval>0</flush-wait-interval></aggregator>"))
+            {
+                string aLogger = run.Path2("a_logger.log");
+                File.WriteAllLines(aLogger, new[] {
+                    "1000\tOther\tT5S0\tShop.Cart\tEventBegin\tAdd\t(int)\t \t\t\t",
+                    "1050\tDB\tT5S0\tSqlCommand\tEventBegin\tExecuteReader\t\tselect ']]>' from items\tshopdb\t\t",
+                    "1450\tDB\tT5S0\tSqlCommand\tEventEnd\tExecuteReader\t\tselect ']]>' from items\tshopdb\t\t",
+                    "1500\tOther\tT5S0\tShop.Cart\tEventEnd\tAdd\t(int)\t \t\t\t" });
+                run.Start("welsadex_dncol_act.exe", aLogger);
+
+                XmlDocument sqls = new XmlDocument();
+                sqls.LoadXml(run.WaitForFile("products/dotnet/data/activity/sql", "sql_i3_*_Replay.xml", "from items"));
+                Assert.Equal("select ']]>' from items ", sqls.SelectSingleNode("//text").InnerText);
+                XmlDocument sample = new XmlDocument();
+                sample.LoadXml(run.WaitForFile("products/dotnet/data/activity", "activity_i3_*_Replay-1_1_*.xml", "from items"));
+                Assert.Equal("[select ']]>' from items]", sample.SelectSingleNode("//sql_statement/text").InnerText);
             }
         }
 
