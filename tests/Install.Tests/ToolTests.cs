@@ -35,6 +35,17 @@ namespace Install.Tests
             Assert.Contains("Failed to instrument " + Fw20Module + ".\nError message:\nInstance APP2 is not defined in instrumentation.xml", output);
         }
 
+        /// <summary>-k is optional: without it instr checks the module for all instances.</summary>
+        [Fact]
+        public void InstrValidate_StaticCheckWithoutAnInstanceRunsInstrForAllInstances()
+        {
+            I3Root i3 = new I3Root();
+            i3.Instances("<instance name=\"APP1\" id=\"1\" process=\"app1.exe\" type=\"general\"/>");
+            string output;
+            Assert.Equal(0, i3.Run(InstrValidate, "", out output, "-dll", Fw20Module, "-m"));
+            Assert.Contains("Instrument succesfull for " + Fw20Module, output);
+        }
+
         [Fact]
         public void InstrValidate_DynamicCheckRunsTheDriverOfTheModulesFramework()
         {
