@@ -391,10 +391,11 @@ namespace Installer.Tests
                 APM_BaseWizard os;
                 APM_BaseWizard wizard = AddServerTests.ToUnixSummary(servers, host, agentPort, out os);
                 AddServerTests.Next(wizard, "StepInstall");
-                // Cancel (the right password typed): the install stops with its error told and the step stays.
+                // Cancel (the right password typed): the install stops with its error told and the step stays, Back on again.
                 AddServerTests.AnswerPassword(wizard, "apmtest", "apmtest1", "btnCancel");
                 AddServerTests.AnswerBox(wizard);
                 Assert.Equal("StepInstall", AddServerTests.CurrentStep(wizard));
+                AddServerTests.Wait(() => Installer.On(wizard, () => wizard.BackEnabled) ? wizard : null, 10);
             }
         }
     }
