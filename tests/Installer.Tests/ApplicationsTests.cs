@@ -71,6 +71,20 @@ namespace Installer.Tests
             }
         }
 
+        /// <summary>The SLA step shown a second time lists each SLA type once.</summary>
+        [Fact]
+        public void TheSlaStepShownAgainListsItsTypesOnce()
+        {
+            Installer installer = new Installer();
+            using (Servers servers = new Servers(installer.CdRoot, false))
+            {
+                string id = NewApplication(servers, "A6", "DN");
+                FormRun.Setup(servers, "DN", "A6", "DN", "instance-name", "APP1", "collector-server-machine-name", "host1");
+                Assert.Equal("AVAILABILITY,DN AVAILABILITY,DN",
+                    FormRun.Run(installer, "SlaStepShownAgain", "debug", "application-edit", "localhost", servers.GuiPort.ToString(), id, "en", "false"));
+            }
+        }
+
         /// <summary>
         /// A tier's instance actions: an instance of another application adopted into tier DN, moved to tier
         /// DN2 of the same application, then disconnected from it; the other application keeps it.
@@ -289,6 +303,25 @@ namespace Installer.Tests
             Click(Find<Form>(f => f.GetType().Name == "frmMessage"), c => c is Button && "Yes".Equals(c.Tag));
             Wait(() => On(form, () => step.Enabled && SlaTable(step).Rows.Count == 0), "the SLA deleted");
             Console.Write(report + " | 0");
+            On(form, () => form.Close());
+        }
+
+        /// <summary>The SLA step shown, left for the locations step and shown again: its SLA types each time.</summary>
+        private static void SlaStepShownAgain()
+        {
+            ApplicationsForm form = Find<ApplicationsForm>(f => Current(f) is StepChooseApplication && Current(f).Enabled);
+            string report = "";
+            for (int i = 0; i < 2; i++)
+            {
+                On(form, () => form.MoveToStep(com.precise.shared.resource.clsResource.GetRes(ApplicationsForm.STEP_SLA_APPLICATION_RESOURCE), true, true, false));
+                Wait(() => On(form, () => Current(form) is StepSla && Current(form).Enabled && Field<PreciseTable>(Current(form), "m_table") != null
+                    && Field<PreciseTable>(Current(form), "m_table").Rows.Count == 1), "the availability table");
+                PreciseCombo types = On(form, () => Field<PreciseCombo>(Current(form), "m_combo"));
+                report += " " + On(form, () => string.Join(",", Enumerable.Range(0, types.Items.Count).Select(j => types.Items.getValueByIndex(j))));
+                On(form, () => form.MoveToStep(com.precise.shared.resource.clsResource.GetRes(ApplicationsForm.STEP_LOCATIONS_APPLICATION_RESOURCE), true, true, false));
+                Wait(() => On(form, () => Current(form) is StepLocations && Current(form).Enabled), "the locations step");
+            }
+            Console.Write(report.Trim());
             On(form, () => form.Close());
         }
 
