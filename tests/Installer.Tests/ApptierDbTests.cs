@@ -40,6 +40,14 @@ namespace Installer.Tests
         }
 
         [Fact]
+        public void Db2InstanceTypedOnAServerWithoutDb2OpensItsDatabaseAndPartition()
+        {
+            string output = Db("DbDb2Typed", "install", "UD", null);
+            Assert.Contains("database and partition open: True", output);
+            Assert.Contains("db2-port\t50002", output);
+        }
+
+        [Fact]
         public void SqlServerWithWindowsAuthenticationNeedsTheOsAccount()
         {
             string output = Db("DbSql", "install", "SQ", null);
@@ -47,6 +55,14 @@ namespace Installer.Tests
             Assert.Contains("instance-name\tSQL1", output);
             Assert.Contains("os-user\tsqlsvc", output);
             Assert.Contains("sqlserver-authentication\tnt", output);
+            Assert.Contains("apptier-advanced-open", output);
+        }
+
+        [Fact]
+        public void SqlServerAdvancedAfterANextRefusedOpensItsDialog()
+        {
+            string output = Db("DbSqlAdvanced", "install", "SQ", null);
+            Assert.Contains("os domain required: stayed", output);
             Assert.Contains("apptier-advanced-open", output);
         }
 
@@ -118,6 +134,22 @@ namespace Installer.Tests
             InsSummary(wizard, true);
         }
 
+        private static void DbDb2Typed()
+        {
+            APM_BaseWizard wizard = InsTea("UD", "StepDB2Properties");
+            InsSelect(wizard, "cmbServer", "localhost");
+            // No DB2 instance was set up there: the instance is typed, and with it its database, partition and port.
+            Console.WriteLine("database and partition open: " + On(wizard, () => InsControl(wizard, "cmbDatabase").Enabled && InsControl(wizard, "cmbPartitionNum").Enabled));
+            InsType(wizard, "cmbInstance", "DB2B");
+            InsType(wizard, "cmbDatabase", "SAMPLE");
+            InsType(wizard, "cmbPartitionNum", "0");
+            InsType(wizard, "txtPort", "50002");
+            InsType(wizard, "txtUser", "db2inst1");
+            InsType(wizard, "txtPassword", "pw");
+            InsNext(wizard, "StepSummary");
+            InsSummary(wizard);
+        }
+
         private static void DbSql()
         {
             APM_BaseWizard wizard = InsTea("SQ", "StepSQLServerProperties");
@@ -134,6 +166,26 @@ namespace Installer.Tests
             DbAdvanced(wizard, "btnCancel");
             InsNext(wizard, "StepSummary");
             InsSummary(wizard, true);
+        }
+
+        private static void DbSqlAdvanced()
+        {
+            APM_BaseWizard wizard = InsTea("SQ", "StepSQLServerProperties");
+            InsSelect(wizard, "cmbCollectorServer", "localhost");
+            InsType(wizard, "cmbInstance", "SQL1");
+            InsSelect(wizard, "cmbConnectUsing", "nt");
+            InsType(wizard, "txtOsUser", "sqlsvc");
+            InsType(wizard, "txtOsPassword", "pw");
+            // The OS account without its domain: Next keeps the step; with it, Advanced opens the dialog.
+            InsClick(wizard, "btnNext");
+            Thread.Sleep(1000);
+            InsSettle(wizard);
+            Console.WriteLine("os domain required: " + (InsAt(wizard, "StepSQLServerProperties") ? "stayed" : "went on"));
+            InsType(wizard, "txtOsPassword", "pw");
+            InsType(wizard, "txtOsDomain", "CORP");
+            DbAdvanced(wizard, "btnCancel");
+            InsNext(wizard, "StepSummary");
+            InsSummary(wizard);
         }
 
         private static void DbSybase()
