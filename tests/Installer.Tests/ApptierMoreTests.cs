@@ -89,6 +89,14 @@ namespace Installer.Tests
         }
 
         [Fact]
+        public void OracleExistingUserChosenBackFromTheSchemaGoesToTheSummary()
+        {
+            string summary = Edit("MoreOracleUserBack", "OR", null, "collector-server-machine-name", "localhost", "instance-name", "ORA1", "oracle-home", "/u01/ora",
+                "oracle-version", "11g", "oracle-port", "1521", "oracle-dba-user", "system", "oracle-connect-as", "SYSDBA");
+            Assert.Contains("oracle-i3-user\tSYSTEM", summary);
+        }
+
+        [Fact]
         public void OracleInstallWithAnExistingUserAndTheAdvancedTabs()
         {
             // The first Oracle instance: its SID, home, port, version and users are those the server detects (apm-databases.xml).
@@ -367,6 +375,26 @@ namespace Installer.Tests
             MoreType(wizard, "txtConfirmPwd", "a1");
             MoreNext(wizard, "StepOracleSchema");
             Console.WriteLine("schema: " + On(wizard, () => MoreControl(wizard, "txtSchema").Text));
+            MoreNext(wizard, "StepSummary");
+            MoreSummary(wizard);
+        }
+
+        private static void MoreOracleUserBack()
+        {
+            APM_BaseWizard wizard = MoreWizard("StepOracleProperties");
+            MoreType(wizard, "txtPassword", "pw");
+            MoreNext(wizard, "StepOraclei3User");
+            On(wizard, () => ((RadioButton)MoreControl(wizard, "rbNewUser")).Checked = true);
+            MoreType(wizard, "txtUserName", "PRECISE");
+            MoreType(wizard, "txtPassword", "a1");
+            MoreType(wizard, "txtConfirmPwd", "a1");
+            MoreNext(wizard, "StepOracleSchema");
+            // Back, and an existing user: no schema to create, so Next goes to the summary.
+            On(wizard, () => wizard.MoveBack());
+            Wait(() => MoreAt(wizard, "StepOraclei3User"), "StepOraclei3User");
+            On(wizard, () => ((RadioButton)MoreControl(wizard, "rbExistUser")).Checked = true);
+            MoreType(wizard, "txtExistUser", "SYSTEM");
+            MoreType(wizard, "txtExistPassword", "pw");
             MoreNext(wizard, "StepSummary");
             MoreSummary(wizard);
         }
