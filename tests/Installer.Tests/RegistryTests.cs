@@ -28,6 +28,12 @@ namespace Installer.Tests
         }
 
         [Fact]
+        public void AnIllegalNameInTheValueEditorIsToldWhenAnotherEntryIsSelected()
+        {
+            Assert.Equal("Registry Editor | The xml is not valid | <flat />", Run("RegistryIllegalName"));
+        }
+
+        [Fact]
         public void LoggersAreAddedAndDeleted()
         {
             Assert.Equal("gui.trace gui.trace | 0", Run("RegistryLoggers"));
@@ -134,6 +140,36 @@ namespace Installer.Tests
             On(form, () => tree.SelectedNode = tree.Nodes[0].Nodes[1]);
             Wait(() => On(form, () => Field<RichTextBox>(form, "txtEditor").Text.StartsWith("<flat>")), "flat");
             Console.WriteLine(report + " " + On(form, () => saveValues.Enabled));
+            On(form, () => form.Close());
+        }
+
+        /// <summary>
+        /// An attribute renamed to a name XML refuses, then another entry selected: the editor asks to save (Yes), tells
+        /// that the XML is not valid and shows the entry selected. The question's caption, the message's first line, the entry.
+        /// </summary>
+        private static void RegistryIllegalName()
+        {
+            RegistryEditorForm form = Editor();
+            TreeView tree = Field<TreeView>(form, "treeView1");
+            RichTextBox editor = Field<RichTextBox>(form, "txtEditor");
+            SaveXml(form, "<registry><server host=\"h1\" /><flat /></registry>", n => n.Nodes.Count == 2);
+            On(form, () => tree.SelectedNode = tree.Nodes[0].Nodes[0]);
+            Wait(() => On(form, () => editor.Text.StartsWith("<server")), "the server entry");
+            PreciseTable attributes = Field<PreciseTable>(form, "m_tableAttributes");
+            On(form, () =>
+            {
+                Field<TabControl>(form, "tabControl1").SelectedIndex = 1;
+                attributes.Rows[0].Cells[attributes.IndexOf("attributeName")].Value = "host name";
+            });
+            tree.BeginInvoke(new Action(() => tree.SelectedNode = tree.Nodes[0].Nodes[1]));
+            Form question = Find<Form>(f => f.GetType().Name == "frmMessage");
+            string report = On(question, () => question.Text);
+            Click(question, c => c is Button && "Yes".Equals(c.Tag));
+            Form invalid = Find<Form>(f => f.GetType().Name == "MessageBoxForm");
+            report += " | " + On(invalid, () => Field<string>(invalid, "msgbox_text")).Split('\r')[0];
+            Click(invalid, c => c is Button);
+            Wait(() => On(form, () => editor.Text.StartsWith("<flat")), "the flat entry");
+            Console.WriteLine(report + " | " + On(form, () => editor.Text.Trim()));
             On(form, () => form.Close());
         }
 
