@@ -50,6 +50,17 @@ namespace Installer.Tests
             }
         }
 
+        [Fact]
+        public void LoadingAnEmptyPathTellsThatThePathDoesNotExist()
+        {
+            Installer installer = new Installer();
+            using (Servers servers = new Servers(installer.CdRoot, false))
+            {
+                Assert.Equal("UPDATE_10020",
+                    FormRun.Run(installer, "UpdateLoadEmptyPath", "debug", "update", "localhost", servers.GuiPort.ToString(), "en", "false"));
+            }
+        }
+
         /// <summary>Zips a temporary folder (holding the file given) into a zip file.</summary>
         private static void Zip(Installer installer, string folder, string file, string zip)
         {
@@ -121,6 +132,22 @@ namespace Installer.Tests
             Click(message, c => c is Button && c.Tag != null);
             report += " | " + Find<RestartI3fp>(f => true).GetType().Name;
             Console.WriteLine(report + " | " + Step<StepFinish>(form, s => true).GetType().Name);
+            Click(form, "btnCancel");
+        }
+
+        /// <summary>Load, OK with no path typed: the message that the path does not exist (its caption, the message's key).</summary>
+        private static void UpdateLoadEmptyPath()
+        {
+            UpdateMainForm form = Find<UpdateMainForm>(f => true);
+            Step<StepSelectUpdates>(form, s => true);
+            Press(form, "btnLoad");
+            LoadUpdates load = Find<LoadUpdates>(f => true);
+            On(load, () => Field<PreciseTextBox>(load, "txtPath").Text = "");
+            Press(load, "btnOK");
+            Form message = Find<Form>(f => f.GetType().Name == "frmMessage");
+            Console.WriteLine(On(message, () => message.Text));
+            Click(message, c => c is Button && c.Tag != null);
+            Click(load, "btnCancel");
             Click(form, "btnCancel");
         }
 
