@@ -92,6 +92,26 @@ namespace Tools.Tests
             }
         }
 
+        [Fact]
+        public void Window_ConnectsAfterAFailedConnect()
+        {
+            using (ToolRun run = new ToolRun())
+            {
+                run.StartCollector();
+                Form1 form = new Form1();
+                Control("txtHost", form).Text = "127.0.0.1";
+                Control("txtPort", form).Text = ToolRun.FreePort().ToString();
+                Click("btnConnect_Click", form);
+                Control("txtPort", form).Text = run.Port.ToString();
+                Click("btnConnect_Click", form);
+                Click("btnDisConnect_Click", form);
+                string text = ((TextBox)Control("txtResults", form)).Text;
+                form.Dispose();
+                Assert.Contains("OUTPUT> Failed connecting to the collector", text);
+                Assert.Contains("OUTPUT> Connected to the collector", text);
+            }
+        }
+
         private static Control Control(string name, Form1 form)
         {
             return (Control)typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
