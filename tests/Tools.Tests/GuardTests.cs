@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using Alvovio.APM.I4DotNet.Collector.Files;
+using Alvovio.APM.I4DotNet.Collector.Utils;
 using Xunit;
 
 namespace Tools.Tests
@@ -32,6 +34,19 @@ namespace Tools.Tests
                 Assert.Equal(255, run.Run(Guard, "-sleep 1", out output)); // -1
                 Assert.True(collector.WaitForExit(10000));
                 Assert.Contains("Main: Killing process welsadex_dncol_act.exe", File.ReadAllText(run.Path2("logs/dotnet.collector.dncol_guard.log")));
+            }
+        }
+
+        /// <summary>The stats collector's limits keep their defaults where Collector.xml leaves them out, as the shipped one does.</summary>
+        [Fact]
+        public void Guard_StatsCollectorLimitsKeepTheirDefaultsWhereCollectorXmlLeavesThemOut()
+        {
+            using (ToolRun run = new ToolRun())
+            {
+                CollectorXml.Init(run.Root, new LogWrapper(), "garrivel");
+                CollectorXml.Load();
+                Assert.Equal(100, CollectorXml.StatsMaxMemoryUsage);
+                Assert.Equal(50, CollectorXml.StatsMaxCPU_Usage);
             }
         }
 
