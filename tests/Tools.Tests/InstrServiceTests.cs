@@ -1,6 +1,9 @@
+using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
+using Alvovio.APM.I4DotNet.Collector.Utils;
 using Xunit;
 
 namespace Tools.Tests
@@ -64,6 +67,25 @@ namespace Tools.Tests
                 File.Move(instr + ".away", instr);
                 Assert.Equal("0:: SUCCESS\n", Send(run.Port, Module)[0]);
             }
+        }
+
+        /// <summary>RunProc, which runs instr.exe within the time limit: a long stderr does not block the child, and a child past the limit is stopped.</summary>
+        [Fact]
+        public void RunProc_ReadsALongStderrAndStopsAChildPastItsTimeout()
+        {
+            CollectorLib.Init(Path.GetTempPath(), new LogWrapper());
+            int rc = -1;
+            Thread run = new Thread(() => rc = CollectorLib.RunProc("/bin/sh", "-c \"head -c 200000 /dev/zero >&2; echo out\"", false, true, true, null));
+            run.IsBackground = true;
+            run.Start();
+            Assert.True(run.Join(20000));
+            Assert.Equal(0, rc);
+            Assert.Equal("out\n", CollectorLib.StdoutResult);
+            Assert.Equal(200000, CollectorLib.StderrResult.Length);
+
+            Stopwatch watch = Stopwatch.StartNew();
+            Assert.NotEqual(0, CollectorLib.RunProc("/bin/sh", "-c \"sleep 30\"", false, false, false, null, 1000));
+            Assert.True(watch.ElapsedMilliseconds < 20000);
         }
 
         [Fact]
