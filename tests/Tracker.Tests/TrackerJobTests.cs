@@ -170,6 +170,21 @@ namespace Tracker.Tests
         }
 
         [Fact]
+        public void SocketMode_WritesTheSampleToFilesWhenTheJCollectorIsDown()
+        {
+            TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            int port = ((IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            using (TrackerRun run = new TrackerRun("", "<tracker><threshold>0</threshold></tracker>", "<port>1</port><port32>1</port32>"
+                + "<jc-comm-type>socket</jc-comm-type><jc-host>127.0.0.1</jc-host><jc-port>" + port + "</jc-port>"))
+            {
+                run.Run(typeof(TrackerRuleTests), "Batch");
+                run.WaitForFile("products/dotnet/data/activity/clr", "activity_i3_*.xml", "Shop.Orders::Batch()");
+            }
+        }
+
+        [Fact]
         public void CollectorXmlChange_IsReloadedWhileRunning()
         {
             using (TrackerRun run = new TrackerRun())
