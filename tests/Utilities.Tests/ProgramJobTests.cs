@@ -34,6 +34,18 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void XmlUtils_DeletesTheAttributeAnXPathSelects()
+        {
+            string root = Program.NewI3Root();
+            string config = Path.Combine(root, "products", "dotnet", "config");
+            File.WriteAllText(Path.Combine(config, "t.xml"), "<root><a x=\"1\" y=\"2\">t</a></root>");
+            Environment.SetEnvironmentVariable("I3_DOTNET_ROOT_FOLDER", root);
+            string output;
+            Assert.Equal(0, Program.RunExe("welsadex_xml_utils.exe", root, out output, "-f", "t.xml", "-x", "/root/a/@x", "-d"));
+            Assert.Contains("<a y=\"2\">t</a>", File.ReadAllText(Path.Combine(config, "t.xml")));
+        }
+
+        [Fact]
         public void Counters_WritesTheExplainDdml()
         {
             string dir = Program.NewI3Root();
@@ -101,6 +113,26 @@ namespace Utilities.Tests
             Assert.Contains("<name>Foo</name>", output);
             Assert.DoesNotContain("Other", output);
             Assert.DoesNotContain("System.X", output);
+        }
+
+        [Fact]
+        public void InstrumentationAnalysis_LeavesOutMethodsWithASlowCall()
+        {
+            string dir = Program.NewI3Root();
+            string trace = Path.Combine(dir, "a_logger.txt");
+            File.WriteAllText(trace,
+                "x\ty\t1\tCustom\tz\tMy.Cls\tEventEnd\tFoo()\n" +
+                "x\ty\t1\tCustom\tz\tMy.Cls\tEventEnd\tFoo()\n" +
+                "x\ty\t9\tCustom\tz\tMy.Cls\tEventEnd\tLate()\n" +
+                "x\ty\t1\tCustom\tz\tMy.Cls\tEventEnd\tLate()\n" +
+                "x\ty\t9\tCustom\tz\tMy.Slow\tEventEnd\tFirst()\n" +
+                "x\ty\t1\tCustom\tz\tMy.Slow\tEventEnd\tFirst()\n" +
+                "x\ty\t1\tCustom\tz\tMy.Slow\tEventEnd\tFirst()\n");
+            string output;
+            Program.Run("InstrumentationAnalysis", "InstrumentationAnalysis.Form1", dir, out output, "-a", trace, "-m", "5", "-t", "2");
+            Assert.Contains("<name>Foo</name>", output);
+            Assert.DoesNotContain("Late", output);
+            Assert.DoesNotContain("My.Slow", output);
         }
 
         [Fact]
