@@ -399,7 +399,7 @@ namespace com.precise.apptiers.other
 
             for (i = 0; i < lv.Items.Count; i++)
             {
-                sPrograms += s.Replace("%program%", lv.Items[i].Text);
+                sPrograms += s.Replace("%program%", System.Security.SecurityElement.Escape(lv.Items[i].Text));
             }
 
             return sPrograms;
