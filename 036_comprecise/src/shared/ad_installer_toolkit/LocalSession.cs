@@ -69,7 +69,7 @@ namespace com.precise.shared.ad_installer_toolkit
 
             ProcessStartInfo pi = new ProcessStartInfo(command, arguments);
             pi.RedirectStandardOutput = true;
-            pi.RedirectStandardError = true;
+            pi.RedirectStandardError = false;
             pi.RedirectStandardInput = true;
             setCredentials(pi);
             pi.UseShellExecute = false;
