@@ -114,5 +114,15 @@ namespace GuiServer.Tests
         {
             Assert.Equal(clsProgressRequest.ResponseState.RESPONSE_HAS_ERROR, clsProgressRequest.CheckResponse(Login("wrong").Response));
         }
+
+        [Fact]
+        public void ARequestNoServerAnswersComesBackAsTheSendError()
+        {
+            // Nothing listens on that port: the caller gets the send error (code 99), not an empty answer.
+            clsRequest request = new clsRequest(m_servers.Servlet.Replace(":" + m_servers.GuiPort + "/", ":" + (m_servers.NewGuiPort + 2) + "/"),
+                new clsRequestMetaData("in-infra", "330", "", "false"));
+            request.SendRequest("<requests><request type='__session_start'></request></requests>", false);
+            Assert.Equal(clsProgressRequest.ResponseState.RESPONSE_HAS_ERROR, clsProgressRequest.CheckResponse(request.Response));
+        }
     }
 }
