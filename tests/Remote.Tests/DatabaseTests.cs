@@ -101,5 +101,26 @@ namespace Remote.Tests
                 ADInstallerServices.cleanServer(host, kind, user, password);
             }
         }
+
+        [Fact]
+        public void OracleDetailsWithAnEmptyPasswordAreRefused()
+        {
+            XmlDocument refused = ADInstallerServices.discoverOracleInstanceDetails(UnixTarget.ThisMachine, OSType.Local, "", "", "C:\\oracle\\db_1", "ORCL", "1521", "system", "");
+            Assert.Contains("Invalid username/password", refused.SelectSingleNode("//error/description").InnerText);
+            ADInstallerServices.cleanServer(UnixTarget.ThisMachine, OSType.Local, "", "");
+        }
+
+        [Fact]
+        public void TwoSessionsOfOneLoginGoBackToThePool()
+        {
+            // Two commands for one host and login at a time take a session each; both are handed back.
+            AbstractSession first = SessionPool.getSession(UnixTarget.ThisMachine, OSType.Local, "", "");
+            AbstractSession second = SessionPool.getSession(UnixTarget.ThisMachine, OSType.Local, "", "");
+            first.closeSession();
+            second.closeSession();
+            Assert.Same(first, SessionPool.getSession(UnixTarget.ThisMachine, OSType.Local, "", ""));
+            first.closeSession();
+            ADInstallerServices.cleanServer(UnixTarget.ThisMachine, OSType.Local, "", "");
+        }
     }
 }
