@@ -169,7 +169,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
             int errorCode = 0;
             string i3SiteUri = null;
             int i3SitePort = 0;
-            string i3User = null;
+            string errorMessage = null;
             try
             {
                 CollectorLib.ReadAllInput();
@@ -198,7 +198,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                 {
                     // The ref arguments are filled by the wrapper, including localHostname, which
                     // ActionItems prints as the server name.
-                    I3HttpRequestorWrapper.I3GetSiteData(homeDir, out i3SiteUri, out i3SitePort, out localHostname, out i3User);
+                    I3HttpRequestorWrapper.I3GetSiteData(homeDir, out i3SiteUri, out i3SitePort, out localHostname, out errorMessage);
                 }
 
                 // Any first argument other than -action_items makes the run do nothing but print

@@ -431,7 +431,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Activity.Control
             String i3RootFolder, envPath;
             String scaHost = null;
             int scaPort = 0;
-            String scaCustGuid = null;
+            String errorMessage = null;
 
             //obtain host name using I4H
             try
@@ -452,7 +452,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Activity.Control
                     System.Console.Error.WriteLine("Exception while setting new path, ex=" + e.ToString());
                 }
 
-                I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, out scaHost, out scaPort, out host, out scaCustGuid);
+                I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, out scaHost, out scaPort, out host, out errorMessage);
                 try
                 {
                     ProcessSettings.setI3RootFolder(I3RootFolder);

@@ -147,10 +147,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
                 logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.CONFIG, 0, "Exception in setting new DLL path, ex=" + exp.ToString());
             }
 
-            String  strMachineID     = null;
+            String  strFPAddress     = null;
             int     iPortNumber;
-            String  strAgentName     = null;
-            String  strAgentip       = null;
+            String  strLocalHostName = null;
+            String  strErrorMessage  = null;
 
 
 
@@ -159,9 +159,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
 
                 // Site data is fetched only for its side effects here; the out values are not read
                 // afterwards, and a failure is just logged so the export still runs.
-                I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, out strMachineID, 
-                         out iPortNumber, out strAgentName, 
-                         out strAgentip);
+                I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, out strFPAddress, 
+                         out iPortNumber, out strLocalHostName, 
+                         out strErrorMessage);
             }
             catch (System.Exception exp)
             {

@@ -735,10 +735,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
                 }
 
                 // Will be used to obtain variables from I3RM
-                String version;
+                String fpAddress;
                 int port;
-                String sn;
-                I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, out version, out port, out localHostName, out sn);
+                String errorMessage;
+                I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, out fpAddress, out port, out localHostName, out errorMessage);
 
                 // Init process settings
                 try

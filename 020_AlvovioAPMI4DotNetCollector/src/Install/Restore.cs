@@ -91,8 +91,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                             "status: " + stat + " for dynamic change of Path to: " + path );
 
                 //Get the hostname from the registry
-                string strMsg= "";
-                int result= 0;
+                string fpAddress= "";
+                int fpPort= 0;
                 string hostName= "undefined";
                 string errorMessage= "";
 
@@ -100,11 +100,11 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                 // also used below as an XML element name in the registry response, so it must be a
                 // valid XML name for the lookups to work.
                 I3HttpRequestorWrapper.I3GetSiteData( I3Root,
-                                                        out strMsg,
-                                                        out result,
+                                                        out fpAddress,
+                                                        out fpPort,
                                                         out hostName,
                                                         out errorMessage);
-                // Only a non-empty error message counts as failure; the numeric result is not
+                // Only a non-empty error message counts as failure; the port is not
                 // examined.
                 if( errorMessage != "" )
                 {

@@ -412,16 +412,16 @@ public sealed class CollectorInstrDriver
                 return -1;
 			}
 
-			 string instrIncludes = ""; 
-            string instrExcludes = ""; 
-            int I3SiteId = 1;
-            String version = "";
+			 string fpAddress = ""; 
+            string errorMessage = ""; 
+            int fpPort = 1;
+            String localHostName = "";
 			// A failure here leaves i3LogWrapper null, so WriteToLog falls back to console output
 			// only.
 			try //sets up I3 logger
 			{
 
-                I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, out instrIncludes, out I3SiteId, out version, out instrExcludes);
+                I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, out fpAddress, out fpPort, out localHostName, out errorMessage);
 				
 				ProcessSettings.setI3RootFolder(I3RootFolder);
 
@@ -429,7 +429,7 @@ public sealed class CollectorInstrDriver
                 ProcessSettings.setProcessAgent("dotnet.collector.instr_driver", "DN", "DNCOL", "DN", instName);
 				
 				LoggerConfig loggerConfig = new LoggerConfig("com.alvovio.apm.i4dotnet.collector.instr_driver",
-					"DN", "DNCOL", version, "DN", instName); 
+					"DN", "DNCOL", localHostName, "DN", instName); 
 				
 				loggerConfig.setUseSubFolders(true);
 

@@ -524,11 +524,11 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
 					return(-1);
 				}
 
-				String isapNameTgt = null;
-				Int32 isapPortNum = 0;
-				String hostByAddr = null;
+				String fpAddress = null;
+				Int32 fpPort = 0;
+				String errorMessage = null;
 				try {
-					I3HttpRequestorWrapper.I3GetSiteData(CollectorControl.i3RootFolder, out isapNameTgt, out isapPortNum, out localHostName, out hostByAddr);
+					I3HttpRequestorWrapper.I3GetSiteData(CollectorControl.i3RootFolder, out fpAddress, out fpPort, out localHostName, out errorMessage);
 				}
 				catch {
 					// A failure to read the site data ends the run with -1 and prints nothing to
