@@ -322,13 +322,13 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
         string newProcessName = "";
         // Splits a full path such as C:\Windows\System32\inetsrv\w3wp.exe into its directory and
         // "w3wp.exe".
-        CollectorLib.SeparatePath(processName, ref path, ref newProcessName);
+        CollectorLib.SeparatePath(processName, ref newProcessName, ref path);
 
         // Comparison uses en-US casing so "install" and "Install" match regardless of the machine
         // culture.
         if (installMode.ToUpper(new System.Globalization.CultureInfo("en-US", false)).Equals(INSTALL_MODE))
         {
-          result = addInstance(path, newProcessName);
+          result = addInstance(newProcessName, path);
           if (result == SUCCESS)
           {
             // The installer reads the "+OK" and "+FAIL" lines from standard output, alongside the
@@ -351,7 +351,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
           {
             // The add runs even if the delete failed; success is reported only when both succeed.
             int delResult = delInstance();
-            result = addInstance(path, newProcessName);
+            result = addInstance(newProcessName, path);
             if (result == SUCCESS && delResult == SUCCESS)
             {
               Console.Out.WriteLine("+OK");
