@@ -241,8 +241,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Guard
 						getProcessInfo(activityCollectorExeName, cpuSampleCount, true, ref activityCollectorPData);
 						logWrapper.WriteToLog(Alvovio.APM.I4DotNet.Collector.Utils.LogWrapper.LOG_LEVEL.FINE, "Main: pData= " + activityCollectorPData.processMemory + "," + activityCollectorPData.processCPUPct);
 
-						int actualMemoryUsageAct = Alvovio.APM.I4DotNet.Collector.Files.CollectorXml.ActivityMaxMemoryUsage;
-						if (CheckMemoryUsage(activityCollectorExeName, actualMemoryUsageAct, activityCollectorPData.processMemory))
+						int maxMemoryUsageAct = Alvovio.APM.I4DotNet.Collector.Files.CollectorXml.ActivityMaxMemoryUsage;
+						if (CheckMemoryUsage(activityCollectorExeName, maxMemoryUsageAct, activityCollectorPData.processMemory))
 						{
 							// If the stats collector also fails in the same pass, it overwrites
 							// this, so at most one process is killed: the last one that failed a
@@ -256,8 +256,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Guard
 							inMainLoop = false;
 						}
 
-						int actualCPU_UsageAct = Alvovio.APM.I4DotNet.Collector.Files.CollectorXml.ActivityMaxCPU_Usage;
-						if (CheckCPU_Usage(activityCollectorExeName, actualCPU_UsageAct, activityCollectorPData.processCPUPct))
+						int maxCPU_UsageAct = Alvovio.APM.I4DotNet.Collector.Files.CollectorXml.ActivityMaxCPU_Usage;
+						if (CheckCPU_Usage(activityCollectorExeName, maxCPU_UsageAct, activityCollectorPData.processCPUPct))
 						{
 							needToRestartAgent = activityCollectorPData;
 							agentExeName = activityCollectorExeName;
@@ -281,8 +281,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Guard
 						getProcessInfo(statsCollectorExeName, cpuSampleCount, true, ref statsCollectorPData);
 						logWrapper.WriteToLog(Alvovio.APM.I4DotNet.Collector.Utils.LogWrapper.LOG_LEVEL.FINE, "Main: pData= " + statsCollectorPData.processMemory + "," + statsCollectorPData.processCPUPct);
 
-						int actualMemoryUsageStats = Alvovio.APM.I4DotNet.Collector.Files.CollectorXml.StatsMaxMemoryUsage;
-						if (CheckMemoryUsage(statsCollectorExeName, actualMemoryUsageStats, statsCollectorPData.processMemory))
+						int maxMemoryUsageStats = Alvovio.APM.I4DotNet.Collector.Files.CollectorXml.StatsMaxMemoryUsage;
+						if (CheckMemoryUsage(statsCollectorExeName, maxMemoryUsageStats, statsCollectorPData.processMemory))
 						{
 							needToRestartAgent = statsCollectorPData;
 							agentExeName = statsCollectorExeName;
@@ -291,8 +291,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Guard
 							inMainLoop = false;
 						}
 
-						int actualCPU_Usage = Alvovio.APM.I4DotNet.Collector.Files.CollectorXml.StatsMaxCPU_Usage;
-						if (CheckCPU_Usage(statsCollectorExeName, actualCPU_Usage, statsCollectorPData.processCPUPct))
+						int maxCPU_Usage = Alvovio.APM.I4DotNet.Collector.Files.CollectorXml.StatsMaxCPU_Usage;
+						if (CheckCPU_Usage(statsCollectorExeName, maxCPU_Usage, statsCollectorPData.processCPUPct))
 						{
 							needToRestartAgent = statsCollectorPData;
 							agentExeName = statsCollectorExeName;
