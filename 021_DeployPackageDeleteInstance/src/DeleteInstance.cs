@@ -30,10 +30,10 @@ namespace DeployPackage.DeleteInstance
         #region Methods
         static void Main(string[] args)
         {
-            DeleteInstance инстанс_копирования = new DeleteInstance();
+            DeleteInstance deleteInstance = new DeleteInstance();
 
             //----Проверка на синтаксические ошибки в вводимых параметрах---
-            if (!(инстанс_копирования.IsCorrectInput(args)))
+            if (!(deleteInstance.IsCorrectInput(args)))
             {
                 // The usage text lists only the instance name switch, although the agent count
                 // switch is also accepted.
@@ -42,7 +42,7 @@ namespace DeployPackage.DeleteInstance
             }
 
             //--------Создается файл с данные для удаления instance--------
-            инстанс_копирования.MakeInputFile("DelInstanceData.txt");
+            deleteInstance.MakeInputFile("DelInstanceData.txt");
         }
         #endregion
     }
