@@ -65,13 +65,13 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
                                 if (instanceName.Equals(""))
                                 {
                                         Console.Error.WriteLine(".NET Instance not define");
-                                        return -1;
+                                        return FAIL;
                                 }
 
                                 if (File.Exists(configFilePath + "\\" + instanceName + "\\" + sql2005FileName) == false)
                                 {
                                         Console.Error.WriteLine("File "+Sql2005FileName+ " does not exists");
-                                        return -1;
+                                        return FAIL;
                                 }
 
                                 sql2005XmlDoc = new XmlDocument();
@@ -102,10 +102,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
                         catch(Exception ex)
                         {
                                 Console.Error.WriteLine("error while reading " + configFilePath + "\\" + instanceName + "\\" + sql2005FileName + " : " + ex.ToString());
-                                return -1;
+                                return FAIL;
                         }
 
-                        return 0;
+                        return SUCCESS;
                 }
 
 
@@ -117,13 +117,13 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
                                 if (instanceName.Equals(""))
                                 {
                                         Console.Error.WriteLine(".NET Instance not defined");
-                                        return -1;
+                                        return FAIL;
                                 }
 
                                 if (sqlInstanceName.Equals(""))
                                 {
                                         Console.Error.WriteLine("SQL Instance name not defined");
-                                        return -1;
+                                        return FAIL;
                                 }
 
                                 // Throws if the file is missing, which lands in the catch and
@@ -171,9 +171,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
                         catch(Exception ex)
                         {
                                 Console.Error.WriteLine("error while saving " + configFilePath + "\\" + instanceName + "\\" + sql2005FileName + " : " + ex.ToString());
-                                return -1;
+                                return FAIL;
                         }
-                        return 0;
+                        return SUCCESS;
                 }
 
 
@@ -187,13 +187,13 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
                                 if (instanceName.Equals(""))
                                 {
                                         Console.Error.WriteLine(".NET Instance not define");
-                                        return -1;
+                                        return FAIL;
                                 }
 
                                 if (sqlInstanceName.Equals(""))
                                 {
                                         Console.Error.WriteLine("SQL Instance name not define");
-                                        return -1;
+                                        return FAIL;
                                 }
 
                                 // File.Copy does not overwrite, so Create fails with -1 when the
@@ -207,7 +207,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
                         catch(Exception ex)
                         {
                                 Console.Error.WriteLine("error while saving " + configFilePath + "\\" + instanceName + "\\" + sql2005FileName + " : " + ex.ToString());
-                                return -1;
+                                return FAIL;
                         }
 
                         return retCode;
@@ -242,7 +242,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
                         if(instanceName.Equals(""))
                         {
                                 Console.Error.WriteLine(".NET Instance not define");
-                                return -1;
+                                return FAIL;
                         }
 
                         // Result codes are those of CollectorLib.Validate: 0 valid, 1 schema

@@ -686,7 +686,6 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
         /// </summary>
         private static int InstallSqlInstance()
         {
-            int rc = 0;
             // Connect to sqlserver 	
             SqlConnectionStringBuilder sqlConnectionStringBuilder = new SqlConnectionStringBuilder();
             // SQL authentication with the decrypted password. The 10 second connect timeout bounds
@@ -721,7 +720,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                 Console.Out.WriteLine("+24020:General installation error - %REASON%.");
                 Console.Out.WriteLine("+PARAM REASON=Error connecting to sql server");
                 failedMessagePrinted = true;
-                return -1;
+                return FAIL;
             }
             try
             {
@@ -759,7 +758,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                             Console.Out.WriteLine("+24020:General installation error - %REASON%.");
                             Console.Out.WriteLine("+PARAM REASON=Error connecting to sql server database {0}",dbName);
                             failedMessagePrinted = true;
-                            return -1;
+                            return FAIL;
                         }
                         try
                         {
@@ -781,7 +780,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                                 Console.Out.WriteLine("+PARAM REASON=Database {0} parameter TRUSTWORTHY must be set to on",dbName);
                                 sqlConnectionDbName.Close();
                                 failedMessagePrinted = true;
-                                return -1;
+                                return FAIL;
                             }
 
 
@@ -818,7 +817,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                             Console.Out.WriteLine("+24020:General installation error - %REASON%.");
                             Console.Out.WriteLine("+PARAM REASON=Error deploying dlls to sql server");
                             failedMessagePrinted = true;
-                            return -1;
+                            return FAIL;
                         }
                         finally
                         {
@@ -839,7 +838,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                 Console.Out.WriteLine("+24020:General installation error - %REASON%.");
                 Console.Out.WriteLine("+PARAM REASON=Error deploying dlls to sql server");
                 failedMessagePrinted = true;
-                return -1;
+                return FAIL;
             }
             finally 
             {
@@ -850,7 +849,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
             }
             
 
-            return rc;
+            return SUCCESS;
         }
 
         /// <summary>
