@@ -277,7 +277,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
 					"DoIvp: status=" + collectorStatus);
 				if (collectorStatus == CollectorControl.COLLECTOR_STATUS.FAILED
                     ||
-                    collectorStatus == default(CollectorControl.COLLECTOR_STATUS))
+                    collectorStatus == CollectorControl.COLLECTOR_STATUS.UNKNOWN)
 				{
 					fail = true;
 					result = result + "+24420:#DNCOL#'s status is Stoped. Restart the agent via #AM#\n";
