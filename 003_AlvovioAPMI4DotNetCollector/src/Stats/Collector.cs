@@ -1323,7 +1323,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
                             }
                             else
                             {
-                                attr.Value = Convert.ToString(Math.Round((double)availObj.CpuUsage / actualAvailSamples, 0));
+                                attr.Value = Convert.ToString(Math.Round(availObj.CpuUsage / actualAvailSamples, 0));
                             }
                             node.Attributes.Append(attr);
 
@@ -1336,7 +1336,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
                             }
                             else
                             {
-                                attr.Value = Convert.ToString(Math.Round((double)((double)availObj.MemorySum / actualAvailSamples), 0));
+                                attr.Value = Convert.ToString(Math.Round((double)availObj.MemorySum / actualAvailSamples, 0));
                             }
                             node.Attributes.Append(attr);
 

@@ -348,9 +348,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
                         {
                             processesHash.Add(instance.path + instance.exeName, instance);
                         }
-                        if (!exeNameHash.ContainsKey((object)instance.exeName))
+                        if (!exeNameHash.ContainsKey(instance.exeName))
                         {
-                            exeNameHash.Add((object)instance.exeName, (object)instance);
+                            exeNameHash.Add(instance.exeName, instance);
                             // Only the first instance per exe name is checked, so a w3wp.exe web
                             // entry listed after another w3wp.exe entry does not set this flag.
                             // The flag is never reset by a reload.

@@ -117,7 +117,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                 reg_xmlDoc.Load(regReadXmlTemplateFile);
                 XmlElement RR_docElement = reg_xmlDoc.DocumentElement;
                 XmlNode RR_get = RR_docElement.SelectSingleNode("child::get");
-                XmlAttribute RR_getPathAttr = (XmlAttribute) RR_get.Attributes["path"];
+                XmlAttribute RR_getPathAttr = RR_get.Attributes["path"];
                 // Substitution happens only when the template still holds the placeholder, so a
                 // template with a fixed path is sent unchanged.
                 if (RR_getPathAttr.Value.IndexOf(hostNamePlaceHolder) >= 0)
@@ -161,7 +161,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
                 XmlElement PR_docElement = pw_xmlDoc.DocumentElement;
                 XmlNode PR_freeQuery = PR_docElement.SelectSingleNode("child::free-query");
                 XmlNode PR_bind = PR_freeQuery.SelectSingleNode("child::bind-variable");
-                XmlAttribute PR_bindValueAttr = (XmlAttribute) PR_bind.Attributes["value"];
+                XmlAttribute PR_bindValueAttr = PR_bind.Attributes["value"];
                 if (PR_bindValueAttr.Value.IndexOf(hostNamePlaceHolder) >= 0)
                 {
                     PR_bindValueAttr.Value = PR_bindValueAttr.Value.Replace(hostNamePlaceHolder, hostName);
