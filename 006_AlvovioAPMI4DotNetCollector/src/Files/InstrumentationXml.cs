@@ -153,7 +153,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
         // text.
         XmlTextWriter xtw = new XmlTextWriter(instrBackFileName, utf8);
         xtw.Formatting = Formatting.Indented;
-        XmlDeclaration xmldecl = instrumentationXmlDoc.CreateXmlDeclaration("1.0", null, null);
+        instrumentationXmlDoc.CreateXmlDeclaration("1.0", null, null);
         // The document is saved from memory, so the backup holds the DOM as loaded by Load; call
         // Load before Backup or instrumentationXmlDoc is null.
         instrumentationXmlDoc.Save(xtw);
@@ -197,7 +197,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
         {
           XmlTextWriter xtw = new XmlTextWriter(targetFile, utf8);
           xtw.Formatting = Formatting.Indented;
-          XmlDeclaration xmldecl = instrumentationXmlDoc.CreateXmlDeclaration("1.0", null, null);
+          instrumentationXmlDoc.CreateXmlDeclaration("1.0", null, null);
           instrumentationXmlDoc.Save(xtw);
           xtw.Close();
         }
@@ -248,7 +248,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
         // process first.
         XmlTextWriter xtw = new XmlTextWriter(instrFileName, utf8);
         xtw.Formatting = Formatting.Indented;
-        XmlDeclaration xmldecl = instrumentationXmlDoc.CreateXmlDeclaration("1.0", null, null);
+        instrumentationXmlDoc.CreateXmlDeclaration("1.0", null, null);
         instrumentationXmlDoc.Save(xtw);
         xtw.Close();
       }
@@ -324,7 +324,6 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
         // Instruments every method called on System.Web.UI.Page and each call to get_IsPostBack.
         pageClassDoc.LoadXml(
           "<root><class><name>System.Web.UI.Page</name><called-method><methods><method><name>*</name></method></methods></called-method><all-calls-to-method><methods><method type=\"Other\"><name>get_IsPostBack</name></method></methods></all-calls-to-method></class></root>");
-        XmlElement pageClassTempXmlRootElement = pageClassDoc.DocumentElement;
         XmlNode pageClassNode = pageClassDoc.DocumentElement.FirstChild;
         XmlElement pageClassElement = (XmlElement)instrumentationXmlDoc.ImportNode(pageClassNode, true);
         classesNode.AppendChild(pageClassElement);
@@ -332,7 +331,6 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
         // Instruments every method called on System.Web.Services.WebService.
         webServiceClassDoc.LoadXml(
           "<root><class><name>System.Web.Services.WebService</name><called-method><methods><method><name>*</name></method></methods></called-method></class></root>");
-        XmlElement webServiceClassTempXmlRootElement = webServiceClassDoc.DocumentElement;
         XmlNode webServiceClassNode = webServiceClassDoc.DocumentElement.FirstChild;
         XmlElement webServiceClassElement = (XmlElement)instrumentationXmlDoc.ImportNode(webServiceClassNode, true);
         classesNode.AppendChild(webServiceClassElement);
@@ -340,7 +338,6 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
         // Matches Page_Load on any class, as the class name is the wildcard.
         startPagesClassDoc.LoadXml(
           "<root><class><name>*</name><called-method><methods><method type=\"Other\"><name>Page_Load</name></method></methods></called-method></class></root>");
-        XmlElement startPagesClassTempXmlRootElement = startPagesClassDoc.DocumentElement;
         XmlNode startPagesClassNode = startPagesClassDoc.DocumentElement.FirstChild;
         XmlElement startPagesClassElement = (XmlElement)instrumentationXmlDoc.ImportNode(startPagesClassNode, true);
         classesNode.AppendChild(startPagesClassElement);

@@ -97,7 +97,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Instr
                 {
                     String strPathEnvVar = Environment.GetEnvironmentVariable("Path");
                     String newPathEnvVar = I3RootFolder + @"\products\dotnet\bin\;" + I3RootFolder + @"\infra\bin\;" + strPathEnvVar;
-                    bool   retSetEnv     = SetEnvironmentVariable("Path", newPathEnvVar);
+                    SetEnvironmentVariable("Path", newPathEnvVar);
                 }
                 catch (Exception e)
                 {
