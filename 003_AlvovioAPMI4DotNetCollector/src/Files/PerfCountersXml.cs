@@ -49,8 +49,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 		/// </summary>
 		internal static void Init (string newI3Root, LogWrapper newLogWrapper)
 		{
-			// The lock is taken on the current string object, which line 51 replaces, so two
-			// callers can end up holding locks on different objects.
+			// The lock is taken on the current string object, which the assignment below replaces,
+			// so two callers can end up holding locks on different objects.
 			lock (I3RootFolder)
 			{
 				I3RootFolder = newI3Root;
