@@ -105,7 +105,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
          // en-US is applied before any config parsing, so numbers such as SLA values are parsed
          // with '.' as the decimal separator.
          Thread.CurrentThread.CurrentCulture = new CultureInfo ("en-US");
-         String siteName, scaip, zenlerenGuidFolder;
+         String siteAddress, scaip, errorMessage;
          int port;
 
          if (!initialized)
@@ -118,7 +118,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
             {
                // Failures here are ignored. localHostName keeps the DNS host name unless this call
                // assigns it.
-               HttpRequestorWrapper.I3GetSiteData (I3Root, out siteName, out port, out localHostName, out zenlerenGuidFolder);
+               HttpRequestorWrapper.I3GetSiteData (I3Root, out siteAddress, out port, out localHostName, out errorMessage);
             }
             catch (Exception) { }
 
@@ -147,7 +147,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
       internal static void InitClr (String instanceName, String logName)
       {
          Thread.CurrentThread.CurrentCulture = new CultureInfo ("en-US");
-         String siteName, scaip, zenlerenGuidFolder;
+         String siteAddress, scaip, errorMessage;
          int port;
 
          if (!initialized)
@@ -158,7 +158,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
             // get RTView address and port
             try
             {
-               HttpRequestorWrapper.I3GetSiteData (I3Root, out siteName, out port, out localHostName, out zenlerenGuidFolder);
+               HttpRequestorWrapper.I3GetSiteData (I3Root, out siteAddress, out port, out localHostName, out errorMessage);
             }
             catch (Exception) { }
 

@@ -518,13 +518,13 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker {
 
     public static void InitI3Log()
     {
-      String woodSite;
-      int webPort;
-      String password;
+      String siteAddress;
+      int sitePort;
+      String errorMessage;
       try
       {
         InfraWrappers.I3HttpRequestorWrapper.I3GetSiteData(I3Root,
-          out woodSite, out webPort, out host, out password);
+          out siteAddress, out sitePort, out host, out errorMessage);
       }
       catch (Exception exception)
       {

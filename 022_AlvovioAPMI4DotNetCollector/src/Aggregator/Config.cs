@@ -77,8 +77,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
 
             //read site params
-            String siteId = null, logPattern = null;
-            int remoteMgmtPort = 0;
+            String siteAddress = null, errorMessage = null;
+            int sitePort = 0;
 
             // Init and InitClr share this flag, so whichever one runs first decides the log name
             // and whether the remote runtime settings are read.
@@ -88,11 +88,11 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
                 // all of them are found under it.
                 InitI3Root();
 
-                // A failure to get site data is ignored; siteId, the port and logPattern are
+                // A failure to get site data is ignored; siteAddress, the port and errorMessage are
                 // fetched but never used here.
                 try
                 {
-                    I3HttpRequestorWrapper.I3GetSiteData(I3Root, ref siteId, ref remoteMgmtPort, ref localHostName, ref logPattern);
+                    I3HttpRequestorWrapper.I3GetSiteData(I3Root, ref siteAddress, ref sitePort, ref localHostName, ref errorMessage);
                 }
                 catch (Exception)
                 {
@@ -119,8 +119,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
 
-            String siteId = null, logPattern = null;
-            int remoteMgmtPort = 0;
+            String siteAddress = null, errorMessage = null;
+            int sitePort = 0;
 
             if (!initialized)
             {
@@ -129,7 +129,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
                 try
                 {
                     I3HttpRequestorWrapper.I3GetSiteData(I3Root,
-                    ref siteId, ref remoteMgmtPort, ref localHostName, ref logPattern);
+                    ref siteAddress, ref sitePort, ref localHostName, ref errorMessage);
                 }
                 catch (Exception)
                 {

@@ -642,9 +642,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
 			// separator, whatever the machine locale is.
 			Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
 
-			String localIP = null, localHostDomain = null;
-			int localPort = 0;
-			I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, out localIP, out localPort, out localHostName, out localHostDomain);
+			String siteAddress = null, errorMessage = null;
+			int sitePort = 0;
+			I3HttpRequestorWrapper.I3GetSiteData(I3RootFolder, out siteAddress, out sitePort, out localHostName, out errorMessage);
 
 			try 
 			{
