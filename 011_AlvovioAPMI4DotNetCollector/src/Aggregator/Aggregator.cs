@@ -34,7 +34,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 		internal const long ticksToMs = 10000L; // 10,000 ticks = 1 ms
 		internal const string log_prefix = "===>>>Aggregator:";
 
-        //Indepth #116, 06.11.2014 - added the option to send activity not to archive root path
+        //added the option to send activity not to archive root path
         //ACC Files path
         internal static readonly string activityPath = Config.getI3Root() + "\\products\\dotnet\\data\\activity\\";
         internal static readonly string activitySqlPath = Config.getI3Root() + "\\products\\dotnet\\data\\activity\\sql\\";
@@ -646,7 +646,6 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 				if (xmlOutput != null)
 				{
 					Config.WriteToLog("Aggregator.AggIntervalAction(): xmlOutput is NOT NULL", Level.FINE);
-					//Indepth #1232
 					if (socketCommunication && jcSkippedMessages > MAX_JC_SKIPPED)
 					{
 						jcRetryNum = 0;

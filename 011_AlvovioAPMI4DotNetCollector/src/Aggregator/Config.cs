@@ -482,8 +482,8 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
             CollectorXml.Init (I3Root, logWrapper, AGENT_NAME);
             CollectorXml.Load ();
 
-            maxFilesCleanupThreshold = CollectorXml.ActivityMaxFilesCleanupThreshold; // DB165665
-            minFreeDiskspace = CollectorXml.MinFreeDiskspace; // DB165665
+            maxFilesCleanupThreshold = CollectorXml.ActivityMaxFilesCleanupThreshold;
+            minFreeDiskspace = CollectorXml.MinFreeDiskspace;
 
             // set aLogger mode
             if (!CollectorXml.ActivityArgs.Equals (""))
@@ -542,7 +542,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
             return ((InstanceStruct) instances [instanceName]).enabled;
       }
 
-      // DE262813: searching for an instance with the same name
+      // searching for an instance with the same name
       internal static int getInstanceId (String instancename)
       {
          // Linear scan that returns the first matching instance's ID. It returns 0 when none
@@ -712,7 +712,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
          return ((string) CollectorXml.ActivityAggFictiveUrl);
       }
 
-      // DB165665: disk space settings
+      // disk space settings
       internal static int getMaxFilesCleanupThreshold ()
       {
          return maxFilesCleanupThreshold;

@@ -44,7 +44,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker{
          return ret;
       }
 
-      // DE216352 - In .NET 4.0, newly added support for asynchronous pages changes some of the internal page code
+      // In .NET 4.0, newly added support for asynchronous pages changes some of the internal page code
       public static object GetPageMemberUsingReflaction(Page page, string memberName)
       {
          Object ret = null;
@@ -87,7 +87,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker{
          return ret;
       }
 
-      // DE216499 - in .NET 4.0, the Http context is not retrievable from the web page in async calls
+      // in .NET 4.0, the Http context is not retrievable from the web page in async calls
       // use the reflection mechanism to get it from the PageAsyncTask
       public static HttpContext GetHttpContext(object obj, string scope)
       {

@@ -691,7 +691,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils
 
 
 
-        /* Purpose:  Add the I3NP64 dll path the system path * to workaround the issue if welsadex_c_utils.dll cannot be found * in exception.log (##314-855) */
+        /* Purpose:  Add the I3NP64 dll path the system path * to workaround the issue if welsadex_c_utils.dll cannot be found * in exception.log */
         internal static void SetPath(string homeDir)
         {
             string path = Environment.GetEnvironmentVariable("Path");
