@@ -342,10 +342,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
                 if (!Tracker.disableLogger)
                 {
                     Tracker.WriteToLog("Indepth/.NET agent tracker internal problem - restart .NET Application if problem presists",
-                    8030016, Level.SEVERE);
+                    Tracker.TRACKER_INTERNAL_ID, Level.SEVERE);
                     Tracker.WriteToLog("Inconsistent internal Tracker Stack while HandleEvent for ("
                               + eventType + ")" + eventClass + "::" + methodName + " [" + httpUri + "]",
-                      8030016, Level.SEVERE);
+                      Tracker.TRACKER_INTERNAL_ID, Level.SEVERE);
                     Tracker.WriteToLog("Inconsistent internal Tracker Stack while HandleEvent for ("
                                               + eventType + ")" + eventClass + "::" + methodName + " [" + httpUri + "]",
                                       0, Level.CONFIG);
@@ -363,10 +363,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
                     if (!Tracker.disableLogger)
                     {
                         Tracker.WriteToLog("Indepth/.NET agent tracker internal problem - restart .NET Application if problem presists",
-                        8030016, Level.SEVERE);
+                        Tracker.TRACKER_INTERNAL_ID, Level.SEVERE);
                         Tracker.WriteToLog("Inconsistent internal Tracker Stack while HandleEvent for ("
                           + eventType + ")" + eventClass + "::" + methodName + " [" + httpUri + "]",
-                          8030016, Level.SEVERE);
+                          Tracker.TRACKER_INTERNAL_ID, Level.SEVERE);
                         Tracker.WriteToLog("Inconsistent internal Tracker Stack while HandleEvent for ("
                                                   + eventType + ")" + eventClass + "::" + methodName + " [" + httpUri + "]",
                                           0, Level.CONFIG);

@@ -210,14 +210,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
                 Config.WriteToLog("Exception while checking diskspace for " + folderName + ", ex=" + ee.ToString(), Level.CONFIG, 0);
                 Config.WriteToLog("Assuming disk if full", Level.CONFIG, 0);
                 Config.WriteToLog("Indepth/.NET agent %s have detected low disk space %sMB (minimum required is %sMB), and will shut down",
-                Level.WARNING, 8030021, "welsadex_dncol_act", "Unknown ", Convert.ToString(minFreeDiskspace));
+                Level.WARNING, Config.MSG_ID_I3_DISK_SPACE, "welsadex_dncol_act", "Unknown ", Convert.ToString(minFreeDiskspace));
                 throw new DiskIsFullException();
             }
 
             if (currFreeDiskspace <= minFreeDiskspace)
             {
                 Config.WriteToLog("Indepth/.NET agent %s have detected low disk space %sMB (minimum required is %sMB), and will shut down",
-                                Level.WARNING, 8030021, "welsadex_dncol_act", Convert.ToString(currFreeDiskspace), Convert.ToString(minFreeDiskspace));
+                                Level.WARNING, Config.MSG_ID_I3_DISK_SPACE, "welsadex_dncol_act", Convert.ToString(currFreeDiskspace), Convert.ToString(minFreeDiskspace));
 
                 throw new DiskIsFullException();
             }
