@@ -123,7 +123,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
 						{
 							// A TimeSpan tick is 100 ns, so 10000 ticks make 1 ms; this sleeps
 							// intervalMsec / 10 milliseconds.
-							System.Threading.Thread.Sleep(new TimeSpan(10000 * intervalMsec / 10));
+							System.Threading.Thread.Sleep(new TimeSpan(TimeSpan.TicksPerMillisecond * intervalMsec / 10));
 						}
 						catch (Exception ) { }
 						// skip this attempt
@@ -136,7 +136,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
 					{
 						try
 						{
-							System.Threading.Thread.Sleep(new TimeSpan(10000 * sleepTime));
+							System.Threading.Thread.Sleep(new TimeSpan(TimeSpan.TicksPerMillisecond * sleepTime));
 						}
 						catch (ThreadInterruptedException)
 						{

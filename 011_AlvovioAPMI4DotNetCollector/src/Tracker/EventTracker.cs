@@ -379,11 +379,11 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
                     long duration = eventTicks - beginEvent.EventTicks;
                     // Durations are in ticks of 100 ns and the thresholds are in ms, hence the
                     // factor of 10000: a 5 ms threshold is 50000 ticks.
-                    if (duration >= thisThreshold * 10000)
+                    if (duration >= thisThreshold * TimeSpan.TicksPerMillisecond)
                     {
                         // A call that is slow overall but under the SQL threshold is kept without
                         // its SQL text.
-                        if (beginEvent.HasSql && duration < thisSqlThreshold * 10000)
+                        if (beginEvent.HasSql && duration < thisSqlThreshold * TimeSpan.TicksPerMillisecond)
                         {
                             beginEvent.Sql = BLANK_STRING;
                             beginEvent.Database = BLANK_STRING;

@@ -85,7 +85,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
             // 621355968000000000 is the .NET tick count at the Unix epoch; ten thousand ticks make
             // one millisecond. This converts epoch milliseconds to a UTC DateTime, e.g. now=0
             // gives 1970-01-01 00:00:00.
-            DateTime date = new DateTime(10000L * now + 621355968000000000L);
+            DateTime date = new DateTime(Aggregator.ticksToMs * now + Aggregator.ticks1970);
             DateTime dateLocal = I3Clock.GetLocalTime(now);
             string i3_utc = date.ToString("yyyy_MM_dd_HH_mm_ss");
             string i3_local = dateLocal.ToString("yyyy_MM_dd_HH_mm_ss");
@@ -153,7 +153,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
                         {
                             // intervalMillis * 10000 is the interval in ticks, so dividing by ten
                             // sleeps for one tenth of the interval.
-                            Thread.Sleep(new TimeSpan(intervalMillis * 10000L / 10));
+                            Thread.Sleep(new TimeSpan(intervalMillis * TimeSpan.TicksPerMillisecond / 10));
                         }
                         catch (Exception)
                         {
@@ -169,7 +169,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
                     {
                         try
                         {
-                            Thread.Sleep(new TimeSpan(sleepMillis * 10000L));
+                            Thread.Sleep(new TimeSpan(sleepMillis * TimeSpan.TicksPerMillisecond));
                         }
                         catch (ThreadInterruptedException)
                         {

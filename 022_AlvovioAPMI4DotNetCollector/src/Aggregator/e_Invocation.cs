@@ -613,7 +613,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
             // startTime is in Unix epoch milliseconds. Multiplying by 10000 converts it to ticks,
             // and 621355968000000000 is the tick count of 1970-01-01. For example, 1000 ms gives
             // 1970-01-01 00:00:01.
-            DateTime dt = new DateTime((this.startTime * 10000) + 621355968000000000);
+            DateTime dt = new DateTime((this.startTime * Aggregator.ticksToMs) + Aggregator.ticks1970);
            
             string ts = dt.ToString(@"yyyy_MM_dd_HH_mm_ss");
             string lts = dt.ToLocalTime().ToString(@"yyyy_MM_dd_HH_mm_ss");
