@@ -694,22 +694,22 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 
       internal static string getFictiveSql ()
       {
-         return ((string) CollectorXml.ActivityAggFictiveSql);
+         return (CollectorXml.ActivityAggFictiveSql);
       }
 
       internal static bool getIsSmartlinkSummary ()
       {
-         return ((bool) CollectorXml.ActivityAggSmartlinkSummary);
+         return (CollectorXml.ActivityAggSmartlinkSummary);
       }
 
       internal static bool getReportFictiveUrl ()
       {
-         return ((bool) CollectorXml.ActivityAggReportFictiveUrl);
+         return (CollectorXml.ActivityAggReportFictiveUrl);
       }
 
       internal static string getFictiveUrl ()
       {
-         return ((string) CollectorXml.ActivityAggFictiveUrl);
+         return (CollectorXml.ActivityAggFictiveUrl);
       }
 
       // disk space settings

@@ -97,7 +97,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
                     numerator++;
                 else
                     numerator = 0;
-                ret = (short)numerator;
+                ret = numerator;
             }
             return ret;
         }

@@ -1552,13 +1552,13 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker {
     private static void HandleRemoting(Protocol.Utils.EventTypes eventType, Protocol.Utils.MethodTypes invocationType, ThreadInfo threadInfo) {
       // Only proxy Begin and End change the exit-point counter and coloring; channel-sink events
       // are reported without touching them.
-      if (((eventType as Object).Equals(Protocol.Utils.EventBegin)) && (invocationType == Protocol.Utils.NET_REMOTING_PROXY)) {
+      if ((eventType.Equals(Protocol.Utils.EventBegin)) && (invocationType == Protocol.Utils.NET_REMOTING_PROXY)) {
         threadInfo.exitPointInvocationCoutInStack++;
         String hash = Base64.encodeLong(Hashing.hashKey(Utils.classMethodToString(threadInfo.typeName, threadInfo.methodName)));
         String temp = threadInfo.incomingColoring + INVOKED_SEPERATOR + hash;
         threadInfo.coloringInternal = temp;
       }
-      if (((eventType as Object).Equals(Protocol.Utils.EventEnd)) && (invocationType == Protocol.Utils.NET_REMOTING_PROXY)) {
+      if ((eventType.Equals(Protocol.Utils.EventEnd)) && (invocationType == Protocol.Utils.NET_REMOTING_PROXY)) {
         threadInfo.exitPointInvocationCoutInStack--;
       }
 
@@ -1608,7 +1608,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker {
                                     " ", " ",
                                     Tracker.getProcessCPUTicksInSecs(Tracker.processID), " ", " ", " ",
                                     EventTracker.GenerateEventID(), " ",
-                                    true, (string)null);
+                                    true, null);
           EventTracker.HandleEvent(mevent2, threadInfo.currentTicks, useQueueOnly);
         }
         shouldReport = false;
@@ -1697,7 +1697,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker {
           // remotingStopRecursive makes the next call skip the work, because setting Next triggers
           // this hook again.
           if (method.StartsWith("set_Next")
-              && (eventType as Object).Equals(Protocol.Utils.EventEnd)) {
+              && eventType.Equals(Protocol.Utils.EventEnd)) {
             if (!threadInfo.remotingStopRecursive) {
               Type type = obj.GetType();
 
@@ -1771,7 +1771,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker {
         int depth;
         // Begin increments the depth before it is printed and End prints before decrementing, so a
         // matching pair is indented to the same level.
-        if ((eventType as Object).Equals(Protocol.Utils.EventBegin)) {
+        if (eventType.Equals(Protocol.Utils.EventBegin)) {
           logStackDepth++;
           depth = logStackDepth;
         }
@@ -1840,7 +1840,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker {
         threadInfo.currentTime = InfraWrappers.I3Clock.GetI3CommonTimeMillis(out threadInfo.currentTicks);
 
         LogLikeStub(eventType, scope, threadInfo.methodName, obj, currInvocationType);
-        if ((eventType as Object).Equals(Protocol.Utils.EventBegin))
+        if (eventType.Equals(Protocol.Utils.EventBegin))
         {
           // Runs after handleNoDisplayCommon let a NODISPLAY Begin through, which happens only
           // when not already inside one; from here on nested calls are suppressed until the count

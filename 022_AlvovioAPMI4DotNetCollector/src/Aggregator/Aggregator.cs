@@ -170,7 +170,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
            }
            // This is the shared class/method used for the fictive URL, with a null second
            // argument.
-           othersClassMethod = new ClassMethod(Config.getFictiveUrl(), (String) null);
+           othersClassMethod = new ClassMethod(Config.getFictiveUrl(), null);
       }
 
       public string GetInstanceName()

@@ -425,11 +425,11 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
 				return null;
 			}
 			// This looks for NUL characters, which are replaced by spaces below.
-			int index = xString.IndexOf((System.Char) (System.Convert.ToChar((System.Byte) 0)));
+			int index = xString.IndexOf(System.Convert.ToChar((System.Byte) 0));
 			// A NUL at index 0 alone gives index 0, so the string is returned unchanged.
 			if (index > 0)
 			{
-				return xString.Replace((char) (Convert.ToChar((Byte) 0)), ' ');
+				return xString.Replace(Convert.ToChar((Byte) 0), ' ');
 			}
 			return xString;
 		}
