@@ -105,7 +105,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
          // en-US is applied before any config parsing, so numbers such as SLA values are parsed
          // with '.' as the decimal separator.
          Thread.CurrentThread.CurrentCulture = new CultureInfo ("en-US");
-         String siteAddress, scaip, errorMessage;
+         String siteAddress, errorMessage;
          int port;
 
          if (!initialized)
@@ -147,7 +147,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Aggregator
       internal static void InitClr (String instanceName, String logName)
       {
          Thread.CurrentThread.CurrentCulture = new CultureInfo ("en-US");
-         String siteAddress, scaip, errorMessage;
+         String siteAddress, errorMessage;
          int port;
 
          if (!initialized)

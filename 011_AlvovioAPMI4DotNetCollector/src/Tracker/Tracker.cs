@@ -1555,8 +1555,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker {
       if ((eventType.Equals(Protocol.Utils.EventBegin)) && (invocationType == Protocol.Utils.NET_REMOTING_PROXY)) {
         threadInfo.exitPointInvocationCoutInStack++;
         String hash = Base64.encodeLong(Hashing.hashKey(Utils.classMethodToString(threadInfo.typeName, threadInfo.methodName)));
-        String temp = threadInfo.incomingColoring + INVOKED_SEPERATOR + hash;
-        threadInfo.coloringInternal = temp;
+        threadInfo.coloringInternal = threadInfo.incomingColoring + INVOKED_SEPERATOR + hash;
       }
       if ((eventType.Equals(Protocol.Utils.EventEnd)) && (invocationType == Protocol.Utils.NET_REMOTING_PROXY)) {
         threadInfo.exitPointInvocationCoutInStack--;
