@@ -18,7 +18,7 @@ namespace ALVOVIO.APM.Discovery.Dotnetmodules
 		{
 			for(int i=startIdx;i<=endIdx;i++)
 			{
-				if(((string) arr[i]).IndexOf(strToLocate)>=0)
+				if(arr[i].IndexOf(strToLocate)>=0)
 				{
 					return i;
 				}

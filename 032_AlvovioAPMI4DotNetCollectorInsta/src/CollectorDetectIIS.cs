@@ -42,10 +42,10 @@ namespace Alvovio.APM.I4DotNet.Collector.Install {
                 switch (exeFileVersion.FileMajorPart)
                 {
                     // File major version 6 gives iisType 2 (IIS6), version 7 gives 3 (IIS7).
-                    case (int)6:
+                    case 6:
                         iisType = 2;
                         break;
-                    case (int)7:
+                    case 7:
                         iisType = 3;
                         break;
                     default:
