@@ -500,7 +500,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 		internal static void AddInstance(string instanceName, string instanceId, string processName, string path,
 											string instanceType, string parameter, bool enabled)
 		{
-			string fileName;
+			string node_name;
 			string node_exe;
 			string node_path;
 			string node_param;
@@ -510,9 +510,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 			instancesXmlNodeList = instancesXmlDoc.DocumentElement.SelectNodes("child::*");
 			foreach (XmlNode singleInstanceXmlNode in instancesXmlNodeList)
 			{
-				fileName = Convert.ToString (singleInstanceXmlNode.Attributes["name"].Value).Trim();
+				node_name = Convert.ToString (singleInstanceXmlNode.Attributes["name"].Value).Trim();
 
-				if (fileName.Equals (instanceName))
+				if (node_name.Equals (instanceName))
 				{
 					// Replacing an instance with the same name removes it from the document while
 					// the loop is still running, which relies on the snapshot from SelectNodes.
@@ -555,16 +555,16 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
 		 */
 		internal static void DeleteInstance(string instanceName)
 		{
-			string fileName;
+			string node_name;
 
 			// Removes every node whose trimmed name matches, not just the first. The in-memory
 			// hash tables are not updated.
 			instancesXmlNodeList = instancesXmlDoc.DocumentElement.SelectNodes("child::*");
 			foreach (XmlNode singleInstanceXmlNode in instancesXmlNodeList)
 			{
-				fileName = Convert.ToString (singleInstanceXmlNode.Attributes["name"].Value).Trim();
+				node_name = Convert.ToString (singleInstanceXmlNode.Attributes["name"].Value).Trim();
 
-				if (fileName.Equals (instanceName))
+				if (node_name.Equals (instanceName))
 				{
 					instancesXmlDoc.DocumentElement.RemoveChild (singleInstanceXmlNode);
 				}
