@@ -350,15 +350,15 @@ namespace Alvovio.APM.I4DotNet.Collector.Security
                     XmlElement e = doc.DocumentElement;
                     String ns = e.NamespaceURI;
                     // add support for default namespace
-                    XmlNamespaceManager deflateNSMgr = new XmlNamespaceManager(doc.NameTable);
+                    XmlNamespaceManager defaultNSMgr = new XmlNamespaceManager(doc.NameTable);
                     // MetaBase.xml uses a default namespace. Unprefixed XPath names would match
                     // nothing, so every query below goes through the "metabase" prefix.
-                    deflateNSMgr.AddNamespace("metabase", ns);
-                    XmlNode generalAppPoolSettingsNodes = e.SelectSingleNode("//metabase:MBProperty", deflateNSMgr);
+                    defaultNSMgr.AddNamespace("metabase", ns);
+                    XmlNode generalAppPoolSettingsNodes = e.SelectSingleNode("//metabase:MBProperty", defaultNSMgr);
                     // A path starting with "//" searches from the document root, not from the node
                     // it is called on. A missing node or attribute throws NullReferenceException,
                     // which ends the whole listing.
-                    XmlNode generalAppPoolNode = generalAppPoolSettingsNodes.SelectSingleNode("//metabase:IIsApplicationPools", deflateNSMgr);
+                    XmlNode generalAppPoolNode = generalAppPoolSettingsNodes.SelectSingleNode("//metabase:IIsApplicationPools", defaultNSMgr);
                     String globalAppPoolIdentityType = Convert.ToString(generalAppPoolNode.Attributes["AppPoolIdentityType"].Value).Trim();
                     String globalAppPoolUserName = "";
                     // An identity type outside 0..3 leaves the global user name empty.
@@ -375,12 +375,12 @@ namespace Alvovio.APM.I4DotNet.Collector.Security
                     }
                     // Only IIsApplicationPool elements that are direct children of the first
                     // MBProperty are listed.
-                    XmlNodeList appPoolNodeList = generalAppPoolSettingsNodes.SelectNodes("child::metabase:IIsApplicationPool", deflateNSMgr);
+                    XmlNodeList appPoolNodeList = generalAppPoolSettingsNodes.SelectNodes("child::metabase:IIsApplicationPool", defaultNSMgr);
                     foreach (XmlNode appPoolNode in appPoolNodeList)
                     {
                         // Location is required: a pool without it throws and stops the listing of
                         // the remaining pools.
-                        String desktop = Convert.ToString(appPoolNode.Attributes["Location"].Value).Trim();
+                        String appPoolLocation = Convert.ToString(appPoolNode.Attributes["Location"].Value).Trim();
                         // A pool without its own AppPoolIdentityType inherits the global type.
                         // With type 3 and no WAMUserName of its own, the pool also keeps the
                         // global user name.
@@ -401,7 +401,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Security
                                 break;
                         }
 
-                        ConsoleOut("AppPool " + desktop + " identity type " + appPoolIdentityType + " user name=" + appPoolUserName);
+                        ConsoleOut("AppPool " + appPoolLocation + " identity type " + appPoolIdentityType + " user name=" + appPoolUserName);
                     }
                 }
             }
