@@ -187,8 +187,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             // need not equal one of the named levels.
             int iLevelId = psin_log_get_logger_level(m_loggerHandle);
             GC.KeepAlive(this);
-            Level level = new Level(iLevelId);
-            return level;
+            return new Level(iLevelId);
         }
 
         //is logging

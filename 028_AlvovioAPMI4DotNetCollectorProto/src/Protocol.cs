@@ -528,8 +528,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Protocol
 		private bool ClassMethodMatches(string className, string methodName)
 		{
 			// Uses string equality, so two null names match each other.
-			bool res = this.className == className && this.methodName == methodName;
-			return res;
+			return this.className == className && this.methodName == methodName;
 		}
 
 		public static Event FromEvent(Event e)

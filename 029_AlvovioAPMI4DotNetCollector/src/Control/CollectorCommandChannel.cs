@@ -290,7 +290,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
                 {
                     string path = Environment.GetEnvironmentVariable("Path");
                     string newPath = (I3RootFolder + "\\products\\dotnet\\bin\\;" + I3RootFolder + "\\infra\\bin\\;" + path);
-                    Boolean returnResult = SetEnvironmentVariable("Path", newPath);
+                    SetEnvironmentVariable("Path", newPath);
                 }
                 catch (Exception ex)
                 {
