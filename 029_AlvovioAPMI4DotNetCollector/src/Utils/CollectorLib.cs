@@ -782,7 +782,6 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils {
             }
             return retVal;
         }
-        //SDP-11142
         internal static bool GetProcessFullName(int pid, out string processName)
         {
             char200struct name = new char200struct();
@@ -804,7 +803,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Utils {
             internal string str;
         }
 
-        //1098041:I4NP-74 - AutomatedLFS:Collector_welsadex_Native_Com failed due to the wrong data returned for 64-bit PowerShell commands
+        //AutomatedLFS:Collector_welsadex_Native_Com failed due to the wrong data returned for 64-bit PowerShell commands
         internal static bool GetI4np64PathNativelyFromRegistry(out string i4npPath)
         {
             char1024struct regPath = new char1024struct();
