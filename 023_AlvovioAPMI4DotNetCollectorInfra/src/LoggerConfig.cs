@@ -121,7 +121,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         // Turning on the mode and setting the start level go together, so the level is never set
         // without the switch.
         m_struct.iFilesAlwaysOpenOnDebug = 1;
-        m_struct.iFilesAlwaysOpenOnDebugFromLevel = (int)level.getLevelId();
+        m_struct.iFilesAlwaysOpenOnDebugFromLevel = level.getLevelId();
     }
 
     public psin_log_logger_conf_type getStruct()

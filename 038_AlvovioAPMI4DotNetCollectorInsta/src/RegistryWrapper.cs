@@ -98,7 +98,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
 				}
 				// A null strData makes SetValue throw, and the exception message is returned as
 				// the error.
-				hiveKeyCur.SetValue(strValue, (object)strData);
+				hiveKeyCur.SetValue(strValue, strData);
                 hiveKeyCur.Close();
                 hiveKey.Close();
             }
@@ -124,7 +124,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
 				    return false;
 				}
 				// Boxing an int makes SetValue store it as a DWORD.
-				hiveKeyCur.SetValue(strValue, (object)dwData);
+				hiveKeyCur.SetValue(strValue, dwData);
                 hiveKeyCur.Close();
                 hiveKey.Close();
             }
@@ -152,7 +152,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
 				    strRegError = "Cannot create/open the specified sub-key";
 				    return;
 				}
-				hiveKeyCur.SetValue(strValue, (object)strData);
+				hiveKeyCur.SetValue(strValue, strData);
                 hiveKeyCur.Close();
                 hiveKey.Close();
             }
