@@ -447,7 +447,7 @@ namespace Alvovio.APM.I4DotNet.Collector.Control
                     0, 
                     "Total time: " + DateTime.Now.Subtract(startTime));
 
-                if (errorCode != 0)
+                if (errorCode != errNoError)
                 {
                     SetErrorMsg();
                 }
