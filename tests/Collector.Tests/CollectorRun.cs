@@ -44,7 +44,7 @@ namespace Collector.Tests
                 File.WriteAllText(Path.Combine(config, "ActivityCollector.xml"), activityCollector);
         }
 
-        internal string Path2(string relative)
+        internal string PathOf(string relative)
         {
             return Path.Combine(Root, relative);
         }
@@ -66,7 +66,7 @@ namespace Collector.Tests
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (DateTime.Now < end)
             {
-                foreach (string file in Directory.GetFiles(Path2(folder), pattern))
+                foreach (string file in Directory.GetFiles(PathOf(folder), pattern))
                 {
                     string content = File.ReadAllText(file);
                     if (content.Contains(text))

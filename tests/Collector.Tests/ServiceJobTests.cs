@@ -20,7 +20,7 @@ namespace Collector.Tests
             using (CollectorRun run = new CollectorRun("<instance name=\"Replay\" id=\"3\" process=\"replay.exe\" type=\"general\"/>",
                 "<aggregator><agginterval>2</agginterval><flush-wait-interval>0</flush-wait-interval></aggregator>"))
             {
-                string aLogger = run.Path2("a_logger.log");
+                string aLogger = run.PathOf("a_logger.log");
                 File.WriteAllLines(aLogger, new[] {
                     "1000\tOther\tT5S0\tShop.Cart\tEventBegin\tAdd\t(int)\t \t\t\t",
                     "1050\tDB\tT5S0\tSqlCommand\tEventBegin\tExecuteReader\t\tselect * from items\tshopdb\t\t",
@@ -33,8 +33,8 @@ namespace Collector.Tests
                 Assert.Contains("response_count=\"1\"", sample);
                 Assert.Contains("<availability><instance name=\"Replay\" id=\"3\"", sample);
                 run.WaitForFile("products/dotnet/data/activity/sql", "sql_i3_*_Replay.xml", "<![CDATA[select * from items");
-                Assert.NotEmpty(Directory.GetFiles(run.Path2("products/dotnet/data/activity"), "activity_i3_*.xml_ok"));
-                Assert.True(File.Exists(run.Path2("products/dotnet/support/dncol/last_activity_i3_Replay-1_1_" + System.Net.Dns.GetHostName() + ".xml")));
+                Assert.NotEmpty(Directory.GetFiles(run.PathOf("products/dotnet/data/activity"), "activity_i3_*.xml_ok"));
+                Assert.True(File.Exists(run.PathOf("products/dotnet/support/dncol/last_activity_i3_Replay-1_1_" + System.Net.Dns.GetHostName() + ".xml")));
             }
         }
 
@@ -44,7 +44,7 @@ namespace Collector.Tests
             using (CollectorRun run = new CollectorRun("<instance name=\"Replay\" id=\"3\" process=\"replay.exe\" type=\"general\"/>",
                 "<aggregator><agginterval>2</agginterval><flush-wait-interval>0</flush-wait-interval></aggregator>"))
             {
-                string aLogger = run.Path2("a_logger.log");
+                string aLogger = run.PathOf("a_logger.log");
                 File.WriteAllLines(aLogger, new[] {
                     "1000\tOther\tT5S0\tShop.Cart\tEventBegin\tAdd\t(int)\t \t\t\t",
                     "1050\tDB\tT5S0\tSqlCommand\tEventBegin\tExecuteReader\t\tselect ']]>' from items\tshopdb\t\t",
@@ -75,7 +75,7 @@ namespace Collector.Tests
                 run.WaitForFile("products/dotnet/data/perf", "perf_i3_*.server_stat", "\tProcessor time of the server\tAVG\tProcessor\t% Processor Time\t");
                 run.WaitForFile("products/dotnet/data/perf", "perf_i3_*.dynamic_stat", "\tShop\t7\t");
                 run.WaitForFile("products/dotnet/support/dncol", "last.perf_*.static_stat", "\tShop\t7\t");
-                Assert.NotEmpty(Directory.GetFiles(run.Path2("products/dotnet/data/avail"), "avail_i3_*.xml_ok"));
+                Assert.NotEmpty(Directory.GetFiles(run.PathOf("products/dotnet/data/avail"), "avail_i3_*.xml_ok"));
             }
         }
 

@@ -17,7 +17,7 @@ namespace Tools.Tests
             using (ToolRun run = new ToolRun())
             {
                 // a replayed file is played for the instance named Replay
-                System.IO.File.WriteAllText(run.Path2("products/dotnet/config/instances.xml"),
+                System.IO.File.WriteAllText(run.PathOf("products/dotnet/config/instances.xml"),
                     "<instances><instance name=\"Replay\" id=\"3\" process=\"replay.exe\" type=\"general\"/></instances>");
                 run.StartCollector();
                 string output;
@@ -31,7 +31,7 @@ namespace Tools.Tests
                 Assert.Contains(">> refreshed collector XML files", output);
                 Assert.DoesNotContain("failed", output);
 
-                string replay = run.Path2("a_logger.log");
+                string replay = run.PathOf("a_logger.log");
                 System.IO.File.WriteAllText(replay, "1000\tOther\tT5S0\tShop.Cart\tEventBegin\tAdd\t(int)\t \t\t\t\n"
                     + "1500\tOther\tT5S0\tShop.Cart\tEventEnd\tAdd\t(int)\t \t\t\t\n");
                 Assert.Equal(0, run.Run(Elnovan, "-h 127.0.0.1 -rp " + replay, out output));
@@ -73,7 +73,7 @@ namespace Tools.Tests
                 for (int i = 0; i < actions.Items.Count; i++)
                 {
                     actions.SelectedIndex = i;
-                    Control("txtInput", form).Text = i == 9 ? run.Path2("no-such-replay.log") : i >= 11 && i <= 14 ? "true" : "1";
+                    Control("txtInput", form).Text = i == 9 ? run.PathOf("no-such-replay.log") : i >= 11 && i <= 14 ? "true" : "1";
                     Click("btnExecute_Click", form);
                 }
                 Click("btnDisConnect_Click", form);

@@ -22,7 +22,7 @@ namespace Tools.Tests
             {
                 string output = Request(run, "<r><command>set-file</command><param>global</param><file><name>my.xml</name><body><my><v>1</v></my></body></file></r>");
                 Assert.Contains("<code>0</code>", output);
-                Assert.Contains("<v>1</v>", File.ReadAllText(run.Path2("products/dotnet/config/my.xml")));
+                Assert.Contains("<v>1</v>", File.ReadAllText(run.PathOf("products/dotnet/config/my.xml")));
 
                 output = Request(run, "<r><command>get-file</command><param>global</param><file><name>my.xml</name></file></r>");
                 Assert.Contains("<body>", output);

@@ -11,15 +11,15 @@ namespace Tools.Tests
         private static string Op(ToolRun run, string op, int rc = 0)
         {
             string output;
-            Assert.Equal(rc, run.Run(Control, "-t DNCOL -o " + op, out output, null, null, "windir", run.Path2("windows")));
+            Assert.Equal(rc, run.Run(Control, "-t DNCOL -o " + op, out output, null, null, "windir", run.PathOf("windows")));
             return output;
         }
 
         /// <summary>Installs the STS engine service as a long sleep.</summary>
         private static void InstallService(ToolRun run)
         {
-            Directory.CreateDirectory(run.Path2("home/.mono/services"));
-            File.WriteAllText(run.Path2("home/.mono/services/welsadex_sts_8.7"), "sleep 120\n");
+            Directory.CreateDirectory(run.PathOf("home/.mono/services"));
+            File.WriteAllText(run.PathOf("home/.mono/services/welsadex_sts_8.7"), "sleep 120\n");
         }
 
         [Fact]
@@ -54,9 +54,9 @@ namespace Tools.Tests
             using (ToolRun run = new ToolRun())
             {
                 InstallService(run);
-                Directory.CreateDirectory(run.Path2("logs/dotnet/app1"));
-                File.WriteAllText(run.Path2("logs/dotnet/app1/dotnet.collector.tracker.trc"), "x");
-                File.WriteAllText(run.Path2("logs/dotnet.sts.log"), "x");
+                Directory.CreateDirectory(run.PathOf("logs/dotnet/app1"));
+                File.WriteAllText(run.PathOf("logs/dotnet/app1/dotnet.collector.tracker.trc"), "x");
+                File.WriteAllText(run.PathOf("logs/dotnet.sts.log"), "x");
                 string output = Op(run, "log");
                 Assert.StartsWith("+SUCCESS\n+STOP\n", output);
                 Assert.Contains("+LOG 24950:logs\\dotnet.sts.log", output);
@@ -72,22 +72,22 @@ namespace Tools.Tests
                 InstallService(run);
                 Op(run, "start");
                 // the profiler i4np.dll, registered in HKCR as Mono's registry keeps it (a path with capitals), the same as the product's copy
-                Directory.CreateDirectory(run.Path2("Profiler"));
-                File.WriteAllText(run.Path2("Profiler/i4np.dll"), "profiler");
-                File.WriteAllText(run.Path2("products/dotnet/bin/i4np.dll"), "profiler");
-                string key = run.Path2("registry/ClassesRoot/clsid/{9ab84088-18e8-42f0-8f8d-e022ae3c4517}/inprocserver32");
+                Directory.CreateDirectory(run.PathOf("Profiler"));
+                File.WriteAllText(run.PathOf("Profiler/i4np.dll"), "profiler");
+                File.WriteAllText(run.PathOf("products/dotnet/bin/i4np.dll"), "profiler");
+                string key = run.PathOf("registry/ClassesRoot/clsid/{9ab84088-18e8-42f0-8f8d-e022ae3c4517}/inprocserver32");
                 Directory.CreateDirectory(key);
                 File.WriteAllText(Path.Combine(key, "values.xml"), "<values><value name=\"\" type=\"string\">"
-                    + run.Path2("Profiler/i4np.dll") + "</value></values>");
+                    + run.PathOf("Profiler/i4np.dll") + "</value></values>");
                 string output = Op(run, "ivp");
                 Assert.Contains("+SUCCESS\n", output);
                 Assert.DoesNotContain("+FAIL", output);
 
                 // a bare registered name is found (in the root), but differs from the product's copy
                 File.WriteAllText(Path.Combine(key, "values.xml"), "<values><value name=\"\" type=\"string\">i4np.dll</value></values>");
-                File.WriteAllText(run.Path2("i4np.dll"), "profiler");
-                File.WriteAllText(run.Path2("products/dotnet/bin/i4np.dll"), "other");
-                File.WriteAllText(run.Path2("products/dotnet/config/PerfCounters.xml"), "<wrong/>");
+                File.WriteAllText(run.PathOf("i4np.dll"), "profiler");
+                File.WriteAllText(run.PathOf("products/dotnet/bin/i4np.dll"), "other");
+                File.WriteAllText(run.PathOf("products/dotnet/config/PerfCounters.xml"), "<wrong/>");
                 Op(run, "stop");
                 output = Op(run, "ivp");
                 Assert.Contains("+FAIL\n", output);

@@ -17,12 +17,12 @@ namespace Tools.Tests
             using (ToolRun run = new ToolRun())
             {
                 // a program that stays up (the access client waits for Enter) under the activity collector's name
-                string bin = run.Path2("products/dotnet/bin/");
+                string bin = run.PathOf("products/dotnet/bin/");
                 File.Copy(bin + "elnovan.exe", bin + "welsadex_dncol_act.exe", true);
                 File.Copy(bin + "elnovan.exe.config", bin + "welsadex_dncol_act.exe.config", true);
                 var collector = run.Start("products/dotnet/bin/welsadex_dncol_act.exe", "");
                 run.WaitForOutput(collector, "Got no arguments");
-                string config = run.Path2("products/dotnet/config/Collector.xml");
+                string config = run.PathOf("products/dotnet/config/Collector.xml");
                 string output;
 
                 Assert.Equal(0, run.Run(Guard, "-runonce -sleep 1", out output));
@@ -33,7 +33,7 @@ namespace Tools.Tests
                 File.WriteAllText(config, File.ReadAllText(config).Replace("<sampledepth>", "<max-memory-usage-threshold>1</max-memory-usage-threshold><sampledepth>"));
                 Assert.Equal(255, run.Run(Guard, "-sleep 1", out output)); // -1
                 Assert.True(collector.WaitForExit(10000));
-                Assert.Contains("Main: Killing process welsadex_dncol_act.exe", File.ReadAllText(run.Path2("logs/dotnet.collector.dncol_guard.log")));
+                Assert.Contains("Main: Killing process welsadex_dncol_act.exe", File.ReadAllText(run.PathOf("logs/dotnet.collector.dncol_guard.log")));
             }
         }
 

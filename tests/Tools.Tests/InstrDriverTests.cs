@@ -13,13 +13,13 @@ namespace Tools.Tests
         {
             using (ToolRun run = new ToolRun())
             {
-                Directory.CreateDirectory(run.Path2("app"));
-                File.Copy(run.Path2("products/dotnet/bin/welsadex_protocol.dll"), run.Path2("app/welsadex_protocol.dll"));
-                File.Copy(run.Path2("products/dotnet/bin/instr.exe"), run.Path2("app/instr.exe"));
-                File.WriteAllText(run.Path2("app/native.dll"), "not an assembly");
+                Directory.CreateDirectory(run.PathOf("app"));
+                File.Copy(run.PathOf("products/dotnet/bin/welsadex_protocol.dll"), run.PathOf("app/welsadex_protocol.dll"));
+                File.Copy(run.PathOf("products/dotnet/bin/instr.exe"), run.PathOf("app/instr.exe"));
+                File.WriteAllText(run.PathOf("app/native.dll"), "not an assembly");
                 // the profiler's instrumented copy of one of them
-                Directory.CreateDirectory(run.Path2("products/dotnet/cache/instr/app1"));
-                File.Copy(run.Path2("app/instr.exe"), run.Path2("products/dotnet/cache/instr/app1/instr.exe"));
+                Directory.CreateDirectory(run.PathOf("products/dotnet/cache/instr/app1"));
+                File.Copy(run.PathOf("app/instr.exe"), run.PathOf("products/dotnet/cache/instr/app1/instr.exe"));
                 string output;
                 Assert.Equal(0, run.Run(Driver, "-k app1 -f app", out output));
                 Assert.Contains("ProcessOperation: 1 dll not invoked", output);

@@ -34,7 +34,7 @@ namespace Tools.Tests
         private static ToolRun WithInstance()
         {
             ToolRun run = new ToolRun();
-            File.WriteAllText(run.Path2("products/dotnet/config/instrumentation.xml"),
+            File.WriteAllText(run.PathOf("products/dotnet/config/instrumentation.xml"),
                 "<instrumentation><instances><instance name=\"app1\"><dlls/><instrument><classes/></instrument></instance></instances></instrumentation>");
             return run;
         }
@@ -50,7 +50,7 @@ namespace Tools.Tests
                 Assert.Equal("0:: SUCCESS\n", replies[0]);
                 Assert.Equal("1:: ERROR- Instrumentation Error!\n", replies[1]);
                 Assert.Equal("-1:: ERROR - Invalid Input Received!\n", replies[2]);
-                Assert.Contains("Instrumented welsadex_protocol", File.ReadAllText(run.Path2("logs/instr.log")));
+                Assert.Contains("Instrumented welsadex_protocol", File.ReadAllText(run.PathOf("logs/instr.log")));
             }
         }
 
@@ -61,7 +61,7 @@ namespace Tools.Tests
             {
                 var service = run.Start("products/dotnet/bin/peltevo.exe", "-port " + run.Port);
                 run.WaitForPort(service);
-                string instr = run.Path2("products/dotnet/bin/instr.exe");
+                string instr = run.PathOf("products/dotnet/bin/instr.exe");
                 File.Move(instr, instr + ".away");
                 Assert.Equal("", Send(run.Port, Module)[0]);
                 File.Move(instr + ".away", instr);

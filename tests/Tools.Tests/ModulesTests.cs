@@ -42,7 +42,7 @@ namespace Tools.Tests
                 string output;
                 Modules(run, "/pid 999999", out output);
                 Assert.Contains("<errMsg>Process 999999 not found</errMsg>", output);
-                System.IO.File.Delete(run.Path2("products/dotnet/install/listDLLs.exe"));
+                System.IO.File.Delete(run.PathOf("products/dotnet/install/listDLLs.exe"));
                 Modules(run, "/pid " + Process.GetCurrentProcess().Id, out output);
                 Assert.Contains("<errCode>1</errCode>", output);
                 Assert.Contains("listDLLs.exe not found", output);

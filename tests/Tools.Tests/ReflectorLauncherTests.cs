@@ -14,14 +14,14 @@ namespace Tools.Tests
         {
             using (ToolRun run = new ToolRun())
             {
-                string cache = run.Path2("products/dotnet/cache/instr/");
+                string cache = run.PathOf("products/dotnet/cache/instr/");
                 Directory.CreateDirectory(cache + "app1");
                 Directory.CreateDirectory(cache + "app2");
-                File.Copy(run.Path2("products/dotnet/bin/welsadex_protocol.dll"), cache + "app1/welsadex_protocol.dll.org");
-                File.Copy(run.Path2("products/dotnet/bin/welsadex_protocol.dll"), cache + "app2/welsadex_protocol.dll.org");
+                File.Copy(run.PathOf("products/dotnet/bin/welsadex_protocol.dll"), cache + "app1/welsadex_protocol.dll.org");
+                File.Copy(run.PathOf("products/dotnet/bin/welsadex_protocol.dll"), cache + "app2/welsadex_protocol.dll.org");
                 File.SetLastWriteTime(cache + "app1/welsadex_protocol.dll.org", DateTime.Now.AddDays(-1));
-                File.Copy(run.Path2("products/dotnet/bin/instr.exe"), cache + "app1/instr.exe.org");
-                string tools = run.Path2("products/dotnet/utils/tools");
+                File.Copy(run.PathOf("products/dotnet/bin/instr.exe"), cache + "app1/instr.exe.org");
+                string tools = run.PathOf("products/dotnet/utils/tools");
                 // Reflector.exe keeps the launcher's output streams, so only the launcher's own end is awaited
                 var launcher = run.Start("products/dotnet/utils/tools/ReflectorLauncher.exe", "", tools);
                 Assert.True(launcher.WaitForExit(60000));

@@ -33,8 +33,8 @@ namespace Tools.Tests
         {
             using (ToolRun run = new ToolRun())
             {
-                Directory.CreateDirectory(run.Path2("data"));
-                File.WriteAllText(run.Path2("data.txt"), "x");
+                Directory.CreateDirectory(run.PathOf("data"));
+                File.WriteAllText(run.PathOf("data.txt"), "x");
                 string output;
                 Assert.Equal(255, run.Run(Security, "-check -dir data", out output)); // -1: nobody else has full control
                 Assert.Equal(0, run.Run(Security, "-modify nobody -dir data", out output));
@@ -51,15 +51,15 @@ namespace Tools.Tests
         {
             using (ToolRun run = new ToolRun())
             {
-                Directory.CreateDirectory(run.Path2("windows/system32/inetsrv"));
-                File.WriteAllText(run.Path2("windows/system32/inetsrv/MetaBase.xml"),
+                Directory.CreateDirectory(run.PathOf("windows/system32/inetsrv"));
+                File.WriteAllText(run.PathOf("windows/system32/inetsrv/MetaBase.xml"),
                     "<configuration xmlns=\"urn:microsoft-catalog:XML_Metabase_V64_0\"><MBProperty>"
                     + "<IIsApplicationPools Location=\"/LM/W3SVC/AppPools\" AppPoolIdentityType=\"2\"/>"
                     + "<IIsApplicationPool Location=\"/LM/W3SVC/AppPools/Default\"/>"
                     + "<IIsApplicationPool Location=\"/LM/W3SVC/AppPools/Shop\" AppPoolIdentityType=\"3\" WAMUserName=\"shopuser\"/>"
                     + "</MBProperty></configuration>");
                 string output;
-                run.Run(Security, "-detect iis6", out output, null, null, "systemroot", run.Path2("windows"));
+                run.Run(Security, "-detect iis6", out output, null, null, "systemroot", run.PathOf("windows"));
                 Assert.Contains("AppPool /LM/W3SVC/AppPools/Default identity type 2 user name=NT AUTHORITY", output);
                 Assert.Contains("AppPool /LM/W3SVC/AppPools/Shop identity type 3 user name=shopuser", output);
             }

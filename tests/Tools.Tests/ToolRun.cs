@@ -26,14 +26,14 @@ namespace Tools.Tests
         internal ToolRun()
         {
             Copy(RepoI3Root, Root);
-            Directory.CreateDirectory(Path2("logs"));
-            Directory.CreateDirectory(Path2("home"));
-            string collector = Path2("products/dotnet/config/Collector.xml");
+            Directory.CreateDirectory(PathOf("logs"));
+            Directory.CreateDirectory(PathOf("home"));
+            string collector = PathOf("products/dotnet/config/Collector.xml");
             File.WriteAllText(collector, File.ReadAllText(collector).Replace("<port>20755</port>", "<port>" + Port + "</port>")
                 .Replace("<port32>20752</port32>", "<port32>" + Port + "</port32>"));
         }
 
-        internal string Path2(string relative)
+        internal string PathOf(string relative)
         {
             return Path.Combine(Root, relative);
         }
@@ -41,7 +41,7 @@ namespace Tools.Tests
         /// <summary>Starts a program of the tree with the arguments; stdout and stderr are read into Output.</summary>
         internal Process Start(string exe, string args, string cwd = null, params string[] env)
         {
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path2(exe) + "\" " + args);
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + PathOf(exe) + "\" " + args);
             info.UseShellExecute = false;
             info.RedirectStandardInput = true;
             info.RedirectStandardOutput = true;
@@ -49,8 +49,8 @@ namespace Tools.Tests
             info.WorkingDirectory = cwd ?? Root;
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             info.EnvironmentVariables["I3_DOTNET_ROOT_FOLDER"] = Root;
-            info.EnvironmentVariables["HOME"] = Path2("home");
-            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path2("registry");
+            info.EnvironmentVariables["HOME"] = PathOf("home");
+            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = PathOf("registry");
             for (int i = 0; i + 1 < env.Length; i += 2)
                 info.EnvironmentVariables[env[i]] = env[i + 1];
             Process process = Process.Start(info);

@@ -18,10 +18,10 @@ namespace Tools.Tests
                 Assert.Contains("Validation OK", output);
 
                 // schema-invalid (rc 1) and malformed (rc 2): the exit code is the highest
-                File.WriteAllText(run.Path2("products/dotnet/config/DefaultInstrConfig.xml"), "<default-instr-config><instrument/></default-instr-config>");
+                File.WriteAllText(run.PathOf("products/dotnet/config/DefaultInstrConfig.xml"), "<default-instr-config><instrument/></default-instr-config>");
                 Assert.Equal(1, run.Run(Validate, "", out output));
                 Assert.Contains("Validation of products\\dotnet\\config\\DefaultInstrConfig.xml failed", output);
-                File.WriteAllText(run.Path2("products/dotnet/config/StaticCounters.xml"), "<perf-counters>");
+                File.WriteAllText(run.PathOf("products/dotnet/config/StaticCounters.xml"), "<perf-counters>");
                 Assert.Equal(2, run.Run(Validate, "", out output));
                 Assert.DoesNotContain("Validation OK", output);
             }
@@ -33,8 +33,8 @@ namespace Tools.Tests
             using (ToolRun run = new ToolRun())
             {
                 string output;
-                File.WriteAllText(run.Path2("products/dotnet/config/instances.xml"), "<instances><bad/></instances>");
-                File.WriteAllText(run.Path2("rules.xml"), "<instrumentation><instances><instance/></instances></instrumentation>");
+                File.WriteAllText(run.PathOf("products/dotnet/config/instances.xml"), "<instances><bad/></instances>");
+                File.WriteAllText(run.PathOf("rules.xml"), "<instrumentation><instances><instance/></instances></instrumentation>");
                 Assert.Equal(1, run.Run(Validate, "-i rules.xml", out output));
                 Assert.Contains("Validation of rules.xml failed", output);
                 Assert.DoesNotContain("instances.xml", output);
