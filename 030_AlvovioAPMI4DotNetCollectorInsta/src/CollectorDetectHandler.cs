@@ -120,22 +120,22 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
 								//
 								// Cut down the 'key', and store home dir of the instance.
 								//
-								int le = line.IndexOf(AD_HOME_DIR, PREFIX.Length);
+								int homeDirIndex = line.IndexOf(AD_HOME_DIR, PREFIX.Length);
 								// Requires at least three characters between the prefix and
 								// "homeDir", so a line with no instance segment is skipped; the
 								// not-detected line has no "homeDir" and gives -1 here.
-								if ( le > (PREFIX.Length+2) )
+								if ( homeDirIndex > (PREFIX.Length+2) )
 								{
 									// The instance name is the text between the prefix and the '/'
 									// before "homeDir". With prefix length 20 and "homeDir" found
 									// at 47, the substring runs from 20 for 26 characters.
-									String instanceName = line.Substring( PREFIX.Length, le-PREFIX.Length-1 );
+									String instanceName = line.Substring( PREFIX.Length, homeDirIndex-PREFIX.Length-1 );
 									// Needs at least two characters after "homeDir" (the
 									// separating space and one more), so an empty home directory
 									// is not stored.
-									if ( (line.Length-le-AD_HOME_DIR.Length) > 1 )
+									if ( (line.Length-homeDirIndex-AD_HOME_DIR.Length) > 1 )
 									{
-										String instanceHomeDir = line.Substring( le+AD_HOME_DIR.Length ).TrimStart(" ".ToCharArray());
+										String instanceHomeDir = line.Substring( homeDirIndex+AD_HOME_DIR.Length ).TrimStart(" ".ToCharArray());
 										// Hashtable.Add throws on a duplicate instance name, so a
 										// repeated homeDir line for the same instance would end
 										// the program with an exception.
