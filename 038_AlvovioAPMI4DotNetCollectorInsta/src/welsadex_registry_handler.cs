@@ -128,9 +128,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
 
                     WriteToLog("Main: I3 Logger was configured", Level.CONFIG);
                 }
-                catch (Exception al)
+                catch (Exception ex)
                 {
-                    WriteToLog("Exception in I3LoggerWrapper init, " + al.ToString() + ", using only the console", Level.CONFIG);
+                    WriteToLog("Exception in I3LoggerWrapper init, " + ex.ToString() + ", using only the console", Level.CONFIG);
                     rtc = false;
                 }
             }
