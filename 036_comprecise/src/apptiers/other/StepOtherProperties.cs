@@ -189,16 +189,16 @@ namespace com.precise.apptiers.other
                 // Defaults used when the response has no monitor-method node: local, options
                 // enabled, static ports. The enabled flag and the ports value are read only when
                 // that node exists.
-                string innerText = "local";
-                string str2 = "true";
-                string str3 = "static";
+                string monitorMethod = "local";
+                string monitorMethodEnabled = "true";
+                string monitorPorts = "static";
                 if (doc.SelectSingleNode("//" + this.optLocal.SetupName + "/selected/rowset/row/" + this.optLocal.SetupName) != null)
                 {
-                    innerText = doc.SelectSingleNode("//" + this.optLocal.SetupName + "/selected/rowset/row/" + this.optLocal.SetupName).InnerText;
-                    str2 = doc.SelectSingleNode("//" + this.optLocal.SetupName + "/enabled").InnerText;
-                    str3 = doc.SelectSingleNode("//" + this.optStatic.SetupName + "/selected/rowset/row/" + this.optStatic.SetupName).InnerText;
+                    monitorMethod = doc.SelectSingleNode("//" + this.optLocal.SetupName + "/selected/rowset/row/" + this.optLocal.SetupName).InnerText;
+                    monitorMethodEnabled = doc.SelectSingleNode("//" + this.optLocal.SetupName + "/enabled").InnerText;
+                    monitorPorts = doc.SelectSingleNode("//" + this.optStatic.SetupName + "/selected/rowset/row/" + this.optStatic.SetupName).InnerText;
                 }
-                if (innerText == "local")
+                if (monitorMethod == "local")
                 {
                     this.optLocal.Checked = true;
                 }
@@ -206,7 +206,7 @@ namespace com.precise.apptiers.other
                 {
                     this.optRemote.Checked = true;
                 }
-                if (str3 == "static")
+                if (monitorPorts == "static")
                 {
                     this.optStatic.Checked = true;
                 }
@@ -216,7 +216,7 @@ namespace com.precise.apptiers.other
                 }
                 // The local/remote choice can be changed only when the service reports it as
                 // enabled.
-                this.panel1.Enabled = str2 == "true";
+                this.panel1.Enabled = monitorMethodEnabled == "true";
             }
         }
 
