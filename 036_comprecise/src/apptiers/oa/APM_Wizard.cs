@@ -20,7 +20,7 @@ namespace com.precise.apptiers.oa
 		public const string LEFT_BAR_STEP_INSIGHT = "4505";
 	
 		public APM_Wizard(com.precise.shared.progressRequest.clsProgressRequest progressReq, string SessionID, string InstanceID, string srcFilesPath, string[] args) :
-			base(progressReq,SessionID,InstanceID,srcFilesPath,args,"OATitle",(string)null,"OA")
+			base(progressReq,SessionID,InstanceID,srcFilesPath,args,"OATitle",null,"OA")
 		{
 			this.LoadSteps += new EventHandler(APM_Wizard_LoadSteps);
 			this.FirstStepName = "StepOAProperties";

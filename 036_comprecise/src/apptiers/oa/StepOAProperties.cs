@@ -429,7 +429,7 @@ namespace com.precise.apptiers.oa
 			request.AddParameter("install-network", isInstallNetwork());
             request.AddRequiredField(cmbFormServer);
             DisplayCommunicationInProgress(true);
-            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, GetFormServersCallback, Wizard.SessionID, "", (Form)Wizard);
+            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, GetFormServersCallback, Wizard.SessionID, "", Wizard);
         }
 
         private bool isInstallNetwork()
@@ -483,7 +483,7 @@ namespace com.precise.apptiers.oa
             SetupRequest request = new SetupRequest("apptier-get-insight-addon");
             request.AddRequiredField(this.chkInsight);
             DisplayCommunicationInProgress(true);
-            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, GetInsightAddOnCallback, Wizard.SessionID, "", (Form)Wizard);
+            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, GetInsightAddOnCallback, Wizard.SessionID, "", Wizard);
         }
 
         private void GetInsightAddOnCallback(string strResponse)
@@ -524,7 +524,7 @@ namespace com.precise.apptiers.oa
             request.AddParameterSetupMode(SetupRequest.SetupMode.INSTALL);
             request.AddRequiredField(cmbServer);
             DisplayCommunicationInProgress(true);
-            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, GetServersListCallback, Wizard.SessionID, "", (Form)Wizard);
+            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, GetServersListCallback, Wizard.SessionID, "", Wizard);
         }
 
         private void GetServersListCallback(string strResponse)
@@ -575,7 +575,7 @@ namespace com.precise.apptiers.oa
             request.AddRequiredField(txtInstanceName);
             request.AddRequiredField(cmbListenerMode);
             DisplayCommunicationInProgress(true);
-            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, StartEditModeCallback, Wizard.SessionID, "", (Form)Wizard);
+            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, StartEditModeCallback, Wizard.SessionID, "", Wizard);
         }
 
         private void StartEditModeCallback(string strResponse)
@@ -637,7 +637,7 @@ namespace com.precise.apptiers.oa
 
             DisplayCommunicationInProgress(true);
 
-            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, GetOracleSidCallback, Wizard.SessionID, "", (Form)Wizard, DetectingInProgress);
+            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, GetOracleSidCallback, Wizard.SessionID, "", Wizard, DetectingInProgress);
         }
 
         private void GetOracleApplicationInstancesCallback(string strResponse)
@@ -695,7 +695,7 @@ namespace com.precise.apptiers.oa
 
             DisplayCommunicationInProgress(true);
 
-            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, GetOracleApplicationInstancesCallback, Wizard.SessionID, "", (Form)Wizard);
+            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, GetOracleApplicationInstancesCallback, Wizard.SessionID, "", Wizard);
         }
 
         private void cmbInstances_SelectedIndexChanged(object sender, EventArgs e)
@@ -715,7 +715,7 @@ namespace com.precise.apptiers.oa
 
 			DisplayCommunicationInProgress(true);
 
-			Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, GetInstanceNameCallback, Wizard.SessionID, "", (Form)Wizard);
+			Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, GetInstanceNameCallback, Wizard.SessionID, "", Wizard);
 		}
 
         private void GetInstanceNameCallback(string strResponse)
@@ -746,7 +746,7 @@ namespace com.precise.apptiers.oa
 
 			DisplayCommunicationInProgress(true);
 
-			Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, GetOaFormModesCallback, Wizard.SessionID, "", (Form)Wizard);
+			Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, GetOaFormModesCallback, Wizard.SessionID, "", Wizard);
 		}
 		private void GetOaFormModesCallback(string strResponse)
 		{
@@ -803,7 +803,7 @@ namespace com.precise.apptiers.oa
 
             DisplayCommunicationInProgress(true);
 
-			Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, SetInstanceDataCallback, Wizard.SessionID, "", (Form)Wizard);
+			Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, SetInstanceDataCallback, Wizard.SessionID, "", Wizard);
 		}
 
         private void SetInstanceDataCallback(string strResponse)
@@ -867,7 +867,7 @@ namespace com.precise.apptiers.oa
             FillAllFields(request);
 
             DisplayCommunicationInProgress(true);
-            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, SetInstanceDataBeforeAdvancedCallback, Wizard.SessionID, "", (Form)Wizard);
+            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, SetInstanceDataBeforeAdvancedCallback, Wizard.SessionID, "", Wizard);
         }
 
         private void SetInstanceDataBeforeAdvancedCallback(string strResponse)
@@ -888,7 +888,7 @@ namespace com.precise.apptiers.oa
             GeneralTab.UpdateGetRequest(request, GeneralTab.GeneralTabMode.WITHOUT_FOCAL);
             request.AddRequiredField("oa-rac-instances");
             
-            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, OpenAdvanceDialog_CBF, Wizard.SessionID, "", (Form)Wizard);
+            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, OpenAdvanceDialog_CBF, Wizard.SessionID, "", Wizard);
         }
 
         private void OpenAdvanceDialog_CBF(string strResponse)
@@ -931,7 +931,7 @@ namespace com.precise.apptiers.oa
             request.SetPopup(SetupRequest.PopupType.CANCEL);
 
             DisplayCommunicationInProgress(true);
-            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, SetAdvancedCancelCallback, Wizard.SessionID, "", (Form)Wizard);
+            Wizard.ProgressRequest.SendProgressRequest(request.GetData(), true, SetAdvancedCancelCallback, Wizard.SessionID, "", Wizard);
         }
 
         private void SetAdvancedCancelCallback(string strResponse)

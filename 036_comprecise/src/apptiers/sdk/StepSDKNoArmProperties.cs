@@ -375,7 +375,7 @@ namespace com.precise.apptiers.sdk
             // A new server is only offered for the collector server combo. The lists are reloaded
             // only when the add dialog returns OK, so cancelling keeps the current choices.
             DialogResult dialogResult =
-                BaseAppTierWizard.addServerWizardWrapper((APM_Wizard) Wizard, null,
+                BaseAppTierWizard.addServerWizardWrapper(Wizard, null,
                                                          cmbCollectorServer);
             if (DialogResult.OK == dialogResult)
             {

@@ -418,7 +418,7 @@ namespace com.precise.apptiers.siebel
         {
             // If a server is added, the server list is requested again so the new server can be
             // chosen.
-            DialogResult res = BaseAppTierWizard.addServerWizardWrapper((APM_Wizard)(object)Wizard, null, cmbServer);
+            DialogResult res = BaseAppTierWizard.addServerWizardWrapper(Wizard, null, cmbServer);
             if (res == DialogResult.OK)
             {
                 this.GetServers();

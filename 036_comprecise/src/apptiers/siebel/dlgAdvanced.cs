@@ -40,7 +40,7 @@ namespace com.precise.apptiers.siebel
             initHelpParams(Wizard.strSrcFilesPath,"SB_advanced");
 
             //Setup ProgressRequest
-			progReq = ((clsBaseApptierWizard)Wizard).ProgressRequest;
+			progReq = Wizard.ProgressRequest;
 			
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;

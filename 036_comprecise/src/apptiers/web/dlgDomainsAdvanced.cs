@@ -392,9 +392,8 @@ namespace com.precise.apptiers.web
 
 		private void btnSSLPath_Click(object sender, EventArgs e)
 		{
-			// The cast through object compiles whatever the static type of Wizard is. At run time
-			// it throws InvalidCastException if Wizard is not an APM_Wizard.
-			string server = ((APM_Wizard)(object)Wizard).m_serverName;
+			// The cast throws InvalidCastException at run time if Wizard is not an APM_Wizard.
+			string server = ((APM_Wizard)Wizard).m_serverName;
 			BrowserDialog browser = new BrowserDialog(Wizard);
 			int proxyId = BaseAppTierWizard.getProxyId(Wizard.ProgressRequest, Wizard.SessionID, Wizard);
 			// The browser opens at the path already in the text box, on the wizard's server,
@@ -407,7 +406,7 @@ namespace com.precise.apptiers.web
 
 		private void btnSSLKey_Click(object sender, EventArgs e)
 		{
-			string server = ((APM_Wizard)(object)Wizard).m_serverName;
+			string server = ((APM_Wizard)Wizard).m_serverName;
 			// Same flow as btnSSLPath_Click, applied to the key path field.
 			BrowserDialog browser = new BrowserDialog(Wizard);
 			int proxyId = BaseAppTierWizard.getProxyId(Wizard.ProgressRequest, Wizard.SessionID, Wizard);
