@@ -111,7 +111,7 @@ namespace com.precise.apptiers.db2
 		/// </summary>
 		private void StepDB2Properties_ShowingStep(object sender, ShowStepEventArgs e)
 		{
-			Wizard.LeftBarStepSetCurrent("4500");
+			Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
 			// The server requests run only on the first showing after ReloadStep is set, so
 			// stepping Back and forth keeps what the user typed.
 			if (!ReloadStep)

@@ -86,7 +86,7 @@ namespace com.precise.apptiers.dotnet
         //Show Step
         private void StepDotNetProperties_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4500");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
             // This loads once per reload request, so returning to the step does not resend
             // requests or overwrite what the user typed.
             if (ReloadStep)

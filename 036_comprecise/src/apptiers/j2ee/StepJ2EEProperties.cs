@@ -157,7 +157,7 @@ namespace com.precise.apptiers.j2ee
             }
             else
             {
-                Wizard.LeftBarStepSetCurrent("4500");
+                Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
             }
 
             // Data is loaded only once per reload request, so moving back to this step keeps what

@@ -356,7 +356,7 @@ namespace com.precise.apptiers.mq
         {
             LblTextDesc.Visible = false;
             // This left-bar step key must match the key registered for this page.
-            Wizard.LeftBarStepSetCurrent("4500");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
             // Data is loaded only on the first show, so moving back from a later step does not
             // throw away what the user entered.
             if (ReloadStep == false)

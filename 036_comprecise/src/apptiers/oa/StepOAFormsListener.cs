@@ -61,7 +61,7 @@ namespace com.precise.apptiers.oa
         /// </summary>
         private void StepOAFormsListener_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4505");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_INSIGHT);
             PreviousStep = "StepOAProperties";
             NextStep = "StepSummary";
 

@@ -193,7 +193,7 @@ namespace com.precise.apptiers.oa
 
         private void StepOANetwork_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4505");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_INSIGHT);
             // Both buttons start disabled until a port is typed or selected.
             btnRemove.Enabled = btnAdd.Enabled = false;
 

@@ -391,7 +391,7 @@ namespace com.precise.apptiers.oa
 
         private void StepOAProperties_ShowingStep(object sender, ShowStepEventArgs e)
 		{
-			Wizard.LeftBarStepSetCurrent("4500");
+			Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
 
 			// The page is set up only on the first show after ReloadStep is raised; returning with
 			// Back keeps the user's entries and sends no new requests.

@@ -108,7 +108,7 @@ namespace com.precise.apptiers.oracle
 		private void StepOracleProperties_ShowingStep(object sender, ShowStepEventArgs e)
 		{
             LblTextDesc.Visible = false;
-			Wizard.LeftBarStepSetCurrent("4500");
+			Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
 			// The server is queried only when the step is flagged for reload. Returning to this
 			// step from a later one keeps what the user entered.
 			if (ReloadStep)

@@ -26,7 +26,7 @@ namespace com.precise.apptiers.oracle
 
         private void StepOracleSchema_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4506");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_SCHEMA);
             // Translation runs on each showing rather than in the constructor, so controls are
             // translated when the step appears.
             clsResource.TranslateControls(this.Controls);

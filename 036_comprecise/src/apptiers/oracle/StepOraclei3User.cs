@@ -102,7 +102,7 @@ namespace com.precise.apptiers.oracle
 
         private void StepOraclei3User_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4506");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_SCHEMA);
             
             // Fields are filled only while ReloadStep is set, so returning to this step keeps the
             // administrator's edits instead of overwriting them with detected values.

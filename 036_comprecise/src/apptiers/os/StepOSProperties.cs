@@ -78,7 +78,7 @@ namespace com.precise.apptiers.os
         /// <param name="e"></param>
         private void StepOSProperties_ShowingStep(object sender, ShowStepEventArgs e)
         {
-			Wizard.LeftBarStepSetCurrent("4500");
+			Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
 			
             // ShowingStep fires every time the wizard shows this page, but the instance id and
             // server list are loaded only on the first showing; later showings keep what the user

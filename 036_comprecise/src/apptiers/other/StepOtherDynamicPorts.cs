@@ -326,7 +326,7 @@ namespace com.precise.apptiers.other
 
         private void StepOtherDynamicPorts_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4507");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PORTS);
                        
             // All four buttons start disabled. Add is re-enabled by typing in its box and Remove
             // by selecting a row.

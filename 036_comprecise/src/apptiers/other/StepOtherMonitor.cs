@@ -37,7 +37,7 @@ namespace com.precise.apptiers.other
 
 		private void StepOtherMonitor_ShowingStep(object sender, com.precise.shared.i3WizardFramework.ShowStepEventArgs e)
 		{
-			Wizard.LeftBarStepSetCurrent("4523");
+			Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_MONITORING);
 
 			// Both arrow buttons start disabled because no row is selected after the lists are
 			// refilled; the SelectedIndexChanged handlers enable them.

@@ -242,7 +242,7 @@ namespace com.precise.apptiers.other
         #region Step functions
         private void StepOtherPorts_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4507");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PORTS);
 
             // Both text boxes may still be empty when the step is shown, so Add starts disabled
             // until TextChanged sees both filled.

@@ -695,7 +695,7 @@ namespace com.precise.apptiers.other
         /// </summary>
         private void StepOtherProperties_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            base.Wizard.LeftBarStepSetCurrent("4500");
+            base.Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
             if (base.ReloadStep)
             {
                 base.ReloadStep = false;

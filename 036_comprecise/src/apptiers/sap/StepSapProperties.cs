@@ -609,7 +609,7 @@ namespace com.precise.apptiers.sap
         /// </summary>
         private void StepSapProperties_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4500");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
             LblTextDesc.Visible = false;
             if (!this.ReloadStep)
             {

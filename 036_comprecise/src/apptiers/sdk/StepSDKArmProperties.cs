@@ -71,7 +71,7 @@ namespace com.precise.apptiers.sdk
 		private void StepSDKArmProperties_ShowingStep(object sender, com.precise.shared.i3WizardFramework.ShowStepEventArgs e)
 		{
 			NextStep = "StepSummary";
-			Wizard.LeftBarStepSetCurrent("4500");
+			Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
 			LblTextDesc.Visible = false;
 
 			// ReloadStep is cleared at once, so returning to this page keeps what the user entered

@@ -229,7 +229,7 @@ namespace com.precise.apptiers.sdk
 
         private void StepSDKNoArmProperties_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4500");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
             NextStep = "StepSummary";
             LblTextDesc.Visible = false;
             // ReloadStep is cleared before any request goes out, so coming back to this step keeps

@@ -120,7 +120,7 @@ namespace com.precise.apptiers.siebel
         private void StepSiebelProperties_ShowingStep(object sender, ShowStepEventArgs e)
         {
             this.LblTextDesc.Visible = false;
-            Wizard.LeftBarStepSetCurrent("4500");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
             if (ReloadStep)
             {
                 ReloadStep = false;

@@ -108,7 +108,7 @@ namespace com.precise.apptiers.sql
         private void StepSQLServerProperties_ShowingStep(object sender, com.precise.shared.i3WizardFramework.ShowStepEventArgs e)
         {
             // selecting 4500 (sqlserver) so that left bar is set
-            Wizard.LeftBarStepSetCurrent("4500");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
 
             //Hide the text desc. because we want to replace it with the instructions.
             this.LblTextDesc.Visible = false;

@@ -265,7 +265,7 @@ namespace com.precise.apptiers.storage
 		private void StepStorageProperties_ShowingStep(object sender, ShowStepEventArgs e)
 		{
 			LblTextDesc.Visible = false;
-			Wizard.LeftBarStepSetCurrent("4500");
+			Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
 			
 			if (!ReloadStep)
 				return;

@@ -18,9 +18,9 @@ namespace com.precise.apptiers.sybase
         {
             LeftBarStepAdd(LEFT_BAR_STEP_RECOMMEND, false, false);
             LeftBarStepAdd(LEFT_BAR_STEP_PROPERTIES, false, false);
-            // Entry passed as a raw id rather than a LEFT_BAR_STEP_ constant; it sits between
-            // properties and summary, so moving it changes where it shows in the sidebar.
-            LeftBarStepAdd("4524", false, false);
+            // The OS authentication entry sits between properties and summary, so moving it
+            // changes where it shows in the sidebar.
+            LeftBarStepAdd(com.precise.shared.apptierBase.BaseStepOsAuthentication.LEFT_BAR_STEP_OS_AUTHENTICATION, false, false);
 
             LeftBarStepAdd(LEFT_BAR_STEP_SUMMARY, false, false);
             LeftBarStepAdd(LEFT_BAR_STEP_INSTALL, false, false);

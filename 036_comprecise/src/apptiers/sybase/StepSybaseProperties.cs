@@ -52,7 +52,7 @@ namespace com.precise.apptiers.sybase
         private void StepSybaseProperties_ShowingStep(object sender, ShowStepEventArgs e)
         {
             LblTextDesc.Visible = false;
-            Wizard.LeftBarStepSetCurrent("4500");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
 
             // ShowingStep fires on every visit, but the server is queried only while ReloadStep is
             // set, so going back and forward keeps what the user typed.

@@ -32,7 +32,7 @@ namespace com.precise.apptiers.sybaseReplication
             LeftBarStepAdd(LEFT_BAR_STEP_RECOMMEND, false, false);
             LeftBarStepAdd(LEFT_BAR_STEP_PROPERTIES, false, false);
             LeftBarStepAdd(LEFT_BAR_STEP_ASE, false, false);
-            LeftBarStepAdd("4524", false, false);
+            LeftBarStepAdd(BaseStepOsAuthentication.LEFT_BAR_STEP_OS_AUTHENTICATION, false, false);
             LeftBarStepAdd(LEFT_BAR_STEP_SUMMARY, false, false);
             LeftBarStepAdd(LEFT_BAR_STEP_INSTALL, false, false);
             LeftBarStepAdd(LEFT_BAR_STEP_ACTION_ITEMS, false, false);

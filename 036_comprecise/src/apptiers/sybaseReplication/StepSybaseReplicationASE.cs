@@ -92,7 +92,7 @@ namespace com.precise.apptiers.sybaseReplication
 		#region Methods
 		private void StepSybaseReplicationProperties_ShowingStep(object sender, com.precise.shared.i3WizardFramework.ShowStepEventArgs e)
 		{
-			Wizard.LeftBarStepSetCurrent("4508");
+			Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_ASE);
 			// progReq is set only here. SendEditRequest and SendApptierVerifyInstance rely on this
 			// step having been shown first.
 			progReq = Wizard.ProgressRequest;

@@ -91,7 +91,7 @@ namespace com.precise.apptiers.sybaseReplication
             LblTextDesc.Visible = false;
             // Marks this step's entry in the wizard's left bar as current. This runs on every
             // showing, even when the step's data is not reloaded.
-            Wizard.LeftBarStepSetCurrent("4500");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
             if (ReloadStep)
             {
                 // The flag is cleared before the request is sent. Returning to this step therefore

@@ -58,7 +58,7 @@ namespace com.precise.apptiers.tuxedo
         {
             LblTextDesc.Visible = false;
 
-            Wizard.LeftBarStepSetCurrent("4500");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
 
             // ReloadStep is cleared before loading, so going back to this step keeps the user's
             // entries instead of requesting the data again.

@@ -162,7 +162,7 @@ namespace com.precise.apptiers.uninstall
         private void StepUninstallProperties_ShowingStep(object sender, ShowStepEventArgs e)
 		{
 			//overhead to verify if step reached by next button and prepare parameters to call its service
-			Wizard.LeftBarStepSetCurrent("4500");
+			Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
             // Makes Back on the summary return here, whichever path led to the summary.
             Wizard.GetStep("StepSummary").PreviousStep = STEP_NAME;
 

@@ -89,7 +89,7 @@ namespace com.precise.apptiers.vcenter
 
         private void StepVCProperties_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4500");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
             // The page loads its data only once. Later visits keep whatever the user typed until
             // ReloadStep is set again.
             if (ReloadStep)

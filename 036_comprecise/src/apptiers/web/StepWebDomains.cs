@@ -132,7 +132,7 @@ namespace com.precise.apptiers.web
         #region StepWebDomains_ShowingStep
         private void StepWebDomains_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4510");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_DOMAIN);
 
             // The table is rebuilt from the response only once per reload, so rows the user added
             // or edited survive going back and forth between steps.

@@ -664,7 +664,7 @@ namespace com.precise.apptiers.web
             }
             else
             {
-                Wizard.LeftBarStepSetCurrent("4509");
+                Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_APPLICATION);
             }
             updateControls();
             // On reload every selection is cleared before the dependent combos are disabled and

@@ -85,7 +85,7 @@ namespace com.precise.apptiers.web
         /// <param name="e"></param>
         private void StepWebInstanceProperties_ShowingStep(object sender, com.precise.shared.i3WizardFramework.ShowStepEventArgs e)
         {
-            this.Wizard.LeftBarStepSetCurrent("4509");
+            this.Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_APPLICATION);
 
             //"Synchronize" the data with the wizard
             this.Wizard.SessionID = this.Wizard.SessionID;

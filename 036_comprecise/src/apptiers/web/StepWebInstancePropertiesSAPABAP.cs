@@ -76,7 +76,7 @@ namespace com.precise.apptiers.web
 
         private void StepWebInstancePropertiesSAPABAP_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4509");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_APPLICATION);
             if (ReloadStep)
             {
                 ReloadStep = false;

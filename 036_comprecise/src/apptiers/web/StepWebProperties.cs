@@ -194,7 +194,7 @@ namespace com.precise.apptiers.web
 
         private void StepWebProperties_ShowingStep(object sender, com.precise.shared.i3WizardFramework.ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4500");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
             
             NextStep = StepWebInstanceProperties.STEP_NAME;
 
