@@ -82,8 +82,8 @@ namespace com.precise.apptiers.uninstall
         public static string getTitleResource(bool isCluster)
         {
             if (isCluster)
-                return "132";
-            else return "115";
+                return BaseStepSummary.RESOURCE_UNINSTALL_CLUSTER;
+            else return BaseStepSummary.RESOURCE_UNINSTALL_INSTANCE;
         }
     }
 }

@@ -61,14 +61,14 @@ namespace com.precise.apptiers.uninstall
                 lblHistoricalDataDesc.Text = clsResource.GetRes("HistoricalDataDescCluster");
                 RadioBtnEnableHistoricalDataDisplay.Text = clsResource.GetRes("EnableHistoricalDataDisplayCluster");
                 RadioBtnDisableHistoricalDataDisplay.Text = clsResource.GetRes("DisableHistoricalDataDisplayCluster");
-                StepTitle = clsResource.GetRes("132");
+                StepTitle = clsResource.GetRes(BaseStepSummary.RESOURCE_UNINSTALL_CLUSTER);
             }
             else
             {
                 lblHistoricalDataDesc.Text = clsResource.GetRes("HistoricalDataDesc");
                 RadioBtnEnableHistoricalDataDisplay.Text = clsResource.GetRes("EnableHistoricalDataDisplay");
                 RadioBtnDisableHistoricalDataDisplay.Text = clsResource.GetRes("DisableHistoricalDataDisplay");
-                StepTitle = clsResource.GetRes("115");
+                StepTitle = clsResource.GetRes(BaseStepSummary.RESOURCE_UNINSTALL_INSTANCE);
             }
         }
 
