@@ -116,28 +116,28 @@ namespace com.precise.framework
 
         public string getServerStepName()
         {
-            return "4516";
+            return LEFT_BAR_STEP_SERVER;
         }
 
         private void LeftBarAddNotStandard()
         {
             if (this.openFromCD)
             {
-                base.LeftBarStepAdd("4513", false, false);
+                base.LeftBarStepAdd(LEFT_BAR_STEP_WELCOME_LICENSE, false, false);
                 base.LeftBarStepAdd(this.getServerStepName(), false, false);
-                base.LeftBarStepAdd("4517", false, false);
-                base.LeftBarStepAdd("4519", false, false);
-                base.LeftBarStepAdd("4520", false, false);
+                base.LeftBarStepAdd(LEFT_BAR_STEP_METHOD, false, false);
+                base.LeftBarStepAdd(LEFT_BAR_STEP_PMDB_TYPE, false, false);
+                base.LeftBarStepAdd(LEFT_BAR_STEP_PMDB_PROPERTIES, false, false);
                 base.LeftBarStepAdd(LEFT_BAR_STEP_SUMMARY, false, false);
-                base.LeftBarStepAdd("4521", false, false);
+                base.LeftBarStepAdd(LEFT_BAR_STEP_LISTENER_INSTALLATION, false, false);
                 base.LeftBarStepAdd(this.getInstallationStepName(), false, false);
                 base.LeftBarStepAdd(LEFT_BAR_STEP_ACTION_ITEMS, false, false);
-                base.LeftBarStepAdd("4525", false, false);
+                base.LeftBarStepAdd(LEFT_BAR_STEP_APPLY_LICENSE, false, false);
                 base.LeftBarStepAdd(LEFT_BAR_STEP_FINISH, false, false);
             }
             else if (!this.pressedAdd)
             {
-                base.LeftBarStepAdd("4515", false, false);
+                base.LeftBarStepAdd(LEFT_BAR_STEP_INSTALL_PROPERTIES, false, false);
                 base.LeftBarStepAdd(LEFT_BAR_STEP_SUMMARY, false, false);
                 base.LeftBarStepAdd(LEFT_BAR_STEP_INSTALL, false, false);
                 base.LeftBarStepAdd(LEFT_BAR_STEP_ACTION_ITEMS, false, false);

@@ -433,7 +433,7 @@ namespace com.precise.framework
 		private void StepAgentUnix_ShowingStep(object sender, com.precise.shared.i3WizardFramework.ShowStepEventArgs e)
 		{
 			// Set current step to the PSIN download step
-			Wizard.LeftBarStepSetCurrent("4521");
+			Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_LISTENER_INSTALLATION);
 		
 			I3EditDir.Focus();
 		}

@@ -68,7 +68,7 @@ namespace com.precise.framework
 
         private void StepAgentWindows_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4521");            
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_LISTENER_INSTALLATION);            
             I3EditDir.Focus();
         }
 

@@ -184,7 +184,7 @@ namespace com.precise.framework
         {
             // Going back is disabled because after this step the wizard only moves forward to
             // StepFinish.
-            Wizard.LeftBarStepSetCurrent("4525");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_APPLY_LICENSE);
             NextStep = "StepFinish";
             PreviousStep = "";
             this.Wizard.BackEnabled = false;

@@ -45,13 +45,13 @@ namespace com.precise.framework
         {
             Wizard.LeftBarClearAll();
 
-            // These are resource keys for the left-bar entries; "4515" must match the key passed
-            // to LeftBarStepSetCurrent.
-            Wizard.LeftBarStepAdd("4515", false, false);
-            Wizard.LeftBarStepAdd("4502", false, false);
-            Wizard.LeftBarStepAdd("4503", false, false);
-            Wizard.LeftBarStepAdd("4504", false, false);
-            Wizard.LeftBarStepSetCurrent("4515");
+            // These are resource keys for the left-bar entries; LEFT_BAR_STEP_INSTALL_PROPERTIES must
+            // match the key passed to LeftBarStepSetCurrent.
+            Wizard.LeftBarStepAdd(APM_Wizard.LEFT_BAR_STEP_INSTALL_PROPERTIES, false, false);
+            Wizard.LeftBarStepAdd(APM_Wizard.LEFT_BAR_STEP_INSTALL, false, false);
+            Wizard.LeftBarStepAdd(APM_Wizard.LEFT_BAR_STEP_ACTION_ITEMS, false, false);
+            Wizard.LeftBarStepAdd(APM_Wizard.LEFT_BAR_STEP_FINISH, false, false);
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_INSTALL_PROPERTIES);
 
             setNextButtonText();
             this.I3EditServerName.Focus();

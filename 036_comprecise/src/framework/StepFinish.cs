@@ -113,7 +113,7 @@ namespace com.precise.framework
 		private void StepFinish_ShowingStep(object sender, ShowStepEventArgs e)
 		{
 
-			Wizard.LeftBarStepSetCurrent("4504");
+			Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_FINISH);
 
 			try
 			{

@@ -86,7 +86,7 @@ namespace com.precise.framework
         {
             // Back is disabled because the install has already run and earlier steps can no longer
             // take effect.
-            this.Wizard.LeftBarStepSetCurrent("4504");
+            this.Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_FINISH);
             this.Wizard.BackEnabled = false;
             // Controls are translated again on showing because label visibility and text are
             // changed here after construction.

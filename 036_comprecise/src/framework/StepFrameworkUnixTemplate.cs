@@ -318,7 +318,7 @@ namespace com.precise.framework
         /// <param name="e">event</param>
         private void StepFrameworkUnixTemplate_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            this.Wizard.LeftBarStepSetCurrent("4517");
+            this.Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_METHOD);
             this.I3EditUser.Focus();
 
             if (this.ReloadStep)

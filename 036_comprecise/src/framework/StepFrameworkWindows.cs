@@ -93,9 +93,9 @@ namespace com.precise.framework
         /// <param name="e">event</param>
         private void StepFrameworkWindows_ShowingStep(object sender, com.precise.shared.i3WizardFramework.ShowStepEventArgs e)
         {
-            // Marks this wizard step as current in the left bar under the resource key "4517",
-            // which this step shares with the Unix variant.
-            this.Wizard.LeftBarStepSetCurrent("4517");
+            // Marks this wizard step as current in the left bar under the resource key
+            // LEFT_BAR_STEP_METHOD, which this step shares with the Unix variant.
+            this.Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_METHOD);
 
             // A reload resets the forward link, because an earlier step may have changed NextStep
             // mid-wizard. Both flags are cleared so this block runs only once per reload request.

@@ -597,7 +597,7 @@ namespace com.precise.framework
         //--------------------------------------------------------------------
         private void StepFrameworkWindowsTemplate_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4517");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_METHOD);
             BtnAdvanced.Visible = true;
             I3EditUser.Focus();
             this.RadioCurrCredentials.Text = com.precise.shared.resource.clsResource.GetText("WindowsCurrCredentials", System.Environment.UserDomainName + "\\" + System.Environment.UserName);

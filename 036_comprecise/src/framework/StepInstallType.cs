@@ -41,7 +41,7 @@ namespace com.precise.framework
         private void StepInstallType_ShowingStep(object sender, ShowStepEventArgs e)
         {
             // Must have for the Wizard framework...
-            Wizard.LeftBarStepSetCurrent("4515");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_INSTALL_PROPERTIES);
             APM_Wizard myWiz = (APM_Wizard)Wizard;
             
             // When entered through Add, the left bar is cleared so that validation can rebuild it
@@ -124,20 +124,20 @@ namespace com.precise.framework
                 // page.
                 Wizard.GetStep("StepFramework").PreviousStep = this.Name;
                 
-                Wizard.LeftBarStepAdd("4516", false, false);
-                Wizard.LeftBarStepAdd("4517", false, false);
+                Wizard.LeftBarStepAdd(APM_Wizard.LEFT_BAR_STEP_SERVER, false, false);
+                Wizard.LeftBarStepAdd(APM_Wizard.LEFT_BAR_STEP_METHOD, false, false);
                 
-                // skipping step 4518
-                Wizard.LeftBarStepAdd("4519", false, false);
+                // skipping LEFT_BAR_STEP_PMDB_INSTALLATION
+                Wizard.LeftBarStepAdd(APM_Wizard.LEFT_BAR_STEP_PMDB_TYPE, false, false);
                 // These left-bar entries must match the steps the install path visits, in the same
                 // order.
-                Wizard.LeftBarStepAdd("4520", false, false);
+                Wizard.LeftBarStepAdd(APM_Wizard.LEFT_BAR_STEP_PMDB_PROPERTIES, false, false);
                 
-                Wizard.LeftBarStepAdd("4501", false, false);
-                Wizard.LeftBarStepAdd("4521", false, false);
-                Wizard.LeftBarStepAdd("4522", false, false);
-                Wizard.LeftBarStepAdd("4503", false, false);
-                Wizard.LeftBarStepAdd("4504", false, false);
+                Wizard.LeftBarStepAdd(APM_Wizard.LEFT_BAR_STEP_SUMMARY, false, false);
+                Wizard.LeftBarStepAdd(APM_Wizard.LEFT_BAR_STEP_LISTENER_INSTALLATION, false, false);
+                Wizard.LeftBarStepAdd(APM_Wizard.LEFT_BAR_STEP_FOCAL_INSTALLATION, false, false);
+                Wizard.LeftBarStepAdd(APM_Wizard.LEFT_BAR_STEP_ACTION_ITEMS, false, false);
+                Wizard.LeftBarStepAdd(APM_Wizard.LEFT_BAR_STEP_FINISH, false, false);
             }
             else if (RadioBtnUninstI3fromMI3.Checked)
             {

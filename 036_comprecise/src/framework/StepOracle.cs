@@ -223,7 +223,7 @@ namespace com.precise.framework
         /// </summary>
         private void StepOracle_ShowingStep( object sender, ShowStepEventArgs e )
         {
-            Wizard.LeftBarStepSetCurrent("4520");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PMDB_PROPERTIES);
             I3ComboServer.Focus();            
             if (ReloadStep)
             {

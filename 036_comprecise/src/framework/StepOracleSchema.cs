@@ -533,7 +533,7 @@ namespace com.precise.framework
         
         private void StepOracleSchema_ShowingStep(object sender, com.precise.shared.i3WizardFramework.ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4520");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PMDB_PROPERTIES);
 
             I3ComboUser.Focus();
 

@@ -180,7 +180,7 @@ namespace com.precise.framework
 
         private void StepPWSelection_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4519");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PMDB_TYPE);
             string ServerType = "";
             // Oracle is the default choice only on the very first show, so a selection made
             // earlier is kept when the user comes back.

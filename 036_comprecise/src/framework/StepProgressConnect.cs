@@ -115,7 +115,7 @@ namespace com.precise.framework
 
             // Back and Next are turned off before any network work so the user cannot leave the
             // step mid-request; each failure path below turns Back on again.
-            Wizard.LeftBarStepSetCurrent("4502");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_INSTALL);
             Wizard.BackEnabled = false;
             Wizard.NextEnabled = false;
 

@@ -44,7 +44,7 @@ namespace com.precise.framework
 			// Each showing clears the old progress and disables both Back and Next; only the
 			// callbacks or a failure enable a button again.
 			progressBar1.Reset();
-			Wizard.LeftBarStepSetCurrent("4502");			
+			Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_INSTALL);			
 			Wizard.BackEnabled = false;
 			Wizard.NextEnabled = false;
 			

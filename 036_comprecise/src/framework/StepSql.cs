@@ -269,7 +269,7 @@ namespace com.precise.framework
         private void StepSql_ShowingStep(object sender, ShowStepEventArgs e)
         {
                 //Mark step in the left side bar
-                Wizard.LeftBarStepSetCurrent("4520");
+                Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PMDB_PROPERTIES);
                 BtnAdvanced.Visible = BtnAdvanced.Enabled = true;
                 //Fill step field
                 if (ReloadStep)

@@ -210,7 +210,7 @@ namespace com.precise.framework
 
         private void StepSqlWinAuthentication_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4520");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PMDB_PROPERTIES);
             BtnAdvanced.Visible = BtnAdvanced.Enabled = true;
             if (ReloadStep)
             {

@@ -115,7 +115,7 @@ namespace com.precise.framework
         /// </summary>
         void StepSummary_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            this.Wizard.LeftBarStepSetCurrent("4501");
+            this.Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_SUMMARY);
             this.Wizard.SummaryButtonText = clsResource.GetRes("InstallButton");
             // Installer service state is cleared before every install attempt, including when this
             // step is reached again by going back.

@@ -87,7 +87,7 @@ namespace com.precise.framework
             progressBar1.Reset();
 
             // Set the current node in the left bar.
-            Wizard.LeftBarStepSetCurrent("4502");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_INSTALL);
             // The step title changes every time we come in so its not set to designer file
             StepTitle = clsResource.GetTRes("~DescriptionUninstallNode"); 
             // Send the request

@@ -69,7 +69,7 @@ namespace com.precise.framework
                 NextStep = "StepFinish";
             }
 
-            Wizard.LeftBarStepSetCurrent("4503");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_ACTION_ITEMS);
             Wizard.SetCancelVisible(false);
         }
 

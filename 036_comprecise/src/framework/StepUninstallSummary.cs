@@ -85,8 +85,9 @@ namespace com.precise.framework
 
         private void StepUninstallSummary_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            // "4501" is passed through as given to mark the current entry in the left bar.
-            Wizard.LeftBarStepSetCurrent("4501");
+            // LEFT_BAR_STEP_SUMMARY is passed through as given to mark the current entry in the left
+            // bar.
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_SUMMARY);
             setNextButtonText();            
             // Next stays disabled until the summary callback reports an OK response, so the user
             // cannot proceed on a failed or pending fetch.

@@ -72,7 +72,7 @@ namespace com.precise.framework
 
         private void StepWelcomeLicense_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            this.Wizard.LeftBarStepSetCurrent("4513");
+            this.Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_WELCOME_LICENSE);
 
             // This is the first step, so Back is always disabled here.
             this.Wizard.BackEnabled = false;

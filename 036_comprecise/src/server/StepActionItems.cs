@@ -40,7 +40,7 @@ namespace com.precise.server
         /// </summary>
         private void StepActionItems_ShowingStep(object sender, wf.ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4503");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_ACTION_ITEMS);
             NextStep = "StepFinish";
             BackgroundImage = ImageManager.GetImage("Wizard_Server_Step");
             // Cancel is hidden once this step is reached.

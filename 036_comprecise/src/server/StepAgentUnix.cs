@@ -58,7 +58,7 @@ namespace com.precise.server
         #region Step Override
         private void StepAgentUnix_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4512");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_MANUAL);
             com.precise.shared.resource.clsResource.TranslateControls(Controls);
 
             

@@ -479,7 +479,7 @@ namespace com.precise.server
         private void StepAgentWin_ShowingStep(object sender, ShowStepEventArgs e)
         {
             //set current step on left pane..
-            Wizard.LeftBarStepSetCurrent("4512");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_MANUAL);
 
             //Translate step's controls
             clsResource.TranslateControls(this.Controls);

@@ -25,7 +25,7 @@ namespace com.precise.server
         /// </summary>
         private void StepFinish_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4504");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_FINISH);
             LblRefreshAdminPointVisible = false;
             LblActionItemsVisible = false;
             LblNoActionItemsVisible = true;

@@ -100,7 +100,7 @@ namespace com.precise.server
 			com.precise.shared.i3WizardFramework.ShowStepEventArgs e)
 		{
 			progressBar1.Reset();
-			Wizard.LeftBarStepSetCurrent("4502");
+			Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_INSTALL);
 			try
 			{
 				// Translate links to current language :

@@ -65,7 +65,7 @@ namespace com.precise.server
 
         private void StepServer_ShowingStep(object sender, ShowStepEventArgs e)
         {
-            Wizard.LeftBarStepSetCurrent("4500");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_PROPERTIES);
             strSessionID = ((APM_Wizard)Wizard).SessionID;
             progReq = ((APM_Wizard)Wizard).ProgressRequest;
 

@@ -61,7 +61,7 @@ namespace com.precise.server
         private void StepServerUnix_ShowingStep(object sender, ShowStepEventArgs e)
         {
 
-            Wizard.LeftBarStepSetCurrent("4511");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_METHOD);
 
             // Session, request channel and server name are re-read every time the step is shown,
             // since StepServer may have changed the server.

@@ -397,7 +397,7 @@ namespace com.precise.server
         private void StepServerWindows_ShowingStep(object sender, ShowStepEventArgs e)
         {
 
-            Wizard.LeftBarStepSetCurrent("4511");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_METHOD);
            
             strSessionID = ((APM_Wizard)Wizard).SessionID;
             progReq = ((APM_Wizard)Wizard).ProgressRequest;

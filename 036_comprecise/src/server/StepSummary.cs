@@ -88,7 +88,7 @@ namespace com.precise.server
         private void StepSummary_ShowingStep(object sender, ShowStepEventArgs e)
 		{
 			// Marks this step as current in the left bar.
-			Wizard.LeftBarStepSetCurrent("4501");
+			Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_SUMMARY);
             
             clsResource.TranslateControls(Controls);
 
