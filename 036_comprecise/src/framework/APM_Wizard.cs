@@ -218,9 +218,9 @@ namespace com.precise.framework
             {
                 this.endSplash();
                 string startupPath = Application.StartupPath;
-                string str2 = clsResource.GetText(new string[] { "FWmessageLoadAssemblyFailed", startupPath });
-                clsLogger.log(str2, clsLogger.LogLevels.Severe, exception);
-                this.ShowErrorMsg(str2);
+                string errorMessage = clsResource.GetText(new string[] { "FWmessageLoadAssemblyFailed", startupPath });
+                clsLogger.log(errorMessage, clsLogger.LogLevels.Severe, exception);
+                this.ShowErrorMsg(errorMessage);
                 Environment.Exit(-1);
                 return;
             }
@@ -332,59 +332,59 @@ namespace com.precise.framework
 
         private void checkIfDirExists()
         {
-            string str = "";
-            bool flag = true;
-            while (flag)
+            string versionFile = "";
+            bool filesMissing = true;
+            while (filesMissing)
             {
-                flag = this.checkIfDirectoryExists(this.CdInstallationFilesPath, this.strServerURL);
-                if (flag && this.m_checkFileCdPath)
+                filesMissing = this.checkIfDirectoryExists(this.CdInstallationFilesPath, this.strServerURL);
+                if (filesMissing && this.m_checkFileCdPath)
                 {
-                    flag = this.checkCDFilesPath();
+                    filesMissing = this.checkCDFilesPath();
                     this.m_checkFileCdPath = false;
                 }
-                if (this.m_openedInstallerFromJS && flag)
+                if (this.m_openedInstallerFromJS && filesMissing)
                 {
                     this.CdInstallationFilesPath = "";
                     this.strServerURL = "";
-                    flag = false;
+                    filesMissing = false;
                 }
-                if (flag)
+                if (filesMissing)
                 {
                     this.openInputBox();
                 }
             }
-            clsLogger.log(string.Concat(new object[] { "Cd Installation Files Path: ", this.CdInstallationFilesPath, ". \nstrServerURL: ", this.strServerURL, ". \nVersionFile: ", str }), clsLogger.LogLevels.Info);
+            clsLogger.log(string.Concat(new object[] { "Cd Installation Files Path: ", this.CdInstallationFilesPath, ". \nstrServerURL: ", this.strServerURL, ". \nVersionFile: ", versionFile }), clsLogger.LogLevels.Info);
         }
 
-        private bool checkIfDirectoryExists(string CdInstallationFilesPath1, string strServerURL1)
+        private bool checkIfDirectoryExists(string installationFilesPath, string serverURL)
         {
             string path = "";
-            string str2 = "";
-            bool flag = false;
+            string versionFile = "";
+            bool filesMissing = false;
             try
             {
-                if (!Directory.Exists(CdInstallationFilesPath1) || !Directory.Exists(strServerURL1))
+                if (!Directory.Exists(installationFilesPath) || !Directory.Exists(serverURL))
                 {
                     return true;
                 }
-                path = CdInstallationFilesPath1 + Path.DirectorySeparatorChar + "distribution";
-                str2 = path + Path.DirectorySeparatorChar + "ver9.6.3.txt";
-                if (!Directory.Exists(path) || !File.Exists(str2))
+                path = installationFilesPath + Path.DirectorySeparatorChar + "distribution";
+                versionFile = path + Path.DirectorySeparatorChar + "ver9.6.3.txt";
+                if (!Directory.Exists(path) || !File.Exists(versionFile))
                 {
-                    flag = true;
+                    filesMissing = true;
                 }
             }
             catch (Exception exception)
             {
-                flag = true;
+                filesMissing = true;
                 clsLogger.log("Function checkIfDirectoryExists: " + exception.Message, clsLogger.LogLevels.Warning, exception);
             }
-            return flag;
+            return filesMissing;
         }
 
         private bool checkCDFilesPath()
         {
-            bool flag = true;
+            bool filesMissing = true;
             try
             {
                 string path;
@@ -398,26 +398,26 @@ namespace com.precise.framework
                     string cdDistributionPath = clsUtils.getCdDistributionPath(this.MI3ServerName, this.MI3GuiPort, "");
                     if (cdDistributionPath == null)
                     {
-                        return flag;
+                        return filesMissing;
                     }
                     if (cdDistributionPath.LastIndexOf(Path.DirectorySeparatorChar) == (cdDistributionPath.Length - 1))
                     {
                         cdDistributionPath = cdDistributionPath.Substring(0, cdDistributionPath.Length - 1);
                     }
-                    string str4 = cdDistributionPath.Substring(0, cdDistributionPath.LastIndexOf(Path.DirectorySeparatorChar));
-                    string str5 = str4.Substring(0, str4.LastIndexOf(Path.DirectorySeparatorChar));
-                    flag = this.checkIfDirectoryExists(str4, str5);
-                    this.CdInstallationFilesPath = str4;
-                    this.strServerURL = str5;
+                    string installationFilesPath = cdDistributionPath.Substring(0, cdDistributionPath.LastIndexOf(Path.DirectorySeparatorChar));
+                    string serverURL = installationFilesPath.Substring(0, installationFilesPath.LastIndexOf(Path.DirectorySeparatorChar));
+                    filesMissing = this.checkIfDirectoryExists(installationFilesPath, serverURL);
+                    this.CdInstallationFilesPath = installationFilesPath;
+                    this.strServerURL = serverURL;
                     this.m_cdFilesPathDisplay = cdDistributionPath;
                 }
             }
             catch (Exception exception)
             {
                 clsLogger.log("Function checkCDFilesPath: " + exception.Message, clsLogger.LogLevels.Warning, exception);
-                flag = true;
+                filesMissing = true;
             }
-            return flag;
+            return filesMissing;
         }
 
         private void openInputBox()
@@ -558,56 +558,56 @@ namespace com.precise.framework
                 string input = File.ReadAllText(path);
                 doc.LoadXml(input);
             }
-            XmlNode newChild = doc.CreateNode("element", "port", "");
-            newChild.InnerText = Convert.ToString(InstallParameters.PortListener);
-            XmlNode node2 = doc.SelectSingleNode("//listener-ports/ports/IN");
-            node2.ReplaceChild(newChild, node2.FirstChild);
-            XmlNode node3 = doc.FirstChild;
-            XmlNode node5 = doc.CreateNode("element", "setup", "");
-            doc.ReplaceChild(node5, doc.FirstChild);
-            doc.FirstChild.AppendChild(node3);
+            XmlNode portNode = doc.CreateNode("element", "port", "");
+            portNode.InnerText = Convert.ToString(InstallParameters.PortListener);
+            XmlNode inPortsNode = doc.SelectSingleNode("//listener-ports/ports/IN");
+            inPortsNode.ReplaceChild(portNode, inPortsNode.FirstChild);
+            XmlNode listenerPortsNode = doc.FirstChild;
+            XmlNode node = doc.CreateNode("element", "setup", "");
+            doc.ReplaceChild(node, doc.FirstChild);
+            doc.FirstChild.AppendChild(listenerPortsNode);
             XmlElement documentElement = doc.DocumentElement;
-            node5 = doc.CreateNode("element", "authentication", "");
-            documentElement.AppendChild(node5);
-            node5 = doc.CreateNode("element", "mode", "");
-            XmlNode node6 = doc.CreateNode("element", "user", "");
-            XmlNode node7 = doc.CreateNode("element", "password", "");
-            XmlNode node8 = doc.CreateNode("element", "domain", "");
+            node = doc.CreateNode("element", "authentication", "");
+            documentElement.AppendChild(node);
+            node = doc.CreateNode("element", "mode", "");
+            XmlNode userNode = doc.CreateNode("element", "user", "");
+            XmlNode passwordNode = doc.CreateNode("element", "password", "");
+            XmlNode domainNode = doc.CreateNode("element", "domain", "");
             if (InstallParameters.IsServiceAuthentication())
             {
-                node5.InnerText = "user";
-                node6.InnerText = InstallParameters.ServiceAuthenticationUser;
-                node8.InnerText = InstallParameters.ServiceAuthenticationDomain;
+                node.InnerText = "user";
+                userNode.InnerText = InstallParameters.ServiceAuthenticationUser;
+                domainNode.InnerText = InstallParameters.ServiceAuthenticationDomain;
             }
             else
             {
-                node5.InnerText = "localsystem";
+                node.InnerText = "localsystem";
             }
-            node7.InnerText = this.i3Encryption.encrypt(InstallParameters.ServiceAuthenticationClearPassword);
-            documentElement.LastChild.AppendChild(node5);
-            documentElement.LastChild.AppendChild(node6);
-            documentElement.LastChild.AppendChild(node7);
-            documentElement.LastChild.AppendChild(node8);
-            node5 = doc.CreateNode("element", "installation-name", "");
+            passwordNode.InnerText = this.i3Encryption.encrypt(InstallParameters.ServiceAuthenticationClearPassword);
+            documentElement.LastChild.AppendChild(node);
+            documentElement.LastChild.AppendChild(userNode);
+            documentElement.LastChild.AppendChild(passwordNode);
+            documentElement.LastChild.AppendChild(domainNode);
+            node = doc.CreateNode("element", "installation-name", "");
             if (InstallParameters.ServiceSuffixUse)
             {
-                node5.InnerText = InstallParameters.ServiceSuffix;
+                node.InnerText = InstallParameters.ServiceSuffix;
             }
-            documentElement.AppendChild(node5);
-            node5 = doc.CreateNode("element", "tomcat-port", "");
-            XmlNode node9 = doc.CreateNode("element", "tomcat-shutdown-port", "");
-            node5.InnerText = Convert.ToString(InstallParameters.PortGui);
-            node9.InnerText = Convert.ToString(InstallParameters.PortGuiControl);
-            documentElement.AppendChild(node5);
-            documentElement.AppendChild(node9);
-            node5 = doc.CreateNode("element", "host-name", "");
-            node5.InnerText = InstallParameters.FwServerName;
-            documentElement.AppendChild(node5);
+            documentElement.AppendChild(node);
+            node = doc.CreateNode("element", "tomcat-port", "");
+            XmlNode shutdownPortNode = doc.CreateNode("element", "tomcat-shutdown-port", "");
+            node.InnerText = Convert.ToString(InstallParameters.PortGui);
+            shutdownPortNode.InnerText = Convert.ToString(InstallParameters.PortGuiControl);
+            documentElement.AppendChild(node);
+            documentElement.AppendChild(shutdownPortNode);
+            node = doc.CreateNode("element", "host-name", "");
+            node.InnerText = InstallParameters.FwServerName;
+            documentElement.AppendChild(node);
             if (InstallParameters.BindAddress)
             {
-                node5 = doc.CreateNode("element", "bind-listener-address", "");
-                node5.InnerText = InstallParameters.FwServerName;
-                documentElement.AppendChild(node5);
+                node = doc.CreateNode("element", "bind-listener-address", "");
+                node.InnerText = InstallParameters.FwServerName;
+                documentElement.AppendChild(node);
             }
             doc.PreserveWhitespace = true;
             doc.Save(SaveFilePath);
@@ -615,7 +615,7 @@ namespace com.precise.framework
 
         public bool CheckListener(string hostName, string listenerPort, bool addServer, PreciseTextBox i3Dir)
         {
-            bool flag = false;
+            bool failed = false;
             int result = 0;
             if (!int.TryParse(listenerPort, out result))
             {
@@ -624,9 +624,9 @@ namespace com.precise.framework
             ListenerType listenerType = StepProgress.checkListenerStatus(hostName, result, i3Dir);
             if (listenerType == ListenerType.BA_LISTENER)
             {
-                string str = clsResource.GetText(new string[] { "FWmessage19", hostName, listenerPort });
-                clsLogger.log(str, clsLogger.LogLevels.Info);
-                this.ShowInfoMsg(str);
+                string message = clsResource.GetText(new string[] { "FWmessage19", hostName, listenerPort });
+                clsLogger.log(message, clsLogger.LogLevels.Info);
+                this.ShowInfoMsg(message);
             }
             else if (listenerType == ListenerType.I3FP_LISTENER)
             {
@@ -642,21 +642,21 @@ namespace com.precise.framework
                     text = clsResource.GetText(new string[] { "FWmessage3", hostName, listenerPort });
                     clsLogger.log(text, clsLogger.LogLevels.Severe);
                     this.ShowErrorMsg(text);
-                    flag = true;
+                    failed = true;
                 }
             }
             else
             {
                 if (!InstallParameters.BindAddress && this.isPortBusy(hostName, listenerPort))
                 {
-                    string str3 = clsResource.GetText(new string[] { "17691" });
-                    str3 = str3.Replace("%server%", hostName).Replace("%port%", listenerPort);
-                    clsLogger.log(str3, clsLogger.LogLevels.Severe);
-                    this.ShowErrorMsg(str3);
-                    flag = true;
+                    string message = clsResource.GetText(new string[] { "17691" });
+                    message = message.Replace("%server%", hostName).Replace("%port%", listenerPort);
+                    clsLogger.log(message, clsLogger.LogLevels.Severe);
+                    this.ShowErrorMsg(message);
+                    failed = true;
                 }
             }
-            return flag;
+            return failed;
         }
 
         private bool isPortBusy(string hostName, string listenerPort)
@@ -805,7 +805,7 @@ namespace com.precise.framework
 
         public bool GetPsinBAFile(string SaveFileDir, string fileNameToCopy, bool pCallFromStepProgress)
         {
-            bool flag = false;
+            bool fileSaved = false;
             this.m_callFromStepProgress = pCallFromStepProgress;
             clsLogger.log("In Function GetPsinBAFile: " + SaveFileDir, clsLogger.LogLevels.Fine);
             try
@@ -823,17 +823,17 @@ namespace com.precise.framework
                     {
                         com.precise.server.APM_Wizard.ShowBaSavedMessage(SaveFileDir, fileNameToCopy, this);
                     }
-                    flag = true;
+                    fileSaved = true;
                 }
             }
             catch (Exception exception)
             {
-                flag = false;
-                string str2 = clsResource.GetText(new string[] { "FWmessage1", fileNameToCopy });
-                this.ShowErrorMsg(str2);
-                clsLogger.log(str2 + ": " + exception.Message, clsLogger.LogLevels.Severe, exception);
+                fileSaved = false;
+                string errorMessage = clsResource.GetText(new string[] { "FWmessage1", fileNameToCopy });
+                this.ShowErrorMsg(errorMessage);
+                clsLogger.log(errorMessage + ": " + exception.Message, clsLogger.LogLevels.Severe, exception);
             }
-            return flag;
+            return fileSaved;
         }
 
         private void CopyProgressCallBackFunc(string strResponse)
@@ -868,12 +868,12 @@ namespace com.precise.framework
                 if (!this.m_openedInstallerFromJS)
                 {
                     string path = this.CdInstallationFilesPath + Path.DirectorySeparatorChar + "distribution";
-                    string str2 = path + Path.DirectorySeparatorChar + "brand.txt";
-                    if (File.Exists(str2))
+                    string brandFile = path + Path.DirectorySeparatorChar + "brand.txt";
+                    if (File.Exists(brandFile))
                     {
                         XmlDocument document = new XmlDocument();
                         string text = "";
-                        using (StreamReader reader = File.OpenText(str2))
+                        using (StreamReader reader = File.OpenText(brandFile))
                         {
                             text = reader.ReadLine();
                             reader.Close();
@@ -927,8 +927,8 @@ namespace com.precise.framework
                     this.ShowErrorMsg(msg);
                     return false;
                 }
-                XmlNode node2 = document.SelectSingleNode("//disk-space/available");
-                long freeSpace = Convert.ToInt64(node2.InnerText) * 1024L;
+                XmlNode availableNode = document.SelectSingleNode("//disk-space/available");
+                long freeSpace = Convert.ToInt64(availableNode.InnerText) * 1024L;
                 clsLogger.log("FILE_SPACE = " + freeSpace, clsLogger.LogLevels.Info);
                 long parameterLong = FwParameters.getInstance().getParameterLong("required-fw-disk-space");
                 if (freeSpace < parameterLong)
@@ -951,7 +951,7 @@ namespace com.precise.framework
 
         public bool guiPortsValidation(string I3ServerName, int ServerPort, int tomcatPort, int shutDownPort)
         {
-            bool flag = false;
+            bool valid = false;
             string BACommandName = "in-gui-ports-validation";
             string strRequest = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>" + Environment.NewLine + "<root><gui-port>" + tomcatPort + "</gui-port><gui-shutdown-port>" + shutDownPort + "</gui-shutdown-port></root>";
             string url = this.setBAConnection(I3ServerName, ServerPort, string.Empty, BACommandName, strRequest);
@@ -976,19 +976,19 @@ namespace com.precise.framework
                 XmlNode node = doc.SelectSingleNode("//error/code");
                 if ((node != null) && (node.InnerText != "0"))
                 {
-                    flag = false;
+                    valid = false;
                     string msg = clsResource.GetPercentRes(doc.DocumentElement.FirstChild);
                     this.ShowErrorMsg(msg);
-                    return flag;
+                    return valid;
                 }
-                flag = true;
+                valid = true;
             }
             catch (Exception exception)
             {
                 clsLogger.log("fail in function guiPortsValidation description: " + exception.Message, clsLogger.LogLevels.Severe, exception);
-                flag = false;
+                valid = false;
             }
-            return flag;
+            return valid;
         }
 
         private void RequestCallBack(string strResponse)
@@ -998,9 +998,9 @@ namespace com.precise.framework
 
         private string setBAConnection(string I3ServerName, int ServerPort, string Target, string strMessageCode, string strRequest)
         {
-            string str2 = this.localIPAddress[0].ToString();
-            string str = string.Concat(new object[] { "http://", I3ServerName, ":", ServerPort, "/precise/server?MSGCODE=", strMessageCode, "&TARGET=", Target, "&COMPRESS=false&CRYPT=false&XMLLEN=", strRequest.Length, "&CLIENT_IP=", str2, "&CLIENT_PRODUCT=GUI&APPVER=1" });
-            return str;
+            string clientIP = this.localIPAddress[0].ToString();
+            string url = string.Concat(new object[] { "http://", I3ServerName, ":", ServerPort, "/precise/server?MSGCODE=", strMessageCode, "&TARGET=", Target, "&COMPRESS=false&CRYPT=false&XMLLEN=", strRequest.Length, "&CLIENT_IP=", clientIP, "&CLIENT_PRODUCT=GUI&APPVER=1" });
+            return url;
         }
 
         public void ShowErrorMsg(string strMessage)
