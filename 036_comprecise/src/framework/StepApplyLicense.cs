@@ -280,7 +280,7 @@ namespace com.precise.framework
                 // The apply request names the server-side copy under "distribution/", so it must
                 // use the same name the upload stored it under, not the local file name.
                 String request = String.Format(APPLY_LICENSE_REQUEST, UPLOAD_LICENSE_FILE);
-                m_applyLicenseRequestor.SendProgressRequest(request, true, applyLicenseCallback, (string)null, Wizard);
+                m_applyLicenseRequestor.SendProgressRequest(request, true, applyLicenseCallback, null, Wizard);
             }
         }
 

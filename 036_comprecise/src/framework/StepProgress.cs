@@ -1509,7 +1509,7 @@ namespace com.precise.framework
 				DisplayCommunicationInProgress(true);
 				// The ping is started after the request is sent, and it is ended by
 				// SetupCallBackFunc.
-				this.progReq.SendProgressRequest(getSetupRequest(false), true, new clsRequest.RequestCallback(SetupCallBackFunc), this.strSessionID, srcDistributionFolder, ((Form)this.Wizard), new clsProgressRequest.ProgressRequestCallback(SetupProgressCallBackFunc));
+				this.progReq.SendProgressRequest(getSetupRequest(false), true, new clsRequest.RequestCallback(SetupCallBackFunc), this.strSessionID, srcDistributionFolder, this.Wizard, new clsProgressRequest.ProgressRequestCallback(SetupProgressCallBackFunc));
 				m_ping = new ParallelPing(this.progReq, this.Wizard);
 				m_ping.Start();
 			}
@@ -1742,7 +1742,7 @@ namespace com.precise.framework
 				DisplayCommunicationInProgress(true);
 				// Reuses the session and progress request obtained at login when the step was
 				// shown.
-				this.progReq.SendProgressRequest(getSetupRequest(true), true, new clsRequest.RequestCallback(SetupCallBackFunc), this.strSessionID, srcDistributionFolder, ((Form)this.Wizard), new clsProgressRequest.ProgressRequestCallback(SetupProgressCallBackFunc));
+				this.progReq.SendProgressRequest(getSetupRequest(true), true, new clsRequest.RequestCallback(SetupCallBackFunc), this.strSessionID, srcDistributionFolder, this.Wizard, new clsProgressRequest.ProgressRequestCallback(SetupProgressCallBackFunc));
 				m_ping = new ParallelPing(this.progReq, this.Wizard);
 				m_ping.Start();
 			}
@@ -1889,7 +1889,7 @@ namespace com.precise.framework
 			string cancelCaption = com.precise.shared.resource.clsResource.GetRes("CANCEL");
 			l.Items.Add(cancelCaption, "c");
 
-			m.Show(strMessage, Wizard.Text, l, com.precise.shared.message.MessageBoxExIcon.Error, new com.precise.shared.message.frmMessage.MessageCallback(responseRetryCancel), ((Form)this.Wizard));
+			m.Show(strMessage, Wizard.Text, l, com.precise.shared.message.MessageBoxExIcon.Error, new com.precise.shared.message.frmMessage.MessageCallback(responseRetryCancel), this.Wizard);
 		}
 
 		public static bool responseRetryCancel(string strResponseMsg)

@@ -115,7 +115,7 @@ namespace com.precise.framework
           
             // The progress indicator is switched off again only in GetSummaryCallBackFunc.
             DisplayCommunicationInProgress(true);
-            ((APM_Wizard)Wizard).ProgressRequest.SendProgressRequest(request, true, new clsRequest.RequestCallback(GetSummaryCallBackFunc), ((APM_Wizard)Wizard).SessionID, "", (Form)Wizard);
+            ((APM_Wizard)Wizard).ProgressRequest.SendProgressRequest(request, true, new clsRequest.RequestCallback(GetSummaryCallBackFunc), ((APM_Wizard)Wizard).SessionID, "", Wizard);
         }
         private void setNextButtonText()
         {

@@ -138,7 +138,7 @@ namespace com.precise.server
             AddStep("StepFinish", new StepFinish(this));
             AddStep("StepActionItems", new StepActionItems(this));
 
-            AddStep("StepAgentUnix", new StepAgentUnix((APM_BaseWizard)this));
+            AddStep("StepAgentUnix", new StepAgentUnix(this));
             AddStep("StepServerWindows", new StepServerWindows(this));
             AddStep("StepAgentWin", new StepAgentWin(this));
         }
@@ -438,7 +438,7 @@ namespace com.precise.server
                 string serviceID = "in-setup-simple";
                 // The request is cloned so that setting the service id does not change the request
                 // shared with the rest of the wizard.
-                this.ProgressRequest = (clsProgressRequest)this.ProgressRequest.Clone();
+                this.ProgressRequest = this.ProgressRequest.Clone();
                 this.ProgressRequest.setServiceId(serviceID);
                 ProgressRequest.SendProgressRequest(
                         copyRequest.GetData(),

@@ -178,7 +178,7 @@ namespace com.precise.server
             // Continuing is asynchronous. The ping callback sends the summary request, and
             // base.OnNext runs only when both replies are OK. On either failure the wizard stays
             // on this step.
-            progReq.SendProgressRequest(r.GetData(), true, new clsRequest.RequestCallback(this.PingCallBackFunc), strSessionID, "", (Form)Wizard);
+            progReq.SendProgressRequest(r.GetData(), true, new clsRequest.RequestCallback(this.PingCallBackFunc), strSessionID, "", Wizard);
         }
         // Call CallBack Function
         void PingCallBackFunc(string strResponse)
@@ -193,7 +193,7 @@ namespace com.precise.server
             SetupRequest r = new SetupRequest("server-summary-manual");
             r.AddRequiredField("summary");
             DisplayCommunicationInProgress(true);
-            progReq.SendProgressRequest(r.GetData(), true, new clsRequest.RequestCallback(this.GetSummaryCallBackFunc), strSessionID, "", (Form)Wizard);
+            progReq.SendProgressRequest(r.GetData(), true, new clsRequest.RequestCallback(this.GetSummaryCallBackFunc), strSessionID, "", Wizard);
         }
         void GetSummaryCallBackFunc(string strResponse)
         {

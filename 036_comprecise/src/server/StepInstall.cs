@@ -129,7 +129,7 @@ namespace com.precise.server
 					SetupRequest request = new SetupRequest("setup");
 					DisplayCommunicationInProgress(true);
 					progReq.SendProgressRequest(request.GetData(), true,
-						new clsRequest.RequestCallback(SetupCallBackFunc), strSessionID, "", (Form)Wizard
+						new clsRequest.RequestCallback(SetupCallBackFunc), strSessionID, "", Wizard
 						, new clsProgressRequest.ProgressRequestCallback(SetupProgressCallBackFunc));
 				}
 				else
@@ -579,7 +579,7 @@ namespace com.precise.server
 			request.AddRequiredField("server-automatic-wait-" + serverName);
 			DisplayCommunicationInProgress(true);
 			progReq.SendProgressRequest(request.GetData(), true,
-				new clsRequest.RequestCallback(PingCallBackFunc), strSessionID, "", (Form)Wizard);
+				new clsRequest.RequestCallback(PingCallBackFunc), strSessionID, "", Wizard);
 		}
 
 		//*********************************************************************
