@@ -543,7 +543,7 @@ namespace com.precise.framework
         {
             if (!Directory.Exists(SaveFilePath))
             {
-                DirectoryInfo info = Directory.CreateDirectory(SaveFilePath);
+                Directory.CreateDirectory(SaveFilePath);
             }
             SaveFilePath = SaveFilePath + Path.DirectorySeparatorChar + "setup.xml";
             XmlDocument doc = new XmlDocument();

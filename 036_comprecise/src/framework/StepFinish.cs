@@ -224,7 +224,7 @@ namespace com.precise.framework
 
 				cmdStr += bLaunchCmd;
 				clsLogger.log("Launch parameters: " + systemFolder + Path.DirectorySeparatorChar + APMI3_EXE + cmdStr, clsLogger.LogLevels.Fine);
-				System.Diagnostics.Process launchProc = System.Diagnostics.Process.Start(systemFolder + Path.DirectorySeparatorChar + APMI3_EXE, cmdStr);
+				System.Diagnostics.Process.Start(systemFolder + Path.DirectorySeparatorChar + APMI3_EXE, cmdStr);
 
 			} catch (Exception ex)
 			{

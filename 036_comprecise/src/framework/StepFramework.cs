@@ -418,7 +418,6 @@ namespace com.precise.framework
         {
             com.precise.shared.I3BrowserDialog.BrowserDialog dialog = new com.precise.shared.I3BrowserDialog.BrowserDialog(Wizard);
             DisplayCommunicationInProgress(true);
-            string serverName = InstallParameters.FwServerName;
             // The browser dialog lists folders on the local machine starting from the current
             // folder text.
             dialog.ConnectToLocalWindow(I3EditDir.Text, false, false, false, "");

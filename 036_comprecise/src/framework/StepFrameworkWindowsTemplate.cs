@@ -608,7 +608,6 @@ namespace com.precise.framework
                 setIsLocal();
 
                 i3fp_hostName = InstallParameters.FwServerName;
-                string sPort = Convert.ToString(InstallParameters.PortListener);
                 RadioBtnManual.Checked = InstallParameters.InstallationIsManual;
                 RadioBtnAuto.Checked = !InstallParameters.InstallationIsManual;
                 RadioCurrCredentials.Checked = InstallParameters.InstallationCurrentCredentialsIsUsed;

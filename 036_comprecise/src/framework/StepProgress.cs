@@ -415,7 +415,7 @@ namespace com.precise.framework
 				if (!Directory.Exists(InstallParameters.FwServerInstallationFolder))
 				{
 					clsLogger.log("Creating installation directory: " + InstallParameters.FwServerInstallationFolder, clsLogger.LogLevels.Info);
-					DirectoryInfo installDir = Directory.CreateDirectory(InstallParameters.FwServerInstallationFolder);
+					Directory.CreateDirectory(InstallParameters.FwServerInstallationFolder);
 				}
 			}
 			string strPath = strTempFolder;
@@ -706,14 +706,13 @@ namespace com.precise.framework
 
 		private bool verifyMainReady()
 		{
-			bool isMainReady;
 			string errorDescription = "";
 			try
 			{
 				DisplayCommunicationInProgress(true);
 				// This first result is not used; the loop checks again. The loop gives up after 91
 				// failed checks, sleeping one second between them.
-				isMainReady = checkMainReady(ref errorDescription);
+				checkMainReady(ref errorDescription);
 				int countTry = 0;
 				bool stop = false;
 				while (!stop)
@@ -1584,7 +1583,6 @@ namespace com.precise.framework
 			{
 				int indexSectionrow = gridData.IndexOf("$$COLUMN$$", indexRow + "##ROW##".Length);
 				int nextIndexRow = gridData.IndexOf("##ROW##", indexSectionrow + "$$COLUMN$$".Length);
-				LinkedList<string> columnData = new LinkedList<string>();
 				// The 10 is the length of "$$COLUMN$$". A column marker needs at least one
 				// character after it to be read as a cell.
 				for (; indexSectionrow != -1 && (indexSectionrow + 10) < gridData.Length && (nextIndexRow == -1 || indexSectionrow < nextIndexRow);
@@ -1856,7 +1854,7 @@ namespace com.precise.framework
 				strCommand = "\\\\" + hostName + " -u:\"" + InstallParameters.InstallationDomain + "\\" + InstallParameters.InstallationUser + "\" " +
 					"-p:\"" + InstallParameters.InstallationPassword + "\" " + cmd + " " + installPathQuotes;
 			}
-			bool blnSuccess = callExecuteRemoteCmd(strCommand);
+			callExecuteRemoteCmd(strCommand);
 			return strCommand;
 		}
 

@@ -231,7 +231,7 @@ namespace com.precise.server
                 // server returned an error.
                 if (!Directory.Exists(saveFileFolder))
                 {
-                    DirectoryInfo saveFileDirInfo = Directory.CreateDirectory(saveFileFolder);
+                    Directory.CreateDirectory(saveFileFolder);
                 }
                 // baPath keeps the folder alone, before saveFileFolder is turned into the file
                 // path, because the installer is downloaded next to setup.xml.

@@ -339,7 +339,7 @@ namespace com.precise.server
 				if (!Directory.Exists(installPath))
 				{
 					clsLogger.log("Creating installation directory: " + installPath, clsLogger.LogLevels.Info);
-					DirectoryInfo info = Directory.CreateDirectory(installPath);
+					Directory.CreateDirectory(installPath);
 				}
 				copyFileLocal("setup.xml", tmpPath, installPath);
 				copyFileLocal("psin_ba_WIN.exe", tmpPath, installPath);
@@ -534,7 +534,7 @@ namespace com.precise.server
 					serverPassword + "\" "
 					+ cmd + " \"" + installPath + "\"";  //remote path
 
-			bool success = callExecuteRemoteCmd(strCommand);
+			callExecuteRemoteCmd(strCommand);
 			// Returns the command text, password included, not the execution result.
 			return strCommand;
 		}

@@ -764,7 +764,7 @@ namespace com.precise.server
                     string okButton = clsResource.GetRes("OK");
                     btns.Items.Add(okButton, "btnOk");
 
-                    string result = msg.Show(clsResource.GetRes("AS58"), clsResource.GetTRes("~AS59"), btns, MessageBoxExIcon.Error, null);
+                    msg.Show(clsResource.GetRes("AS58"), clsResource.GetTRes("~AS59"), btns, MessageBoxExIcon.Error, null);
                     
                 }
             }
