@@ -193,7 +193,7 @@ namespace com.precise.framework
         /// <param name="e">event</param>
         private void BtnDir_Click(object sender, EventArgs e)
         {
-            BrowserDialog zbf = new BrowserDialog(this.Wizard);
+            BrowserDialog fileBrowser = new BrowserDialog(this.Wizard);
             bool tryAgain = true;
             string host = InstallParameters.FwServerName;
             // Browsing the remote folder needs a Unix login. Without Auto mode and a non-blank
@@ -201,7 +201,7 @@ namespace com.precise.framework
             if ((!I3EditUser.Text.Trim().Equals("")) && (!I3EditPass.Text.Trim().Equals("")) && this.RadioBtnAuto.Checked)
             {
                 DisplayCommunicationInProgress(true);
-                tryAgain = zbf.ConnectToUnix(host, I3EditUser.Text, I3EditPass.Text, I3EditDir.Text, false, "");
+                tryAgain = fileBrowser.ConnectToUnix(host, I3EditUser.Text, I3EditPass.Text, I3EditDir.Text, false, "");
                 DisplayCommunicationInProgress(false);
             }
             else 
@@ -213,11 +213,11 @@ namespace com.precise.framework
             // directory text is left unchanged.
             if (tryAgain)
             {
-                zbf.ShowDialog();
+                fileBrowser.ShowDialog();
 
-                if (zbf.DialogResult.Equals(DialogResult.OK))
+                if (fileBrowser.DialogResult.Equals(DialogResult.OK))
                 {
-                    this.I3EditDir.Text = zbf.Result;
+                    this.I3EditDir.Text = fileBrowser.Result;
                 }
             }
         }
