@@ -800,11 +800,11 @@ namespace com.precise.framework
 		/// The agent reports 0 for a basic-agent listener and 1 for an i3fp listener. Every other
 		/// value counts as no listener.
 		/// </summary>
-		private static ListenerType GetListenerTypeFromResponseType(int strType)
+		private static ListenerType GetListenerTypeFromResponseType(int responseType)
 		{
 			try
 			{
-				switch (strType)
+				switch (responseType)
 				{
 					case 0:
 						return ListenerType.BA_LISTENER;
