@@ -183,32 +183,32 @@ namespace com.precise.framework
             // row.
             for (int rowIndex = gridData.IndexOf(ROW_DELIMITER, 0); rowIndex != -1 && (rowIndex + ROW_DELIMITER.Length) < gridData.Length; rowIndex = gridData.IndexOf(ROW_DELIMITER, rowIndex + ROW_DELIMITER.Length)) {
                 //Get the earliest firts following char
-                int nextRowIndex = gridData.IndexOf(COLUMN_DELIMITER, rowIndex + ROW_DELIMITER.Length);
+                int firstColumnIndex = gridData.IndexOf(COLUMN_DELIMITER, rowIndex + ROW_DELIMITER.Length);
                 // Start of the next row; cells at or after this index belong to that row.
-                int nextProtocolIndex = gridData.IndexOf(ROW_DELIMITER, nextRowIndex + COLUMN_DELIMITER.Length);
+                int nextRowIndex = gridData.IndexOf(ROW_DELIMITER, firstColumnIndex + COLUMN_DELIMITER.Length);
 
                 System.Collections.Generic.LinkedList<string> gridElementList = new System.Collections.Generic.LinkedList<string>();
 
-                for (int colIndex = nextRowIndex; colIndex != -1 && (colIndex + COLUMN_DELIMITER.Length) < gridData.Length && (nextProtocolIndex == -1 || colIndex < nextProtocolIndex); colIndex = gridData.IndexOf(COLUMN_DELIMITER, colIndex + COLUMN_DELIMITER.Length))
+                for (int colIndex = firstColumnIndex; colIndex != -1 && (colIndex + COLUMN_DELIMITER.Length) < gridData.Length && (nextRowIndex == -1 || colIndex < nextRowIndex); colIndex = gridData.IndexOf(COLUMN_DELIMITER, colIndex + COLUMN_DELIMITER.Length))
                 {
                     string gridElementValue = "";
 
                     int nextColIndex = gridData.IndexOf(COLUMN_DELIMITER, colIndex + COLUMN_DELIMITER.Length);
 
                     // The last cell of the whole string runs to the end of the string.
-                    if (nextProtocolIndex == -1 && nextColIndex == -1)
+                    if (nextRowIndex == -1 && nextColIndex == -1)
                     {
                         gridElementValue = gridData.Substring(colIndex + COLUMN_DELIMITER.Length);
                     }
-                    else if (nextProtocolIndex == -1 && nextColIndex > -1)
+                    else if (nextRowIndex == -1 && nextColIndex > -1)
                     {
                         gridElementValue = gridData.Substring(colIndex + COLUMN_DELIMITER.Length, nextColIndex - colIndex - COLUMN_DELIMITER.Length);
                     }
-                    else if (nextProtocolIndex < nextColIndex)
+                    else if (nextRowIndex < nextColIndex)
                     {
                         // The next marker is a row marker, so this cell ends where the next row
                         // begins.
-                        gridElementValue = gridData.Substring(colIndex + COLUMN_DELIMITER.Length, nextProtocolIndex - colIndex - COLUMN_DELIMITER.Length);
+                        gridElementValue = gridData.Substring(colIndex + COLUMN_DELIMITER.Length, nextRowIndex - colIndex - COLUMN_DELIMITER.Length);
                     }
                     else
                     {
