@@ -159,7 +159,7 @@ namespace APMControls
 			// SetColumns must have been called before Bind.
 			for (int i = 0; i < m_arrColumns.Length; ++i)
 			{
-				Column column = (Column)m_arrColumns[i];
+				Column column = m_arrColumns[i];
 				DevExpress.XtraGrid.Columns.GridColumn view_column = this.Columns[i];
 
 				view_column.Width = column.Width;

@@ -249,7 +249,7 @@ namespace com.precise.applications
             Text = clsResource.GetRes(MAIN_TITLE);
 
             this.SetProgressImage(false);
-            this.BackgroundImage = (Image) ImageManager.GetImage(APPLICATION_LEFT_IMAGE);
+            this.BackgroundImage = ImageManager.GetImage(APPLICATION_LEFT_IMAGE);
             this.DoubleClick += new EventHandler(ApplicationsForm_DoubleClick);
         }
 
@@ -266,8 +266,8 @@ namespace com.precise.applications
 
         private void InitImages()
         {
-            this.BackgroundImage = (Image) ImageManager.GetImage(APPLICATION_LEFT_IMAGE);
-            this.pnlStep.BackgroundImage = (Image) ImageManager.GetImage(APPLICATION_STEP_IMAGE);
+            this.BackgroundImage = ImageManager.GetImage(APPLICATION_LEFT_IMAGE);
+            this.pnlStep.BackgroundImage = ImageManager.GetImage(APPLICATION_STEP_IMAGE);
             this.pnlStep.BackgroundImageLayout = ImageLayout.None;
 
             // The legend arrow sits below the left bar. Its explanation image sits to the right

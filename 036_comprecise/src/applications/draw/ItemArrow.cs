@@ -490,7 +490,7 @@ public class ItemArrow : Item
 		// Height is scaled by 2/3 so a vertical link attaches above the bottom edge of the
 		// consumer. The flag from the X pass stops a second recentring. For example, height 30
 		// gives 20.
-		MoveLocationsByPosition(ref fromY, ref toY, (int)(size.Height * 2 / 3), moveEndByImageSize, fromXBefore, toXBefore, centered);
+		MoveLocationsByPosition(ref fromY, ref toY, size.Height * 2 / 3, moveEndByImageSize, fromXBefore, toXBefore, centered);
 
 		m_arrowStartOffset = new Point(fromX, fromY);
 		m_arrowEndOffset = new Point(toX, toY);

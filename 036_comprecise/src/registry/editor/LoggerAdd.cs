@@ -95,7 +95,7 @@ namespace com.precise.registry.editor
          // being sent while one is pending.
          EnableFields(false);
 
-         m_requestor.SendProgressRequest(request.GetData(), true, new clsRequest.RequestCallback(AddLoggerCallback), (string)"", (Form)this);
+         m_requestor.SendProgressRequest(request.GetData(), true, new clsRequest.RequestCallback(AddLoggerCallback), "", this);
       }
       #endregion base overrides
 

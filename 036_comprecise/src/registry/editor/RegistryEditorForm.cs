@@ -969,7 +969,7 @@ namespace com.precise.registry.editor
 			// fillValueEditor parses txtEditor.Text, not its contentText argument, so
 			// fillXmlEditor must run first or the tables show the previous entry.
 			XmlNode root = doc.DocumentElement;
-			m_element = (XmlNode)(root.CloneNode(true));
+			m_element = root.CloneNode(true);
 
 			// First child is a text child or no children - Add text editor
 			if (root.ChildNodes.Count == 0 || root.ChildNodes[0] is XmlText)

@@ -26,7 +26,7 @@ namespace com.precise.registry.editor.Controls
         {
             // A deep clone keeps later changes to the caller's node from affecting this node. A
             // null argument throws.
-            m_file = (XmlNode)file.CloneNode(true);
+            m_file = file.CloneNode(true);
         }
     }
 }
