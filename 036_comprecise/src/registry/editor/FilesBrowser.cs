@@ -541,12 +541,12 @@ namespace com.precise.registry.editor
                 //
                 // Add up one single level entry
                 //
-                Hashtable test = new Hashtable();
-                test.Add(COLUMN_DIRECTORY, "true");
-                test.Add(COLUMN_NAME, UP);
-                test.Add(COLUMN_SIZE, "");
-                test.Add(COLUMN_TIME, "");
-                m_table.AddRow(test);
+                Hashtable upRow = new Hashtable();
+                upRow.Add(COLUMN_DIRECTORY, "true");
+                upRow.Add(COLUMN_NAME, UP);
+                upRow.Add(COLUMN_SIZE, "");
+                upRow.Add(COLUMN_TIME, "");
+                m_table.AddRow(upRow);
             }
 
             //
