@@ -297,15 +297,15 @@ namespace com.precise.applications.steps
                 removeInstancesMsgResource = "APPLICATIONS_10102Instance";
                 howToInstallResource = "APPLICATIONS_10103Instance";
             }
-            PreciseLabel m_lblTierWithNoMaps = new PreciseLabel();
-            m_panelEmptyMessage.Controls.Add(m_lblTierWithNoMaps);
-            m_lblTierWithNoMaps.Location = new Point(5, 5);
-            m_lblTierWithNoMaps.Size = new Size(520, 14);
-            m_lblTierWithNoMaps.FontType = PreciseLabel.LabelType.SMALLER_BLUE;
-            m_lblTierWithNoMaps.Text = clsResource.GetRes(removeInstancesMsgResource);
+            PreciseLabel lblTierWithNoMaps = new PreciseLabel();
+            m_panelEmptyMessage.Controls.Add(lblTierWithNoMaps);
+            lblTierWithNoMaps.Location = new Point(5, 5);
+            lblTierWithNoMaps.Size = new Size(520, 14);
+            lblTierWithNoMaps.FontType = PreciseLabel.LabelType.SMALLER_BLUE;
+            lblTierWithNoMaps.Text = clsResource.GetRes(removeInstancesMsgResource);
             PreciseLabel lblHowTo = new PreciseLabel();
             m_panelEmptyMessage.Controls.Add(lblHowTo);
-            lblHowTo.Location = Locator.Down(m_lblTierWithNoMaps, 5);
+            lblHowTo.Location = Locator.Down(lblTierWithNoMaps, 5);
             lblHowTo.Size = new Size(600, 30);
             UiMessage uimHowTo = new UiMessage(howToInstallResource);
             uimHowTo.SetParameter("name", getTierName(m_tierName));
@@ -579,18 +579,18 @@ namespace com.precise.applications.steps
         {
             UiMessage message = new UiMessage("APPLICATIONS_10028");
             message.SetParameter("name", getTierName(m_tierName));
-            PreciseLabel m_lblSelectClusterOrInstance = new PreciseLabel();
-            m_panelClusterOrInstance.Controls.Add(m_lblSelectClusterOrInstance);
-            m_lblSelectClusterOrInstance.Location = new Point(16, 13);
-            m_lblSelectClusterOrInstance.Text = message.getText();
-            m_lblSelectClusterOrInstance.Width = m_panelClusterOrInstance.Width - 10;
-            m_lblSelectClusterOrInstance.Height = 12;
-            m_lblSelectClusterOrInstance.FontType = PreciseLabel.LabelType.EXPLANATION_SMALL_APPLICATION;
+            PreciseLabel lblSelectClusterOrInstance = new PreciseLabel();
+            m_panelClusterOrInstance.Controls.Add(lblSelectClusterOrInstance);
+            lblSelectClusterOrInstance.Location = new Point(16, 13);
+            lblSelectClusterOrInstance.Text = message.getText();
+            lblSelectClusterOrInstance.Width = m_panelClusterOrInstance.Width - 10;
+            lblSelectClusterOrInstance.Height = 12;
+            lblSelectClusterOrInstance.FontType = PreciseLabel.LabelType.EXPLANATION_SMALL_APPLICATION;
 
 
             m_rdCluster = new PreciseRadio();
             m_panelClusterOrInstance.Controls.Add(m_rdCluster);
-            m_rdCluster.Location = Locator.Down(m_lblSelectClusterOrInstance, 9);
+            m_rdCluster.Location = Locator.Down(lblSelectClusterOrInstance, 9);
             m_rdCluster.Text = m_technologyHelper.GetClusterDescription();
             m_rdInstance = new PreciseRadio();
             m_panelClusterOrInstance.Controls.Add(m_rdInstance);
@@ -617,27 +617,27 @@ namespace com.precise.applications.steps
 
             message = new UiMessage("APPLICATIONS_10054");
             message.SetParameter("name", getTierName(m_tierName));
-            PrecisePanel m_panelClusterEmpty = new PrecisePanel();
-            m_panelClusterEmpty.Size = new Size(610, 60);
-            m_panelClusterEmpty.BackColor = Color.White;
+            PrecisePanel panelClusterEmpty = new PrecisePanel();
+            panelClusterEmpty.Size = new Size(610, 60);
+            panelClusterEmpty.BackColor = Color.White;
             // Centred in the step, then moved 120 pixels up from that centred position.
-            m_panelClusterEmpty.Location = Locator.Center(this, m_panelClusterEmpty);
-            m_panelClusterEmpty.Location = Locator.Down(m_panelClusterEmpty, -120);
-            m_panelClusterEmpty.ColorBorder = Color.FromArgb(70, 105, 152);
-            m_panelClusterEmpty.DrawBorder = true;
-            m_panelClusterOrInstance.Controls.Add(m_panelClusterEmpty);
-            PreciseLabel m_lblTierWithNoMaps = new PreciseLabel();
-            m_panelClusterEmpty.Controls.Add(m_lblTierWithNoMaps);
-            m_lblTierWithNoMaps.Location = new Point(5, 5);
-            m_lblTierWithNoMaps.Size = new Size(400, 14);
-            m_lblTierWithNoMaps.FontType = PreciseLabel.LabelType.SMALLER_BLUE;
-            m_lblTierWithNoMaps.Text = clsResource.GetRes("APPLICATIONS_10102Instance");
+            panelClusterEmpty.Location = Locator.Center(this, panelClusterEmpty);
+            panelClusterEmpty.Location = Locator.Down(panelClusterEmpty, -120);
+            panelClusterEmpty.ColorBorder = Color.FromArgb(70, 105, 152);
+            panelClusterEmpty.DrawBorder = true;
+            m_panelClusterOrInstance.Controls.Add(panelClusterEmpty);
+            PreciseLabel lblTierWithNoMaps = new PreciseLabel();
+            panelClusterEmpty.Controls.Add(lblTierWithNoMaps);
+            lblTierWithNoMaps.Location = new Point(5, 5);
+            lblTierWithNoMaps.Size = new Size(400, 14);
+            lblTierWithNoMaps.FontType = PreciseLabel.LabelType.SMALLER_BLUE;
+            lblTierWithNoMaps.Text = clsResource.GetRes("APPLICATIONS_10102Instance");
             PreciseLabel lblHowTo = new PreciseLabel();
-            lblHowTo.Location = Locator.Down(m_lblTierWithNoMaps, 5);
+            lblHowTo.Location = Locator.Down(lblTierWithNoMaps, 5);
             lblHowTo.Size = new Size(600, 30);
             lblHowTo.Text = message.getText();
             lblHowTo.FontType = PreciseLabel.LabelType.SMALL_BLUE;
-            m_panelClusterEmpty.Controls.Add(lblHowTo); 
+            panelClusterEmpty.Controls.Add(lblHowTo); 
         }
         private void m_rdCluster_CheckedChanged(object sender, EventArgs e)
         {
@@ -912,9 +912,9 @@ namespace com.precise.applications.steps
         private void callbackParallelEnd()
         {
         }
-        private void openUninstallWizard(string m_instanceID, bool isCluster, bool isHistoricalDataSupport)
+        private void openUninstallWizard(string instanceId, bool isCluster, bool isHistoricalDataSupport)
         {
-            BaseAppTierWizard appWizard = new com.precise.apptiers.uninstall.APM_Wizard(m_wizardProgressRequest, m_wizardProgressRequest.SessionId, m_instanceID, getServerUrl(), null, isCluster, isHistoricalDataSupport);
+            BaseAppTierWizard appWizard = new com.precise.apptiers.uninstall.APM_Wizard(m_wizardProgressRequest, m_wizardProgressRequest.SessionId, instanceId, getServerUrl(), null, isCluster, isHistoricalDataSupport);
             this.openWizardDialog(appWizard);
 
         }
