@@ -63,8 +63,7 @@ public class ItemArrow : Item
 	private ItemApptier GetApptier(DragAndDrop container, XmlNode xml, string elementName)
 	{
 		string name = XmlUtility.GetChildTextMandatory(xml, elementName);
-		ItemApptier producer = container.GetApptier(name);
-		return producer;
+		return container.GetApptier(name);
 	}
 
 	private void Init(ItemApptier consumer, ItemApptier producer, bool deleteEnabled, bool isBig)
