@@ -70,7 +70,7 @@ namespace com.precise.apptiers.web {
 
 		// Resets the step and requests the IIS data when the step is shown for reload.
 		private void StepWebIISProperties_ShowingStep(object sender, ShowStepEventArgs e) {
-            Wizard.LeftBarStepSetCurrent("4509");
+            Wizard.LeftBarStepSetCurrent(APM_Wizard.LEFT_BAR_STEP_APPLICATION);
 			Wizard.SessionID = Wizard.SessionID;
 			Wizard.ProgressRequest = Wizard.ProgressRequest;
             // The server data is fetched only when ReloadStep is set, so returning to this step
