@@ -17,7 +17,7 @@ namespace com.precise.shared.ad_installer_toolkit
         private static int s_count = 0;
         public cppiWrapper _cppiCtrl;
         private int _myCount;
-        private bool s_answerSynch = false;
+        private bool _answerSynch = false;
 
         public CPPISession(string hostname, string user, string password) :
             base(hostname, OSType.Windows, user, password)
@@ -191,7 +191,7 @@ namespace com.precise.shared.ad_installer_toolkit
                 commandToRun = "\\\\" + Hostname + " " + command;
 
             // The flag is cleared before each call. It is set again only by CPPIResultHandler.
-            s_answerSynch = false;
+            _answerSynch = false;
             DateTime execExecNow = DateTime.Now;
 
             int rValue = _cppiCtrl.ExecuteRemoteCmd(commandToRun);
@@ -202,7 +202,7 @@ namespace com.precise.shared.ad_installer_toolkit
 
             // Polls every 100 ms and pumps Windows messages so the answer callback can run on this
             // thread.
-            while (s_answerSynch == false)
+            while (_answerSynch == false)
             {
                 Thread.Sleep(100);
                 Application.DoEvents();
@@ -211,7 +211,7 @@ namespace com.precise.shared.ad_installer_toolkit
                 long ticks = (DateTime.Now.Subtract(execExecNow).Ticks) / 10000;
                 if (ticks > 30000)
                 {
-                    if (s_answerSynch == false)
+                    if (_answerSynch == false)
                     {
                         throw new clsI3Exception("CPPI had timeout for " + command);
                     }
@@ -238,7 +238,7 @@ namespace com.precise.shared.ad_installer_toolkit
         /// </summary>
         private void CPPIResultHandler()
         {
-            s_answerSynch = true;
+            _answerSynch = true;
             clsLogger.log("Got CPPI answer: " + _cppiCtrl.responseText, clsLogger.LogLevels.Info);
         }
         #endregion
