@@ -206,10 +206,10 @@ namespace com.precise.shared.ad_installer_toolkit
             {
                 Thread.Sleep(100);
                 Application.DoEvents();
-                // Ticks divided by 10000 gives milliseconds. 30000 ms means a 30 second limit,
-                // counted from before ExecuteRemoteCmd was called.
-                long ticks = (DateTime.Now.Subtract(execExecNow).Ticks) / 10000;
-                if (ticks > 30000)
+                // Ticks divided by TicksPerMillisecond gives milliseconds. TIMEOUT_MILLISECONDS
+                // means a 30 second limit, counted from before ExecuteRemoteCmd was called.
+                long ticks = (DateTime.Now.Subtract(execExecNow).Ticks) / TimeSpan.TicksPerMillisecond;
+                if (ticks > TIMEOUT_MILLISECONDS)
                 {
                     if (_answerSynch == false)
                     {
