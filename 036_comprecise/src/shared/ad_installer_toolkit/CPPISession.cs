@@ -208,8 +208,8 @@ namespace com.precise.shared.ad_installer_toolkit
                 Application.DoEvents();
                 // Ticks divided by TicksPerMillisecond gives milliseconds. TIMEOUT_MILLISECONDS
                 // means a 30 second limit, counted from before ExecuteRemoteCmd was called.
-                long ticks = (DateTime.Now.Subtract(execExecNow).Ticks) / TimeSpan.TicksPerMillisecond;
-                if (ticks > TIMEOUT_MILLISECONDS)
+                long elapsedMilliseconds = (DateTime.Now.Subtract(execExecNow).Ticks) / TimeSpan.TicksPerMillisecond;
+                if (elapsedMilliseconds > TIMEOUT_MILLISECONDS)
                 {
                     if (_answerSynch == false)
                     {
