@@ -673,15 +673,15 @@ namespace com.precise.shared.i3WizardFramework
                     break;
 
                 case "ComboBox":
-                    ((ComboBox)Wizard.GetStep(stepName).Controls[controlName]).Text = (string)dRow[myField].ToString();
+                    ((ComboBox)Wizard.GetStep(stepName).Controls[controlName]).Text = dRow[myField].ToString();
                     break;
 
                 case "I3ComboBox":
-                    ((ComboBox)Wizard.GetStep(stepName).Controls[controlName]).Text = (string)dRow[myField].ToString();
+                    ((ComboBox)Wizard.GetStep(stepName).Controls[controlName]).Text = dRow[myField].ToString();
                     break;
 
                 case "APMComboBox":
-                    ((PreciseCombo)Wizard.GetStep(stepName).Controls[controlName]).Text = (string)dRow[myField].ToString();
+                    ((PreciseCombo)Wizard.GetStep(stepName).Controls[controlName]).Text = dRow[myField].ToString();
                     break;
 
                 case "CheckBox":
@@ -766,15 +766,15 @@ namespace com.precise.shared.i3WizardFramework
                     break;
 
                 case "ComboBox":
-                    ((ComboBox)controlStep.Controls[controlName]).Text = (string)dRow[myField].ToString();
+                    ((ComboBox)controlStep.Controls[controlName]).Text = dRow[myField].ToString();
                     break;
 
                 case "I3ComboBox":
-                    ((ComboBox)controlStep.Controls[controlName]).Text = (string)dRow[myField].ToString();
+                    ((ComboBox)controlStep.Controls[controlName]).Text = dRow[myField].ToString();
                     break;
 
                 case "APMComboBox":
-                    ((PreciseCombo)controlStep.Controls[controlName]).Text = (string)dRow[myField].ToString();
+                    ((PreciseCombo)controlStep.Controls[controlName]).Text = dRow[myField].ToString();
                     break;
 
                 case "CheckBox":
@@ -836,27 +836,27 @@ namespace com.precise.shared.i3WizardFramework
             switch ((string)dRow[BaseResource.controlType])
             {
                 case "TextBox":
-                    dRow[myField] = (string)((TextBox)Wizard.GetStep(stepName).Controls[controlName]).Text;
+                    dRow[myField] = ((TextBox)Wizard.GetStep(stepName).Controls[controlName]).Text;
                     break;
 
                 case "RichTextBox":
-                    dRow[myField] = (string)((RichTextBox)Wizard.GetStep(stepName).Controls[controlName]).Text;
+                    dRow[myField] = ((RichTextBox)Wizard.GetStep(stepName).Controls[controlName]).Text;
                     break;
 
                 case "APMEdit":
-                    dRow[myField] = (string)((PreciseTextBox)Wizard.GetStep(stepName).Controls[controlName]).Text;
+                    dRow[myField] = ((PreciseTextBox)Wizard.GetStep(stepName).Controls[controlName]).Text;
                     break;
 
                 case "ComboBox":
-                    dRow[myField] = (string)((ComboBox)Wizard.GetStep(stepName).Controls[controlName]).Text;
+                    dRow[myField] = ((ComboBox)Wizard.GetStep(stepName).Controls[controlName]).Text;
                     break;
 
                 case "I3ComboBox":
-                    dRow[myField] = (string)((ComboBox)Wizard.GetStep(stepName).Controls[controlName]).Text;
+                    dRow[myField] = ((ComboBox)Wizard.GetStep(stepName).Controls[controlName]).Text;
                     break;
 
                 case "APMComboBox":
-                    dRow[myField] = (string)((PreciseCombo)Wizard.GetStep(stepName).Controls[controlName]).Text;
+                    dRow[myField] = ((PreciseCombo)Wizard.GetStep(stepName).Controls[controlName]).Text;
                     break;
 
                 case "CheckBox":
@@ -889,27 +889,27 @@ namespace com.precise.shared.i3WizardFramework
             switch ((string)dRow[BaseResource.controlType])
             {
                 case "TextBox":
-                    dRow[myField] = (string)((TextBox)controlStep.Controls[controlName]).Text;
+                    dRow[myField] = ((TextBox)controlStep.Controls[controlName]).Text;
                     break;
 
                 case "RichTextBox":
-                    dRow[myField] = (string)((RichTextBox)controlStep.Controls[controlName]).Text;
+                    dRow[myField] = ((RichTextBox)controlStep.Controls[controlName]).Text;
                     break;
 
                 case "APMEdit":
-                    dRow[myField] = (string)((PreciseTextBox)controlStep.Controls[controlName]).Text;
+                    dRow[myField] = ((PreciseTextBox)controlStep.Controls[controlName]).Text;
                     break;
 
                 case "ComboBox":
-                    dRow[myField] = (string)((ComboBox)controlStep.Controls[controlName]).Text;
+                    dRow[myField] = ((ComboBox)controlStep.Controls[controlName]).Text;
                     break;
 
                 case "I3ComboBox":
-                    dRow[myField] = (string)((ComboBox)controlStep.Controls[controlName]).Text;
+                    dRow[myField] = ((ComboBox)controlStep.Controls[controlName]).Text;
                     break;
 
                 case "APMComboBox":
-                    dRow[myField] = (string)((PreciseCombo)controlStep.Controls[controlName]).Text;
+                    dRow[myField] = ((PreciseCombo)controlStep.Controls[controlName]).Text;
                     break;
 
                 case "CheckBox":
