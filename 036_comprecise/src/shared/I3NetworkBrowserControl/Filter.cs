@@ -42,7 +42,7 @@ namespace com.precise.shared.I3NetworkBrowserControl
             {
                 for (int i = 0; i < m_arrFilterList.Length; i++)
                 {
-                    string sFilter = clsUtils.lower((string)m_arrFilterList[i]);
+                    string sFilter = clsUtils.lower(m_arrFilterList[i]);
                     if (clsUtils.lower(sFileName).Contains(sFilter))
                         return true;
                 } // for

@@ -76,7 +76,7 @@ namespace com.precise.shared.apptierBase
             // Manual start position is required, or Windows ignores the Location computed on the
             // next line.
             this.StartPosition = FormStartPosition.Manual;
-            this.Location = Locator.Center((com.precise.shared.I3BaseApptierWizard.clsBaseApptierWizard)Wizard,
+            this.Location = Locator.Center(Wizard,
                 this);
         }
         /// <summary>

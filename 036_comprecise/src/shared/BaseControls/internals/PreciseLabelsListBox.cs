@@ -524,7 +524,7 @@ namespace com.precise.shared.BaseControls.internals
             // At either end the highlight stays put.
             for (i = 0; i < m_labelsVisible.Count; i++)
             {
-                PreciseLabel label = ((PreciseLabel)m_labelsVisible[i]);
+                PreciseLabel label = m_labelsVisible[i];
                 if (firstLabel == null)
                 {
                     firstLabel = label;
@@ -546,14 +546,14 @@ namespace com.precise.shared.BaseControls.internals
                 {
                     if (i != (m_labelsVisible.Count - 1))
                     {
-                        firstLabel = (PreciseLabel)m_labelsVisible[++i];
+                        firstLabel = m_labelsVisible[++i];
                     }
                 }
                 else
                 {
                     if (i != 0)
                     {
-                        firstLabel = (PreciseLabel)m_labelsVisible[--i];
+                        firstLabel = m_labelsVisible[--i];
                     }
                 }
             }

@@ -175,14 +175,14 @@ namespace com.precise.shared.ad_installer_toolkit.commands
         private XmlElement getSupportedVersions()
         {
             XmlDocument xmlDoc = loadVersionsXml();
-            XmlElement allSupportedVersions = (XmlElement)xmlDoc.DocumentElement[SUPPORTED_VERSIONS];
+            XmlElement allSupportedVersions = xmlDoc.DocumentElement[SUPPORTED_VERSIONS];
             return allSupportedVersions;
         }
 
         private XmlElement getNonSupportedVersions()
         {
             XmlDocument xmlDoc = loadVersionsXml();
-            return (XmlElement)xmlDoc.DocumentElement[NONSUPPORTED_VERSIONS];
+            return xmlDoc.DocumentElement[NONSUPPORTED_VERSIONS];
         }
 
         private XmlDocument loadVersionsXml()
