@@ -1343,7 +1343,7 @@ namespace com.precise.shared.BaseControls
 
 				// Sorting with an IComparer moves whole rows, so ZebraColor below must run again
 				// to restore alternating colors.
-				Sort(((IComparer)(new PreciseTableCompare(column.Index, m_sortOrder, ci.IsNumeric))));
+				Sort(new PreciseTableCompare(column.Index, m_sortOrder, ci.IsNumeric));
 				DataGridViewColumn md = Columns[m_sortColumn];
 				if(m_sortOrder.Equals(ListSortDirection.Ascending))
 				{

@@ -277,7 +277,7 @@ namespace com.precise.shared.BaseControls.Table
 
 				// The combo is added to the table's parent and offset by the table's location so
 				// it can extend past the grid.
-				m_table.Parent.Controls.Add( (Control) m_comboBox );
+				m_table.Parent.Controls.Add( m_comboBox );
                 System.Drawing.Point loc = m_table.Location;
                 loc.Y = loc.Y + GetDropDownButtonBounds().Y;
                 loc.X = loc.X + GetDropDownButtonBounds().X;

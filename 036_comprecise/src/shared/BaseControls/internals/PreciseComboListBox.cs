@@ -139,7 +139,7 @@ namespace com.precise.shared.BaseControls.internals
 
             e.DrawBackground();
 
-            e.Graphics.DrawImage((Image)bitmap, e.Bounds.X + offset, e.Bounds.Y + offset, bitmap.Width, bitmap.Height); 
+            e.Graphics.DrawImage(bitmap, e.Bounds.X + offset, e.Bounds.Y + offset, bitmap.Width, bitmap.Height); 
             
             System.Drawing.Pen borderP = new Pen(Color.Black, 1);
             // The border starts at the item bounds, not at the image offset, and is one pixel
