@@ -20,11 +20,10 @@ namespace com.precise.shared.ad_installer_toolkit {
 			m_sessions = new Hashtable();
 
 			// The timer is kept in a static field and enabled here.
-			var timer = new System.Timers.Timer();
-			timer.Elapsed += new System.Timers.ElapsedEventHandler(CloseOldSessionsTimer);
-			timer.Interval = TIMER_WAIT;
-			m_timer = timer;
-			timer.Enabled = true;
+			m_timer = new System.Timers.Timer();
+			m_timer.Elapsed += new System.Timers.ElapsedEventHandler(CloseOldSessionsTimer);
+			m_timer.Interval = TIMER_WAIT;
+			m_timer.Enabled = true;
 		}
 
 		/// <summary>
