@@ -195,12 +195,12 @@ del ""${INSTALLATION_FOLDER}\verify-folder.txt"" 2>NUL
 
             string freeSpace = result.Substring(freeTokenStart + 5).Trim();
 
-            long requiredSpace = Convert.ToInt64(freeSpace);
+            long freeSpaceValue = Convert.ToInt64(freeSpace);
 
             // df reports 1K blocks, so e.g. 2048 becomes 2,097,152 bytes.
-            requiredSpace = requiredSpace * 1024;
+            freeSpaceValue = freeSpaceValue * 1024;
             
-            return requiredSpace;
+            return freeSpaceValue;
 
 	    }
 
@@ -242,9 +242,9 @@ del ""${INSTALLATION_FOLDER}\verify-folder.txt"" 2>NUL
             // Thousands separators are stripped, e.g. "1,234,567" becomes 1234567.
             freeSpace = new Regex(@"\D").Replace(freeSpace, "");
 			
-			long requiredSpace = Convert.ToInt64(freeSpace);
+			long freeSpaceValue = Convert.ToInt64(freeSpace);
 
-			return requiredSpace;
+			return freeSpaceValue;
         }
 
         private long GetFreeSpace(Form Owner, string result)
