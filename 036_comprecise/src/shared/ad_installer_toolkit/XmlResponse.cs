@@ -97,33 +97,33 @@ namespace com.precise.shared.ad_installer_toolkit
             if (rowSet == null)
             {
                 XmlElement detected = m_doc.CreateElement(detectedElement);
-                XmlElement detectedm = m_doc.CreateElement(DETECTED_TAG);
-                XmlElement param = m_doc.CreateElement(ROWSET_TAG);
+                XmlElement detectedTagElement = m_doc.CreateElement(DETECTED_TAG);
+                XmlElement newRowSet = m_doc.CreateElement(ROWSET_TAG);
 
                 // Inserting before the error element keeps error as the last child of response.
                 m_responseElement.InsertBefore(detected, m_errorElement);
-                detected.AppendChild(detectedm);
-                detectedm.AppendChild(param);
+                detected.AppendChild(detectedTagElement);
+                detectedTagElement.AppendChild(newRowSet);
 
-                m_detectedresults.Add(detectedElement, param);
-                rowSet = param;
+                m_detectedresults.Add(detectedElement, newRowSet);
+                rowSet = newRowSet;
             }
 
             XmlElement paramRow = m_doc.CreateElement(ROW_TAG);
-            XmlText pName;
-            XmlElement pValue;
+            XmlText valueText;
+            XmlElement nameElement;
             // Every list item must be a Pair<string, string>, or the cast throws. First becomes
             // the element name and Second its text.
             foreach (Pair<string, string> parameter in parameters)
             {
-                pValue = m_doc.CreateElement(parameter.First);
-                pName = m_doc.CreateTextNode(parameter.Second);
+                nameElement = m_doc.CreateElement(parameter.First);
+                valueText = m_doc.CreateTextNode(parameter.Second);
                 // Appending the same row again moves it rather than copying it, so one row holds
                 // every pair. An empty list adds no row, though the rowset is still created on
                 // first use.
                 rowSet.AppendChild(paramRow);
-                paramRow.AppendChild(pValue);
-                pValue.AppendChild(pName);
+                paramRow.AppendChild(nameElement);
+                nameElement.AppendChild(valueText);
             }
         }
 
