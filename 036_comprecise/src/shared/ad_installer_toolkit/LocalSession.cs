@@ -142,10 +142,10 @@ namespace com.precise.shared.ad_installer_toolkit
 
             try
             {
-                FileInfo di = new FileInfo(fileName);
-                FileSecurity acl = di.GetAccessControl();
+                FileInfo fi = new FileInfo(fileName);
+                FileSecurity acl = fi.GetAccessControl();
                 acl.AddAccessRule(new FileSystemAccessRule(User, FileSystemRights.FullControl, AccessControlType.Allow));
-                di.SetAccessControl(acl);
+                fi.SetAccessControl(acl);
             }
             catch (Exception e)
             {
