@@ -47,23 +47,23 @@ namespace com.precise.shared.ad_installer_toolkit.commands
 			// the enclosing pattern is "++"
 			// each record, has a structure like:
 			// sid, oracle_home
-			string[] SQLs = rawResponse.Split(new char[] { '+' }, StringSplitOptions.RemoveEmptyEntries);			
-			foreach (string SQL in SQLs)
+			string[] records = rawResponse.Split(new char[] { '+' }, StringSplitOptions.RemoveEmptyEntries);			
+			foreach (string record in records)
 			{
 				// A lone space or SUCCESS between the "+" markers is skipped, not treated as a
 				// record.
-				if (SQL == " " || SQL == "SUCCESS")
+				if (record == " " || record == "SUCCESS")
 					continue;
 				
 				// The SID is the second-to-last path segment before a space; for ".../db/ORCL/bin
 				// x", it gives ORCL.
-				Match sidPattern = Regex.Match(SQL, @".*/([^/]+)/[^/]+ .+$");
+				Match sidPattern = Regex.Match(record, @".*/([^/]+)/[^/]+ .+$");
 				// A failed match has just one group, so this check rejects any record the pattern
 				// does not match and ends the parse.
 				if (sidPattern.Groups.Count <= 1)
 				{
 					clsLogger.log("A wrong match was returned for Detect Oracle Instances (Unix).", clsLogger.LogLevels.Warning);
-					xmlResponse.setError(2, "Detector script has failed. An unknown output was discovered: " + SQL);
+					xmlResponse.setError(2, "Detector script has failed. An unknown output was discovered: " + record);
 					return xmlResponse.ResponseXml;
 				}
 				string sidName = sidPattern.Groups[1].Value;
@@ -74,9 +74,9 @@ namespace com.precise.shared.ad_installer_toolkit.commands
 				}
 
 				// has home dir?
-				if (Regex.IsMatch(SQL, @".*homeDir.*"))
+				if (Regex.IsMatch(record, @".*homeDir.*"))
 				{	
-					Match homeDirPattern = Regex.Match(SQL, @".*homeDir (.*)$");
+					Match homeDirPattern = Regex.Match(record, @".*homeDir (.*)$");
 					if (homeDirPattern.Groups.Count > 1)
 					{
 						string homeDir = homeDirPattern.Groups[1].Value;
