@@ -65,10 +65,10 @@ namespace com.precise.shared.ad_installer_toolkit.commands
             String dbVersion = extractDbVersion(cells);
 
             int errorCode = 0;
-            String errNum = verifyVersion(dbVersion, ref errorCode);
-            if (errNum != "")
+            String errorMessage = verifyVersion(dbVersion, ref errorCode);
+            if (errorMessage != "")
             {
-                response.setError(errorCode, errNum);
+                response.setError(errorCode, errorMessage);
             }
             response.addDetectedResult(VERSION_TAG, dbVersion);
             return response.ResponseXml;
