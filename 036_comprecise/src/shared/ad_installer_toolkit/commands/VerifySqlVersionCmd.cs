@@ -141,15 +141,15 @@ namespace com.precise.shared.ad_installer_toolkit.commands
                 return version;
             }
 
-            String esubStr = " - ";
-            int esubStrLength = version.IndexOf(esubStr);
-            if (esubStrLength == -1)
+            String separator = " - ";
+            int separatorIndex = version.IndexOf(separator);
+            if (separatorIndex == -1)
             {
                 return version;
             }
 
-            esubStrLength += esubStr.Length;
-            version = version.Substring(esubStrLength);
+            separatorIndex += separator.Length;
+            version = version.Substring(separatorIndex);
             int spaceIndex = version.IndexOf(" ");
             if (spaceIndex != -1)
             {
