@@ -167,7 +167,7 @@ namespace com.precise.shared.clsI3BAInstallerUnix
             
             while (blnListenerRequestArrived == false)
             {
-                clsUtils.Sleep(MAX_TAR_FILE_SIZE);
+                clsUtils.Sleep(100);
             }
 
             logger.clsLogger.log("the response of checkListenerStatusByTarget is: " + oResponse.Response, logger.clsLogger.LogLevels.Info);
@@ -260,7 +260,7 @@ namespace com.precise.shared.clsI3BAInstallerUnix
                     blnLoop = false;
                 }
 
-                clsUtils.Sleep(MAX_TAR_FILE_SIZE);
+                clsUtils.Sleep(100);
                 iListenerRunning = checkListenerStatus(strServerName, ServerPort);
             }
 
