@@ -388,15 +388,15 @@ namespace com.precise.shared.clsI3BAInstallerUnix
             ActivateUpdateProgressCallbackDelegate(clsResource.GetRes("377"));
 
             string strres = m_Telnet.RunCommand(strComm);
-            string datastuffval = "";
+            string strFreeKiloBytes = "";
 
-            datastuffval = strres;
-            datastuffval = datastuffval.Substring(5 + datastuffval.LastIndexOf("FREE:"));
+            strFreeKiloBytes = strres;
+            strFreeKiloBytes = strFreeKiloBytes.Substring(5 + strFreeKiloBytes.LastIndexOf("FREE:"));
 
-            long lFreeKiloBytes = System.Convert.ToInt64(datastuffval);
-            long datastuffnumber = (lFreeKiloBytes)/1000;
+            long lFreeKiloBytes = System.Convert.ToInt64(strFreeKiloBytes);
+            long lFreeMegaBytes = (lFreeKiloBytes)/1000;
 
-            if (datastuffnumber < MAX_TAR_FILE_SIZE)
+            if (lFreeMegaBytes < MAX_TAR_FILE_SIZE)
             {
                 throw new clsI3Exception(clsResource.GetRes("356"));
             }
