@@ -43,7 +43,7 @@ namespace com.precise.shared.clsTelnetHandler
         public delegate void UpdateProgressCallback(string Response);
 
         private UpdateProgressCallback ProgressCallback = null;
-        private bool bSwitchFTPReference = false;
+        private bool bSwitchTelnetReference = false;
 
 
 
@@ -90,10 +90,10 @@ namespace com.precise.shared.clsTelnetHandler
             }
             catch (Exception e)
             {
-                 if (!bSwitchFTPReference)
+                 if (!bSwitchTelnetReference)
                  {
                      clsLogger.log("Error occurred at clstelnetHandler, OpenConnection function, while trying open secureFTP.", clsLogger.LogLevels.Warning, e);
-                     bSwitchFTPReference = true;
+                     bSwitchTelnetReference = true;
                      return setTelnetInstance();
                  }
                  throw;
