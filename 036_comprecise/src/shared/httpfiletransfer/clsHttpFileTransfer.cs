@@ -300,22 +300,22 @@ namespace com.precise.shared.httpfiletransfer
             try
             {
                 //Get headers in bytes
-                Byte[] utf8btText = System.Text.Encoding.ASCII.GetBytes(strReq);
+                Byte[] headerBytes = System.Text.Encoding.ASCII.GetBytes(strReq);
 
                 //Close the file on remove stream
-                m_request.ContentLength = length + utf8btText.Length;
+                m_request.ContentLength = length + headerBytes.Length;
                 // The start time and the byte counter are set together. Once m_bytesWritten is no
                 // longer -1, the rate check begins timing from this moment.
                 m_startupTime = DateTime.Now;
                 // The counter starts at the length of the prefix written ahead of the file body.
-                m_bytesWritten = utf8btText.Length;
+                m_bytesWritten = headerBytes.Length;
                 
 
                 debug("send from stream - bytes set");
                 Stream output_stream = m_request.GetRequestStream();
 
                 //Write the header
-                output_stream.Write(utf8btText, 0, utf8btText.Length);
+                output_stream.Write(headerBytes, 0, headerBytes.Length);
 
                 int percent;
                 int bytesRead;
