@@ -27,11 +27,11 @@ namespace com.precise.shared.progressRequest
         public static string handle(string sessionId, Form owner)
         {
             ad_installer_toolkit.AbstractSession session = GetFreeSpace.getSession();
-            ad_installer_toolkit.commands.DetectOsCmd getFreeSpace = new ad_installer_toolkit.commands.DetectOsCmd(session);
-            string freeSpace = getFreeSpace.GetOs(owner);
+            ad_installer_toolkit.commands.DetectOsCmd detectOs = new ad_installer_toolkit.commands.DetectOsCmd(session);
+            string serverOs = detectOs.GetOs(owner);
             session.closeSession();
 
-            string res = "<root><request type='__user_action'><get-os>" + freeSpace + "</get-os><session-id>" + sessionId + "</session-id></request></root>";
+            string res = "<root><request type='__user_action'><get-os>" + serverOs + "</get-os><session-id>" + sessionId + "</session-id></request></root>";
 
             return res;
 
