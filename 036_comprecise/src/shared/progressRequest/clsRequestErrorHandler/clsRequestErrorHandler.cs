@@ -21,7 +21,6 @@ namespace com.precise.shared.progressRequest.clsRequestErrorHandler
         /// </summary>
         public static string GetUserResponse(string strXMLResponse, string strSessionID, Form owner)
         {
-            Form form1 = owner;
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
             // Throws when the text is not XML. SelectSingleNode returning null for an error reply
@@ -38,7 +37,7 @@ namespace com.precise.shared.progressRequest.clsRequestErrorHandler
             {
                 strCaption = clsResource.GetRes("OK");
                 lvButtons.Items.Add(strCaption, "Ok");
-                ShowMessageBox(strMessage, strErrCode,  lvButtons, form1, MessageBoxExIcon.Error);
+                ShowMessageBox(strMessage, strErrCode,  lvButtons, owner, MessageBoxExIcon.Error);
                 return "";
             }
 
@@ -60,7 +59,7 @@ namespace com.precise.shared.progressRequest.clsRequestErrorHandler
             else
             {
                 MessageBoxExIcon icon = GetIcon(xmlDoc);
-                string strUserAction = ShowMessageBox(strMessage, strErrCode, lvButtons, form1, icon);
+                string strUserAction = ShowMessageBox(strMessage, strErrCode, lvButtons, owner, icon);
                 // The session ID and the button value are inserted without escaping.
                 string strXMLResponse1 = "<root><request id=\"1\" type=\"__user_action\">" +
                                         "<session-id>" + strSessionID + "</session-id>" +
