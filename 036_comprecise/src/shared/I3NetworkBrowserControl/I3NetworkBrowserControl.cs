@@ -33,11 +33,11 @@ namespace com.precise.shared.I3NetworkBrowserControl
         /// </summary>
         private Filter m_filter = null;
         /// <summary>
-        /// Selects which browser AfterExpand asks for children; 3 is the agent browser. Expansion
+        /// Selects which browser AfterExpand asks for children; TVT_BA is the agent browser. Expansion
         /// relies on an open method having run first, because that method is what creates or
         /// updates the matching browser.
         /// </summary>
-        private int I3TreeViewType = 0;//local file,ftp,winRemote
+        private enumI3TreeViewType I3TreeViewType = enumI3TreeViewType.TVT_LOCAL;//local file,ftp,winRemote
         private RemoteAccessBrowser RemoteAccessBrowser1 = null;
         private LocalApiBrowser LocalApiBrowser1 = null;
         private I3AgentBrowser I3AgentBrowser1 = null;
@@ -153,7 +153,7 @@ namespace com.precise.shared.I3NetworkBrowserControl
             Cursor.Current = clsUtils.getWaitCursor();
             m_bShowFiles = bShowFiles;
             m_filter.sFilterString = sFilesFilter;
-            this.I3TreeViewType = 3;//AI Browser
+            this.I3TreeViewType = enumI3TreeViewType.TVT_BA;//AI Browser
             // The agent browser is kept across calls, but its server, connection string and proxy
             // id are reassigned every time.
             if (I3AgentBrowser1 == null)
@@ -263,7 +263,7 @@ namespace com.precise.shared.I3NetworkBrowserControl
             Cursor.Current = clsUtils.getWaitCursor();
             m_bShowFiles = bShowFiles;
             m_filter.sFilterString = sFilesFilter;
-            this.I3TreeViewType = 1;//ftp
+            this.I3TreeViewType = enumI3TreeViewType.TVT_FTP;//ftp
             TreeNode rootNode = new TreeNode(servername);
             rootNode.Name = servername;
             rootNode.ImageIndex = 1;
@@ -330,7 +330,7 @@ namespace com.precise.shared.I3NetworkBrowserControl
             Cursor.Current = clsUtils.getWaitCursor();
             m_bShowFiles = bShowFiles;
             m_filter.sFilterString = sFilesFilter;
-            this.I3TreeViewType = 0;//local PC
+            this.I3TreeViewType = enumI3TreeViewType.TVT_LOCAL;//local PC
             // A new local browser is made on every call, and the root is named after the computer
             // it reports.
             LocalApiBrowser1 = new LocalApiBrowser();
@@ -410,7 +410,7 @@ namespace com.precise.shared.I3NetworkBrowserControl
             m_bShowFiles = bShowFiles;
             m_filter.sFilterString = sFilesFilter;
 
-            this.I3TreeViewType = 2;//remote access
+            this.I3TreeViewType = enumI3TreeViewType.TVT_REMOTE;//remote access
             TreeNode rootNode = new TreeNode(servername);
             rootNode.Name = servername;
             rootNode.ImageIndex = 1;
@@ -625,16 +625,16 @@ namespace com.precise.shared.I3NetworkBrowserControl
                         // leaves the list null, so the folder stays empty.
                         switch (this.I3TreeViewType)
                         {
-                            case 0:
+                            case enumI3TreeViewType.TVT_LOCAL:
                                 arrayList = LocalApiBrowser1.getChildItemsFromNodeSorted(e.Node, m_bShowFiles, m_filter);                            
                                 break;
-                            case 1:
+                            case enumI3TreeViewType.TVT_FTP:
                                 arrayList = FtpBrowser1.getChildItemsFromNodeSorted(e.Node, m_bShowFiles, m_filter);
                                 break;
-                            case 2:
+                            case enumI3TreeViewType.TVT_REMOTE:
                                 arrayList = RemoteAccessBrowser1.getChildItemsFromNodeSorted(e.Node, m_bShowFiles, m_filter);
                                 break;
-                            case 3:
+                            case enumI3TreeViewType.TVT_BA:
                                 arrayList = I3AgentBrowser1.getChildItemsFromNodeSorted(e.Node, m_bShowFiles, m_filter);
                                 break;
                         }
