@@ -111,8 +111,8 @@ namespace com.precise.shared.I3NetworkBrowserControl
         private void onDirList(string strDirEntry, string strFileName, bool blnIsDir, long lFileSize, string strFileTime)
         {
             // Icon index 5 is for folders and 4 for files.
-            int nIcon = 5;
-            int nSelIcon = 5;
+            int nIcon = (int)enumI3ImageListItems.ILI_Folder;
+            int nSelIcon = (int)enumI3ImageListItems.ILI_Folder;
             string strItemType = "Folder";
 
             try
@@ -125,8 +125,8 @@ namespace com.precise.shared.I3NetworkBrowserControl
                     if (!m_filter.IsInFilter(strFileName))
                         return;
 
-                    nIcon = 4;
-                    nSelIcon = 4;
+                    nIcon = (int)enumI3ImageListItems.ILI_File;
+                    nSelIcon = (int)enumI3ImageListItems.ILI_File;
                     strItemType = "File";
                 }
                 else

@@ -129,8 +129,8 @@ namespace com.precise.shared.I3NetworkBrowserControl
 					{
 						bIsDrive = true;
 						type = "Drive";
-						imageIndex = 3;
-						selectedImageIndex = 3;
+						imageIndex = (int)enumI3ImageListItems.ILI_Drive;
+						selectedImageIndex = (int)enumI3ImageListItems.ILI_Drive;
 					}
 					// A drive entry that is also a directory ends up with the folder type and
 					// icon, because this check runs after the drive check.
@@ -138,8 +138,8 @@ namespace com.precise.shared.I3NetworkBrowserControl
 					{
 						bIsDirectory = true;
 						type = "Folder";
-						imageIndex = 5;
-						selectedImageIndex = 5;
+						imageIndex = (int)enumI3ImageListItems.ILI_Folder;
+						selectedImageIndex = (int)enumI3ImageListItems.ILI_Folder;
 					}
 					if ((bIsDrive == false) && (bIsDirectory == false))
 					{
@@ -156,8 +156,8 @@ namespace com.precise.shared.I3NetworkBrowserControl
 
 
 						type = "File";
-						imageIndex = 4;
-						selectedImageIndex = 4;
+						imageIndex = (int)enumI3ImageListItems.ILI_File;
+						selectedImageIndex = (int)enumI3ImageListItems.ILI_File;
 					}
 
 					FileItem tmpFileItem = new FileItem(strFileName, strPath, strFileName, type, "Root", imageIndex, selectedImageIndex);

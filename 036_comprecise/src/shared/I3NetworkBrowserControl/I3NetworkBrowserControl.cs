@@ -166,8 +166,8 @@ namespace com.precise.shared.I3NetworkBrowserControl
             TreeNode rootNode = new TreeNode(servername);
             rootNode.Name = servername;
             // Index 1 is the "computer" image in LoadI3ImageList's add order.
-            rootNode.ImageIndex = 1;
-            rootNode.SelectedImageIndex = 1;
+            rootNode.ImageIndex = (int)enumI3ImageListItems.ILI_Computer;
+            rootNode.SelectedImageIndex = (int)enumI3ImageListItems.ILI_Computer;
             
             FileItem fileItem = new FileItem(servername, "/", servername, "Root",
                 "Root", rootNode.ImageIndex, rootNode.SelectedImageIndex);
@@ -266,8 +266,8 @@ namespace com.precise.shared.I3NetworkBrowserControl
             this.I3TreeViewType = enumI3TreeViewType.TVT_FTP;//ftp
             TreeNode rootNode = new TreeNode(servername);
             rootNode.Name = servername;
-            rootNode.ImageIndex = 1;
-            rootNode.SelectedImageIndex = 1;
+            rootNode.ImageIndex = (int)enumI3ImageListItems.ILI_Computer;
+            rootNode.SelectedImageIndex = (int)enumI3ImageListItems.ILI_Computer;
             
             FileItem fileItem = new FileItem(servername, "/", servername, "Root",
                 "Root", rootNode.ImageIndex, rootNode.SelectedImageIndex);
@@ -338,8 +338,8 @@ namespace com.precise.shared.I3NetworkBrowserControl
             TreeNode rootNode = new TreeNode(computerName);
             rootNode.Name = computerName;
             // Index 8 is the "root" image.
-            rootNode.ImageIndex = 8;
-            rootNode.SelectedImageIndex = 8;
+            rootNode.ImageIndex = (int)enumI3ImageListItems.ILI_Root;
+            rootNode.SelectedImageIndex = (int)enumI3ImageListItems.ILI_Root;
 
             FileItem fileItem = new FileItem(computerName, "/", computerName, "Root",
                 "Root", rootNode.ImageIndex, rootNode.SelectedImageIndex);
@@ -413,8 +413,8 @@ namespace com.precise.shared.I3NetworkBrowserControl
             this.I3TreeViewType = enumI3TreeViewType.TVT_REMOTE;//remote access
             TreeNode rootNode = new TreeNode(servername);
             rootNode.Name = servername;
-            rootNode.ImageIndex = 1;
-            rootNode.SelectedImageIndex = 1;
+            rootNode.ImageIndex = (int)enumI3ImageListItems.ILI_Computer;
+            rootNode.SelectedImageIndex = (int)enumI3ImageListItems.ILI_Computer;
             
             FileItem fileItem = new FileItem(servername, "/", servername, "Root",
                 "Root", rootNode.ImageIndex, rootNode.SelectedImageIndex);

@@ -92,9 +92,9 @@ namespace com.precise.shared.I3NetworkBrowserControl
                                 clsLogger.log("ignoring get label failure", clsLogger.LogLevels.Info, ex);
                             }
                         }
-                        // The numbers 3, 5 and 4 passed to FileItem set apart drives, folders and
+                        // The image indexes passed to FileItem set apart drives, folders and
                         // files.
-                        FileItem fileItemChild = new FileItem(Displayname, d.Name, d.Name.Split('\\')[0], "Drive", ROOT_TYPE, 3, 3);
+                        FileItem fileItemChild = new FileItem(Displayname, d.Name, d.Name.Split('\\')[0], "Drive", ROOT_TYPE, (int)enumI3ImageListItems.ILI_Drive, (int)enumI3ImageListItems.ILI_Drive);
                         listTemp.Add(fileItemChild);
                     }
 
@@ -109,7 +109,7 @@ namespace com.precise.shared.I3NetworkBrowserControl
                     // the index is -1 and the whole path is used.
                     string subName = subdir.Substring(subdir.LastIndexOf("\\") + 1);
 
-                    FileItem fileItemChild = new FileItem(subName, subdir, subName, "Folder", ROOT_TYPE, 5, 5);
+                    FileItem fileItemChild = new FileItem(subName, subdir, subName, "Folder", ROOT_TYPE, (int)enumI3ImageListItems.ILI_Folder, (int)enumI3ImageListItems.ILI_Folder);
                     listTemp.Add(fileItemChild);
                 }
 
@@ -126,7 +126,7 @@ namespace com.precise.shared.I3NetworkBrowserControl
                             continue;
                         }
                         string subName = subdir.Substring(subdir.LastIndexOf("\\") + 1);
-                        FileItem fileItemChild = new FileItem(subName, subdir, subName, "File", ROOT_TYPE, 4, 4);
+                        FileItem fileItemChild = new FileItem(subName, subdir, subName, "File", ROOT_TYPE, (int)enumI3ImageListItems.ILI_File, (int)enumI3ImageListItems.ILI_File);
                         listTemp.Add(fileItemChild);
                     }
                 }

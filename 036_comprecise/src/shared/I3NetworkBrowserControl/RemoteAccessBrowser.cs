@@ -83,7 +83,7 @@ namespace com.precise.shared.I3NetworkBrowserControl
                         string drive = letter + ":";
                         if (Directory.Exists(ToShare(drive + "\\")))
                         {
-                            listTemp.Add(new FileItem(drive, drive + "\\", drive, "Drive", ROOT_TYPE, 3, 3));
+                            listTemp.Add(new FileItem(drive, drive + "\\", drive, "Drive", ROOT_TYPE, (int)enumI3ImageListItems.ILI_Drive, (int)enumI3ImageListItems.ILI_Drive));
                         }
                     }
                     return listTemp;
@@ -92,7 +92,7 @@ namespace com.precise.shared.I3NetworkBrowserControl
                 foreach (string subdir in Directory.GetDirectories(ToShare(fileItem.Path)))
                 {
                     string subName = System.IO.Path.GetFileName(subdir);
-                    listTemp.Add(new FileItem(subName, ServerPath(fileItem.Path, subName), subName, "Folder", ROOT_TYPE, 5, 5));
+                    listTemp.Add(new FileItem(subName, ServerPath(fileItem.Path, subName), subName, "Folder", ROOT_TYPE, (int)enumI3ImageListItems.ILI_Folder, (int)enumI3ImageListItems.ILI_Folder));
                 }
 
                 if (bShowFiles)
@@ -104,7 +104,7 @@ namespace com.precise.shared.I3NetworkBrowserControl
                         {
                             continue;
                         }
-                        listTemp.Add(new FileItem(fileName, ServerPath(fileItem.Path, fileName), fileName, "File", ROOT_TYPE, 4, 4));
+                        listTemp.Add(new FileItem(fileName, ServerPath(fileItem.Path, fileName), fileName, "File", ROOT_TYPE, (int)enumI3ImageListItems.ILI_File, (int)enumI3ImageListItems.ILI_File));
                     }
                 }
             }
