@@ -63,7 +63,7 @@ namespace com.precise.shared.ad_installer_toolkit.commands
 				if (sidPattern.Groups.Count <= 1)
 				{
 					clsLogger.log("A wrong match was returned for Detect Oracle Instances (Unix).", clsLogger.LogLevels.Warning);
-					xmlResponse.setError(2, "Detector script has failed. An unknown output was discovered: " + record);
+					xmlResponse.setError((int)ReportConstants.ERROR_CODES.GENERAL_EXCEPTION, "Detector script has failed. An unknown output was discovered: " + record);
 					return xmlResponse.ResponseXml;
 				}
 				string sidName = sidPattern.Groups[1].Value;

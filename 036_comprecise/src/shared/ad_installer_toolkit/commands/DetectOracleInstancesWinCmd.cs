@@ -50,7 +50,7 @@ namespace com.precise.shared.ad_installer_toolkit.commands
 				if (strings.Length < 2)
 				{
 					clsLogger.log("A wrong match was returned for Detect Oracle Instances (Windoes).", clsLogger.LogLevels.Warning);
-					xmlResponse.setError(2, "Detector script has failed. An unknown output was discovered: " + cleanPath);
+					xmlResponse.setError((int)ReportConstants.ERROR_CODES.GENERAL_EXCEPTION, "Detector script has failed. An unknown output was discovered: " + cleanPath);
 					return xmlResponse.ResponseXml;
 				}
 				ArrayList parameters = new ArrayList(2);

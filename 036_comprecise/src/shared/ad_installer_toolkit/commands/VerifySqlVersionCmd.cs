@@ -56,7 +56,7 @@ namespace com.precise.shared.ad_installer_toolkit.commands
 
             if (outputData.Length == 0)
             {
-                response.setError(2, "Detector script has failed. An unknown output was discovered: \"\"");
+                response.setError((int)ReportConstants.ERROR_CODES.GENERAL_EXCEPTION, "Detector script has failed. An unknown output was discovered: \"\"");
                 return response.ResponseXml;
             }
 
