@@ -110,13 +110,13 @@ namespace com.precise.shared.apptierBase
             int lblHeight = 14;
             int order = 1;
             int offest = 19;
-            int fobusStarts = 200;
+            int comboColumnStart = 200;
             int smallOffset = 7;
 
             // With the tab width of 463 and an offset of 19, labels get 463 - 38 = 425 pixels, and
             // the focal label gets 200 - 19 - 7 = 174 pixels before the combo column at 200.
             int labelWidth = m_tab.Width - 2 * offest;
-            int fobusWidth = fobusStarts - offest - smallOffset;
+            int comboLabelWidth = comboColumnStart - offest - smallOffset;
 
             m_lblFocalDesc.Location = new System.Drawing.Point(offest, offest);
             m_lblFocalDesc.Size = new System.Drawing.Size(labelWidth, 3 * lblHeight);
@@ -125,7 +125,7 @@ namespace com.precise.shared.apptierBase
             m_lblFocalDesc.FontType = PreciseLabel.LabelType.SMALL_BLUE;
                        
             m_lblFocalShort.Location = new System.Drawing.Point(offest, 85);
-            m_lblFocalShort.Size = new System.Drawing.Size(fobusWidth, lblHeight);
+            m_lblFocalShort.Size = new System.Drawing.Size(comboLabelWidth, lblHeight);
             m_lblFocalShort.Text = "~AdvancedDialogFocalPointDesc";
             m_lblFocalShort.Visible = focalInRender;
 
@@ -139,7 +139,7 @@ namespace com.precise.shared.apptierBase
             m_btnAddServer.Click += new System.EventHandler(AddServer_Click);
             m_btnAddServer.Visible = focalInRender;
 
-            m_cmbFocalServer.Location = new System.Drawing.Point(fobusStarts, m_lblFocalShort.Location.Y);
+            m_cmbFocalServer.Location = new System.Drawing.Point(comboColumnStart, m_lblFocalShort.Location.Y);
             m_cmbFocalServer.Size = new System.Drawing.Size(156, 60);
             m_cmbFocalServer.Name = "m_cmbFocalServer";
             m_cmbFocalServer.Visible = true;
@@ -173,10 +173,10 @@ namespace com.precise.shared.apptierBase
             //m_lblRecoveredInstance
             m_lblRecoveredInstance.Location = new System.Drawing.Point(2*offest, Locator.Down(m_chkRecoveredEnabled, smallOffset).Y);
             m_lblRecoveredInstance.Name = "m_lblRecoveredInstance";
-            m_lblRecoveredInstance.Size = new System.Drawing.Size(fobusWidth - offest, lblHeight);
+            m_lblRecoveredInstance.Size = new System.Drawing.Size(comboLabelWidth - offest, lblHeight);
             m_lblRecoveredInstance.Text = "~1326";
             //m_cmbRecoveredId
-            m_cmbRecoveredId.Location = new System.Drawing.Point(fobusStarts, m_lblRecoveredInstance.Location.Y);
+            m_cmbRecoveredId.Location = new System.Drawing.Point(comboColumnStart, m_lblRecoveredInstance.Location.Y);
             m_cmbRecoveredId.Size = new System.Drawing.Size(246, 81);
             m_cmbRecoveredId.Name = "m_cmbRecoverdId";
             m_cmbRecoveredId.Visible = true;
