@@ -358,12 +358,12 @@ namespace com.precise.shared.AppTierInstallerManager
             sPassword = (new EncryptionMethodI3Internal()).encrypt(sPassword);
 
             string sQuery = "<root name='GUI'><request id='100' desc='user login'><user command='login'><username>" + sUsername + "</username><password>" + sPassword + "</password></user></request></root>"; 
-            string host = "http";
+            string protocol = "http";
             if(blnSSL==true)
             {
-                host = "https";
+                protocol = "https";
             }
-            string URL  = host + Uri.SchemeDelimiter + strHost + ":" + Port + "/i3/servlet/com.gardetec.gui.website.CommunicationServlet";
+            string URL  = protocol + Uri.SchemeDelimiter + strHost + ":" + Port + "/i3/servlet/com.gardetec.gui.website.CommunicationServlet";
             clsRequest.clsRequestMetaData.clsRequestMetaData oReqHeader = new clsRequest.clsRequestMetaData.clsRequestMetaData("in-infra", "330", "", "false");
             m_requestorLogin = new clsRequest.clsRequest(URL, oReqHeader);
             m_requestorLogin.SendRequest(sQuery, false, (Form)null, new clsRequest.clsRequest.RequestCallback( LoginRequestCallBack));
