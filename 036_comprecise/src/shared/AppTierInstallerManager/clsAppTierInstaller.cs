@@ -646,9 +646,9 @@ namespace com.precise.shared.AppTierInstallerManager
                 rqst.AddParameter("cluster-id", m_entityId);
                 rqst.AddParameter("setup-client-machine", Environment.MachineName);
                 rqst.AddParameter("cluster-mode", m_mode);
-                com.precise.shared.progressRequest.clsProgressRequest m_Request = m_requestor.Clone();
-                m_Request.setServiceId("in-cluster-simple");
-                m_Request.SendProgressRequest(rqst.GetData(), true,
+                com.precise.shared.progressRequest.clsProgressRequest clusterRequestor = m_requestor.Clone();
+                clusterRequestor.setServiceId("in-cluster-simple");
+                clusterRequestor.SendProgressRequest(rqst.GetData(), true,
                 new clsRequest.clsRequest.RequestCallback(GetClusterInstanceCallback),
                 m_sessionSetup, "", (Form)null);
 
