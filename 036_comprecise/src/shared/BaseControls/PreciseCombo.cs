@@ -221,11 +221,11 @@ namespace com.precise.shared.BaseControls
                 // Old text is captured before assignment so TextChanged is raised only on a real
                 // change. The text box raises its own TextChanged through
                 // m_comboTextBox_TextChanged, so a real change can be reported twice.
-                string m_originaltext = this.m_textBox.Text;
+                string originalText = this.m_textBox.Text;
                 this.m_textBox.Text = value;
                 this.m_labelTextBox.Text = value;
 
-                if (!m_originaltext.Equals(value))
+                if (!originalText.Equals(value))
                 {
                     raiseTextChange();
                 }
@@ -717,7 +717,7 @@ namespace com.precise.shared.BaseControls
 
         private void setComboTextInternal(string text, bool raiseTextChangeEvent)
         {
-            string m_originaltext = m_textBox.Text;
+            string originalText = m_textBox.Text;
             this.m_textBox.Text = text;
             this.m_labelTextBox.Text = text;
             this.SelectedText = text;
@@ -727,7 +727,7 @@ namespace com.precise.shared.BaseControls
             SelectedItem = this.Items.getValueByIndex(SelectedIndex);
             if (raiseTextChangeEvent)
             {
-                if (!m_originaltext.Equals(text))
+                if (!originalText.Equals(text))
                 {
                     raiseTextChange();
                 }

@@ -1466,8 +1466,8 @@ namespace com.precise.shared.BaseControls
             {
             	tableRow[column.Index] = value;
             	string shownColumn = GetOriginalColumnName(column.Name);
-				int m_shownColumn = IndexOf(shownColumn);
-				tableRow[m_shownColumn] = GetFormatedDateTime(value);
+				int shownColumnIndex = IndexOf(shownColumn);
+				tableRow[shownColumnIndex] = GetFormatedDateTime(value);
             }
             else
             {

@@ -100,11 +100,11 @@ namespace com.precise.shared.apptierBase
 
 
             //Start update to next stage
-            string m_session = this.Wizard.SessionID;
+            string sessionId = this.Wizard.SessionID;
 
             m_requestor = this.Wizard.ProgressRequest;
 
-            string summaryRequest = this.getSummaryRequest(m_session);
+            string summaryRequest = this.getSummaryRequest(sessionId);
             DisplayCommunicationInProgress(true);
             // A clone gets the per-step changes from UpdateRequestor, leaving the wizard's shared
             // requestor unchanged.
@@ -114,7 +114,7 @@ namespace com.precise.shared.apptierBase
                     summaryRequest
                     , true
                     , GetSummaryCallBackFunc
-                    , m_session
+                    , sessionId
                     , ""
                     , Wizard
                 );
@@ -148,10 +148,10 @@ namespace com.precise.shared.apptierBase
                 // the summary control stays hidden.
                 NextStep = m_nextStepName;
 
-                XmlDocument m_response = new XmlDocument();
-                m_response.LoadXml(strResponse);
+                XmlDocument responseDoc = new XmlDocument();
+                responseDoc.LoadXml(strResponse);
 
-                XmlNode node = m_response.SelectSingleNode("//summary/selected/rowset/row/summary");
+                XmlNode node = responseDoc.SelectSingleNode("//summary/selected/rowset/row/summary");
                 if (node != null)
                 {
                     this.i3Summary1.UpdateText(node.InnerText);

@@ -51,9 +51,9 @@ namespace com.precise.shared.progressRequest.clsRequestErrorHandler.predefinedDi
 			// through TranslateControls.
 			m_lblError.Text = ErrorMessage;
 			// Calculate the minimum height as per the text inside it!
-			int m_iWidth = m_grouper.Width - m_lblError.Left;
-			m_lblError.Width = m_iWidth;
-			int iCharsForEachRow = m_iWidth;
+			int iWidth = m_grouper.Width - m_lblError.Left;
+			m_lblError.Width = iWidth;
+			int iCharsForEachRow = iWidth;
 			int iNumberOfRows = 1 + m_lblError.Width / iCharsForEachRow;
 			m_lblError.Height = m_lblError.Height * iNumberOfRows;
 
