@@ -790,12 +790,13 @@ namespace com.precise.framework
             // The temp tablespace name and file are checked against the same defaults
             // updateTablespacesValues writes, for example user PW gives PW_TMP and PW_TMP.dbf; any
             // other value counts as a user change.
-            if (InstallParameters.PwOracleTempTablespaceName != defaultTempTablespaceName())
+            string defaultTempName = defaultTempTablespaceName();
+            if (InstallParameters.PwOracleTempTablespaceName != defaultTempName)
             {
                 m_tablespacesChanged = true;
             }
 
-            if (InstallParameters.PwOracleTempTablespaceFile != (defaultTempTablespaceName() + ".dbf"))
+            if (InstallParameters.PwOracleTempTablespaceFile != (defaultTempName + ".dbf"))
             {
                 m_tablespacesChanged = true;
             }
@@ -837,11 +838,12 @@ namespace com.precise.framework
         {
             string xpath = "//responses/response/" + NODE_USER + "/" + "detected/rowset/row" + "[" + NODE_USER + "='" + I3ComboUser.Text + "']";
             XmlNode oracleUserNode = (responseDiscoverInstanceDetails == null) ? null : responseDiscoverInstanceDetails.SelectSingleNode(xpath);
-            if (oracleUserNode == null || oracleUserNode.SelectSingleNode(NODE_DEFAULT_TEMP_TABLESPACE) == null)
+            XmlNode tempTablespaceNode = (oracleUserNode == null) ? null : oracleUserNode.SelectSingleNode(NODE_DEFAULT_TEMP_TABLESPACE);
+            if (tempTablespaceNode == null)
             {
                 return I3ComboUser.Text + "_TMP";
             }
-            return oracleUserNode.SelectSingleNode(NODE_DEFAULT_TEMP_TABLESPACE).InnerText;
+            return tempTablespaceNode.InnerText;
         }
 
 
