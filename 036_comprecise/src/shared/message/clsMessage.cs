@@ -310,26 +310,9 @@ namespace com.precise.shared.message
 			}
 			else
 			{
-				if (owner.InvokeRequired)
-				{
-					ShowCallback tmpDelegate = new ShowCallback(ShowLocked);
-					// Invoke blocks this thread until the UI thread shows and closes the dialog,
-					// and it re-enters ShowLocked there, where InvokeRequired is false.
-					object res = owner.Invoke(tmpDelegate, new object[] { owner });
-					if (res == null)
-					{
-						return null;
-					}
-					else
-					{
-						return res.ToString();
-					}
-				}
-				else
-				{
-					m_msgBox.ShowDialog(owner);
-					return m_msgBox.Result;
-				}
+				// Show has already moved the call to the owner's UI thread.
+				m_msgBox.ShowDialog(owner);
+				return m_msgBox.Result;
 			}
 		}
 
