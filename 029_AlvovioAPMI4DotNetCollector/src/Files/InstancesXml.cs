@@ -369,8 +369,6 @@ namespace Alvovio.APM.I4DotNet.Collector.Files
     private static void RefreshNodeList()
     {
       instancesXmlNodeList = instancesXmlDoc.DocumentElement.SelectNodes("child::*");
-      // Reading Count loads every node now, so removals during the loop do not cut it short.
-      int count = instancesXmlNodeList.Count;
     }
 
     /// <summary>
