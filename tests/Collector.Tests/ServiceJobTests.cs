@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -77,6 +78,33 @@ namespace Collector.Tests
                 run.WaitForFile("products/dotnet/support/dncol", "last.perf_*.static_stat", "\tShop\t7\t");
                 Assert.NotEmpty(Directory.GetFiles(run.PathOf("products/dotnet/data/avail"), "avail_i3_*.xml_ok"));
             }
+        }
+
+        /// <summary>An AVG process-name counter of an instance with one running process (of 10 perfmon names) is that process's value.</summary>
+        [Fact]
+        public void StatsCollector_AveragesAProcessNameCounterOverTheRunningProcesses()
+        {
+            using (CollectorRun run = new CollectorRun("", "<aggregator><agginterval>2</agginterval></aggregator>"))
+            {
+                Process probe = Probe(run, "avgprobe");
+                File.WriteAllText(run.PathOf("products/dotnet/config/instances.xml"), "<instances><instance name=\"Probe\" id=\"5\" process=\"avgprobe\""
+                    + " perf-instance-name=\"" + probe.Id + "/avgprobe\" type=\"general\"/></instances>");
+                File.WriteAllText(run.PathOf("products/dotnet/config/PerfCounters.xml"), "<perf-counters><server-counters/><dynamic-counters>"
+                    + "<counter explain-text=\"Threads\" type=\"AVG\" category=\"Process\" name=\"Thread Count\" instance-string=\"\" I3-instance=\"AnyInstance\"/>"
+                    + "</dynamic-counters></perf-counters>");
+                run.Start("welsadex_dncol_stats.exe");
+
+                string stat = run.WaitForFile("products/dotnet/data/perf", "perf_i3_*.dynamic_stat", "\tProbe\t5\t");
+                Assert.EndsWith("\tThreads\tAVG\tProcess\tThread Count\t1\n", stat);
+                probe.Kill();
+            }
+        }
+
+        /// <summary>A process of the given name (a copy of sleep in the root) that runs for half a minute.</summary>
+        private static Process Probe(CollectorRun run, string name)
+        {
+            File.Copy("/bin/sleep", run.PathOf(name));
+            return Process.Start(new ProcessStartInfo(run.PathOf(name), "30") { UseShellExecute = false });
         }
 
         /// <summary>The global ActivityCollector.xml gives the SLA levels (1.5 s, 0.8 s) of an instance with no own file.</summary>

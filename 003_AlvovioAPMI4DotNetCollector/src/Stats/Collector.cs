@@ -968,10 +968,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
                             }
                             if (counterObj.type.Equals(PerfCounterType.AVG))
                             {
-                                // AVG divides by the full array length, not by the number of
-                                // instances actually read, so missing instances pull the average
-                                // down. Example: 10 counters, 2 read as 30 and 50, gives 8.
-                                sum = sum / counterObj.multiInstancePerfCounters.Length;
+                                // AVG divides by the n instances sampled above, not by the
+                                // full array length.
+                                sum = sum / n;
                             }
 
                             val = sum;
