@@ -100,6 +100,24 @@ namespace Collector.Tests
             }
         }
 
+        /// <summary>A server counter is aggregated per slice: once its process is gone, a later slice's MAX is 0.</summary>
+        [Fact]
+        public void StatsCollector_AggregatesServerCountersPerSlice()
+        {
+            using (CollectorRun run = new CollectorRun("", "<aggregator><agginterval>2</agginterval></aggregator>"))
+            {
+                Process probe = Probe(run, "srvprobe");
+                File.WriteAllText(run.PathOf("products/dotnet/config/PerfCounters.xml"), "<perf-counters><server-counters>"
+                    + "<counter explain-text=\"Threads\" type=\"MAX\" category=\"Process\" name=\"Thread Count\" instance-string=\"" + probe.Id + "/srvprobe\"/>"
+                    + "</server-counters><dynamic-counters/></perf-counters>");
+                run.Start("welsadex_dncol_stats.exe");
+
+                run.WaitForFile("products/dotnet/data/perf", "perf_i3_*.server_stat", "\tThreads\tMAX\tProcess\tThread Count\t1\n");
+                probe.Kill();
+                run.WaitForFile("products/dotnet/data/perf", "perf_i3_*.server_stat", "\tThreads\tMAX\tProcess\tThread Count\t0\n");
+            }
+        }
+
         /// <summary>A process of the given name (a copy of sleep in the root) that runs for half a minute.</summary>
         private static Process Probe(CollectorRun run, string name)
         {

@@ -1106,9 +1106,12 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
             {
                 foreach (CounterObject counterObj in counterObjectsArrayList)
                 {
-                    if (counterObj.availObj != null
-                        && !counterObj.availObj.aliveCurrent)
+                    // Server counters (no availability object) and those of a down instance start
+                    // over with the next sample.
+                    if (counterObj.availObj == null
+                        || !counterObj.availObj.aliveCurrent)
                     {
+                        counterObj.init = true;
                         counterObj.sum = 0;
                         counterObj.max = 0;
                         counterObj.min = 0;
