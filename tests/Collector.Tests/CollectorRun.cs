@@ -57,6 +57,7 @@ namespace Collector.Tests
             info.WorkingDirectory = Bin;
             info.EnvironmentVariables["I3_DOTNET_ROOT_FOLDER"] = Root;
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = PathOf("registry");
             process = Process.Start(info);
         }
 

@@ -39,6 +39,27 @@ namespace Collector.Tests
             }
         }
 
+        /// <summary>With performance counters disabled in the registry, the sample still counts the instance's running processes.</summary>
+        [Fact]
+        public void ActivityCollector_CountsExecutionsWithPerformanceCountersDisabled()
+        {
+            using (CollectorRun run = new CollectorRun("<instance name=\"Replay\" id=\"3\" process=\"replay.exe\" type=\"general\"/>",
+                "<aggregator><agginterval>2</agginterval><flush-wait-interval>0</flush-wait-interval></aggregator>"))
+            {
+                string key = run.PathOf("registry/LocalMachine/system/currentcontrolset/services/perfproc/performance");
+                Directory.CreateDirectory(key);
+                File.WriteAllText(Path.Combine(key, "values.xml"), "<values><value name=\"Disable Performance Counters\" type=\"int\">1</value></values>");
+                string aLogger = run.PathOf("a_logger.log");
+                File.WriteAllLines(aLogger, new[] {
+                    "1000\tOther\tT5S0\tShop.Cart\tEventBegin\tAdd\t(int)\t \t\t\t",
+                    "1500\tOther\tT5S0\tShop.Cart\tEventEnd\tAdd\t(int)\t \t\t\t" });
+                run.Start("welsadex_dncol_act.exe", aLogger);
+
+                string sample = run.WaitForFile("products/dotnet/data/activity", "activity_i3_*_Replay-1_1_*.xml", "Shop.Cart::Add");
+                Assert.Contains("<current-availability><instance name=\"Replay\" id=\"3\" executions=\"0\" />", sample);
+            }
+        }
+
         [Fact]
         public void ActivityCollector_KeepsAStatementHoldingACdataEndInItsText()
         {

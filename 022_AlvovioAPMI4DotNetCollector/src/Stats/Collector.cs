@@ -2132,11 +2132,11 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
 		// Public Web Service methods - test clients can access
 		public static void GlobalGenerateCountersXmlOutput(StringBuilder retVal)
 		{
+			// Instance sampling (only executions)
+			SampleExecutions();
+
 			if (disablePerf == false)
 			{
-				// Instance sampling (only executions)
-				SampleExecutions();
-
 				// Order matters: sample, render, then reset. Clearing must come after rendering so
 				// the output reflects this cycle. Refreshing before clearing prepares the perfmon
 				// instance list for the next cycle.
