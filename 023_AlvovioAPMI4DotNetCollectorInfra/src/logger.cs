@@ -60,7 +60,6 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         (
             IntPtr hLogger,
             ref LogRecord.psin_log_record_type hRecord,
-            IntPtr va_list,
             string arg1
         );
 
@@ -70,7 +69,6 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         (
             IntPtr hLogger,
             ref LogRecord.psin_log_record_type hRecord,
-            IntPtr va_list,
             string arg1,
             string arg2
         );
@@ -81,7 +79,6 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         (
             IntPtr hLogger,
             ref LogRecord.psin_log_record_type hRecord,
-            IntPtr va_list,
             int arg1
         );
 
@@ -91,7 +88,6 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         (
             IntPtr hLogger,
             ref LogRecord.psin_log_record_type hRecord,
-            IntPtr va_list,
             int arg1,
             int arg2
         );
@@ -101,7 +97,6 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         (
             IntPtr hLogger,
             ref LogRecord.psin_log_record_type hRecord,
-            IntPtr va_list,
             string arg1,
             int arg2
         );
@@ -112,7 +107,6 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         (
             IntPtr hLogger,
             ref LogRecord.psin_log_record_type hRecord,
-            IntPtr va_list,
             int arg1,
             string arg2
         );
@@ -123,7 +117,6 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         (
             IntPtr hLogger,
             ref LogRecord.psin_log_record_type hRecord,
-            IntPtr va_list,
             string arg1,
             string arg2,
             string arg3
@@ -137,7 +130,6 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         (
             IntPtr hLogger,
             ref LogRecord.psin_log_record_type hRecord,
-            IntPtr va_list,
             string arg1,
             string arg2,
             string arg3,
@@ -295,9 +287,9 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             LogRecord record = new LogRecord(level, resourceId, dbgMsg);
             record.setSource(sourceFileName, lineNumber);
             LogRecord.psin_log_record_type rec = record.getStruct();    
-            // The string argument is passed after the va_list slot for the native formatter to
+            // The string argument is passed right after the record for the native formatter to
             // consume.
-            psin_log_write_record(m_loggerHandle, ref rec, IntPtr.Zero, arg1);
+            psin_log_write_record(m_loggerHandle, ref rec, arg1);
             GC.KeepAlive(this);
         }
 
@@ -316,7 +308,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             LogRecord record = new LogRecord(level, resourceId, dbgMsg);
             record.setSource(sourceFileName, lineNumber);
             LogRecord.psin_log_record_type rec = record.getStruct();    
-            psin_log_write_record(m_loggerHandle, ref rec, IntPtr.Zero, arg1, arg2);
+            psin_log_write_record(m_loggerHandle, ref rec, arg1, arg2);
             GC.KeepAlive(this);
         }
 
@@ -336,7 +328,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             LogRecord record = new LogRecord(level, resourceId, dbgMsg);
             record.setSource(sourceFileName, lineNumber);
             LogRecord.psin_log_record_type rec = record.getStruct();
-            psin_log_write_record(m_loggerHandle, ref rec, IntPtr.Zero, arg1, arg2, arg3);
+            psin_log_write_record(m_loggerHandle, ref rec, arg1, arg2, arg3);
             GC.KeepAlive(this);
         }
 
@@ -357,7 +349,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
             LogRecord record = new LogRecord(level, resourceId, dbgMsg);
             record.setSource(sourceFileName, lineNumber);
             LogRecord.psin_log_record_type rec = record.getStruct();
-            psin_log_write_record(m_loggerHandle, ref rec, IntPtr.Zero, arg1, arg2, arg3, arg4);
+            psin_log_write_record(m_loggerHandle, ref rec, arg1, arg2, arg3, arg4);
             GC.KeepAlive(this);
         }
 
@@ -371,7 +363,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         )
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
-            psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1);
+            psin_log_write_record(m_loggerHandle, ref record, arg1);
             GC.KeepAlive(this);
         }
         //log - 2 strings
@@ -385,7 +377,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         )
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
-            psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1, arg2);
+            psin_log_write_record(m_loggerHandle, ref record, arg1, arg2);
             GC.KeepAlive(this);
         }
 
@@ -401,7 +393,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         )
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
-            psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1, arg2, arg3);
+            psin_log_write_record(m_loggerHandle, ref record, arg1, arg2, arg3);
             GC.KeepAlive(this);
         }
 
@@ -418,7 +410,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         )
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
-            psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1, arg2, arg3, arg4);
+            psin_log_write_record(m_loggerHandle, ref record, arg1, arg2, arg3, arg4);
             GC.KeepAlive(this);
         }
 
@@ -433,7 +425,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
             // Numbers pass as 32-bit ints, so the message format must expect int-sized values.
-            psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1);
+            psin_log_write_record(m_loggerHandle, ref record, arg1);
             GC.KeepAlive(this);
         }
         //log - 2 ints
@@ -447,7 +439,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         )
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
-            psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1, arg2);
+            psin_log_write_record(m_loggerHandle, ref record, arg1, arg2);
             GC.KeepAlive(this);
         }
 
@@ -463,7 +455,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
             // Argument order must match the order of placeholders in the message text.
-            psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1, arg2);
+            psin_log_write_record(m_loggerHandle, ref record, arg1, arg2);
             GC.KeepAlive(this);
         }
         //log - number and text
@@ -477,7 +469,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
         )
         {
             LogRecord.psin_log_record_type record = new LogRecord(level, resourceId, dbgMsg).getStruct();
-            psin_log_write_record(m_loggerHandle, ref record, IntPtr.Zero, arg1, arg2);
+            psin_log_write_record(m_loggerHandle, ref record, arg1, arg2);
             GC.KeepAlive(this);
         }
     }

@@ -158,7 +158,7 @@ static void format(char *out, size_t size, const char *fmt, va_list ap)
     }
 }
 
-void psin_log_write_record(logger_t *l, psin_log_record_type *r, void *unused, ...)
+void psin_log_write_record(logger_t *l, psin_log_record_type *r, ...)
 {
     char text[8192], path[8192], stamp[32];
     struct timeval tv;
@@ -169,7 +169,7 @@ void psin_log_write_record(logger_t *l, psin_log_record_type *r, void *unused, .
 
     if (!l || !r || r->iLevel < l->level)
         return;
-    va_start(ap, unused);
+    va_start(ap, r);
     format(text, sizeof(text), r->pszText, ap);
     va_end(ap);
     gettimeofday(&tv, NULL);

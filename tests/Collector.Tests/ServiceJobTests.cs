@@ -101,6 +101,16 @@ namespace Collector.Tests
             }
         }
 
+        [Fact]
+        public void StatsCollector_LogsTheArgumentsOfAResourceMessage()
+        {
+            using (CollectorRun run = new CollectorRun("", "<aggregator><agginterval>2</agginterval></aggregator>"))
+            {
+                run.Start("welsadex_dncol_stats.exe");
+                run.WaitForFile("logs", "*.log", "Indepth/.NET agent welsadex_dncol_stats have configured I3 log, I3 root folder is " + run.Root + "\n");
+            }
+        }
+
         /// <summary>An AVG process-name counter of an instance with one running process (of 10 perfmon names) is that process's value.</summary>
         [Fact]
         public void StatsCollector_AveragesAProcessNameCounterOverTheRunningProcesses()

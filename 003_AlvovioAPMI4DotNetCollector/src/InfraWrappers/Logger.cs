@@ -59,42 +59,42 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
    /// </summary>
    [DllImport("psin_log_vc6.dll", EntryPoint = "psin_log_write_record", CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl)]
    public static extern void psin_log_write_record(IntPtr hLogger, 
-                                                     ref LogRecord.psin_log_record_type hRecord, IntPtr va_list, 
+                                                     ref LogRecord.psin_log_record_type hRecord, 
                                                      string arg1);
 
    [DllImport("psin_log_vc6.dll", EntryPoint = "psin_log_write_record", CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl)]
    public static extern void psin_log_write_record(IntPtr hLogger, 
-                                                     ref LogRecord.psin_log_record_type hRecord, IntPtr va_list, 
+                                                     ref LogRecord.psin_log_record_type hRecord, 
                                                      string arg1, string arg2);
 
    [DllImport("psin_log_vc6.dll", EntryPoint = "psin_log_write_record", CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl)]
    public static extern void psin_log_write_record(IntPtr hLogger, 
-                                                     ref LogRecord.psin_log_record_type hRecord, IntPtr va_list, 
+                                                     ref LogRecord.psin_log_record_type hRecord, 
                                                      int arg1);
 
    [DllImport("psin_log_vc6.dll", EntryPoint = "psin_log_write_record", CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl)]
    public static extern void psin_log_write_record(IntPtr hLogger, 
-                                                     ref LogRecord.psin_log_record_type hRecord, IntPtr va_list, 
+                                                     ref LogRecord.psin_log_record_type hRecord, 
                                                      int arg1, int arg2);
 
    [DllImport("psin_log_vc6.dll", EntryPoint = "psin_log_write_record", CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl)]
    public static extern void psin_log_write_record(IntPtr hLogger, 
-                                                     ref LogRecord.psin_log_record_type hRecord, IntPtr va_list, 
+                                                     ref LogRecord.psin_log_record_type hRecord, 
                                                      string arg1, int arg2);
 
    [DllImport("psin_log_vc6.dll", EntryPoint = "psin_log_write_record", CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl)]
    public static extern void psin_log_write_record(IntPtr hLogger,
-                                                     ref LogRecord.psin_log_record_type hRecord, IntPtr va_list,
+                                                     ref LogRecord.psin_log_record_type hRecord,
                                                      int arg1, string arg2);
 
    [DllImport("psin_log_vc6.dll", EntryPoint = "psin_log_write_record", CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl)]
    public static extern void psin_log_write_record(IntPtr hLogger,
-                                                     ref LogRecord.psin_log_record_type hRecord, IntPtr va_list,
+                                                     ref LogRecord.psin_log_record_type hRecord,
                                                      string arg1, string arg2, string arg3);
 
    [DllImport("psin_log_vc6.dll", EntryPoint = "psin_log_write_record", CharSet = CharSet.Ansi, ExactSpelling = false, CallingConvention = CallingConvention.Cdecl)]
    public static extern void psin_log_write_record(IntPtr hLogger,
-                                                     ref LogRecord.psin_log_record_type hRecord, IntPtr va_list,
+                                                     ref LogRecord.psin_log_record_type hRecord,
                                                      string arg1, string arg2, string arg3, string arg4);
 
 	/// <summary>
@@ -161,8 +161,8 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
    }
 
    /// <summary>
-   /// The IntPtr.Zero slot fills the va_list parameter; the real format arguments, if any, follow
-   /// it.
+   /// The IntPtr.Zero slot fills the va_list parameter; the overloads with format arguments pass
+   /// them right after the record.
    /// </summary>
    public void log(LogRecord recordToLog)
    {
@@ -217,7 +217,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
        LogRecord logRecord = new LogRecord(level, resourceId, dbgMsg);
        logRecord.setSource(sourceFileName, lineNumber);
        LogRecord.psin_log_record_type logRecordStruct = logRecord.getStruct();
-       psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1);
+       psin_log_write_record(m_loggerHandle, ref logRecordStruct, arg1);
        GC.KeepAlive(this);
    }
 
@@ -226,7 +226,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
        LogRecord logRecord = new LogRecord(level, resourceId, dbgMsg);
        logRecord.setSource(sourceFileName, lineNumber);
        LogRecord.psin_log_record_type logRecordStruct = logRecord.getStruct();
-       psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2);
+       psin_log_write_record(m_loggerHandle, ref logRecordStruct, arg1, arg2);
        GC.KeepAlive(this);
    }
 
@@ -235,7 +235,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
        LogRecord logRecord = new LogRecord(level, resourceId, dbgMsg);
        logRecord.setSource(sourceFileName, lineNumber);
        LogRecord.psin_log_record_type logRecordStruct = logRecord.getStruct();
-       psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2, arg3);
+       psin_log_write_record(m_loggerHandle, ref logRecordStruct, arg1, arg2, arg3);
        GC.KeepAlive(this);
    }
 
@@ -244,35 +244,35 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
        LogRecord logRecord = new LogRecord(level, resourceId, dbgMsg);
        logRecord.setSource(sourceFileName, lineNumber);
        LogRecord.psin_log_record_type logRecordStruct = logRecord.getStruct();
-       psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2, arg3, arg4);
+       psin_log_write_record(m_loggerHandle, ref logRecordStruct, arg1, arg2, arg3, arg4);
        GC.KeepAlive(this);
    }
 
    public void log(Level level, int resourceId, String dbgMsg , string arg1)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
-       psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1);
+       psin_log_write_record(m_loggerHandle, ref logRecordStruct, arg1);
        GC.KeepAlive(this);
    }
 
    public void log(Level level, int resourceId, String dbgMsg, string arg1, string arg2)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
-       psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2);
+       psin_log_write_record(m_loggerHandle, ref logRecordStruct, arg1, arg2);
        GC.KeepAlive(this);
    }
 
    public void log(Level level, int resourceId, String dbgMsg, string arg1, string arg2, string arg3)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
-       psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2, arg3);
+       psin_log_write_record(m_loggerHandle, ref logRecordStruct, arg1, arg2, arg3);
        GC.KeepAlive(this);
    }
 
    public void log(Level level, int resourceId, String dbgMsg, string arg1, string arg2, string arg3, string arg4)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
-       psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2, arg3, arg4);
+       psin_log_write_record(m_loggerHandle, ref logRecordStruct, arg1, arg2, arg3, arg4);
        GC.KeepAlive(this);
    }
 
@@ -280,7 +280,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
    public void log(Level level, int resourceId, String dbgMsg , int arg1)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
-       psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1);
+       psin_log_write_record(m_loggerHandle, ref logRecordStruct, arg1);
        GC.KeepAlive(this);
    }
 
@@ -288,7 +288,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
    public void log(Level level, int resourceId, String dbgMsg , int arg1, int arg2)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
-       psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2);
+       psin_log_write_record(m_loggerHandle, ref logRecordStruct, arg1, arg2);
        GC.KeepAlive(this);
    }
 
@@ -296,7 +296,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
    public void log(Level level, int resourceId, String dbgMsg , string arg1, int arg2)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
-       psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2);
+       psin_log_write_record(m_loggerHandle, ref logRecordStruct, arg1, arg2);
        GC.KeepAlive(this);
    }
 
@@ -304,7 +304,7 @@ namespace Alvovio.APM.I4DotNet.Collector.InfraWrappers
    public void log(Level level, int resourceId, String dbgMsg , int arg1, string arg2)
    {
        LogRecord.psin_log_record_type logRecordStruct = new LogRecord(level, resourceId, dbgMsg).getStruct();
-       psin_log_write_record(m_loggerHandle, ref logRecordStruct, IntPtr.Zero, arg1, arg2);
+       psin_log_write_record(m_loggerHandle, ref logRecordStruct, arg1, arg2);
        GC.KeepAlive(this);
    }
 
