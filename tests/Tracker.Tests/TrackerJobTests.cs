@@ -295,6 +295,16 @@ namespace Tracker.Tests
                 seen.Add(i.Current());
             Assert.Equal(new object[] { "a", "c" }, seen.ToArray());
         }
+
+        [Fact]
+        public void ThreadList_KeepsAThreadAddedAfterTheHeadWasEmptied()
+        {
+            SimpleLinkedList threads = new SimpleLinkedList();
+            threads.AddToTail("a");
+            Assert.Equal("a", threads.RemoveFromHead());
+            threads.AddToTail("b");
+            Assert.Equal("b", threads.RemoveFromHead());
+        }
     }
 
     /// <summary>The binary formatter sink providers with Tracker.SmartlinkTrace called after their set_Next, where the

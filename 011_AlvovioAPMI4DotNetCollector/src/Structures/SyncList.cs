@@ -32,13 +32,11 @@ namespace Alvovio.APM.I4DotNet.Collector.Structures {
     public Object RemoveFromHead() {
       SingleLinkNode removed = head.Next;
 
-      // Removing the last node leaves tail.Next pointing at the removed node, so the next
-      // AddToTail links from that node and head.Next becomes tail. The appended item is then
-      // unreachable from head.
       if (removed == tail) return null;//empty list
       // remove head
 
       head.Next = removed.Next;
+      if (tail.Next == removed) tail.Next = head; // the last item was removed
       return removed.Item;
     }
 
