@@ -16,6 +16,7 @@ using Alvovio.APM.I4DotNet.Collector.Structures;
 using Alvovio.APM.I4DotNet.Collector.Tracker;
 using Xunit;
 using TrackerAgent = Alvovio.APM.I4DotNet.Collector.Tracker.Tracker;
+using ProtocolUtils = Alvovio.APM.I4DotNet.Collector.Protocol.Utils;
 
 namespace Tracker.Tests
 {
@@ -236,6 +237,25 @@ namespace Tracker.Tests
             {
                 ChannelServices.UnregisterChannel(channel);
             }
+        }
+
+        [Fact]
+        public void SecondSmartlinkManager_WritesItsTransactions()
+        {
+            using (TrackerRun run = new TrackerRun())
+            {
+                run.Run(typeof(TrackerRuleTests), "SecondManager");
+                run.WaitForFile("products/dotnet/smartlink", "DN_7_*_Second-1.dsa", "|S|-7:second|");
+            }
+        }
+
+        internal static string SecondManager()
+        {
+            TrackerRun.Call("Shop.Orders", "Start()", TrackerRun.OTHER, 0);
+            SmartlinkManager second = new SmartlinkManager("Second-1");
+            foreach (ProtocolUtils.EventTypes type in new[] { ProtocolUtils.EventTypes.EventBegin, ProtocolUtils.EventTypes.EventEnd })
+                second.HandleEvent(new Event(0, type, 1000, 0, ProtocolUtils.WS, 5, "Shop.Orders", "Second()", " ", " ", " ", 0, " ", " ", " ", 0, "S-7:second"));
+            return null;
         }
 
         internal static string ClrId()

@@ -28,10 +28,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Tracker
 			}
 		}
 		/// <summary>
-		/// Static, so the worker threads start once per app domain, no matter how many managers are
-		/// created.
+		/// Per manager, so each manager starts the worker threads that drain its own queues once.
 		/// </summary>
-		private static bool isThreadsRunning = false;
+		private bool isThreadsRunning = false;
 
 		internal String clrId = "";
 
