@@ -837,16 +837,22 @@ namespace Alvovio.APM.I4DotNet.Collector.Protocol
 			set { this.bufferSize = value; }
 		}
 
-		/// <summary>
-		/// This constructor writes no header and leaves afterHeaderOffset at 0, so events start at
-		/// offset 0 and FlushBuffer writes its length and count over the first event's bytes.
-		/// </summary>
 		public DataBuffer()
 		{
 			this.bufferId="unknown";
 
 			this.bufferSize = 100000;
 			bufferBytes= new byte[bufferSize];
+
+			// the same header as the other constructor, with the id "unknown"
+			byte[] bufferIdBytes = System.Text.Encoding.UTF8.GetBytes(bufferId);
+			bufferOffset += INT_SIZE;
+			bufferOffset += INT_SIZE;
+			Array.Copy(BitConverter.GetBytes(bufferIdBytes.Length), 0, bufferBytes, bufferOffset, INT_SIZE);
+			bufferOffset+=INT_SIZE;
+			Array.Copy(bufferIdBytes, 0, bufferBytes, bufferOffset, bufferIdBytes.Length);
+			bufferOffset+=bufferIdBytes.Length;
+			afterHeaderOffset = bufferOffset;
 		}
 
 		public DataBuffer(int klen, string clrId)

@@ -71,5 +71,14 @@ namespace Collector.Tests
             Assert.Equal(2, decoded.Length);
             Assert.All(decoded, e => Assert.Equal("select 1", e.Sql));
         }
+
+        [Fact]
+        public void DataBuffer_FlushKeepsTheFirstEventOfADefaultBuffer()
+        {
+            DataBuffer buffer = new DataBuffer();
+            buffer.Add(new Event(0, Utils.EventTypes.EventBegin, 1000, 0, Utils.DB, 5, "Db", "Run", " ", " ", " ", 0, "select 1", " ", " ", 0, " ").ToByteArray());
+            Event[] decoded = DataBuffer.DecodeBuffer(buffer.FlushBuffer());
+            Assert.Equal("select 1", Assert.Single(decoded).Sql);
+        }
     }
 }
