@@ -67,6 +67,17 @@ namespace Install.Tests
         }
 
         [Fact]
+        public void PostInstall_KeepsDatabasesGivenWithoutAPrefix()
+        {
+            I3Root i3 = new I3Root();
+            i3.Write("products/dotnet/config/SQL1/sql2005.xml", i3.Read("products/dotnet/utils/templates/sql2005.template.xml"));
+            string output;
+            Assert.Equal(0, i3.Run(PostInstall, "instance-id 3\ninstance-name SQL1\nprocess-name sqlservr.exe\ntype sql-server\ninstall-mode INSTALL\n"
+                + "sql-server-instance-name srv1\ndb-names dbnames\\db1,dbnames\\db2\n", out output));
+            Assert.Contains("<db-name>db1</db-name><db-name>db2</db-name>", i3.Read("products/dotnet/config/SQL1/sql2005.xml"));
+        }
+
+        [Fact]
         public void InstallHandler_FirstInstanceInstallsTheCollector()
         {
             I3Root i3 = new I3Root();

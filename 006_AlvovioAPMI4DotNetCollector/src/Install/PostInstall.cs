@@ -83,13 +83,12 @@ namespace Alvovio.APM.I4DotNet.Collector.Install
         // Don't look for string "Computer1" because this string should have been *replaced* by the computer name.
 
         StringBuilder sb = new StringBuilder();
-      // An empty input yields one empty entry, which has no prefix, so the list comes back empty.
+      // An empty input yields one empty entry, which has no "dbnames\", so the list comes back empty.
       foreach (String dbStr in dbnamesCommaList.Split(','))
       {
-        // Only entries where "dbnames\" appears after some prefix are kept, e.g.
-        // "DOM/user:dbnames\sales" yields "sales"; an entry that starts with "dbnames\" is
-        // skipped.
-        if (dbStr.LastIndexOf(DBNAMES_SLASH) > 0)
+        // Only entries where "dbnames\" appears are kept, with or without a prefix, e.g.
+        // "DOM/user:dbnames\sales" and "dbnames\sales" both yield "sales".
+        if (dbStr.LastIndexOf(DBNAMES_SLASH) >= 0)
         {
           // Text after the last "dbnames\" is taken, e.g. index 9 plus length 8 gives 17 for
           // "DOM/user:dbnames\sales", and "Computer1:dbnames\dbnames\db1" yields "db1".
