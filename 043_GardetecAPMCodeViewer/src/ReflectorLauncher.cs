@@ -81,6 +81,7 @@ namespace Gardetec.APM.CodeViewer
 			Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US"); 
 
 			m_Timer = new System.Timers.Timer();
+			m_Timer.Interval = Interval;
 			m_Timer.Elapsed += new ElapsedEventHandler(OnTimer);
 			try
 			{
@@ -268,7 +269,9 @@ namespace Gardetec.APM.CodeViewer
 
 			IntPtr ChildhWnd = IntPtr.Zero;
 
-			string szMainClassName = "WindowsForms10.Window.8.app*";
+			// FindWindowEx takes no wildcard, and a WinForms class name ends in a suffix of its run
+			// ("WindowsForms10.Window.8.app.0..."): null matches any class, the title picks the window.
+			string szMainClassName = null;
 			string szMainTitle = "Assembly File Selector";
 			// Each FindWindowEx call starts after the last handle found, so the loop visits every
 			// matching top-level window once and ends when it returns zero.
@@ -311,7 +314,7 @@ namespace Gardetec.APM.CodeViewer
 			}
 			if (str.StartsWith("Assembly File Selector"))
 			{
-				NativeWIN32.SendMessage(handle, 274, 61536, IntPtr.Zero);
+				NativeWIN32.SendMessage(hwnd, 274, 61536, IntPtr.Zero);
 			}
 			return true;
 		}
@@ -328,6 +331,9 @@ namespace Gardetec.APM.CodeViewer
 				// MainWindowHandle may still be zero right after Start, before the window has been
 				// created.
 				SetWindowPos(proc.MainWindowHandle, HWND_TOPMOST, 0, 0, 0, 0, SWP_SHOWWINDOW);	
+				// While Reflector runs, the timer closes its assembly file selector (FindKill).
+				EnableTimer();
+				proc.WaitForExit();
 			}
 			catch(Exception e) 
 			{

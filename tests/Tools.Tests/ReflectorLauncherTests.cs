@@ -22,10 +22,10 @@ namespace Tools.Tests
                 File.SetLastWriteTime(cache + "app1/welsadex_protocol.dll.org", DateTime.Now.AddDays(-1));
                 File.Copy(run.PathOf("products/dotnet/bin/instr.exe"), cache + "app1/instr.exe.org");
                 string tools = run.PathOf("products/dotnet/utils/tools");
-                // Reflector.exe keeps the launcher's output streams, so only the launcher's own end is awaited
+                // The launcher waits for Reflector.exe, which keeps the launcher's output streams, so only the launcher's own end is awaited
                 var launcher = run.Start("products/dotnet/utils/tools/ReflectorLauncher.exe", "", tools);
-                Assert.True(launcher.WaitForExit(60000));
                 Assert.True(KillReflector(tools), "Reflector.exe was not started");
+                Assert.True(launcher.WaitForExit(60000));
                 Assert.Equal(0, launcher.ExitCode);
                 Assert.DoesNotContain("Exception", run.Output(launcher));
 
