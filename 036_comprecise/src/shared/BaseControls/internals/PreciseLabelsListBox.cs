@@ -269,10 +269,6 @@ namespace com.precise.shared.BaseControls.internals
 
             label.KeyDown += new KeyEventHandler(label_KeyDown);
 
-            // Each call adds another KeyDown handler to the list itself, so keys reach
-            // handleKeyDown once per item ever added, including items re-added by SetFilter.
-            this.KeyDown += new KeyEventHandler(label_KeyDown);
-
             m_labelsPanel.Controls.Add(label);
             // Rows start at Y=4. The count already includes the filter row, and this label is not
             // in m_labelsVisible yet. Example: filter plus 2 labels puts the third at 4 + 3*16 =
