@@ -570,9 +570,8 @@ namespace com.precise.server
 
             // set the next's step previous step
             Wizard.GetStep("StepSummary").PreviousStep = this.Name;
-		    // Records automatic installation only when the folder field was left enabled by the
-		    // server data; a folder fixed by the server data leaves this false.
-		    WinAutoInstallation = this.enableI3EditDir ;
+		    // Only the automatic installation gets here, whether or not the server data fixed the folder.
+		    WinAutoInstallation = true;
 		    
             base.OnNext();
         }
