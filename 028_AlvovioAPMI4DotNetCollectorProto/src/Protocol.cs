@@ -837,22 +837,9 @@ namespace Alvovio.APM.I4DotNet.Collector.Protocol
 			set { this.bufferSize = value; }
 		}
 
-		public DataBuffer()
+		// the same header as the other constructor, with the id "unknown" and 100000 bytes
+		public DataBuffer() : this(100, "unknown")
 		{
-			this.bufferId="unknown";
-
-			this.bufferSize = 100000;
-			bufferBytes= new byte[bufferSize];
-
-			// the same header as the other constructor, with the id "unknown"
-			byte[] bufferIdBytes = System.Text.Encoding.UTF8.GetBytes(bufferId);
-			bufferOffset += INT_SIZE;
-			bufferOffset += INT_SIZE;
-			Array.Copy(BitConverter.GetBytes(bufferIdBytes.Length), 0, bufferBytes, bufferOffset, INT_SIZE);
-			bufferOffset+=INT_SIZE;
-			Array.Copy(bufferIdBytes, 0, bufferBytes, bufferOffset, bufferIdBytes.Length);
-			bufferOffset+=bufferIdBytes.Length;
-			afterHeaderOffset = bufferOffset;
 		}
 
 		public DataBuffer(int klen, string clrId)
