@@ -14,6 +14,10 @@ namespace Collector.Tests
     public class ServiceJobTests
     {
         private const string ShopWeb = "<instance name=\"Shop\" id=\"7\" process=\"shop.exe\" type=\"web\"/>";
+        /// <summary>A static counter of a category this machine lacks, then one of the Process category.</summary>
+        private const string StaticCounters = "<static-counters>"
+            + "<counter explain-text=\"Gone\" type=\"MAX\" category=\"No Such Category\" name=\"Gone\" instance-string=\"\" I3-instance=\"AnyInstance\"/>"
+            + "<counter explain-text=\"Threads\" type=\"MAX\" category=\"Process\" name=\"Thread Count\" instance-string=\"\" I3-instance=\"AnyInstance\"/></static-counters>";
 
         [Fact]
         public void ActivityCollector_ReplaysItsALoggerArgumentIntoActivityAndSqlSamples()
@@ -60,6 +64,28 @@ namespace Collector.Tests
             }
         }
 
+        /// <summary>A static counter whose category is missing keeps its slot (-1), so the next one stays second.</summary>
+        [Fact]
+        public void ActivityCollector_KeepsTheSlotOfAStaticCounterWithoutItsCategory()
+        {
+            using (CollectorRun run = new CollectorRun("<instance name=\"Replay\" id=\"3\" process=\"replay.exe\" type=\"general\"/>",
+                "<aggregator><agginterval>2</agginterval><flush-wait-interval>0</flush-wait-interval></aggregator>"))
+            {
+                File.WriteAllText(run.PathOf("products/dotnet/config/StaticCounters.xml"), StaticCounters);
+                string aLogger = run.PathOf("a_logger.log");
+                File.WriteAllLines(aLogger, new[] {
+                    "1000\tOther\tT5S0\tShop.Cart\tEventBegin\tAdd\t(int)\t \t\t\t",
+                    "1500\tOther\tT5S0\tShop.Cart\tEventEnd\tAdd\t(int)\t \t\t\t" });
+                run.Start("welsadex_dncol_act.exe", aLogger);
+
+                XmlDocument sample = new XmlDocument();
+                sample.LoadXml(run.WaitForFile("products/dotnet/data/activity", "activity_i3_*_Replay-1_1_*.xml", "<counter-static"));
+                XmlNodeList values = sample.SelectNodes("//counter-static/counter-list/counter/@value");
+                Assert.Equal(2, values.Count);
+                Assert.Equal("-1", values[0].Value);
+            }
+        }
+
         [Fact]
         public void ActivityCollector_KeepsAStatementHoldingACdataEndInItsText()
         {
@@ -98,6 +124,21 @@ namespace Collector.Tests
                 run.WaitForFile("products/dotnet/data/perf", "perf_i3_*.dynamic_stat", "\tShop\t7\t");
                 run.WaitForFile("products/dotnet/support/dncol", "last.perf_*.static_stat", "\tShop\t7\t");
                 Assert.NotEmpty(Directory.GetFiles(run.PathOf("products/dotnet/data/avail"), "avail_i3_*.xml_ok"));
+            }
+        }
+
+        /// <summary>A static counter whose category is missing keeps its column (-1), so the next one stays second.</summary>
+        [Fact]
+        public void StatsCollector_KeepsTheColumnOfAStaticCounterWithoutItsCategory()
+        {
+            using (CollectorRun run = new CollectorRun("<instance name=\"Shop\" id=\"7\" process=\"mono-sgen\" type=\"general\"/>",
+                "<aggregator><agginterval>2</agginterval></aggregator>"))
+            {
+                File.WriteAllText(run.PathOf("products/dotnet/config/StaticCounters.xml"), StaticCounters);
+                run.Start("welsadex_dncol_stats.exe");
+
+                string stat = run.WaitForFile("products/dotnet/support/dncol", "last.perf_*.static_stat", "\tShop\t7\t");
+                Assert.Matches("\tShop\t7\t[0-9]+\t-1\t[0-9.]+\n", stat);
             }
         }
 

@@ -296,6 +296,14 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
                     if (!PerformanceCounterCategory.Exists(counterObj.category))
                     {
                         logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.CONFIG, 0, "Skipping setting counter " + counterObj.GetCounterFullName() + " because its category does not exist on this server");
+                        // A static counter keeps its column (n/a), so the later static counters keep theirs.
+                        if (staticCounters && !serverCounters)
+                        {
+                            foreach (AvailabilityObject availObj2 in availabilityObjectsArrayList)
+                            {
+                                availObj2.staticCountersList.Add(null);
+                            }
+                        }
                         continue;
                     }
 

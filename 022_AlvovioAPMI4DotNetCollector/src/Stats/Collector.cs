@@ -273,11 +273,13 @@ namespace Alvovio.APM.I4DotNet.Collector.Stats
 					newCounterObj.instanceStr	   = counter.Attributes["instance-string"].Value.ToString().Trim();
 					newCounterObj.useProcessName = true;
 
-					// Counters whose category is absent on this machine are dropped at load time,
-					// so they never appear in the output.
+					// Counters whose category is absent on this machine are dropped at load time; a
+					// static one keeps its slot (n/a), so the later static counters keep their positions.
 					if (!PerformanceCounterCategory.Exists(newCounterObj.category))
 					{
 						logWrapper.WriteToLog(LogWrapper.LOG_LEVEL.CONFIG,0,"Skipping setting counter " +  newCounterObj.GetCounterFullName() + " because its category does not exist on this server");
+						if ((staticCounters == true) && (serverCounters == false))
+							currentAvailabilityObject.staticCountersList.Add(null);
 						continue;
 					}
 
