@@ -114,6 +114,19 @@ namespace Installer.Tests
         /// set up before (when given); the action drives the wizard the mode opens in a child process. Returns what the
         /// action printed, then the requests the stand-in received.
         /// </summary>
+        /// <summary>A technology this installer has no wizard for ends the program instead of leaving it without a window.</summary>
+        [Fact]
+        public void InstallOfATechnologyWithoutAWizardEndsTheProgram()
+        {
+            using (Apptier run = new Apptier())
+            {
+                FormRun.Ask(run.Servers, "in-setup-progress", "add-technology", "technology-name", "New", "technology-code", "ZZ", "agent-type", "");
+                Exception e = Assert.ThrowsAny<Exception>(() => FormRun.Run(run.Installer, "InsNoWizard", "debug", "install", "localhost", run.Servers.GuiPort.ToString(), "x", "", "en", "false"));
+                Assert.StartsWith("InsNoWizard ended with 1:", e.Message);
+                Assert.Contains("Unknown technology code: ZZ", e.Message);
+            }
+        }
+
         private static string Install(string action, string mode, string[] before)
         {
             using (Apptier run = new Apptier())
@@ -129,6 +142,11 @@ namespace Installer.Tests
     /// <summary>The child process's actions of ApptierInstallTests: each drives its wizard to the summary, prints it and closes the wizard.</summary>
     public static partial class FormRun
     {
+        private static void InsNoWizard()
+        {
+            InsTea("ZZ", "StepSummary");
+        }
+
         private static void InsSiebel()
         {
             APM_BaseWizard wizard = InsTea("SB", "StepSiebelProperties");

@@ -611,6 +611,7 @@ namespace com.precise.shared.AppTierInstallerManager
             catch (System.Exception e)
             {
                 clsLogger.log("error in TEA dialog", clsLogger.LogLevels.Severe, e);
+                closeApplication();
             }
 
         }
